@@ -1,0 +1,13 @@
+using System.Xml.Serialization;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
+    {
+    /// <summary>
+    /// channels stays null until set, unlike FieldbusInfoPB, which starts with an empty array.
+    /// </summary>
+    public class FieldbusInfoHART : FieldbusInfo
+        {
+        [XmlArrayItem(typeof(HARTProcessChannel))]
+        public HARTProcessChannel[] channels;
+        }
+    }

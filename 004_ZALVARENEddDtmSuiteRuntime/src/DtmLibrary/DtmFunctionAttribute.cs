@@ -1,0 +1,43 @@
+using System;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
+{
+    /// <summary>
+    /// Definition eines Attributes zur Kennzeichnung nativer Funktionen
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class DtmFunctionAttribute : System.Attribute
+    {
+        /// <summary>
+        /// Applies to methods only. The description is stored as given, null included.
+        /// </summary>
+        private String description;
+
+        /// <summary>
+        /// Konstruktor der Attributklasse
+        /// </summary>
+        /// <param name="descr">Description of the Function</param>
+        public DtmFunctionAttribute(String descr)
+        {
+            this.description = descr;
+        }
+
+        /// <summary>
+        /// Property der Attributklasse
+        /// </summary>
+        public bool IsDtmFunction
+        {
+            // Always true. What marks a method is the presence of this attribute, not this value.
+            get { return true; }
+        }
+
+        /// <summary>
+        /// Property der Attributklasse
+        /// </summary>
+        public String Description
+        {
+            get { return this.description; }
+        }
+    }
+
+}

@@ -1,0 +1,33 @@
+using System;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
+{
+    /// <summary>
+    /// Definition eines Attributes zur Übergabe genutzter Funktionen
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class UsedFunctions : System.Attribute
+    {
+        private String list;
+
+        /// <summary>
+        /// Konstruktor der Attributklasse
+        /// </summary>
+        /// <param name="variablesList">Kommaseparierte Funktionsliste</param>
+        public UsedFunctions(String variablesList)
+        {
+            this.list = variablesList;
+        }
+
+        /// <summary>
+        /// Property der Attributklasse
+        /// </summary>
+        public String Variables
+        {
+            // Returns the function list despite being named Variables. The string is kept exactly
+            // as it was passed to the constructor.
+            get { return this.list; }
+        }
+    }
+
+}

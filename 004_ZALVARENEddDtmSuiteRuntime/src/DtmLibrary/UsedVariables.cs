@@ -1,0 +1,35 @@
+using System;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
+{
+    /// <summary>
+    /// Definition eines Attributes zur Übergabe genutzter Variablen
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public class UsedVariables : System.Attribute
+    {
+        /// <summary>
+        /// The comma-separated list is kept as one raw string. No splitting, trimming or null check
+        /// happens here.
+        /// </summary>
+        private String list;
+
+        /// <summary>
+        /// Konstruktor der Attributklasse
+        /// </summary>
+        /// <param name="variablesList">Kommaseparierte Variablenliste</param>
+        public UsedVariables(String variablesList)
+        {
+            this.list = variablesList;
+        }
+
+        /// <summary>
+        /// Property der Attributklasse
+        /// </summary>
+        public String Variables
+        {
+            get { return this.list;}
+        }
+    }
+
+}

@@ -1,0 +1,41 @@
+using System;
+
+namespace ZALVAREN.APP.ServiceInterface
+{
+    /// <summary>
+    /// One curve of an echo diagram. CurveType should carry a single flag of the selection enum.
+    /// </summary>
+    public class EchoCurve
+    {
+        /// <summary>
+        /// The bit values match EchoCurveTypes.EchoCurves, so casting between the two keeps each
+        /// curve's meaning. That is why 0x800 and 0x1000 stay unused here.
+        /// </summary>
+        [Flags]
+        public enum EchoCurvesSelection : ushort
+        {
+            EchoCurve = 1,
+            SensitivityReferenceCurve = 2,
+            FalseSignalSuppressionCurve = 4,
+            EchoData = 8,
+            LogEchoCurve = 16,
+            DetectionCurve = 32,
+            DifferentialCurve = 64,
+            DetectionThresholdCurve = 128,
+            UnfilteredEchoCurve = 256,
+            UsefulEchoHistory = 512,
+
+            //0x800 is occupied by EchoCurveTypes.EchoCurves.SilFunctionTestPoints 
+
+            SilFunctionTestCurveWithMedium = 8 * 1024,
+            /// <summary>
+            /// 16384 is the second-highest bit of the ushort base type. Only 32768 is left for a
+            /// new flag.
+            /// </summary>
+            SilFunctionTestCurveWithoutMedium = 16 * 1024,
+        }
+
+        public EchoCurvesSelection CurveType { get; set; }
+        public EchoCurvePoint[] Points { get; set; }
+    }
+}

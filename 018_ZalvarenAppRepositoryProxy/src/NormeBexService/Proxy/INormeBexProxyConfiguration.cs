@@ -1,0 +1,13 @@
+namespace Zalvaren.App.Repository.Proxy.NormeBexService.Proxy
+{
+    /// <summary>
+    /// A NormeBexProxyConfiguration.
+    /// </summary>
+    public interface INormeBexProxyConfiguration
+    {
+        /// <summary>
+        /// Gets the default base url.
+        /// </summary>
+        string ServiceUrl { get; }
+    }
+}

@@ -1,0 +1,28 @@
+using Zalvaren.App.Core.Constants;
+using Zalvaren.App.Core.Ioc;
+using Zalvaren.App.Core.Localization;
+using Zalvaren.App.SerialNumberSearch.Contracts.DataObjects;
+using Zalvaren.App.SerialNumberSearch.View.ViewModel;
+using Zalvaren.App.View.Core.ZalvarenControls;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+using SerialNumberSearchResultModel = Zalvaren.App.SerialNumberSearch.Contracts.Models.SerialNumberSearchResult;
+using Xamarin.Forms.Internals;
+using Zalvaren.App.SerialNumberSearch.Contracts;
+
+namespace Zalvaren.App.SerialNumberSearch.View.View
+{
+	public partial class SerialNumberHistoryView : ScrollView
+	{
+		/// <summary>
+		/// Exposes the XAML history list so the search page can hook its tap handler.
+		/// </summary>
+		public SerialNumberHistoryView()
+		{
+			InitializeComponent();
+			HistoryListView = HistoryList;
+		}
+
+		public ListView HistoryListView { get; set; }
+	}
+}

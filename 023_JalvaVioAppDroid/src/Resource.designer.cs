@@ -1,0 +1,16 @@
+namespace JalvaVio.App.Droid {
+	public partial class Resource {
+		
+		public partial class Style {
+			
+			static Style() {
+				global::Android.Runtime.ResourceIdManager.UpdateIdValues();
+			}
+			
+			private Style() {
+			}
+		}
+	}
+	
+}
+#pragma warning restore 1591

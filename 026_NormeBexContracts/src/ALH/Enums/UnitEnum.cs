@@ -1,0 +1,12 @@
+namespace NormeBex.Contracts.ALH.Enums
+{
+    /// <summary>
+    /// Unit of the lengths passed to the alignment angle calculation.
+    /// </summary>
+    public enum UnitEnum
+    {
+        Meter,
+
+        Feet
+    }
+}

@@ -1,0 +1,18 @@
+namespace NormeBex.Contracts.MENU.Enums
+{
+    /// <summary>
+    /// Target of a main menu row; SectionTitle marks header rows, which do not navigate.
+    /// </summary>
+    public enum NavigationType
+    {
+        SectionTitle,
+        SerialNumber,
+        Diagnostics,
+        AlignmentHelp,
+        NfcSensorActivation,
+        Configurator,
+        WelcomeGuest,
+        WelcomeLoggedIn,
+        Contact
+    }
+}

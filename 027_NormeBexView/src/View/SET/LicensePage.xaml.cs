@@ -1,0 +1,15 @@
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace NormeBex.View.View.SET
+{
+	[XamlFilePath("View/SET/LicensePage.xaml")]
+	public partial class LicensePage : ContentPage
+	{
+		public LicensePage()
+		{
+			// Builds the layout from LicensePage.xaml; named elements exist only afterwards.
+			InitializeComponent();
+		}
+	}
+}
