@@ -1,0 +1,10 @@
+namespace Framework.Http.Contract
+{
+    /// <summary>
+    /// Provides the configuration for each request the HTTP service makes.
+    /// </summary>
+    public interface IHttpConfigurationProvider
+    {
+        HttpConfiguration Provide();
+    }
+}
