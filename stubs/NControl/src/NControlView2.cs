@@ -1,0 +1,39 @@
+// Stands in for the NControl drawing view that the Android renderer (NControlViewRenderer2) draws: with no screen, a redraw keeps the list of shapes drawn.
+using System.Collections.Generic;
+using NGraphics;
+using Xamarin.Forms;
+using Point = NGraphics.Point;
+using Rect = NGraphics.Rect;
+
+namespace ZALVAREN.EddDtmSuite.APP.CustomRenderer
+{
+    public class NControlView2 : ContentView
+    {
+        // The shapes of the last redraw; null until the view has a size and was invalidated.
+        public RecordingCanvas LastDrawing { get; private set; }
+
+        public virtual void Draw(ICanvas canvas, Rect rect)
+        {
+        }
+
+        // As on the device, the redraw runs later on the main thread.
+        public void Invalidate() => Device.BeginInvokeOnMainThread(Redraw);
+
+        void Redraw()
+        {
+            if (Width <= 0 || Height <= 0)
+                return;
+            var canvas = new RecordingCanvas();
+            Draw(canvas, new Rect(0, 0, Width, Height));
+            LastDrawing = canvas;
+        }
+
+        public virtual bool TouchesBegan(IEnumerable<Point> points) => false;
+
+        public virtual bool TouchesMoved(IEnumerable<Point> points) => false;
+
+        public virtual bool TouchesEnded(IEnumerable<Point> points) => false;
+
+        public virtual bool TouchesCancelled(IEnumerable<Point> points) => false;
+    }
+}

@@ -1,0 +1,46 @@
+// Stands in for Xamarin.Essentials.DeviceDisplay: the display info is fixed from the setting JALVAVIO_DISPLAY.
+namespace Xamarin.Essentials
+{
+    public enum DisplayOrientation
+    {
+        Unknown = 0,
+        Portrait = 1,
+        Landscape = 2
+    }
+
+    public enum DisplayRotation
+    {
+        Unknown = 0,
+        Rotation0 = 1,
+        Rotation90 = 2,
+        Rotation180 = 3,
+        Rotation270 = 4
+    }
+
+    public readonly struct DisplayInfo
+    {
+        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation, DisplayRotation rotation)
+        {
+            Width = width;
+            Height = height;
+            Density = density;
+            Orientation = orientation;
+            Rotation = rotation;
+        }
+
+        public double Width { get; }
+
+        public double Height { get; }
+
+        public double Density { get; }
+
+        public DisplayOrientation Orientation { get; }
+
+        public DisplayRotation Rotation { get; }
+    }
+
+    public static class DeviceDisplay
+    {
+        public static DisplayInfo MainDisplayInfo => Settings.Display;
+    }
+}
