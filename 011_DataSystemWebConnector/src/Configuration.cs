@@ -3,6 +3,9 @@ using DataSystemWebConnector.Enumerations;
 
 namespace DataSystemWebConnector
 {
+    /// <summary>
+    /// Settings read by the RestClient constructor.
+    /// </summary>
     public class Configuration
     {
         /// <summary>
@@ -14,6 +17,9 @@ namespace DataSystemWebConnector
         public LanguageCode Language { get; set; }
 
         private Uri baseAdress;
+        /// <summary>
+        /// Relative paths such as "api/..." are resolved against this address.
+        /// </summary>
         public Uri BaseAdress
         {
             get

@@ -23,6 +23,7 @@ namespace Zalvaren.App.Repository.Proxy
             // Registered under the Manufacturing interface, which is the one the proxy factory
             // takes in its constructor.
             ioc.Register<Manufacturing.Repository.Proxies.IHttpServiceFactory, HttpServiceFactory>();
+            ioc.Register<Framework.Http.Contract.IHttpConfigurationProvider, HttpConfigurationProvider>();
 
             // Both proxy configurations are single instances, shared by every proxy that is
             // created.

@@ -14,6 +14,7 @@ using Zalvaren.App.Repository.Proxy.NormeBexService;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Interfaces;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Models;
 using Framework.Http.Contract;
+using Helper = DataSystemWebConnector.Helper;
 
 namespace BackupStorage
 {

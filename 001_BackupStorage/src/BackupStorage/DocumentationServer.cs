@@ -6,6 +6,7 @@ using Zalvaren.App.Logging;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.Core.Enums;
+using BackupStorage.Enums;
 using Zalvaren.App.Core.ServiceRecording;
 using Zalvaren.App.Core.Constants;
 using Zalvaren.App.Core.Helper;

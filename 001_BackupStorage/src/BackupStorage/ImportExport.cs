@@ -8,6 +8,7 @@ using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Constants;
 using Zalvaren.App.Core.Enums;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Models;
+using Xamarin.Essentials;
 
 namespace BackupStorage
 {
@@ -38,7 +39,7 @@ namespace BackupStorage
             // until a new ImportExport is built, which LoadConfiguration does.
             this._vdsPolicyAvailable = config.Policies.Contains(WebPolicy.VDSWeb);
 
-            this._dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "DataSystemWebConnector");
+            this._dbPath = Path.Combine(FileSystem.AppDataDirectory, "DataSystemWebConnector");
             if (!Directory.Exists(_dbPath))
             {
                 Directory.CreateDirectory(_dbPath);

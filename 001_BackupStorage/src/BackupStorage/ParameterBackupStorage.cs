@@ -7,6 +7,7 @@ using SQLite;
 using Framework.Common.Logging.Contract;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.CrossPlatformPlugins;
+using Xamarin.Essentials;
 
 namespace BackupStorage
 {
@@ -97,7 +98,7 @@ namespace BackupStorage
         public ParameterBackupStorage()
         {
             _logger = Ioc.Current.GetInstance<ILoggerFactory>().GetLogger<ParameterBackupStorage>();
-            _dbPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyDocuments), "DataSystemWebConnector");
+            _dbPath = Path.Combine(FileSystem.AppDataDirectory, "DataSystemWebConnector");
             _pdfPath = Path.Combine(_dbPath, "ParameterBackupPdf");
 
             string dbFile = Path.Combine(_dbPath, DbFileName);
@@ -294,6 +295,8 @@ namespace BackupStorage
                             SerialNumber = entry.SerialNumber,
                             SerialNumberAscii = entry.SerialNumberAscii,
                             DeviceTag = entry.DeviceTag,
+                            BackupId = entry.Id,
+                            BackupState = entry.BackupState,
                             Description = entry.Description
                         };
                         infos.Add(info);
@@ -429,6 +432,8 @@ namespace BackupStorage
                         SerialNumber = retrieved.SerialNumber,
                         SerialNumberAscii = retrieved.SerialNumberAscii,
                         DeviceTag = retrieved.DeviceTag,
+                        BackupId = retrieved.Id,
+                        BackupState = retrieved.BackupState,
                         Description = retrieved.Description
                     };
                     backup.Xml = retrieved.BackupData;

@@ -30,5 +30,17 @@ namespace DataSystemWebConnector.Helper
             string hash = BitConverter.ToString(md5.ComputeHash(Encoding.Default.GetBytes(content))).Replace("-", "");
             return hash;
         }
+
+        /// <summary>
+        /// Same as ComputeMd5Hash for a stream, with SHA-512: 128 uppercase hex characters.
+        /// </summary>
+        public static string ComputeSha512Hash(Stream content)
+        {
+            long initialPosition = content.Position;
+            content.Seek(0, SeekOrigin.Begin);
+            string hash = BitConverter.ToString(SHA512.HashData(content)).Replace("-", "");
+            content.Seek(initialPosition, SeekOrigin.Begin);
+            return hash;
+        }
     }
 }

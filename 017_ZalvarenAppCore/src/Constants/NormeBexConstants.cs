@@ -18,6 +18,7 @@ namespace Zalvaren.App.Core.Constants
         {
             public static string UnitIndex = "com.zalvaren.tools.keyvalue.unitindex";
             public static string ContactData = "com.zalvaren.tools.keyvalue.contact.data";
+            public static string ConfigurationInfos = "com.zalvaren.tools.keyvalue.configuration.infos";
         }
 
         /// <summary>
@@ -179,6 +180,8 @@ namespace Zalvaren.App.Core.Constants
         public static class User
         {
             public static string Email = "com.zalvaren.tools.user.email";
+            public static string Password = "com.zalvaren.tools.user.password";
+            public static string IsAccountValidated = "com.zalvaren.tools.user.is.account.validated";
             public static string KnownDeviceIdentifier = "com.zalvaren.tools.user.known.device.identifier";
             public static string Policies = "com.zalvaren.tools.user.policies";
             public static string LatestUsedSensor = "com.zalvaren.tools.user.latest.used.sensor";
@@ -236,6 +239,15 @@ namespace Zalvaren.App.Core.Constants
             public class IsServiceRecordingActiveMessage
             {
             }
+        }
+
+        /// <summary>
+        /// Messaging center names under their older grouping; each is the same string as in
+        /// Messages, so either name reaches the same subscribers.
+        /// </summary>
+        public static class MessagingCenter
+        {
+            public static string KeyRingStorageChanged = Messages.KeyRingStorageChanged;
         }
     }
 }

@@ -425,5 +425,13 @@ namespace Zalvaren.App.Core.Enums
         /// Zalvaren Data System - allow cloud access
         /// </summary>
         vdsAllowDataSystemCloudAccess = 1088,
+
+        /// <summary>
+        /// Names the backup and documentation jobs use for the data system policies above.
+        /// </summary>
+        DataSystemCloudAccessAllowed = vdsAllowDataSystemCloudAccess,
+        BackupLesen_Policy = vdsAllowDataSystemCloudAccess,
+        FeatureDataSystemService = vdsAllowDataSystemService,
+        VDSWeb = vdsAllowDataSystemService,
     }
 }

@@ -1,7 +1,6 @@
 using System;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
-using Serilog;
 using Xamarin.Forms.Xaml;
 
 namespace Zalvaren.App.Core.Extensions

@@ -9,7 +9,7 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.Interfaces
     /// Repository over the serial number and document proxies. Implementations rethrow failures
     /// after logging instead of returning a fallback value.
     /// </summary>
-    public interface ISerialNumberRepository
+    public partial interface ISerialNumberRepository
     {
         Task<SerialNumberResponse> GetSerialNumberInformationAsync(int serialNumber, string languageCode, string countryCode);
 

@@ -8,7 +8,7 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.Interfaces
     /// Both methods send the same request and attachments and differ only in the endpoint they post
     /// to.
     /// </summary>
-    public interface IServiceRequestRepository
+    public partial interface IServiceRequestRepository
     {
         /// <summary>
         ///     Creates a sevice request as anonymous user

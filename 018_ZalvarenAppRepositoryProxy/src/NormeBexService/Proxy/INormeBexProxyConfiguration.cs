@@ -1,4 +1,4 @@
-namespace Zalvaren.App.Repository.Proxy.NormeBexService.Proxy
+namespace Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Interfaces
 {
     /// <summary>
     /// A NormeBexProxyConfiguration.

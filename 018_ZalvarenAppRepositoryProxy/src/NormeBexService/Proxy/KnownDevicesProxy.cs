@@ -5,7 +5,6 @@ using Framework.Common.Assertion;
 using Framework.Common.Logging.Contract;
 using Framework.Http.Contract;
 
-using JetBrains.Annotations;
 
 using Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Interfaces;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Models;
@@ -59,7 +58,7 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.Proxy
       /// <summary>
       /// The body is annotated as not null and is posted as is.
       /// </summary>
-      public Task ValidateKnownDeviceAsync([NotNull] ValidateKnownDeviceRequest body)
+      public Task ValidateKnownDeviceAsync([JetBrains.Annotations.NotNull] ValidateKnownDeviceRequest body)
       {
          var url = _urlProvider.Create("api/KnownDevices/validate")
                                .Build();

@@ -1,6 +1,4 @@
 using System.Threading.Tasks;
-using Tools.Service.Backend.Api.ServiceRequestApi.Application.Endpoints.CreateServiceRequestUnauthorized;
-using Tools.Service.Backend.Api.ServiceRequestApi.Application.Endpoints.CreateServiceRequestAuthorized;
 
 namespace Zalvaren.App.Repository.Proxy.NormeBexService.ServiceRequestProxy
 {

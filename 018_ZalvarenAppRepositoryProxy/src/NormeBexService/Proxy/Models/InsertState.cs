@@ -77,6 +77,34 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Models
         /// <summary>
         /// The default data
         /// </summary>
-        DefaultData = 13
+        DefaultData = 13,
+
+        /// <summary>
+        /// Names the backup, import and backup assistant callers use for the states above.
+        /// </summary>
+        Undefined = None,
+        Unknown = None,
+        Success = Ok,
+        Succeeded = Ok,
+        success = Ok,
+        Inserted = Ok,
+        BackupSuccessfullCreated = Ok,
+
+        /// <summary>
+        /// Failures reported by the backup and import callers.
+        /// </summary>
+        Failed = 14,
+        FailedOnInsert = 15,
+        InvalidData = 16,
+        Fatal = 17,
+        ProxyError = 18,
+        FileNameNotDefinedError = 19,
+
+        /// <summary>
+        /// Service answers to a file import that a retry will not change.
+        /// </summary>
+        SessionAlreadyExists = 20,
+        PolicyLimitExceeded = 21,
+        InsertLimitExceeded = 22
     }
 }

@@ -70,6 +70,22 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Models
         /// <summary>
         /// An enum constant representing the error network option.
         /// </summary>
-        ErrorNetwork
+        ErrorNetwork,
+
+        /// <summary>
+        /// Names the backup and import clients use for the states above: a second 401 after
+        /// login is Forbidden, another HTTP error Unexpected, no answer at all Failed.
+        /// </summary>
+        Unknown = Undefined,
+        Success = Ok,
+        Succeeded = Ok,
+        Forbidden = ErrorLogin,
+        Unexpected = Error,
+        Failed = ErrorNetwork,
+
+        /// <summary>
+        /// The service no longer knows the upload session.
+        /// </summary>
+        InvalidSession
     }
 }

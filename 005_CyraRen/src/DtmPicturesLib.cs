@@ -7,7 +7,7 @@ namespace CyraRen
     /// <summary>
     /// Resolves image paths against this assembly's embedded resources.
     /// </summary>
-    public static class RenlabexPicturesLib
+    public static class DtmPicturesLib
     {
         private static string _assemblyName;
         public static ImageSource GetImage(string imageNameWithFolderName)
@@ -31,7 +31,7 @@ namespace CyraRen
                 resourceImageFile = RenlabexResources.FileNames.FirstOrDefault(e => e.ToUpper() == completeImageName.ToUpper());
             }
 
-            return ImageSource.FromResource(resourceImageFile, null);
+            return ImageSource.FromResource(resourceImageFile, typeof(DtmPicturesLib).Assembly);
         }
     }
 

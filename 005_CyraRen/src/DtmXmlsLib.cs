@@ -7,7 +7,7 @@ using Zalvaren.App.Logging;
 
 namespace CyraRen
 {
-    public class RenlabexXmlsLib
+    public class DtmXmlsLib
     {
         private static Assembly _assembly;
         private static string _assemblyName;
@@ -18,7 +18,7 @@ namespace CyraRen
                 // Assembly and name are resolved once and cached for later calls.
                 if (_assembly == null)
                 {
-                    Type type = typeof(RenlabexXmlsLib);
+                    Type type = typeof(DtmXmlsLib);
                     _assembly = type.GetTypeInfo().Assembly;
                     _assemblyName = _assembly.GetName().Name;
                 }
@@ -44,7 +44,7 @@ namespace CyraRen
             catch (Exception ex)
             {
                 // Every failure, including a null path, is logged and ends in a null return.
-                Ioc.Current.GetInstance<IAppEventLogger>().Log("GetStreamOfFile - Error while getting file resource", "RenlabexXmlsLib", ex);
+                Ioc.Current.GetInstance<IAppEventLogger>().Log("GetStreamOfFile - Error while getting file resource", "DtmXmlsLib", ex);
             }
             return null;
         }

@@ -1,0 +1,7 @@
+namespace Tools.Service.Contract.Account
+{
+    public class AccountForgotPasswordResponse
+    {
+        public bool Success { get; set; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Tools.Service.Contract.Account
+{
+    public class AccountResetPasswordResponse
+    {
+        public bool Success { get; set; }
+    }
+}

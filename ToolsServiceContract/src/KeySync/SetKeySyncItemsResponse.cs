@@ -1,0 +1,11 @@
+using Tools.Service.Contract.KeySync.Enums;
+
+namespace Tools.Service.Contract.KeySync
+{
+    public class SetKeySyncItemsResponse
+    {
+        public KeySyncErrorStatus KeySyncErrorStatus { get; set; }
+        public string ErrorMessage { get; set; }
+        public bool Success { get; set; }
+    }
+}
