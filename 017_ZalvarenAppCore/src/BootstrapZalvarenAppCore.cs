@@ -16,6 +16,7 @@ namespace Zalvaren.App.Core
         public static void Setup(IIoc ioc)
         {
             ioc.RegisterSingle<IAppConfiguration, AppConfiguration>();
+            ioc.RegisterSingle<IAccountStoreManager, AccountStoreManager>();
             ioc.RegisterSingle<IConnectivityManager, ConnectivityManager>();
             ioc.RegisterSingle<IBarCodeScannerConfiguration, BarCodeScannerConfiguration>();
             ioc.RegisterSingle<IAuthenticationProvider, AuthenticationProvider.AuthenticationProvider>();

@@ -6,30 +6,11 @@ using Xamarin.Forms;
 
 
 using ZALVAREN.EddDtmSuite.APP.Model;
+using Zalvaren.App.View.Core.Helpers;
 using CyraRen;
 
 namespace ZALVAREN.EddDtmSuite.APP
 {
-    /// <summary>
-    /// One radio option; only IsSelected raises change notifications, the other properties do not.
-    /// </summary>
-    class OptionData : INotifyPropertyChanged
-    {
-        public string LabelText { get; set; }
-        public string InfoText { get; set; }
-        public bool IsEnabled { get; set; }
-        public bool IsSelected { get; set; }
-        public string Id { get; internal set; }
-        public Command SelectCommand { get; set; }
-
-        public event PropertyChangedEventHandler PropertyChanged;
-
-        public void SendPropertyChanged(string name)
-        {
-            PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(name));
-        }
-    }
-
     /// <summary>
     /// Radio-style group over a fixed array of options; at most one is meant to be selected.
     /// </summary>

@@ -68,9 +68,8 @@ namespace Zalvaren.App.Core.Ioc
                 return openGenericFactory(serviceType);
             }
 
-            return typeof(DependencyService).GetMethod(nameof(DependencyService.Get))
-                                            .MakeGenericMethod(serviceType)
-                                            .Invoke(null, new object[] { DependencyFetchTarget.GlobalInstance });
+            var get = typeof(DependencyService).GetMethod(nameof(DependencyService.Get)).MakeGenericMethod(serviceType);
+            return Invoke(() => get.Invoke(null, new object[] { DependencyFetchTarget.GlobalInstance }));
         }
 
         private void Add(Type serviceType, Func<object> factory, bool single)
@@ -101,13 +100,18 @@ namespace Zalvaren.App.Core.Ioc
             }
 
             var arguments = constructor.GetParameters().Select(p => GetInstance(p.ParameterType)).ToArray();
+            return Invoke(() => constructor.Invoke(arguments));
+        }
+
+        private static object Invoke(Func<object> reflectionCall)
+        {
             try
             {
-                return constructor.Invoke(arguments);
+                return reflectionCall();
             }
             catch (TargetInvocationException e) when (e.InnerException != null)
             {
-                // Callers see the constructor's own exception, not the reflection wrapper.
+                // Callers see the called code's own exception, not the reflection wrapper.
                 ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 throw;
             }

@@ -1,17 +1,12 @@
 using System;
 using System.IO;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using CyraRen;
-using ZALVAREN.EddDtmSuite.Device.Interfaces;
 using Zalvaren.App.Core;
 using Zalvaren.App.Core.Constants;
 using Zalvaren.App.Core.Enums;
 using Zalvaren.App.Repository.Proxy;
 using Zalvaren.App.Core.Helper;
 using Zalvaren.App.Core.Helper.Interfaces;
-using Zalvaren.App.Core.Interface;
-using Zalvaren.App.Core.ViewModel;
-using Zalvaren.App.Core.ViewModel.DeviceDetails;
 using Xamarin.Essentials;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms;

@@ -1,5 +1,4 @@
 using Zalvaren.App.View.Core.Styles;
-using Zalvaren.App.ViewModel;
 using Xamarin.Forms;
 
 namespace Zalvaren.App.View.Core.ZalvarenControls

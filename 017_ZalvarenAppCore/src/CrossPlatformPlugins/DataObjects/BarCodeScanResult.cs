@@ -7,6 +7,9 @@ namespace Zalvaren.App.Core.CrossPlatformPlugins.DataObjects
         /// </summary>
         Success,
         Error,
-        Canceled
+        Canceled,
+
+        // The name the scanner page compares against.
+        Cancel = Canceled
     }
 }

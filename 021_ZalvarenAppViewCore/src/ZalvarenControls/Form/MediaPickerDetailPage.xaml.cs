@@ -2,7 +2,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Collections.Specialized;
-using MediaPickerControl;
+using static Zalvaren.App.View.Core.ZalvarenControls.Form.MediaPickerControl;
 using Zalvaren.App.Core.Extensions;
 using Xamarin.Essentials;
 using Xamarin.Forms;

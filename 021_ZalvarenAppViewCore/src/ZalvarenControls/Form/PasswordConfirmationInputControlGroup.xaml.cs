@@ -4,7 +4,6 @@ using Xamarin.Forms.Xaml;
 
 namespace Zalvaren.App.View.Core.ZalvarenControls.Form
 {
-    [XamlFilePath("ZalvarenControls/Form/PasswordConfirmationInputControlGroup.xaml")]
     public partial class PasswordConfirmationInputControlGroup : Grid, IZalvarenInputControl
     {
         #region Fields

@@ -8,10 +8,7 @@ using System.Threading.Tasks;
 using Zalvaren.App.Core;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
-using Zalvaren.App.Core.Service;
 using Zalvaren.App.Core.ViewModelBase;
-using Zalvaren.App.View.Core.Localization;
-using Zalvaren.App.Repository.Proxy.Contract.Service.DataTransferObject;
 using Zalvaren.App.Repository.Proxy;
 using Xamarin.Forms;
 

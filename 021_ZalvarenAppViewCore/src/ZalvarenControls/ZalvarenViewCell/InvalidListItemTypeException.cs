@@ -1,7 +1,6 @@
 using System;
 using Zalvaren.App.View.Core.Styles;
 using Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
-using Zalvaren.App.ViewModel;
 using Xamarin.Forms;
 
 namespace Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell
