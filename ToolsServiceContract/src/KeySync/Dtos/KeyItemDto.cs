@@ -26,36 +26,4 @@ namespace Tools.Service.Contract.KeySync.Dtos
         public List<KeyItemUserInfoDto> UserInfos { get; set; } = new List<KeyItemUserInfoDto>();
         public KeyItemDefaultUserInfoDto DefaultUserInfo { get; set; }
     }
-
-    public class KeyItemTcpIpInfoDto
-    {
-        public bool Deleted { get; set; }
-        public DateTime LastChangeDateUtc { get; set; }
-        public string Psk { get; set; }
-    }
-
-    public class KeyItemBluetoothInfoDto
-    {
-        public bool Deleted { get; set; }
-        public DateTime LastChangeDateUtc { get; set; }
-        public string Pin { get; set; }
-        public byte[] AdvertisingKey { get; set; }
-        public long AdvertisingCounter { get; set; }
-    }
-
-    public class KeyItemUserInfoDto
-    {
-        public bool Deleted { get; set; }
-        public DateTime LastChangeDateUtc { get; set; }
-        public string Username { get; set; }
-        public string Pin { get; set; }
-        public DateTime LastUsageDateUtc { get; set; }
-    }
-
-    public class KeyItemDefaultUserInfoDto
-    {
-        public bool Deleted { get; set; }
-        public DateTime LastChangeDateUtc { get; set; }
-        public string Pin { get; set; }
-    }
 }

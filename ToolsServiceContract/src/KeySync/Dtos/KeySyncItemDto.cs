@@ -23,25 +23,4 @@ namespace Tools.Service.Contract.KeySync.Dtos
         public List<KeySyncItemUserInfoDto> UserInfos { get; set; }
         public KeySyncItemDefaultUserInfoDto DefaultUserInfo { get; set; }
     }
-
-    public class KeySyncItemTcpIpInfoDto
-    {
-        public DateTime LastChangeDateUtc { get; set; }
-    }
-
-    public class KeySyncItemBluetoothInfoDto
-    {
-        public DateTime LastChangeDateUtc { get; set; }
-    }
-
-    public class KeySyncItemUserInfoDto
-    {
-        public DateTime LastChangeDateUtc { get; set; }
-        public string Username { get; set; }
-    }
-
-    public class KeySyncItemDefaultUserInfoDto
-    {
-        public DateTime LastChangeDateUtc { get; set; }
-    }
 }

@@ -1,0 +1,9 @@
+using System;
+
+namespace Tools.Service.Contract.KeySync.Dtos
+{
+    public class KeySyncItemBluetoothInfoDto
+    {
+        public DateTime LastChangeDateUtc { get; set; }
+    }
+}

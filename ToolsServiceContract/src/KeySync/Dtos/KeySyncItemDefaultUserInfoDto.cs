@@ -1,0 +1,9 @@
+using System;
+
+namespace Tools.Service.Contract.KeySync.Dtos
+{
+    public class KeySyncItemDefaultUserInfoDto
+    {
+        public DateTime LastChangeDateUtc { get; set; }
+    }
+}
