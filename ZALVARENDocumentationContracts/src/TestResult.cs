@@ -1,0 +1,9 @@
+namespace ZALVAREN.Documentation.Contracts
+{
+    public enum TestResult
+    {
+        Unknown,
+        Passed,
+        Failed
+    }
+}
