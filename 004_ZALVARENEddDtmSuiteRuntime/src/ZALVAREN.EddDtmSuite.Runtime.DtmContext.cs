@@ -3,9 +3,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     using System.IO;
     using System.Xml.Serialization;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
-    using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.FdtTypes;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
+    using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
 
     /// <summary>
     /// Session context shared by the runtime, saved and restored as XML. XmlSerializer uses the
@@ -83,15 +82,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         }
 
         /// <summary>
-        /// Ignored by XML, so after DeSerialize this and the object-typed infos below are null and
-        /// must be set again.
+        /// Ignored by XML. While unset, the method class of FunctionNameSpace answers the calls.
+        /// After DeSerialize the object-typed infos below are null and must be set again.
         /// </summary>
         [XmlIgnore]
         public IFunctionCall FunctionCall
         {
             get
             {
-                return this.iFunc;
+                return this.iFunc ?? DtmMethodsBase.GetFunctionsByNamespace(this.functionNameSpace);
             }
             set
             {

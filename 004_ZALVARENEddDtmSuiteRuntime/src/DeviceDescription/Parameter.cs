@@ -6,7 +6,7 @@ using System.Xml.Serialization;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription

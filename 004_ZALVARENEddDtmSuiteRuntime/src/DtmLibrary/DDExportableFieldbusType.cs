@@ -29,10 +29,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>
         /// Konstruktor der Attributklasse
         /// </summary>
-        /// <param name="type">fieldbus type</param>
-        public DDExportableFieldbusType(Types type)
+        /// <param name="fieldbusTypes">fieldbus type</param>
+        public DDExportableFieldbusType(Types fieldbusTypes)
         {
-            this.fieldbusType = type;
+            this.fieldbusType = fieldbusTypes;
         }
 
         /// <summary>

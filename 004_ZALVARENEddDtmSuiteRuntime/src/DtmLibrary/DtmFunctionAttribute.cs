@@ -16,10 +16,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>
         /// Konstruktor der Attributklasse
         /// </summary>
-        /// <param name="descr">Description of the Function</param>
-        public DtmFunctionAttribute(String descr)
+        /// <param name="description">Description of the Function</param>
+        public DtmFunctionAttribute(String description)
         {
-            this.description = descr;
+            this.description = description;
+        }
+
+        public DtmFunctionAttribute() : this(null)
+        {
+        }
+
+        public DtmFunctionAttribute(String description, String[] usedVariables, String[] usedFunctions) : this(description)
+        {
         }
 
         /// <summary>

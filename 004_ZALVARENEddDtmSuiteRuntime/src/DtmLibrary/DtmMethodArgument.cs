@@ -68,6 +68,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             this.generateMaxEnumList = false;
         }
 
+        public DtmMethodArgument(ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables variables, DtmContext context)
+            : this(variables, context, null)
+        {
+        }
+
         /// <summary>
         /// blockNo stays 0 and parameterList stays null unless a longer overload is used.
         /// </summary>

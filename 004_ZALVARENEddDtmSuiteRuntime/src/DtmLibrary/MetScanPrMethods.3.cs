@@ -2,7 +2,6 @@
 
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Events;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 #endregion
@@ -13,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Methodenklasse für MetScan und Pr Windows Dtms
     /// </summary>
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
 
         // Methoden für CB- und TB-Blöcke

@@ -6,7 +6,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         [DtmFunction("")]
         [UsedVariables("")]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 
-using ZALVAREN.EddDtmSuite.Runtime.DDL;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 
@@ -11,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Builds the selection lists shown in the configuration tool. Keys are the values written to
     /// the device, and the order of Add calls is the order displayed.
     /// </summary>
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
         [DtmFunction("Unit-Codes für FB-Typ+SensorTyp für Assistent: Seite Messaufgabe")]
         [UsedVariables("FbType,FbSensorType")]

@@ -1,9 +1,5 @@
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Resources;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Constants;
-using ZALVAREN.EddDtmSuite.Runtime.Internals;
-using ZALVAREN.EddDtmSuite.Runtime.Items;
 using System;
 using System.Collections.Generic;
 using System.Xml.XPath;
@@ -983,7 +979,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			double linearUmax;
 
 			ZalvarenSubDeviceId subDevice = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
-			int measType = subDevice.MeasType;
+			int measType = (int)subDevice.MeasType;
 
 			try
 			{

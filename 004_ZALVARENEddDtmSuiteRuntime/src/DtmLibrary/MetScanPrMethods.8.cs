@@ -1,12 +1,11 @@
 using System.Runtime;
 using System.Security;
-using ZALVAREN.EddDtmSuite.Runtime.Authorization;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class MetScanPrMethods : DtmMethodsBase
+    public partial class MetScanPrMethods : DtmMethodsBase
     {
 
         #region Sichtbarkeits und Gültigkeitsfunktionen
@@ -685,6 +684,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public enum MbSearchFilter
         {
+            none = -1,
             notConfigured = 0,
             allConfigured = 1,
             webVV = 2,

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.HelperTools.VvoMessageBox;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

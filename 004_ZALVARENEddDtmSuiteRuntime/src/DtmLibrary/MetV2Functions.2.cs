@@ -1,16 +1,10 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.MainController;
-using ZALVAREN.EddDtmSuite.MainController.DeviceType;
-using ZALVAREN.EddDtmSuite.MainController.ParameterStructure;
-using ZALVAREN.EddDtmSuite.MainController.ZalvarenStatus;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.Library.Common;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
-    using ZalvarenStatus = ZALVAREN.EddDtmSuite.MainController.ZalvarenStatus;
     using DeviceParameter = ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariable;
 
 
@@ -20,12 +14,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// UsedVariables and UsedFunctions are plain strings that the compiler does not check against
     /// the method bodies.
     /// </summary>
-    public class MetV2Functions : MetScanPrMethods
+    public partial class MetV2Functions : MetScanPrMethods
     {
         #region Constant variables
 
         /// <summary>User defined Ed_Unit</summary>
-        public const int UserDefinedUnitNo = 245;
 
         #endregion
 

@@ -16,7 +16,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Alle Funktionen, die nur für Geräte eine MET-Applikation benötigt werden
     /// </summary>
-    public class MetV2Functions : MetScanPrMethods
+    public partial class MetV2Functions : MetScanPrMethods
     {
         [DtmFunction("Relais: Rückmeldezeit sichtbar")]
         [UsedVariables("AbPumpMonitoringActive,")]

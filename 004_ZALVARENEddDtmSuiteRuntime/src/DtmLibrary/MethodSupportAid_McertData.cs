@@ -1,9 +1,6 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Manager;
-using ZALVAREN.EddDtmSuite.Runtime.ExceptionHandling;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.MethodSupportAid;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

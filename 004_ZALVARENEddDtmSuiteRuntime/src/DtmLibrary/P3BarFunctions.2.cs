@@ -8,7 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// they need updating whenever a body starts reading another variable or calling another
     /// function.
     /// </summary>
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
         [DtmFunction("Liste für Channel")]
         [UsedVariables("")]

@@ -2,13 +2,8 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.PersistentHelperLib.FilterLib;
 
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.VarListen;
-using ZALVAREN.EddDtmSuite.Runtime.EditableDataCatalog;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.PersistentHelperLib.Diagnosis;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.PbStandardHart73;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -17,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// mode or application changes, per-bus scaling parameter names, and the import compatibility
     /// check.
     /// </summary>
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
         #region Bedienfunktionen
 

@@ -6,10 +6,6 @@ using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
-using ZALVAREN.EddDtmSuite.Runtime.Dtm;
-using ZALVAREN.EddDtmSuite.Runtime.Communication.DeviceAccess;
-using ZALVAREN.EddDtmSuite.Runtime.Definitions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

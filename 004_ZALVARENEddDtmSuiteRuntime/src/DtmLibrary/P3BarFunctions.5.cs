@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -13,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Bar-specific option lists, text lookups, validation checks, reset-job descriptions and
     /// linearisation-editor setup, overriding parts of P3Functions.
     /// </summary>
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
         //****************************************************************************************************************************
         [DtmFunction("")]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 
-using ZALVAREN.EddDtmSuite.Runtime.DeviceHartLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -16,7 +15,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// variables and functions as plain text, and the compiler does not check them. Renaming a
     /// variable or method means updating those strings by hand.
     /// </summary>
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
         [DtmFunction("Dateiname des Gerätebilds")]
         [UsedVariables("SensorSystemInfoMaster_Type")]

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.Interfaces;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -10,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// and GetMeasuredValueVariable. If an id is added or changed in one, change it in all four, or
     /// the selection, the visible inputs and the preset value will disagree.
     /// </summary>
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
         /// <summary>
         /// Each member has an explicit value, so reordering the members does not change their
@@ -24,7 +23,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             Density = 3,
             Interface = 4,
             Flow = 5,
-            DensityCompHeight = 6
+            DensityCompHeight = 6,
+            PresAbsolute = 7
         }
 
         /// <summary>

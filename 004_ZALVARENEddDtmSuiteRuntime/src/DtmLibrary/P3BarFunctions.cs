@@ -5,7 +5,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// entries rely on FilterVisibleItems to drop entries whose predicate is false for the given
     /// argument.
     /// </summary>
-    public class P3BarFunctions : P3Functions
+    public partial class P3BarFunctions : P3Functions
     {
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // 2 = Differenzdruck
             // 3 = Füllstand
             // 4 = Hydrostatischer Druck
-            byte MesstypeGeraet = SubDevice.MeasType;
+            byte MesstypeGeraet = (byte)SubDevice.MeasType;
             SelectionList list = new SelectionList(); //PN_908
             list.Size = "2";
             // This is the inverse of the assistant mode, so the entry that uses it is tied to the

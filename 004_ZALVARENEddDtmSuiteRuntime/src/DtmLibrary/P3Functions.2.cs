@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceAccess.Hart;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.Utils;
-using ZALVAREN.Utils.Cryptography;
-using ZALVAREN.Utils.Expressions;
-using VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary {
     public partial class P3Functions : DtmMethodsBase {

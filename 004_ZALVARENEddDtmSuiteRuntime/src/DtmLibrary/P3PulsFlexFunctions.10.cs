@@ -1,5 +1,4 @@
 using System;
-using PluginCommon.Helpers.Enumeration;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
 
@@ -12,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// simulation limits, channel units, decimal places and page visibility for the HART, Profibus
     /// and Fieldbus variants of the device.
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         #region Misc
         #region "Misc DTM Functions"

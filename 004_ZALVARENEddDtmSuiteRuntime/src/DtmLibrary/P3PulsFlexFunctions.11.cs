@@ -1,12 +1,11 @@
 using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Events;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-	public class P3PulsFlexFunctions : P3Functions
+	public partial class P3PulsFlexFunctions : P3Functions
 	{
 		[DtmFunction("Nur bei HART u. PA anzeigen, bei FF wird stattdessen FF_RB_DeviceID_Text angezeigt wird")]
 		[UsedVariables("")]

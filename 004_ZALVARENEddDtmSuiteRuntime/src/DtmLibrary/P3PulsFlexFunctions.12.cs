@@ -2,7 +2,6 @@
   using System.Collections.Generic;
   
   using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-  using ZALVAREN.EddDtmSuite.Runtime.Library;
   using ZALVAREN.EddDtmSuite.Runtime.Variables;
   
   namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -11,7 +10,7 @@
   	/// Device functions for the P3 Puls and P3 Flex families. Each method first branches on IsPuls
   	/// or IsFlex, then usually on the bus type from the device type id.
   	/// </summary>
-  	public class P3PulsFlexFunctions : P3Functions
+  	public partial class P3PulsFlexFunctions : P3Functions
   	{
   		#region Dynamischen Variablenliste
   		[DtmFunction()]//KeepFunction (PRIO 3)

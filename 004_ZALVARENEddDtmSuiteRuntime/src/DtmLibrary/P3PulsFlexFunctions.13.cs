@@ -1,13 +1,10 @@
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DataTypes;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.InstanceDataModel;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     //Project 3
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         #region Puls & Flex
 
@@ -20,8 +17,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// measured variable is null, or when its data is not all loaded.
         /// </summary>
         [DtmFunction("Post Edit für die Auswahl des Simulationswertes")]
-        [ZALVAREN.EddDtmSuite.Library.AttributesForCodePlausibility.UsedVariables("Simulation_MeasuredValueSelection")]
-        [ZALVAREN.EddDtmSuite.Library.AttributesForCodePlausibility.UsedFunctions("")]
+        [UsedVariables("Simulation_MeasuredValueSelection")]
+        [UsedFunctions("")]
         public void PostEditSimulationEnabled(DtmMethodArgument arg)
         {
             // The sub-device id decides both the family check (IsPuls, IsFlex) and the bus type
@@ -284,24 +281,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// UsedVariables must list the same two names as the call.
         /// </summary>
         [DtmFunction("Anzeige Modbus RS484 Statistik")]
-        [ZALVAREN.EddDtmSuite.Library.AttributesForCodePlausibility.UsedVariables("ModbusCommunicationStatistics_AsciiOkCounter,ModbusCommunicationStatistics_AsciiErrorCounter")]
-        [ZALVAREN.EddDtmSuite.Library.AttributesForCodePlausibility.UsedFunctions("")]
+        [UsedVariables("ModbusCommunicationStatistics_AsciiOkCounter,ModbusCommunicationStatistics_AsciiErrorCounter")]
+        [UsedFunctions("")]
         public string GetRs484AsciiStatistics(DtmMethodArgument arg)
         {
             return GetRs484Statistics(arg, "ModbusCommunicationStatistics_AsciiOkCounter", "ModbusCommunicationStatistics_AsciiErrorCounter");
         }
 
         [DtmFunction("Anzeige Modbus RS484 Statistik")]
-        [ZALVAREN.EddDtmSuite.Library.AttributesForCodePlausibility.UsedVariables("ModbusCommunicationStatistics_RtuOkCounter,ModbusCommunicationStatistics_RtuErrorCounter")]
-        [ZALVAREN.EddDtmSuite.Library.AttributesForCodePlausibility.UsedFunctions("")]
+        [UsedVariables("ModbusCommunicationStatistics_RtuOkCounter,ModbusCommunicationStatistics_RtuErrorCounter")]
+        [UsedFunctions("")]
         public string GetRs485RtuStatistics(DtmMethodArgument arg)
         {
             return GetRs484Statistics(arg, "ModbusCommunicationStatistics_RtuOkCounter", "ModbusCommunicationStatistics_RtuErrorCounter");
         }
 
         [DtmFunction("Anzeige Modbus RS484 Statistik")]
-        [ZALVAREN.EddDtmSuite.Library.AttributesForCodePlausibility.UsedVariables("ModbusCommunicationStatistics_LevelmasterOkCounter,ModbusCommunicationStatistics_LevelmasterErrorCounter")]
-        [ZALVAREN.EddDtmSuite.Library.AttributesForCodePlausibility.UsedFunctions("")]
+        [UsedVariables("ModbusCommunicationStatistics_LevelmasterOkCounter,ModbusCommunicationStatistics_LevelmasterErrorCounter")]
+        [UsedFunctions("")]
         public string GetRs485LevelmasterStatistics(DtmMethodArgument arg)
         {
             return GetRs484Statistics(arg, "ModbusCommunicationStatistics_LevelmasterOkCounter", "ModbusCommunicationStatistics_LevelmasterErrorCounter");

@@ -1,15 +1,13 @@
 using System.Collections;
 using System;
 using System.Collections.Generic;
-using ZALVAREN.DDLibrary;
-using ZALVAREN.EddDtmSuite.Framework.Settings;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
     /// Sammlung von Funktionen, die allgemeine Gerätefunktionen ausführen.
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         /// <summary>
         /// Liste der simulierbaren Werte.
@@ -481,9 +479,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Echo curve storage requires a minimum firmware version that depends on the device
             // type. At or above it, its comparison time parameter is appended to whichever list is
             // returned below.
-            if (arg.Context.OnlineInfo.FirmwareVersion >= P3Functions.VersionEchoCurveStorageSupported(arg.Context.DeviceTypeId))
+            if (arg.Context.OnlineInfo.FirmwareVersion >= VersionEchoCurveStorageSupported(arg.Context.DeviceTypeId))
             {
-                sRetVal = "," + P3Functions.GetParNameEchoStorageComparisonEchoCurveTime_s();
+                sRetVal = "," + base.GetParNameEchoStorageComparisonEchoCurveTime_s();
             }
 
             ZalvarenSubDeviceId mytype = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);

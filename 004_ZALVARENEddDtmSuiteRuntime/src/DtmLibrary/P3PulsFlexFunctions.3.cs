@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Literals;
-using ZALVAREN.EddDtmSuite.Runtime.EddDictItems;
 using ZALVAREN.EddDtmSuite.Runtime;
-using VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -13,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Common functions provided by ZALVAREN, which are not implemented in EDDL, but frequently used
     /// in EDevice DTM (= DTM auf Basis Endgeräte-Beschreibung)
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         /// <summary>
         /// returns the selectionlist for function InterfaceEchoSelectionList

@@ -1,14 +1,10 @@
-using OsSpecificMethods = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.DtmMethodsBase.OsSpecificMethods;
 using DES = ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System;
 using System.Resources;
 using System.Linq;
 using System.Collections;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
@@ -16,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// DtmFunction, UsedVariables and UsedFunctions attributes list the names each method relies
     /// on.
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         /// <summary>
         /// Postedit des 2.HART Wertes

@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// ZalvarenSubDeviceId and branch on MeasType; a type that no branch names gets the default arm
     /// where one exists, otherwise an empty list, false or an empty string.
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         [DtmFunction("Spannungs-Offset für die Echokurve")]
         [UsedVariables()]

@@ -1,8 +1,5 @@
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Context;
-using ZALVAREN.EddDtmSuite.Runtime.Interfaces;
 using System.Globalization;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.UnitLists;
 
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary

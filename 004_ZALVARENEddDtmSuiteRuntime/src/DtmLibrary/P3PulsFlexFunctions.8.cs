@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DD;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -329,8 +328,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			SelectionList list = new SelectionList();
 			// The list is fixed: keys 0 and 1 are the selectable values, and the dictionary
 			// supplies the shown texts.
-			list.Items.Add(new SelectionList.SelctionListItem("0", arg.Dictionary.Text("editorA_sId_120104_163400")));
-			list.Items.Add(new SelectionList.SelctionListItem("1", arg.Dictionary.Text("editorA_sId_120104_163446")));
+			list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("editorA_sId_120104_163400")));
+			list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("editorA_sId_120104_163446")));
 			return list;
 		}
 
@@ -344,13 +343,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 		public SelectionList EndOfProbeDecissionMode_ModeList(DtmMethodArgument arg)
 		{
 			SelectionList list = new SelectionList();
-			list.Items.Add(new SelectionList.SelctionListItem("0", arg.Dictionary.Text("31164")));
-			list.Items.Add(new SelectionList.SelctionListItem("1", arg.Dictionary.Text("31310")));
+			list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("31164")));
+			list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("31310")));
 			// Entry 2 is offered only when IsNotSIL returns true; otherwise the list holds entries
 			// 0 and 1 only.
 			if (IsNotSIL(arg))
 			{
-				list.Items.Add(new SelectionList.SelctionListItem("2", arg.Dictionary.Text("editorA_sId_533")));
+				list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("editorA_sId_533")));
 			}
 			return list;
 		}
@@ -747,18 +746,18 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						}
 						if (visible)
 						{
-							list.Items.Add(new SelectionList.SelctionListItem("14", arg.Dictionary.Text("editorA_sId_120312_175433")));
-							list.Items.Add(new SelectionList.SelctionListItem("15", arg.Dictionary.Text("editorA_sId_120312_175718")));
-							list.Items.Add(new SelectionList.SelctionListItem("17", arg.Dictionary.Text("editorA_sId_120312_175627")));
-							list.Items.Add(new SelectionList.SelctionListItem("13", arg.Dictionary.Text("editorA_sId_120104_163446")));
+							list.Items.Add(new SelctionListItem("14", arg.Dictionary.Text("editorA_sId_120312_175433")));
+							list.Items.Add(new SelctionListItem("15", arg.Dictionary.Text("editorA_sId_120312_175718")));
+							list.Items.Add(new SelctionListItem("17", arg.Dictionary.Text("editorA_sId_120312_175627")));
+							list.Items.Add(new SelctionListItem("13", arg.Dictionary.Text("editorA_sId_120104_163446")));
 							// Value 16 is offered only for HART or Modbus, even while the maximal
 							// list is generated.
 							if (IsHart(arg) || IsModbus(arg))
 							{
-								list.Items.Add(new SelectionList.SelctionListItem("16", arg.Dictionary.Text("editorA_sId_120312_173130")));
+								list.Items.Add(new SelctionListItem("16", arg.Dictionary.Text("editorA_sId_120312_173130")));
 							}
-							list.Items.Add(new SelectionList.SelctionListItem("18", arg.Dictionary.Text("editorA_sId_120312_175828")));
-							list.Items.Add(new SelectionList.SelctionListItem("19", arg.Dictionary.Text("editorA_sId_120312_175900")));
+							list.Items.Add(new SelctionListItem("18", arg.Dictionary.Text("editorA_sId_120312_175828")));
+							list.Items.Add(new SelctionListItem("19", arg.Dictionary.Text("editorA_sId_120312_175900")));
 						}
 					}
 					// The bus-type entries follow the flex interface entries, so those stay first
@@ -768,59 +767,59 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						case ZalvarenSubDeviceId.BusTypes.hart4L:
 						case ZalvarenSubDeviceId.BusTypes.hart2L1:
 						case ZalvarenSubDeviceId.BusTypes.hart2L2:
-							list.Items.Add(new SelectionList.SelctionListItem("1", arg.Dictionary.Text("editorA_sId_120313_080055")));
-							list.Items.Add(new SelectionList.SelctionListItem("2", arg.Dictionary.Text("editorA_sId_120313_080132")));
-							list.Items.Add(new SelectionList.SelctionListItem("6", arg.Dictionary.Text("editorA_sId_120313_080236")));
-							list.Items.Add(new SelectionList.SelctionListItem("0", arg.Dictionary.Text("editorA_sId_120105_151012")));
-							list.Items.Add(new SelectionList.SelctionListItem("3", arg.Dictionary.Text("editorA_sId_120313_080202")));
-							list.Items.Add(new SelectionList.SelctionListItem("11", arg.Dictionary.Text("editorA_sId_120312_175803")));
-							list.Items.Add(new SelectionList.SelctionListItem("5", arg.Dictionary.Text("editorB_sId_205")));
+							list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("editorA_sId_120313_080055")));
+							list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("editorA_sId_120313_080132")));
+							list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("editorA_sId_120313_080236")));
+							list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("editorA_sId_120105_151012")));
+							list.Items.Add(new SelctionListItem("3", arg.Dictionary.Text("editorA_sId_120313_080202")));
+							list.Items.Add(new SelctionListItem("11", arg.Dictionary.Text("editorA_sId_120312_175803")));
+							list.Items.Add(new SelctionListItem("5", arg.Dictionary.Text("editorB_sId_205")));
 							// Value 12 is withheld for an interface application, also when
 							// building the maximal list.
 							if (!IsInterfaceApp(arg))
 							{
-								list.Items.Add(new SelectionList.SelctionListItem("12", arg.Dictionary.Text("editorA_sId_120105_160052")));
+								list.Items.Add(new SelctionListItem("12", arg.Dictionary.Text("editorA_sId_120105_160052")));
 							}
-							list.Items.Add(new SelectionList.SelctionListItem("4", arg.Dictionary.Text("3502")));
+							list.Items.Add(new SelctionListItem("4", arg.Dictionary.Text("3502")));
 							// Value 20 is added once, either for the maximal list or when the
 							// second current output is visible.
 							if (arg.GenerateMaxEnumList)
 							{
-								list.Items.Add(new SelectionList.SelctionListItem("20", arg.Dictionary.Text("editorA_sId_111021_162327")));
+								list.Items.Add(new SelctionListItem("20", arg.Dictionary.Text("editorA_sId_111021_162327")));
 							}
 							else if (CurrentOutput2Visible(arg))
 							{
-								list.Items.Add(new SelectionList.SelctionListItem("20", arg.Dictionary.Text("editorA_sId_111021_162327")));
+								list.Items.Add(new SelctionListItem("20", arg.Dictionary.Text("editorA_sId_111021_162327")));
 							}
 							break;
 						case ZalvarenSubDeviceId.BusTypes.pb:
 						case ZalvarenSubDeviceId.BusTypes.ff:
-							list.Items.Add(new SelectionList.SelctionListItem("0", arg.Dictionary.Text("editorA_sId_120105_151012")));
-							list.Items.Add(new SelectionList.SelctionListItem("10", arg.Dictionary.Text("editorA_sId_130121_144033")));
-							list.Items.Add(new SelectionList.SelctionListItem("1", arg.Dictionary.Text("editorA_sId_130121_144114")));
-							list.Items.Add(new SelectionList.SelctionListItem("2", arg.Dictionary.Text("editorA_sId_130121_144216")));
-							list.Items.Add(new SelectionList.SelctionListItem("6", arg.Dictionary.Text("editorA_sId_120313_080236")));
-							list.Items.Add(new SelectionList.SelctionListItem("11", arg.Dictionary.Text("editorA_sId_120312_175803")));
+							list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("editorA_sId_120105_151012")));
+							list.Items.Add(new SelctionListItem("10", arg.Dictionary.Text("editorA_sId_130121_144033")));
+							list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("editorA_sId_130121_144114")));
+							list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("editorA_sId_130121_144216")));
+							list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("editorA_sId_120313_080236")));
+							list.Items.Add(new SelctionListItem("11", arg.Dictionary.Text("editorA_sId_120312_175803")));
 							if (!IsInterfaceApp(arg))
 							{
-								list.Items.Add(new SelectionList.SelctionListItem("12", arg.Dictionary.Text("editorA_sId_120105_160052")));
+								list.Items.Add(new SelctionListItem("12", arg.Dictionary.Text("editorA_sId_120105_160052")));
 							}
-							list.Items.Add(new SelectionList.SelctionListItem("5", arg.Dictionary.Text("editorB_sId_205")));
-							list.Items.Add(new SelectionList.SelctionListItem("7", arg.Dictionary.Text("editorA_sId_429")));
-							list.Items.Add(new SelectionList.SelctionListItem("8", arg.Dictionary.Text("editorA_sId_430")));
-							list.Items.Add(new SelectionList.SelctionListItem("9", arg.Dictionary.Text("editorA_sId_431")));
+							list.Items.Add(new SelctionListItem("5", arg.Dictionary.Text("editorB_sId_205")));
+							list.Items.Add(new SelctionListItem("7", arg.Dictionary.Text("editorA_sId_429")));
+							list.Items.Add(new SelctionListItem("8", arg.Dictionary.Text("editorA_sId_430")));
+							list.Items.Add(new SelctionListItem("9", arg.Dictionary.Text("editorA_sId_431")));
 							break;
 						case ZalvarenSubDeviceId.BusTypes.modbus:
-							list.Items.Add(new SelectionList.SelctionListItem("1", arg.Dictionary.Text("editorA_sId_120313_080055")));
-							list.Items.Add(new SelectionList.SelctionListItem("2", arg.Dictionary.Text("editorA_sId_120313_080132")));
-							list.Items.Add(new SelectionList.SelctionListItem("6", arg.Dictionary.Text("editorA_sId_120313_080236")));
-							list.Items.Add(new SelectionList.SelctionListItem("0", arg.Dictionary.Text("editorA_sId_120105_151012")));
-							list.Items.Add(new SelectionList.SelctionListItem("3", arg.Dictionary.Text("editorA_sId_120313_080202")));
-							list.Items.Add(new SelectionList.SelctionListItem("11", arg.Dictionary.Text("editorA_sId_120312_175803")));
-							list.Items.Add(new SelectionList.SelctionListItem("5", arg.Dictionary.Text("editorB_sId_205")));
+							list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("editorA_sId_120313_080055")));
+							list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("editorA_sId_120313_080132")));
+							list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("editorA_sId_120313_080236")));
+							list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("editorA_sId_120105_151012")));
+							list.Items.Add(new SelctionListItem("3", arg.Dictionary.Text("editorA_sId_120313_080202")));
+							list.Items.Add(new SelctionListItem("11", arg.Dictionary.Text("editorA_sId_120312_175803")));
+							list.Items.Add(new SelctionListItem("5", arg.Dictionary.Text("editorB_sId_205")));
 							if (!IsInterfaceApp(arg))
 							{
-								list.Items.Add(new SelectionList.SelctionListItem("12", arg.Dictionary.Text("editorA_sId_120105_160052")));
+								list.Items.Add(new SelctionListItem("12", arg.Dictionary.Text("editorA_sId_120105_160052")));
 							}
 							break;
 					}
@@ -831,38 +830,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 						case ZalvarenSubDeviceId.BusTypes.hart4L:
 						case ZalvarenSubDeviceId.BusTypes.hart2L1:
 						case ZalvarenSubDeviceId.BusTypes.hart2L2:
-							list.Items.Add(new SelectionList.SelctionListItem("0", arg.Dictionary.Text("8")));
-							list.Items.Add(new SelectionList.SelctionListItem("6", arg.Dictionary.Text("2003")));
-							list.Items.Add(new SelectionList.SelctionListItem("1", arg.Dictionary.Text("9")));
-							list.Items.Add(new SelectionList.SelctionListItem("2", arg.Dictionary.Text("11")));
-							list.Items.Add(new SelectionList.SelctionListItem("3", arg.Dictionary.Text("10")));
-							list.Items.Add(new SelectionList.SelctionListItem("4", arg.Dictionary.Text("18")));
+							list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("8")));
+							list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("2003")));
+							list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("9")));
+							list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("11")));
+							list.Items.Add(new SelctionListItem("3", arg.Dictionary.Text("10")));
+							list.Items.Add(new SelctionListItem("4", arg.Dictionary.Text("18")));
 							break;
 						case ZalvarenSubDeviceId.BusTypes.pb:
-							list.Items.Add(new SelectionList.SelctionListItem("0", arg.Dictionary.Text("8")));
-							list.Items.Add(new SelectionList.SelctionListItem("6", arg.Dictionary.Text("2003")));
+							list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("8")));
+							list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("2003")));
 							DeviceVersionInfo vi = new DeviceVersionInfo(arg.Variables.GetVariable("FirmwareVersion").ValueStr, true);
 							// On pb, value 10 needs a firmware Composite of at least 4010000 or
 							// the maximal list. The ff branch below always adds it.
 							if (vi.Composite >= 4010000 || arg.GenerateMaxEnumList)
 							{
-								list.Items.Add(new SelectionList.SelctionListItem("10", arg.Dictionary.Text("46")));
+								list.Items.Add(new SelctionListItem("10", arg.Dictionary.Text("46")));
 							}
-							list.Items.Add(new SelectionList.SelctionListItem("1", arg.Dictionary.Text("47")));
-							list.Items.Add(new SelectionList.SelctionListItem("2", arg.Dictionary.Text("48")));
-							list.Items.Add(new SelectionList.SelctionListItem("7", arg.Dictionary.Text("editorA_sId_429")));
-							list.Items.Add(new SelectionList.SelctionListItem("8", arg.Dictionary.Text("editorA_sId_430")));
-							list.Items.Add(new SelectionList.SelctionListItem("9", arg.Dictionary.Text("editorA_sId_431")));
+							list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("47")));
+							list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("48")));
+							list.Items.Add(new SelctionListItem("7", arg.Dictionary.Text("editorA_sId_429")));
+							list.Items.Add(new SelctionListItem("8", arg.Dictionary.Text("editorA_sId_430")));
+							list.Items.Add(new SelctionListItem("9", arg.Dictionary.Text("editorA_sId_431")));
 							break;
 						case ZalvarenSubDeviceId.BusTypes.ff:
-							list.Items.Add(new SelectionList.SelctionListItem("0", arg.Dictionary.Text("8")));
-							list.Items.Add(new SelectionList.SelctionListItem("6", arg.Dictionary.Text("2003")));
-							list.Items.Add(new SelectionList.SelctionListItem("10", arg.Dictionary.Text("46")));
-							list.Items.Add(new SelectionList.SelctionListItem("1", arg.Dictionary.Text("47")));
-							list.Items.Add(new SelectionList.SelctionListItem("2", arg.Dictionary.Text("48")));
-							list.Items.Add(new SelectionList.SelctionListItem("7", arg.Dictionary.Text("editorA_sId_429")));
-							list.Items.Add(new SelectionList.SelctionListItem("8", arg.Dictionary.Text("editorA_sId_430")));
-							list.Items.Add(new SelectionList.SelctionListItem("9", arg.Dictionary.Text("editorA_sId_431")));
+							list.Items.Add(new SelctionListItem("0", arg.Dictionary.Text("8")));
+							list.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("2003")));
+							list.Items.Add(new SelctionListItem("10", arg.Dictionary.Text("46")));
+							list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("47")));
+							list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("48")));
+							list.Items.Add(new SelctionListItem("7", arg.Dictionary.Text("editorA_sId_429")));
+							list.Items.Add(new SelctionListItem("8", arg.Dictionary.Text("editorA_sId_430")));
+							list.Items.Add(new SelctionListItem("9", arg.Dictionary.Text("editorA_sId_431")));
 							break;
 					}
 					break;

@@ -14,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// type and family, the open-channel flow pick lists and labels, and the setup-assistant page
     /// handlers that write linearisation and scaling.
     /// </summary>
-    public class P3PulsFlexFunctions : P3Functions
+    public partial class P3PulsFlexFunctions : P3Functions
     {
         /// <summary>
         /// Bus type decides first: pb and ff always get their function block scale names. Only for

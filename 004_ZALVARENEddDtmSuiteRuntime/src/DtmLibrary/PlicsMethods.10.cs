@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZalvarenSubDeviceId = ZALVAREN.Zalvaren.Utils.ZalvarenSubDeviceId;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -172,7 +171,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("SetParameterStatus,ParameterInitCustomization")]
         protected virtual void deviceSpecificImportCorrections(InstanceVariables import, DtmMethodArgument arg)
         {
-            ZALVAREN.Zalvaren.Utils.ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
             if (sdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls)
             {
@@ -353,7 +352,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             //Default-Label
             string labelToUse = "jdoe_sId_128";
             //geräteabhängige Logik
-            ZALVAREN.Zalvaren.Utils.ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             // Only barDif devices differ from the default label. The else below belongs to the
             // ApplicationType test, so any application type other than 2 keeps the default.
             if (sdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
@@ -412,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string labelToUse = "3678";
 
             //geräteabhängige Logik
-            ZALVAREN.Zalvaren.Utils.ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
             if (sdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
             {
@@ -435,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string labelToUse = "3679";
 
             //geräteabhängige Logik
-            ZALVAREN.Zalvaren.Utils.ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
             if (sdi.MeasType == ZalvarenSubDeviceId.MeasuringTypes.barDif)
             {
@@ -454,7 +453,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// </summary>
         public string SensorValueLabelId(DtmMethodArgument arg)
         {
-            ZALVAREN.Zalvaren.Utils.ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+            ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
 
             ZalvarenSubDeviceId.MeasuringTypes measuringType = sdi.MeasType;
 
@@ -533,7 +532,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // The device type comes from the SubDeviceType variable here, not from arg.Context as
             // in the other methods.
-            ZALVAREN.Zalvaren.Utils.ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Variables.Variables["SubDeviceType"].ValueStr);
+            ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Variables.Variables["SubDeviceType"].ValueStr);
             int digits = 0;
             // Measuring types not listed leave digits at 0, which skips the fallback below and
             // returns 0.
@@ -669,7 +668,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             int format = 4;
             try
             {
-                ZALVAREN.Zalvaren.Utils.ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
+                ZalvarenSubDeviceId sdi = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
                 // pb devices keep the scaling format in PaSkalFormat, all others in ScalingFormat.
                 if (sdi.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                 {

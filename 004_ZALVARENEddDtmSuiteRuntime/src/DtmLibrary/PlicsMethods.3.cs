@@ -10,7 +10,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// number, firmware or current variable values, and some can come back empty when no branch
     /// matches.
     /// </summary>
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
         [DtmFunction("Liste anzeigen 'Umschaltbarer Messwertfilter mit Hysterese(Byte7)")]
         [UsedVariables("")]

@@ -1,6 +1,6 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
         #region DisplayDarstellung
         [DtmFunction("")]

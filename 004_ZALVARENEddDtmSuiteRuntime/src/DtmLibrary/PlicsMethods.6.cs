@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.JalvaVioStandard;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
@@ -12,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Device-specific methods for puls, son, flex, cap and the bar pressure types. They cover
     /// simulation input visibility, measured-value limits and checking of the max adjustment.
     /// </summary>
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
 		[DtmFunction("steuert Sichtbarkeit von Simulationswerten")]
         [UsedVariables("SimulationMeasuredValueSelection,PaSecondaryValue2Unit,")]

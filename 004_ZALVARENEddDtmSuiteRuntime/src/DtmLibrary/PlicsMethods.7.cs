@@ -3,11 +3,7 @@
 using System;
 using System.Resources;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
-using ZALVAREN.EddDtmSuite.Runtime.EDD.ParameterGroups;
-using ZALVAREN.EddDtmSuite.Runtime.EDD.ParameterGroups.InstanceParameter;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.MethodCalling;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 #endregion
@@ -18,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Class containing DTM methods.
     /// </summary>
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
         #region validation methods
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmCallList;
-using ZALVAREN.EddDtmSuite.Runtime.Tools;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Xml.Serialization;
 
@@ -11,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// Spezifische Methoden für alle Plics DTM's
     /// </summary>
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
 
         //---------------------- Calibration ----------------

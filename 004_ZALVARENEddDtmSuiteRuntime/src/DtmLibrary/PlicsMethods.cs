@@ -1,21 +1,16 @@
 using System;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Arguments;
-using ZALVAREN.EddDtmSuite.Runtime.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.DynamicVariables;
-using ZALVAREN.EddDtmSuite.Runtime.Channels;
 
 
-using Vvo.PlugIn.App.HartDtmCommonFunction;
-using VvoMessageBox;
+using static ZALVAREN.EddDtmSuite.Runtime.VvoMessageBox;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
     /// User method class.
     /// </summary>
-    public class PlicsMethods : DtmMethodsBase
+    public partial class PlicsMethods : DtmMethodsBase
     {
         /// <summary>
         /// Constructor

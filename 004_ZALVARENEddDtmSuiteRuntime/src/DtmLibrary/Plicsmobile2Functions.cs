@@ -1,12 +1,11 @@
 using System;
 using System.Collections.Generic;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.Basics.TextProvider;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
   // Funktion des DTMs MetScanPr V2.04.02 und Plicsmobile V2.04.02 mit gemeinsamer EDD
-  public class Plicsmobile2Functions : MetScanPrMethods
+  public partial class Plicsmobile2Functions : MetScanPrMethods
   {
     [DtmFunction("Headerinfo für die Seite Adresse"),
       UsedVariables("MbFileType"), UsedFunctions("")]

@@ -1,7 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.TextDictionary;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {

@@ -1,6 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
 using System.Collections.Generic;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
@@ -663,8 +663,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public SelectionList TrendRecordedValuesList(DtmMethodArgument arg)
         {
             var id = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
-            int busType = id.BusType;
-            uint mt = id.MeasType;
+            int busType = (int)id.BusType;
+            uint mt = (uint)id.MeasType;
 
             SelectionList sel = new SelectionList();
             SelctionListItem selLabel;

@@ -1,10 +1,5 @@
 #region Usings
 
-using ZALVAREN.EddDtmSuite.Software.ZalvarenInstrument.HartMessages;
-using ZALVAREN.EddDtmSuite.Software.ZalvarenInstrument.FfMessages;
-using ZALVAREN.EddDtmSuite.Software.ZalvarenInstrument.PaMessages;
-using ZALVAREN.EddDtmSuite.Software.VintDtmLib;
-using ZALVAREN.EddDtmSuite.Software.ZalvarenInstrument;
 
 #endregion
 

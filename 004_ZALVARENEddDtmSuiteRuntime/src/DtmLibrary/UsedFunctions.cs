@@ -13,10 +13,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>
         /// Konstruktor der Attributklasse
         /// </summary>
-        /// <param name="variablesList">Kommaseparierte Funktionsliste</param>
-        public UsedFunctions(String variablesList)
+        /// <param name="FunctionName">Kommaseparierte Funktionsliste</param>
+        public UsedFunctions(String FunctionName)
         {
-            this.list = variablesList;
+            this.list = FunctionName;
+        }
+
+        public UsedFunctions() : this("")
+        {
         }
 
         /// <summary>

@@ -17,10 +17,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>
         /// Konstruktor der Attributklasse
         /// </summary>
-        /// <param name="variablesList">Kommaseparierte Variablenliste</param>
-        public UsedVariables(String variablesList)
+        /// <param name="VarName">Kommaseparierte Variablenliste</param>
+        public UsedVariables(String VarName)
         {
-            this.list = variablesList;
+            this.list = VarName;
+        }
+
+        public UsedVariables() : this("")
+        {
         }
 
         /// <summary>

@@ -29,6 +29,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             modbus = 7,
             bluetooth = 8,
             sdi = 9,    // Neu: SDI bus
+            hartax = 10,
+            PlicsHost = 11,
+            PlicsSlave = 12,
+            PlicsExt = 13,
         }
         /// <summary>
         /// The numeric values are parsed by the string constructors. Value 0 (puls) is also what
@@ -52,7 +56,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             USB = 240,
             Ble = 260,
             point = 1000,
-            iotTerminal = 163
+            iotTerminal = 163,
+            pulsBias = 13,
+            mpress = 14,
+            pgh = 15,
+            radarTopp = 16,
+            laser = 17,
+            vib = 18,
+            bar = 19,
+            mbar = 20
         }
         private string deviceTypeNo;
         private bool sVersion;
@@ -243,6 +255,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         }
         public string DeviceTypeNo { get => deviceTypeNo; set => deviceTypeNo = value; }
         public BusTypes BusType { get => busType; set => busType = value; }
+        /// <summary>Firmware variant of the device; 0 is the standard firmware.</summary>
+        public int FwType { get; set; }
         public MeasuringTypes MeasType { get => measType; set => measType = value; }
         /// <summary>
         /// Rebuilds the code as measuring prefix, bus digit and number padded to three digits. It

@@ -1,9 +1,7 @@
 using System;
 using System.Collections;
-using ZALVAREN.EddDtmSuite.Runtime.VbCompat.LanguageHelpers;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using System.Xml.Serialization;
-using ZALVAREN.EddDtmSuite.Runtime.RuntimeFramework;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {

@@ -1,5 +1,4 @@
 using System.Collections;
-using ZALVAREN.EddDtmSuite.Runtime.RuntimeFramework;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {

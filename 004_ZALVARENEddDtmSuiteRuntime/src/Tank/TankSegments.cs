@@ -3,8 +3,6 @@ using System.Collections;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using System.Xml.Serialization;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.VbCompat;
-using ZALVAREN.EddDtmSuite.Runtime.RuntimeFramework;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 {

@@ -1,0 +1,64 @@
+using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
+
+namespace ZALVAREN.EddDtmSuite.Runtime.Tests
+{
+    public class DeviceMethodTests
+    {
+        /// <summary>
+        /// The min adjustment check reads the max adjustment and the range variables, checks the
+        /// entry against the parameter's limits and marks AdjustMinPhysical valid or invalid; an
+        /// entry equal to the max adjustment is refused and leaves the status as it was.
+        /// </summary>
+        private static (Parameters, InstanceVariables) AdjustData(string adjustMin)
+        {
+            Parameters parameters = new Parameters();
+            parameters.Items.Add(TestData.Parameter("AdjustMinPhysical", InstanceVariables.InstanceDataTypes.Real,
+                ("RangeMin", "0", AttributeReturnTypes.tString), ("RangeMax", "10", AttributeReturnTypes.tString)));
+            InstanceVariables devData = new InstanceVariables();
+            foreach (var (name, value) in new[] { ("AdjustMinPhysical", adjustMin), ("AdjustMaxPhysical", "5"), ("ApprovalWhg", "0"), ("DeviceUnit", "45"),
+                                                  ("AdjustMaxPhysicalRangeMin", "0"), ("AdjustMaxPhysicalRangeMax", "10"), ("Density", "1"), ("DensityUnitSel", "96") })
+            {
+                InstanceVariable variable = new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Ascii);
+                variable.SetOnlineValue(value);
+                devData.Add(variable);
+            }
+            return (parameters, devData);
+        }
+
+        [Theory]
+        [InlineData("2", true, InstanceVariables.InstanceDataStatusTypes.validModified, "")]
+        [InlineData("12", false, InstanceVariables.InstanceDataStatusTypes.invalidModified, "0...10")]
+        [InlineData("abc", false, InstanceVariables.InstanceDataStatusTypes.invalidModified, "0...10")]
+        [InlineData("5", false, InstanceVariables.InstanceDataStatusTypes.allDataLoaded, "identical")]
+        public void AdjustMinCheckSetsTheStatusOfTheVariable(string entry, bool expected, InstanceVariables.InstanceDataStatusTypes status, string message)
+        {
+            var (parameters, devData) = AdjustData("0");
+            DtmMethodArgument arg = new DtmMethodArgument(devData, new DtmContext(), TestData.Dictionary(), 0, parameters) { ValueToCheck = entry };
+
+            Assert.Equal(expected, new PlicsMethods().ValidationCheckAdjustMinRange(arg));
+
+            Assert.Equal(status, devData.GetVariable("AdjustMinPhysical").Status);
+            Assert.Equal(message, arg.OutParameter);
+        }
+    
+        /// <summary>
+        /// A ValidationFunction named in the description is called by name on the method class of
+        /// the context's FunctionNameSpace ("Plics": PlicsMethods), and its text becomes the range text.
+        /// </summary>
+        [Fact]
+        public void RangeTextComesFromTheValidationFunctionOfTheDeviceFamily()
+        {
+            var (parameters, devData) = AdjustData("12");
+            parameters.Items.GetItemByName("AdjustMinPhysical").PropertyList.Add(new ElementPropertyMethod { Name = "ValidationFunction", Function = "ValidationCheckAdjustMinRange" });
+            DtmContext context = new DtmContext { FunctionNameSpace = "Plics" };
+
+            string text = new RangeChecker(context, TestData.Dictionary(), devData, parameters).GetRangeValueText(parameters.Items.GetItemByName("AdjustMinPhysical"), 0);
+
+            Assert.Equal("0...10", text);
+            Assert.Equal(InstanceVariables.InstanceDataStatusTypes.invalidModified, devData.GetVariable("AdjustMinPhysical").Status);
+        }
+    }
+}
