@@ -11,6 +11,8 @@ namespace ZALVAREN.APP.ServiceInterface
         MaintenanceRequired,        
         OutOfSpecification,      
         Failure,
+        QuellwertMonitoring,
+        SYNTAX_ERROR,
     };
 
     /// <summary>

@@ -33,6 +33,27 @@ namespace ZALVAREN.APP.ServiceInterface
             /// new flag.
             /// </summary>
             SilFunctionTestCurveWithoutMedium = 16 * 1024,
+
+            // Names of the P2 loader (curves of the VVO2 echo request).
+            EchoCurveRwkLin = EchoCurve,
+            EchoCurveSwk = SensitivityReferenceCurve,
+            EchoCurveFalseEcho = FalseSignalSuppressionCurve,
+            EchoCurveEchos = EchoData,
+            EchoCurveRwkLog = LogEchoCurve,
+            EchoCurveBlp = 32 * 1024,
+
+            // Names of the P3 selection.
+            Raw = EchoCurve,
+            Baseline = SensitivityReferenceCurve,
+            FalseSignal = FalseSignalSuppressionCurve,
+            PullUpFiltered = LogEchoCurve,
+            Detection = DetectionCurve,
+            BaselineDifference = DifferentialCurve,
+            FixedParameter = DetectionThresholdCurve,
+            OverfillingDetection = 1024,
+            BaselineCurveAndEnvelope = Baseline | BaselineDifference,
+            SilTestWithMedium = SilFunctionTestCurveWithMedium,
+            SilTestWithoutMedium = SilFunctionTestCurveWithoutMedium,
         }
 
         public EchoCurvesSelection CurveType { get; set; }

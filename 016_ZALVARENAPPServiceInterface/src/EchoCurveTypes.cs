@@ -10,7 +10,8 @@ namespace ZALVAREN.APP.ServiceInterface
         public enum Resolution
         {
             High,
-            Low
+            Low,
+            None
         }
 
         /// <summary>
@@ -54,7 +55,17 @@ namespace ZALVAREN.APP.ServiceInterface
             DifferenceBaseline = 512,
             DetectionCurveInfo = 1024,
             SilFunctionTestCurve = 2048,
-            SilFunctionTestData = 4096
+            SilFunctionTestData = 4096,
+
+            // Names of the P3 echo loader.
+            Raw = RawEchoCurve,
+            PullUpFiltered = PullUpFilteredCurve,
+            Detection = DetectionCurve,
+            FalseSignal = FalseSignalCurve,
+            FixedParameter = 32,
+            OverfillingDetection = OverfillingDetectionData,
+            BaselineDifference = DifferenceBaseline,
+            SilFunctionTest = SilFunctionTestCurve
         }
 
         /// <summary>

@@ -7,7 +7,11 @@ namespace ZALVAREN.APP.ServiceInterface
     {
         VisibleAndValid = 0,
         InvisibleAndValid = 1,
-        Invalid = 2
+        Invalid = 2,
+        Unknown = 3,
+        water = 4,
+        Ok = VisibleAndValid,
+        NotSignificant = InvisibleAndValid
     }
 
     /// <summary>
@@ -18,6 +22,11 @@ namespace ZALVAREN.APP.ServiceInterface
     {
         NonLimitedAndValid = 0,
         LimitedAndValid = 1,
-        Invalid = 2
+        Invalid = 2,
+        Unknown = 3,
+        isZero = 4,
+        NotAvailable = 5,
+        Ok = NonLimitedAndValid,
+        NotSignificant = LimitedAndValid
     }
 }

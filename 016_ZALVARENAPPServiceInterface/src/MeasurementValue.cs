@@ -24,7 +24,21 @@ namespace ZALVAREN.APP.ServiceInterface
             ErrorValue = 1 << 4,
             FixedValue = 1 << 5,
             OutOfSpecification = 1 << 6,
-            NoValue = 1 << 7
+            NoValue = 1 << 7,
+            FunctionCheck = 1 << 8,
+            MaintenanceRequired = 1 << 9,
+            SwitchedOff = 1 << 10,
+
+            // Names the device model uses.
+            OK = Ok,
+            Good = Ok,
+            FAILURE = ErrorValue,
+            OUT_OF_SPECIFICATION = OutOfSpecification,
+            FUNCTION_CHECK = FunctionCheck,
+            MAINTENANCE_REQUIRED = MaintenanceRequired,
+            SWITCHED_OFF = SwitchedOff,
+            NOT_AVAILABLE = NoValue,
+            Uncertain_SubstitutedValue = FixedValue
         }
 
         /// <summary>

@@ -38,6 +38,10 @@ namespace JalvaVio.App.Core
             // service must be registered before the first ServiceLogin is resolved.
             ioc.RegisterSingle<IServiceLogin, ServiceLogin>();
             ioc.RegisterSingle<IAppEventLogger, AppEventLogger>();
+            ioc.RegisterSingle<IAccountStoreManager, AccountStoreManager>();
+            ioc.RegisterSingle<IServiceUrlManager, ServiceUrlManager>();
+            ioc.RegisterSingle<IContactDataManager, ContactDataManager>();
+            ioc.RegisterSingle<IConfigurationFilesManager, ConfigurationFilesManager>();
         }
 
         #endregion

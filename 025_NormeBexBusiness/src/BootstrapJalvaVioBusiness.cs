@@ -3,6 +3,7 @@ using Zalvaren.App.Core.Ioc;
 using NormeBex.Business.ALH;
 using NormeBex.Business.SET;
 using NormeBex.Contracts.ALH.Intefaces;
+using NormeBex.Contracts.SET.Interfaces;
 
 namespace NormeBex.Business
 {
@@ -18,6 +19,7 @@ namespace NormeBex.Business
            
             ioc.RegisterSingle<IAlignmentHelpManager, AlignmentHelpManager>();
             ioc.RegisterSingle<IAccountPermissionManager, AccountPermissionManager>();
+            ioc.RegisterSingle<ISettingsManager, SettingsManager>();
         }
     }
 }

@@ -9,7 +9,9 @@ namespace ZALVAREN.APP.ServiceInterface.KeyRingStorage
         Unknown = 0,
         Active,
         NotActive,
-        NotSupported
+        NotSupported,
+        Protected = Active,
+        NotProtected = NotActive
     }
 
     public enum ParameterProtection
@@ -18,7 +20,11 @@ namespace ZALVAREN.APP.ServiceInterface.KeyRingStorage
         ActiveWithPin,
         ActiveWithUser,
         NotActive,
-        NotSupported
+        NotSupported,
+        Protected = ActiveWithPin,
+        NotProtected = NotActive,
+        Locked = ActiveWithPin,
+        Unlocked = NotActive
     }
 
     public enum TcpIpProtection
@@ -26,6 +32,8 @@ namespace ZALVAREN.APP.ServiceInterface.KeyRingStorage
         Unknown = 0,
         Active,
         NotActive,
-        NotSupported
+        NotSupported,
+        Protected = Active,
+        NotProtected = NotActive
     }
 }

@@ -10,6 +10,7 @@ namespace JalvaVio.App.Core.Parametrization
     using Zalvaren.App.Core.Ioc;
     using ZALVAREN.APP.ServiceInterface;
     using ZALVAREN.APP.ServiceInterface.KeyRingStorage;
+    using KeyRingStorage = ZALVAREN.APP.ServiceInterface.KeyRingStorage;
     using Tools.Service.Contract.KeySync.Dtos;
     using Xamarin.Forms;
     using System;
@@ -25,6 +26,7 @@ namespace JalvaVio.App.Core.Parametrization
         private const string RandomNumberKeyBase = "com.zalvaren.tools.randomnumber.key";
         private const string HashBytesKeyBase = "com.zalvaren.tools.hashBytes.key";
         private const string AllSerialNumbersKey = "com.zalvaren.tools.all.serialnumbers.key";
+        private const string LastUsedUserKey = "com.zalvaren.tools.last.used.user.key";
         private readonly IKeyValueStore _keyValueStore;
         private readonly ISecureKeyValueStore _secureKeyValueStore;
         private readonly IZalvarenSecureStorage _secureStorage;
@@ -596,6 +598,11 @@ namespace JalvaVio.App.Core.Parametrization
         public bool ReadSaveAuthorizationPreference()
         {
             return this._secureStorage.Contains(NormeBexConstants.KeyRingStorage.SaveAuthorizationPreferenceKey);
+        }
+
+        public void StoreLastUsedUser(string user)
+        {
+            this._keyValueStore.Save(LastUsedUserKey, user);
         }
 
         /// <summary>

@@ -103,5 +103,48 @@ namespace JalvaVio.App.Core.Parametrization
         {
             return 0;
         }
+
+        public ZALVAREN.APP.ServiceInterface.TcpAuthentication ReadTcpAuthentication(string serialNumber)
+        {
+            return null;
+        }
+
+        public void StoreTcpAuthentication(string serialNumber, string psk)
+        {
+        }
+
+        public void DeleteTcpAuthentication(string serialNumber)
+        {
+        }
+
+        public void DeleteDefaultUserAuthorization(string serialNumber)
+        {
+        }
+
+        public System.Collections.Generic.IEnumerable<ZALVAREN.APP.ServiceInterface.UserAuthorization> ReadUserAuthorizations(string serialNumber)
+        {
+            return new ZALVAREN.APP.ServiceInterface.UserAuthorization[0];
+        }
+
+        public void StoreUserAuthorization(string serialNumber, string pin, string user)
+        {
+        }
+
+        public void DeleteUserAuthorization(string serialNumber, string user)
+        {
+        }
+
+        public void StoreLastUsedUser(string user)
+        {
+        }
+
+        public void StoreSaveAuthorizationPreference(bool saveIsAllowed)
+        {
+        }
+
+        public bool ReadSaveAuthorizationPreference()
+        {
+            return false;
+        }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using Zalvaren.App.Core.CrossPlatformPlugins;
+using Zalvaren.App.Core.Helper;
 using Zalvaren.App.Core.Extensions;
 using Xamarin.Forms;
 using JalvaVio.App.Core.Constants;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Zalvaren.App.Core.CrossPlatformPlugins;
+using Zalvaren.App.Core.Helper;
 using Xamarin.Forms;
 using JalvaVio.App.Core.Constants;
 

@@ -6,7 +6,7 @@ using JalvaVio.App.Core.Constants;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.Core.Extensions;
-using Zalvaren.App.Core.Helper;
+using Zalvaren.App.Core.Helper.Interfaces;
 
 namespace JalvaVio.App.Core.ServiceHelper
 {
@@ -105,7 +105,7 @@ namespace JalvaVio.App.Core.ServiceHelper
                 {
                     var contactData = await _httpClient.GetAsync<AccountContactDataResponse>(
                         url: contactDataServiceUrl,
-                        parameters: new System.Collections.Generic.Dictionary<string, string>()
+                        parameter: new System.Collections.Generic.Dictionary<string, string>()
                         {
                             { "countryCode", Ioc.Current.GetInstance<ILocalize>().GetCurrentTwoLetterIsoRegionName() }
                         });

@@ -2,7 +2,7 @@ using System;
 using System.Text;
 using Zalvaren.App.Core.Extensions;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.Core.Helper;
+using Zalvaren.App.Core.Helper.Interfaces;
 
 namespace JalvaVio.App.Core.ServiceHelper
 {

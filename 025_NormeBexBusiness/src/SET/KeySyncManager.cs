@@ -43,7 +43,7 @@ namespace NormeBex.Business.SET
             _accountStoreManager = accountStoreManager;
             _deviceKeyRepository = Ioc.Current.GetInstance<IDeviceKeyRepository>();
             _logger = logger;
-            CurrentState = KeyItemSyncState.None;
+            CurrentState = KeyItemSyncState.Inactive;
             _startSyncTimer = 0;
             IsDirty = false;
         }
@@ -179,7 +179,7 @@ namespace NormeBex.Business.SET
                 return;
             }
 
-            CurrentState = KeyItemSyncState.SyncStarted;
+            CurrentState = KeyItemSyncState.Running;
             // A default token can never be cancelled, so the cancellation checks in the steps
             // below never fire.
             _cancelToken = new CancellationToken();
@@ -200,20 +200,20 @@ namespace NormeBex.Business.SET
                     }
                     else
                     {
-                        CurrentState = KeyItemSyncState.AskingWebservice;
+                        CurrentState = KeyItemSyncState.RunningIsRequired;
                         //WSRequest - Item1
                         isKeySyncRequiredResponse = await GetIsKeySyncRequired(_cancelToken).ConfigureAwait(false);
                     }
 
                     // A null response means the request threw and was logged; it ends the run as
-                    // AskingServerFailed.
+                    // InactiveWithErrorOnLastIsRequiredRun.
                     if (isKeySyncRequiredResponse != null &&
                         isKeySyncRequiredResponse.Success &&
                         isKeySyncRequiredResponse.KeySyncErrorStatus == KeySyncErrorStatus.None)
                     {
                         if (isKeySyncRequiredResponse.IsKeySyncRequired)
                         {
-                            CurrentState = KeyItemSyncState.DownloadRequiredKeyItems;
+                            CurrentState = KeyItemSyncState.RunningGetKeyItems;
 
                             //WSRequest - Item2
                             var getKeySyncItemsResponse = await GetKeySyncItems(_cancelToken);
@@ -223,7 +223,7 @@ namespace NormeBex.Business.SET
                                 // nothing to upload.
                                 if (getKeySyncItemsResponse.RequiredKeyItemSerialNumbers != null && getKeySyncItemsResponse.RequiredKeyItemSerialNumbers.Any())
                                 {
-                                    CurrentState = KeyItemSyncState.UploadRequestedItems;
+                                    CurrentState = KeyItemSyncState.RunningSetKeyItems;
                                     //WSRequest - Item3
                                     var setKeySyncItemsResponse = await SetKeySyncItemsAsync(getKeySyncItemsResponse.RequiredKeyItemSerialNumbers,
                                         _cancelToken).ConfigureAwait(false);
@@ -234,7 +234,7 @@ namespace NormeBex.Business.SET
                                     }
                                     else
                                     {
-                                        CurrentState = KeyItemSyncState.UploadRequestedItemsFailed;
+                                        CurrentState = KeyItemSyncState.InactiveWithErrorOnLastSetKeyItemsRun;
                                     }
                                 }
                                 else
@@ -244,7 +244,7 @@ namespace NormeBex.Business.SET
                             }
                             else
                             {
-                                CurrentState = KeyItemSyncState.DownloadRequiredKeyItemsFailed;
+                                CurrentState = KeyItemSyncState.InactiveWithErrorOnLastGetKeyItemsRun;
                             }
                         }
                         else
@@ -254,7 +254,7 @@ namespace NormeBex.Business.SET
                     }
                     else
                     {
-                        CurrentState = KeyItemSyncState.AskingServerFailed;
+                        CurrentState = KeyItemSyncState.InactiveWithErrorOnLastIsRequiredRun;
                     }
                 }, _cancelToken);
             }
@@ -262,7 +262,7 @@ namespace NormeBex.Business.SET
             {
                 // The step methods catch their own exceptions, so this catches only failures
                 // outside them, such as a throwing state handler.
-                CurrentState = KeyItemSyncState.SyncFailed;
+                CurrentState = KeyItemSyncState.InactiveWithUnknownErrorOnLastRun;
             }
         }
 
@@ -380,7 +380,7 @@ namespace NormeBex.Business.SET
             // Clearing the dirty flag also resets the countdown, and an already running timer
             // stops without starting a sync.
             IsDirty = false;
-            CurrentState = KeyItemSyncState.None;
+            CurrentState = KeyItemSyncState.Inactive;
         }
     }
 }

@@ -127,7 +127,7 @@ namespace NormeBex.Business.SET
                 { "countryCode", countryCode }
             };
 
-            var uri = _serviceUrlManager.GetUrlByAction(ControllerType.Account, ActionType.RegisterCommonData);
+            var uri = _serviceUrlManager.GetUrlByAction(ControllerType.Account, ActionType.RegisterAccountCommonData);
             try
             {
                 token.ThrowIfCancellationRequested();

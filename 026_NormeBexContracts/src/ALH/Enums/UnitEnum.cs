@@ -7,6 +7,12 @@ namespace NormeBex.Contracts.ALH.Enums
     {
         Meter,
 
-        Feet
+        Feet,
+
+        // The same two units under the names the manager and the settings view use.
+        Metric = Meter,
+        Centimeter = Meter,
+        Imperial = Feet,
+        Inch = Feet
     }
 }

@@ -13,6 +13,13 @@ namespace NormeBex.Contracts.MENU.Enums
         Configurator,
         WelcomeGuest,
         WelcomeLoggedIn,
-        Contact
+        Contact,
+        About,
+        // The menu page switches on these names for the same rows.
+        SerialNumberSearch = SerialNumber,
+        AlignmentSearch = AlignmentHelp,
+        SensorActivation = NfcSensorActivation,
+        Login = WelcomeGuest,
+        Account = WelcomeLoggedIn
     }
 }

@@ -34,6 +34,8 @@ namespace Zalvaren.App.Logging
 
         public void Log(string message, string source) => Log(message, source, null);
 
+        public void Log(string message, Exception exception) => Log(message, null, exception);
+
         public void Log(string message, string source, Exception exception)
         {
             var text = string.IsNullOrEmpty(source) ? message : $"{source}: {message}";

@@ -14,6 +14,7 @@ namespace Zalvaren.App.Logging
         void Log(string message);
         void Log(string message, string source);
         void Log(string message, string source, Exception exception);
+        void Log(string message, Exception exception);
         void SendLog(string subjectText, string bodyText);
         string GetLog();
         void ClearLog();
