@@ -9,7 +9,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using Fdt1SpecificFunctions;
 using System.Xml.Serialization;
 using ZALVAREN.Documentation.Contracts;
-using System.Drawing;
+using SkiaSharp;
 using System.Globalization;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
@@ -18,7 +18,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
     /// Collects named rows and pictures into nav and serializes nav as XML for the report renderer.
     /// Each Write method appends and never clears, so calling more than one adds duplicate names.
     /// </summary>
-    public class Documentation
+    public partial class Documentation
     {
         #region private data
 
@@ -48,7 +48,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 ZalvarenSubDeviceId device = new ZalvarenSubDeviceId(VariablesAccess.GetValue("SubDeviceType"));
 
-                if (device.BusType == ZalvarenSubDeviceId.BusTypes.FF)
+                if (device.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                 {
                     if (device.Plattform == "P3")
                         element = new ElementResult("DeviceTag", VariablesAccess.GetName("FF_RB_PDTag_Text"), VariablesAccess.GetValue("FF_RB_PDTag_Text"));
@@ -94,13 +94,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     nav.DeviceData.Add(element);
                 }
 
-                if (device.BusType == ZalvarenSubDeviceId.BusTypes.FF)
+                if (device.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                 {
                     element = new ElementResult("DeviceAddress", VariablesAccess.GetName("FfNodeAddress"), VariablesAccess.GetValue("FfNodeAddress"));
                     element.Synchronized = VariablesAccess.IsSyncronized("FfNodeAddress");
                     nav.DeviceData.Add(element);
                 }
-                else if (device.BusType == ZalvarenSubDeviceId.BusTypes.Profibus)
+                else if (device.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                 {
                     if (device.Plattform == "P3")
                         element = new ElementResult("DeviceAddress", VariablesAccess.GetName("PA_PB_DeviceAddress_Data"), VariablesAccess.GetValue("PA_PB_DeviceAddress_Data"));
@@ -116,7 +116,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     element.Synchronized = true;
                     nav.DeviceData.Add(element);
                 }
-                else if (device.BusType == ZalvarenSubDeviceId.BusTypes.Hart || device.BusType == ZalvarenSubDeviceId.BusTypes.HartWireless || device.BusType == ZalvarenSubDeviceId.BusTypes.Loc)
+                else if (device.BusType == ZalvarenSubDeviceId.BusTypes.hart4L || device.BusType == ZalvarenSubDeviceId.BusTypes.hart2L1 || device.BusType == ZalvarenSubDeviceId.BusTypes.hart2L2 || device.BusType == ZalvarenSubDeviceId.BusTypes.hartax || device.BusType == ZalvarenSubDeviceId.BusTypes.HartWireless || device.BusType == ZalvarenSubDeviceId.BusTypes.Loc)
                 {
                     if (VariablesAccess.GetValue("HartAddress") != "")
                     {
@@ -520,10 +520,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 string path = context.DtmPath + "\\Bitmaps\\Documentation\\Logo.png";
 
                 //leeres Bitmap falls Logo nicht existiert
-                Bitmap tmpBmp = new Bitmap(1, 1);
+                SKBitmap tmpBmp = new SKBitmap(1, 1);
 
                 if (File.Exists(path))
-                    tmpBmp = new Bitmap(path);
+                    tmpBmp = SKBitmap.Decode(path);
                 else
                     Trace.WriteLine(dictionary.Text("111", path), "Documentation");
 
@@ -633,12 +633,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 string path = context.DtmPath + "\\Bitmaps\\Documentation\\Logo.png";
 
                 //leeres Bitmap falls Logo nicht existiert
-                Bitmap tmpBmp = new Bitmap(1, 1);
+                SKBitmap tmpBmp = new SKBitmap(1, 1);
 
                 // Same fallback as for recorded data: the blank 1x1 bitmap stands in when Logo.png
                 // is absent.
                 if (File.Exists(path))
-                    tmpBmp = new Bitmap(path);
+                    tmpBmp = SKBitmap.Decode(path);
                 else
                     Trace.WriteLine(dictionary.Text("111", path), "Documentation");
 

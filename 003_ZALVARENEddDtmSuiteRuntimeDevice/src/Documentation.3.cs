@@ -3,20 +3,9 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.ValueRange;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.EDDInterface;
-using ZALVAREN.EddDtmSuite.Runtime.ComplexEquipment;
-using ZALVAREN.EddDtmSuite.Runtime.Database;
-using ZALVAREN.EddDtmSuite.Runtime.Modules;
-using ZALVAREN.EddDtmSuite.Runtime.ZalvarenPoint;
-using ZALVAREN.EddDtmSuite.Runtime.PictureResource;
-using ZALVAREN.EddDtmSuite.Runtime.Menu;
-using ZALVAREN.EddDtmSuite.Runtime.ETM;
 
-using System.Drawing.Imaging;
 using System.Diagnostics;
-using ZALVAREN.EddDtmSuite.Runtime.CyraRen;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 #endregion
 

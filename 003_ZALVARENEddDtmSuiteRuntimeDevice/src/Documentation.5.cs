@@ -118,7 +118,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                 case ZalvarenSubDeviceId.BusTypes.SidePro:
                                                 case ZalvarenSubDeviceId.BusTypes.PBus2:
                                                 case ZalvarenSubDeviceId.BusTypes.Profinet:
-                                                case ZalvarenSubDeviceId.BusTypes.Plics:
+                                                case ZalvarenSubDeviceId.BusTypes.PlicsHost:
 
                                                     // A status of "0" is shown as "OK" without a text
                                                     // lookup. An empty status is shown as "---". Any
@@ -138,14 +138,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                     }
 
                                                     break;
-                                                case ZalvarenSubDeviceId.BusTypes.ProfibusPA:
+                                                case ZalvarenSubDeviceId.BusTypes.pb:
                                                     // PA and FF H1 devices decode the item value as an
                                                     // output status quality, not as a measured-value
                                                     // status.
                                                     valueStr = mBase.PaOutStatusQualityText(mArg, dynVal.GetAttribute("valueStr"));
                                                     break;
 
-                                                case ZalvarenSubDeviceId.BusTypes.FfH1:
+                                                case ZalvarenSubDeviceId.BusTypes.ff:
                                                     valueStr = mBase.PaOutStatusQualityText(mArg, dynVal.GetAttribute("valueStr"));
                                                     break;
 

@@ -5,7 +5,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
     using System.Diagnostics;
     using System.Xml;
     using ZALVAREN.Documentation.Contracts;
-    using ZALVAREN.EddDtmSuite.Runtime.ApplicationLogger;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -236,7 +235,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 {
                     value = string.Empty;
 
-                    int intValue = this.VariablesAccess.GetIntValue("ApprovalWhg");
+                    int intValue = VariablesAccess.GetIntValue("ApprovalWhg");
                     // The first option whose numeric value matches the stored value supplies the
                     // label. If none matches, the row is still written, with an empty value.
                     foreach (SelctionListItem item in options.Items)
@@ -250,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     param = new SXmlElement("Parameter");
                     AddAttribute("Name", "ApprovalWhg", param);
-                    AddAttribute("Text", this.VariablesAccess.GetText("ApprovalWhg"), param);
+                    AddAttribute("Text", VariablesAccess.GetText("ApprovalWhg"), param);
                     AddAttribute("Value", value, param);
 
                     root.AddElement(param);
@@ -292,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             {
                 value = string.Empty;
 
-                int intValue = this.VariablesAccess.GetIntValue("CommunicationHardwareSel");
+                int intValue = VariablesAccess.GetIntValue("CommunicationHardwareSel");
                 foreach (SelctionListItem item in options.Items)
                 {
                     if (item.NumValue == intValue)
@@ -304,7 +303,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                 param = new SXmlElement("Parameter");
                 AddAttribute("Name", "CommunicationHardware", param);
-                AddAttribute("Text", this.VariablesAccess.GetText("CommunicationHardwareSel"), param);
+                AddAttribute("Text", VariablesAccess.GetText("CommunicationHardwareSel"), param);
                 AddAttribute("Value", value, param);
 
                 root.AddElement(param);
@@ -321,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 {
                     value = string.Empty;
 
-                    int intValue = this.VariablesAccess.GetIntValue("ApprovalSil");
+                    int intValue = VariablesAccess.GetIntValue("ApprovalSil");
                     foreach (SelctionListItem item in options.Items)
                     {
                         if (item.NumValue == intValue)
@@ -333,7 +332,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                     param = new SXmlElement("Parameter");
                     AddAttribute("Name", "ApprovalSil", param);
-                    AddAttribute("Text", this.VariablesAccess.GetText("ApprovalSil"), param);
+                    AddAttribute("Text", VariablesAccess.GetText("ApprovalSil"), param);
                     AddAttribute("Value", value, param);
 
                     root.AddElement(param);

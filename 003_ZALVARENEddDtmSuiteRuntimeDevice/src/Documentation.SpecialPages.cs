@@ -1,14 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Drawing.Imaging;
 using ZALVAREN.Documentation.Contracts;
 using ZALVAREN.Documentation.Contracts.Enums;
 
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DtmRessourceLibrary;
 
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
@@ -43,16 +40,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     Category = dictionary.Text("3911");
                     switch (tbase.TankType)
                     {
-                        case TankDefinitionBase.TankTypes.Conical:
+                        case TankDefinitionBase.TankTypes.TankCylSt:
                             Category = dictionary.Text("101550000");
                             break;
-                        case TankDefinitionBase.TankTypes.Lying:
+                        case TankDefinitionBase.TankTypes.TankCylLy:
                             Category = dictionary.Text("3004");
                             break;
-                        case TankDefinitionBase.TankTypes.Spherical:
+                        case TankDefinitionBase.TankTypes.TankSphere:
                             Category = dictionary.Text("1039");
                             break;
-                        case TankDefinitionBase.TankTypes.Segment:
+                        case TankDefinitionBase.TankTypes.TankUserDef:
                             Category = dictionary.Text("104950000");
                             break;
                     }
@@ -149,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // The casts in each branch rely on TankType matching the concrete class. A
                     // mismatch throws InvalidCastException, and a TankType not listed here adds no
                     // dimension page at all.
-                    if (tbase.TankType == TankDefinitionBase.TankTypes.Segment)
+                    if (tbase.TankType == TankDefinitionBase.TankTypes.TankUserDef)
                     {
                         TankDefinitionSegment tseg = (TankDefinitionSegment)tbase;
                         SXmlElement xDataSegment = new SXmlElement("Page");
@@ -180,23 +177,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             string seg = "H = " + ts.Height.ToString("0.####") + "   ";
                             switch (ts.Shape)
                             {
-                                case TankSegment.TankSegmentType.Rectangle:
+                                case TankSegment.TankSegmentType.box:
                                     TankSegmentBox tsBox = (TankSegmentBox)ts;
                                     cat = dictionary.Text("ben_sId_66");
                                     seg += "A = " + tsBox.XWidth.ToString("0.####") + "   B = " + tsBox.YWidth.ToString("0.####");
                                     break;
-                                case TankSegment.TankSegmentType.Pyramid:
+                                case TankSegment.TankSegmentType.pyramid:
                                     TankSegmentPyramid tsPy = (TankSegmentPyramid)ts;
                                     cat = dictionary.Text("ben_sId_69");
                                     seg += "A1 = " + tsPy.XWidthTop.ToString("0.####") + "   B1 = " + tsPy.YWidthTop.ToString("0.####") +
                                         "   A2 = " + tsPy.XWidthBottom.ToString("0.####") + "   B2 = " + tsPy.YWidthBottom.ToString("0.####");
                                     break;
-                                case TankSegment.TankSegmentType.Cylinder:
+                                case TankSegment.TankSegmentType.cylinder:
                                     TankSegmentCylinder tsC = (TankSegmentCylinder)ts;
                                     cat = dictionary.Text("ben_sId_68");
                                     seg += "D = " + tsC.Diameter.ToString("0.####");
                                     break;
-                                case TankSegment.TankSegmentType.Cone:
+                                case TankSegment.TankSegmentType.cone:
                                     TankSegmentCone tsCone = (TankSegmentCone)ts;
                                     cat = dictionary.Text("ben_sId_67");
                                     seg += "D1 = " + tsCone.DiameterTop.ToString("0.####") + "   D2 = " + tsCone.DiameterBottom.ToString("0.####");
@@ -212,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                         xData.AddElement(xDataSegment);
                     }
-                    else if (tbase.TankType == TankDefinitionBase.TankTypes.Spherical)
+                    else if (tbase.TankType == TankDefinitionBase.TankTypes.TankSphere)
                     {
                         SXmlElement xData4 = new SXmlElement("Page");
                         AddAttribute("Label", dictionary.Text("ben_sId_74"), xData4);
@@ -230,7 +227,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                         xData.AddElement(xData4);
                     }
-                    else if (tbase.TankType == TankDefinitionBase.TankTypes.Lying)
+                    else if (tbase.TankType == TankDefinitionBase.TankTypes.TankCylLy)
                     {
                         // For lying tanks the pages are added in the order centre, top, bottom;
                         // conical tanks further down add top, centre, bottom.
@@ -414,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                         xData.AddElement(xData6);
                     }
-                    else if ((tbase.TankType == TankDefinitionBase.TankTypes.Conical))
+                    else if ((tbase.TankType == TankDefinitionBase.TankTypes.TankCylSt))
                     {
                         TankDefinitionSt tst = (TankDefinitionSt)tbase;
 
@@ -644,7 +641,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // The total shown is (Vol_100 - Vol_0) * dVolFactor. For example, Vol_100 =
                     // 1000, Vol_0 = 50 and factor 0.001 give 0.95, formatted with sVolFormat and
                     // followed by the unit.
-                    AddAttribute("Value", ((tank.Vol_100 - tank.Vol_0) * dVolFactor).ToString(sVolFormat) + " " + sVolUnit, xData8);
+                    AddAttribute("Value", ((tbase.Vol_100 - tbase.Vol_0) * dVolFactor).ToString(sVolFormat) + " " + sVolUnit, xData8);
                     AddAttribute("Visible", true.ToString(), xData8);
                     xData7.AddElement(xData8);
 
@@ -712,7 +709,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         // Each volume cell is built as (Vol_100 * Yp[i] / 100 + Vol_0) *
                         // dVolFactor, formatted with sVolFormat. For example, Vol_100 = 1000,
                         // Vol_0 = 50, Yp = 25 and factor 1 give 1000 * 0.25 + 50 = 300.
-                        AddAttribute("Value", ((tank.Vol_100 * ((LinCurveDefinition)tank).Yp[i] / 100d + tank.Vol_0) * dVolFactor).ToString(sVolFormat), xPar);
+                        AddAttribute("Value", ((tbase.Vol_100 * ((LinCurveDefinition)tank).Yp[i] / 100d + tbase.Vol_0) * dVolFactor).ToString(sVolFormat), xPar);
 
                         xData13.AddElement(xPar);
                     }

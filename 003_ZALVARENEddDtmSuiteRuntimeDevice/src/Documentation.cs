@@ -2,18 +2,12 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Xml;
-using Zalvaren.App.Core.Extensions;
 using ZALVAREN.Documentation.Contracts;
-using ZALVAREN.EddDtmSuite.Runtime.Constants;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.Logging;
 using ZALVAREN.EddDtmSuite.Runtime.FdtInterface.XML;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.Model.Dtm.MethodFunctions;
-using ZALVAREN.Model.Dtm.MethodFunctions.Model;
-using ZalvarenDeviceFunctions;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 {

@@ -9,6 +9,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         /// Default is the zero value, chosen when nothing else is set.
         /// </summary>
         Default,
+        /// <summary>
+        /// The standard printout; the same as Default.
+        /// </summary>
+        Standard = Default,
         DataSystem,
         DataForStatistics
     }

@@ -6,7 +6,6 @@ using ZALVAREN.Documentation.Contracts.DataObjects;
 using ZALVAREN.Documentation.Contracts.Enums;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;

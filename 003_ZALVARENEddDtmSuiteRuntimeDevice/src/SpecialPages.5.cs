@@ -1,10 +1,8 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmDictionary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.Runtime.Methods;
 using ZALVAREN.Documentation.Contracts.DataObjects;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation

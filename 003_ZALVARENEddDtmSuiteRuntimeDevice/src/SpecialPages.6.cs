@@ -1,15 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Xml;
-using ZALVAREN.EddDtmSuite.Runtime.Dd;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceTypeHandler;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibTest;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Dtm;
 using ZALVAREN.Documentation.Contracts.DataObjects;
 using ZALVAREN.Documentation.Contracts.Enums;
 

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Drawing;
 using System.Xml;
 using ZALVAREN.Documentation.Contracts;
 
@@ -13,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         /// The image is also stored in the shared picture list.
         /// </summary>
         public static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SXmlElement SingleMeasValues(
-            Image img, String date, String filename, String sMeasValueName)
+            SkiaSharp.SKBitmap img, String date, String filename, String sMeasValueName)
         {
             ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SXmlElement root
                 = new ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SXmlElement("root");

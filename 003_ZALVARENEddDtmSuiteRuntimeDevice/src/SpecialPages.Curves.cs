@@ -112,6 +112,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 {
                     images = new List<Picture>();
                 }
+                // The picture the Image element names: the table's rising points as a curve.
+                int pointsToPrint = GetPointsCount(xPts);
+                GenerateLinPicture(PictureGenerator, new LinearisationCurveDto()
+                {
+                    XAxisText = dictionary.Text("dev2_sId_12", "bar"),
+                    XAxisValues = xPts.Take(pointsToPrint).ToArray(),
+                    YAxisText = dictionary.Text("dev2_sId_13", "bar"),
+                    YAxisValues = yPts.Take(pointsToPrint).ToArray()
+                }, imageName);
             }
         }
 

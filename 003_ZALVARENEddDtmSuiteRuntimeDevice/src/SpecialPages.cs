@@ -5,12 +5,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
     using System.Diagnostics;
     using System.Drawing;
     using System.Linq;
-    using Documentation.Contracts;
-    using Documentation.Contracts.DataObjects;
-    using Documentation.Contracts.Enums;
+    using ZALVAREN.Documentation.Contracts;
+    using ZALVAREN.Documentation.Contracts.DataObjects;
+    using ZALVAREN.Documentation.Contracts.Enums;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.GUI;
     using ZALVAREN.EddDtmSuite.Runtime.Tank;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -66,10 +65,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         private static PrintSelection printingSelection;
 
         public const int PICTURE_RAW_WIDTH = 1024;
-        private Variables.LocalTimeEvents.UtcToLocalTimeEvent SetUtcToLocalTime;
 
-        static EventListLabels labelsList;
-        static SelectionLists enumList;
 
         /// <summary>
         /// All fields set here are static, so every page built afterwards uses the values of the
@@ -93,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         /// <param name="sPageName"></param>
         /// <param name="parentElement"></param>
         /// <param name="BlockNo"></param>
-        public static int BuildSpecialPage(string sPageName, SXmlElement parentElement, int BlockNo, string sChildList, Variables.LocalTimeEvents.UtcToLocalTimeEvent setUtcToLocalTime, Func<PictureType, object, string> pictureGenerator)
+        public static int BuildSpecialPage(string sPageName, SXmlElement parentElement, int BlockNo, string sChildList, LocalTimeEvents.UtcToLocalTimeEvent setUtcToLocalTime, Func<PictureType, object, string> pictureGenerator)
         {
             // 1 means a handler here built the page, 0 a known page without special content, and
             // -1 an unknown page name. Echokurve, DeviceDetails and ComparisonCurve return their
@@ -466,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         scaledTopAbbreviationText = dictionary.Text("2610") + " [%]";
                         // Builds a format with as many decimals as the LinTabX "FormatInfo"
                         // property gives, 3 if it is not set. Example: 2 gives "0.00".
-                        formatStringScaled = "0." + new string('0', (int)((NamedItemList<Parameter>)paramList.Items).GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3));
+                        formatStringScaled = "0." + new string('0', (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3));
                         // Scaled values on Flex devices use the digit count of the device's
                         // scaling format. Percent columns use the LinTabX format.
                         formatStringUnit = "0." + new string('0',
@@ -475,7 +471,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     else
                     {
                         isUserLinScaling = functions.Scaled0And100PercentValues(methodArg, ref dblLinScaledTop, ref dblLinScaledBottom, ref iLinScaledUnitNum);
-                        formatStringScaled = "0." + new string('0', (int)((NamedItemList<Parameter>)paramList.Items).GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3));
+                        formatStringScaled = "0." + new string('0', (int)paramList.Items.GetItemByName("LinTabX").GetPropertyValue("FormatInfo", 3));
                         formatStringUnit = formatStringScaled;
                     }
                     // Maps a linearised percent value linearly onto the scaled range. Example: 0%
@@ -632,7 +628,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             // The definition is calculated before its table is built from it. The
                             // cast requires the definition to be a LinCurveDefinition.
                             tankDefinition.Calculate();
-                            tableElement = this.LinTabTankDefinition((LinCurveDefinition)tankDefinition, BlockNo);
+                            tableElement = LinTabTankDefinition((LinCurveDefinition)tankDefinition, BlockNo);
                             parentElement.AddElement(tableElement);
                         }
                     }
@@ -657,7 +653,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             }
                             else
                             {
-                                tableElement = this.LinTabTankDefinition(linDef, BlockNo);
+                                tableElement = LinTabTankDefinition(linDef, BlockNo);
                                 parentElement.AddElement(tableElement);
                             }
                         }

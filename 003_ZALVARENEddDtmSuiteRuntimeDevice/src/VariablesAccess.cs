@@ -156,6 +156,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         }
 
         /// <summary>
+        /// Liefert die erste Instance der Variablen
+        /// </summary>
+        public static Variables.InstanceVariable GetInstanceVariable(string id)
+        {
+            return GetInstanceVariable(id, -1);
+        }
+
+        /// <summary>
         /// Liefert die Variable bei der übergebenen ID und BlockID, wenn BlockID = -1 wird anhand des Blocktyps die erste Variable genommen
         /// </summary>
         public static Variables.InstanceVariable GetInstanceVariable(string id, int BlockNo)

@@ -8,7 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     /// An untyped object list that adds ArrayList-style ToArray(Type) and typed CopyTo helpers on
     /// top of List&lt;Object&gt;.
     /// </summary>
-    public class ArrayList : List<Object>
+    public partial class ArrayList : List<Object>
     {
         public Object ToArray(Type type)
         {

@@ -5,7 +5,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     /// <summary>
     /// Identity and state of the device found online, stored as XML attributes for serialization.
     /// </summary>
-    public class OnlineDeviceTypeInfo
+    public partial class OnlineDeviceTypeInfo
     {
         /// <summary>
         /// The values are explicit so the numeric meaning stays fixed when the state is stored or

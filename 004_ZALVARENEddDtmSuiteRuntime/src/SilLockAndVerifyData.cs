@@ -3,7 +3,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     /// <summary>
     /// Data needed to complete a multi-step operation to enable verification and/or locking
     /// </summary>
-    public class SilLockAndVerifyData
+    public partial class SilLockAndVerifyData
     {
         #region Properties
 

@@ -846,7 +846,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             commSet,
             onlineCommError,
             onlineNotChecked,
-            onlineChecked
+            onlineChecked,
+            Simulation
         }
 
         public enum DeviceLockStates

@@ -12,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
     /// One named property of a parameter, page or list. The plain property has no value; the
     /// subclasses hold a constant, a method name or a variable reference.
     /// </summary>
-    public class ElementProperty
+    public partial class ElementProperty
     {
         public ElementProperty()
         {

@@ -147,6 +147,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 
         [XmlAttribute]
         public string UserName { get; set; }
+
+        /// <summary>The value the parameter was given, as the event list recorded it.</summary>
+        [XmlAttribute]
+        public string Value { get; set; }
+
+        /// <summary>The value the parameter had before.</summary>
+        [XmlAttribute]
+        public string OldValue { get; set; }
     }
 
     /// <summary>

@@ -51,7 +51,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
     /// One element of a page: a value of the parameter ID, a label, a button, ... with its
     /// properties (Visible, ...).
     /// </summary>
-    public class PageElement
+    public partial class PageElement
     {
         public enum InputFieldType
         {

@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
     /// attributes, and further settings sit in PropertyList as constant, method or reference
     /// properties.
     /// </summary>
-    public class Parameter
+    public partial class Parameter
         {
         public enum ImportableStates { NotImportable, Importable, Conditional };
 

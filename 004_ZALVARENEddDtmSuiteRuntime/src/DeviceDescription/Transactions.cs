@@ -79,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         public TransactionContent[] Content { get; set; }
     }
 
-    public class TransactionContent
+    public partial class TransactionContent
     {
         public TransactionContent()
         {
@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
     /// <summary>
     /// A transaction of the VVO protocol: escape and command number, and the index bytes.
     /// </summary>
-    public class VvoTransaction : Transaction
+    public partial class VvoTransaction : Transaction
     {
         /// <summary>
         /// The wire types VS8 to BYTEARRAY keep the numbers of VVO3DataTypes; every other name is

@@ -8,7 +8,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// Conversions between device bytes and values. VVO2 data are low byte first, VVO3 data high
     /// byte first. Byte strings in variables are kept as hex text ("0A1B...").
     /// </summary>
-    public class ByteArray
+    public partial class ByteArray
     {
         private byte[] bytes;
 

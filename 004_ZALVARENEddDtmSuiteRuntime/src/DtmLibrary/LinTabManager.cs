@@ -53,11 +53,38 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <summary>Distance from the sensor's zero point to the vessel top.</summary>
         public float SocketH { get; set; }
 
-        /// <summary>Level (from the bottom) of the 0 % adjustment.</summary>
-        public float Adj0Height { get; set; }
+        private float adj0Height;
+        private float adj100Height;
+        private float? adjDist0;
+        private float? adjDist100;
 
-        /// <summary>Level (from the bottom) of the 100 % adjustment.</summary>
-        public float Adj100Height { get; set; }
+        /// <summary>Level (from the bottom) of the 0 % adjustment; from AdjDist0 when that was set last.</summary>
+        public float Adj0Height
+        {
+            get { return this.adjDist0.HasValue ? this.MaxDistance - this.adjDist0.Value : this.adj0Height; }
+            set { this.adj0Height = value; this.adjDist0 = null; }
+        }
+
+        /// <summary>Level (from the bottom) of the 100 % adjustment; from AdjDist100 when that was set last.</summary>
+        public float Adj100Height
+        {
+            get { return this.adjDist100.HasValue ? this.MaxDistance - this.adjDist100.Value : this.adj100Height; }
+            set { this.adj100Height = value; this.adjDist100 = null; }
+        }
+
+        /// <summary>Distance from the sensor's zero point of the 0 % adjustment.</summary>
+        public float AdjDist0
+        {
+            get { return this.MaxDistance - this.Adj0Height; }
+            set { this.adjDist0 = value; }
+        }
+
+        /// <summary>Distance from the sensor's zero point of the 100 % adjustment.</summary>
+        public float AdjDist100
+        {
+            get { return this.MaxDistance - this.Adj100Height; }
+            set { this.adjDist100 = value; }
+        }
 
         /// <summary>Largest distance the sensor measures: socket plus vessel height.</summary>
         public float MaxDistance
@@ -192,6 +219,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             get { return this.Adj100Height; }
             set { this.Adj100Height = value; }
+        }
+
+        public float Adj0FromVesselBottom
+        {
+            get { return this.Adj0Height; }
+        }
+
+        public float Adj100FromVesselBottom
+        {
+            get { return this.Adj100Height; }
         }
     }
 }

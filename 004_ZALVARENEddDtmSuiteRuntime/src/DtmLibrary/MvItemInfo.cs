@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// One item of a measured value or diagnosis window: its name and caption, how it is shown,
     /// and the function that reads its value from the dynamic values.
     /// </summary>
-    public class MvItemInfo
+    public partial class MvItemInfo
     {
         public enum ContolTypeSelection
         {
@@ -45,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// A block of a window: a group of items, shown separately, as a list or as a table. A window
     /// itself is a list whose Blocks are its blocks.
     /// </summary>
-    public class MvItemInfoList : MvItemInfo
+    public partial class MvItemInfoList : MvItemInfo
     {
         public enum ViewTypeSelection
         {

@@ -1,6 +1,6 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
-    public partial class P3Functions
+    public partial class DtmMethodsBase
     {
         /// <summary>
         /// The NAMUR NE 107 category of a measured value status bit: 1 failure, 2 function check,

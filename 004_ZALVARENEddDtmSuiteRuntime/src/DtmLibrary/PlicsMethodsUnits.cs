@@ -11,12 +11,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return unit == null ? 0 : unit.ValueInt;
         }
 
-        /// <summary>The device type supports switching the platform (TypeData.PlattformSupport).</summary>
-        public bool PlattformSwitchSupport(DtmContext context)
-        {
-            return context.TypeData.PlattformSupport;
-        }
-
         /// <summary>
         /// ScalingUnitGroupSel: the group (length, volume, ...) of the scaling unit (ScalingUnitSel),
         /// by the unit's class in the conversion table; 0 when unknown.

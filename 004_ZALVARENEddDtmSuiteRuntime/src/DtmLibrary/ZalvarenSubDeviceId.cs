@@ -33,6 +33,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             PlicsHost = 11,
             PlicsSlave = 12,
             PlicsExt = 13,
+            // bus types the documentation names that no code yields
+            HartWireless = 20, Loc = 21, Profibus3G = 22, ProfibusFF = 23, Analog = 24, SidePro = 25, PBus2 = 26, Profinet = 27,
         }
         /// <summary>
         /// The numeric values are parsed by the string constructors. Value 0 (puls) is also what
@@ -64,7 +66,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             laser = 17,
             vib = 18,
             bar = 19,
-            mbar = 20
+            mbar = 20,
+            // names the documentation reads; tilt, conductive and flow get values no code yields
+            Pressure = barAbs, HydrostaticPressure = barRel, DifferentialPressure = barDif, Diff = barDif, Capacitive = cap, Point = point, Tilt = 1001, Conductive = 1002, Flow = 1003
         }
         private string deviceTypeNo;
         private bool sVersion;

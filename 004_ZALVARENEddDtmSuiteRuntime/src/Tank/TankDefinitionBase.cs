@@ -15,8 +15,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
     {
         public enum TankTypes
         {
-            TankUndefined, TankCylSt, TankCylLy, TankSphere, TankUserDef, TankFormula, TankIsco, TankMcert,
-            Conical, Lying, Spherical, Segment
+            TankUndefined, TankCylSt, TankCylLy, TankSphere, TankUserDef, TankFormula, TankIsco, TankMcert
         }
 
         protected TankTypes tankType = TankTypes.TankUndefined;

@@ -17,7 +17,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         public enum CapType
         {
             BT_FLACH, BT_ELLIPTISCH, BT_SPHAERISCH, BT_KUGELIG, BT_KONISCH, BT_HALBKUGEL, BT_BLANK,
-            Dflach = BT_FLACH, Dkloepper = BT_KUGELIG, Dkorb = BT_SPHAERISCH, D6608 = BT_ELLIPTISCH, Dkegel = BT_KONISCH, Dkugel = BT_HALBKUGEL, DSchraeg = BT_BLANK
+            Dflach = BT_FLACH, Dkloepper = BT_KUGELIG, Dkorb = BT_SPHAERISCH, D6608 = BT_ELLIPTISCH, Dkegel = BT_KONISCH, Dkugel = BT_HALBKUGEL, DSchraeg = BT_BLANK,
+            Rounded = BT_ELLIPTISCH, Rounded_C = BT_KUGELIG, Rounded_KB = BT_SPHAERISCH, Flat = BT_FLACH, Spherical = BT_HALBKUGEL, Cone = BT_KONISCH, ConvexCone = BT_BLANK
         }
 
         protected double innerDia = 1000.0;
@@ -151,9 +152,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
     }
 
     /// <summary>
-    /// A torispherical (dished) end: crown radius CrownFactor * D, knuckle radius KnuckleFactor * D.
+    /// A torispherical (dished) end, one of the rounded ends: crown radius CrownFactor * D, knuckle radius KnuckleFactor * D.
     /// </summary>
-    public abstract class TankEndTorispherical : TankEnd
+    public abstract class TankEndTorispherical : TankEndRounded
     {
         protected abstract double CrownFactor { get; }
 
@@ -286,6 +287,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
     public class TankEndRounded : TankEnd
     {
         public override CapType Bodentyp { get { return CapType.BT_ELLIPTISCH; } }
+
+        /// <summary>Height of the cylindrical rim before the shaped part.</summary>
+        [XmlIgnore]
+        public double H1 { get { return this.FlangeHeightH1; } }
 
         protected override double ShapeHeight() { return this.SphereConeL; }
 

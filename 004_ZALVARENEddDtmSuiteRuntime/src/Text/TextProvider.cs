@@ -7,7 +7,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace ZALVAREN.EddDtmSuite.Runtime.Text
 {
-    public class TextProvider
+    public partial class TextProvider
     {
 		/// <summary>
 		/// Values are the numeric locale ids that Language.IsCompatibleLocaleId compares against.

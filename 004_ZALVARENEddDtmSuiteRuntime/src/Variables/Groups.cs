@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
     /// <summary>
     /// One block, named by its number, with its own variables.
     /// </summary>
-    public class Block
+    public partial class Block
     {
         public Block()
         {

@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
     /// and read back in the form asked for.
     /// </summary>
     [XmlInclude(typeof(InstanceVariableArray))]
-    public class InstanceVariable
+    public partial class InstanceVariable
     {
         private string valueStr = "";
 

@@ -9,7 +9,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
     /// The instance data of one device: its plain variables, hidden variables (IDs starting with "_")
     /// and the block groups (FB, AB, EB, ...) whose blocks hold their own variables.
     /// </summary>
-    public class InstanceVariables
+    public partial class InstanceVariables
     {
         public enum InstanceDataTypes
         {

@@ -19,7 +19,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             falseSignal = 19,
             comparisonEcho = 20,
             baseline = 21,
-            differenceBaseline = 22
+            differenceBaseline = 22,
+            SilFunctionTestCurve = 23
             }
         public enum CurveStates:int
             {

@@ -583,13 +583,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool IsFlex()
         {
             ZalvarenSubDeviceId dId = new ZalvarenSubDeviceId(deviceTypeNo);
-            return (dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.radar);
+            return (dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls);
         }
 
         public bool IsFlex67()
         {
             ZalvarenSubDeviceId dId = new ZalvarenSubDeviceId(deviceTypeNo);
-            return ((dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.radar) && (dId.DeviceTypeNo == "67"));
+            return ((dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls) && (dId.DeviceTypeNo == "67"));
         }
 
         /// <summary>
@@ -599,7 +599,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         public bool IsFlexP3()
         {
             ZalvarenSubDeviceId dId = new ZalvarenSubDeviceId(deviceTypeNo);
-            return (dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.radar && dId.Plattform == "P3");
+            return (dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls && dId.Plattform == "P3");
         }
 
         public bool IsPuls()
@@ -618,7 +618,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // Goes through the DeviceTypeNo property, which returns the same field as the other
             // checks.
             ZalvarenSubDeviceId dId = new ZalvarenSubDeviceId(DeviceTypeNo);
-            return (dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.sonic);
+            return (dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son);
         }
 
         public double MaxDb
@@ -642,7 +642,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (dId.DeviceTypeNo != null)
                 {
                     int index;
-                    if (dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.sonic)
+                    if (dId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son)
                     {
                         index = DtmMethodsBase.IntParse(dId.DeviceTypeNo);
                         if (index == 64 || index == 65 || index == 66)

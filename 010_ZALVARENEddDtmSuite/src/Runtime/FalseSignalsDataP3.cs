@@ -11,7 +11,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             {
             empty = 0,
             valid = 1,
-            error = 2
+            error = 2,
+            Unchanged = 3
             }
 
         private int iFalseSignalsCount;

@@ -3,9 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ZALVAREN.EddDtmSuite.APP.Tools;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.ServiceInterface;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Logging;
 

@@ -39,5 +39,21 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             vvoStatus = vvoStatusSum;
         }
 
+        /// <summary>
+        /// The status a device answers for one item; 0 is a value without fault.
+        /// </summary>
+        public static class VvoStatusValue
+        {
+            public const int Ok = 0;
+        }
+
+        /// <summary>
+        /// The status of an item read from the process image; 0 is a valid value.
+        /// </summary>
+        public static class VvoStatusSnb
+        {
+            public const int Ok = 0;
+        }
+
     }
 }

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
-using ZALVAREN.EddDtmSuite.APP.Core.Utils;
-using ZALVAREN.EddDtmSuite.EBR.DeviceCommLib.ExtensionClasses;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {

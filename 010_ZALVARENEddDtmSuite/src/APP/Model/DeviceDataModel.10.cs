@@ -4,7 +4,6 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using System.Xml;
-using ZALVAREN.APP.Core.ViewModel;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP.Model.Interfaces;
 using ZALVAREN.EddDtmSuite.Runtime;
@@ -253,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 ZalvarenSubDeviceId subid = new ZalvarenSubDeviceId(Context.DeviceTypeId);
 
-                if (subid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pluracom_MeasuringType)
+                if (subid.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac)
                 {
                     result = VvoCommunication.ReadDeviceVersionProtrac(Context, DevData);
 
@@ -682,17 +681,17 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 // with int.Parse, so a non-numeric DeviceTypeId throws here.
                 case BackupType.UploadToWebService:
                 default:
-                    return await Ioc.Current.GetInstance<IParameterBackupService>().InsertBackupAsync(
+                    return await Ioc.Current.GetInstance<Interfaces.IParameterBackupService>().InsertBackupAsync(
                         serialNumber: serialNumber,
-                        asciiSerialNumber: serialNumberAscii,
-                        xmlData: dataCopy.Serialize(),
-                        exportTime: exportTime,
-                        exportType: 0,
-                        deviceName: DevData.GetVariable("DeviceName").ValueStr,
-                        subDeviceId: int.Parse(Context.DeviceTypeId),
+                        serialnumberAscii: serialNumberAscii,
+                        xml: dataCopy.Serialize(),
+                        dateTime: exportTime,
+                        changeCounter: 0,
+                        deviceType: DevData.GetVariable("DeviceName").ValueStr,
+                        dtmId: int.Parse(Context.DeviceTypeId),
                         deviceTag: DevData.GetVariable("DeviceTag").ValueStr,
-                        exportTypeExtension: Context.ExportFileExtension,
-                        backupAssistDescription: DevData.GetVariableOrDefault("BackupAssistDescription", string.Empty).ValueStr);
+                        documentType: Context.ExportFileExtension,
+                        description: DevData.GetVariableOrDefault("BackupAssistDescription", string.Empty).ValueStr);
             }
         }
     }

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using ZALVAREN.APP.Repository.Proxy;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -72,9 +71,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
             // This condition must stay the same as the P2 false-signal read further down, which
             // advances the phase reserved here.
-            if (isP2 && (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelSolid ||
-                         subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelLiquid ||
-                         subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Sensor))
+            if (isP2 && (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+                         subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son ||
+                         subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex))
             {
                 readingsNeeded += 1;
             }
@@ -101,13 +100,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             var additionalVariables = new List<string>();
             if (isP2)
             {
-                if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Foundation_Fieldbus)
+                if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.ff)
                 {
                     additionalVariables.Add("FfSecondaryValue1Unit");
                     additionalVariables.Add("FfSecondaryValue2Unit");
                 }
 
-                if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.Profibus_PA)
+                if (subDevId.BusType == ZalvarenSubDeviceId.BusTypes.pb)
                 {
                     additionalVariables.Add("PaSecondaryValue1Unit");
                     additionalVariables.Add("PaSecondaryValue2Unit");
@@ -446,9 +445,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             }
 
             // Special P2 variables
-            if (isP2 && (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelSolid ||
-                         subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.LevelLiquid ||
-                         subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Sensor))
+            if (isP2 && (subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls ||
+                         subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son ||
+                         subDevId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex))
             {
                 ProgressPhaseDefinition.CurrentPhase++;
                 // The result array is used by position: 0 is the suppression, 1 is the signal
@@ -481,9 +480,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 // The application type must already have been uploaded by the standard read above,
                 // because it decides which linearization curve is read.
                 var applicationType = (ProTracFunctions.Applications)DevData.GetVariable("ApplicationTypeSel").ValueInt;
-                var isAdjustableLinCurveDevice = applicationType == ProTracFunctions.Applications.Level || applicationType == ProTracFunctions.Applications.Interface;
-                var isWeighColumnLinCurveDevice = applicationType == ProTracFunctions.Applications.Flow_C || applicationType == ProTracFunctions.Applications.Flow_V;
-                var isWeighLinCurveDevice = applicationType == ProTracFunctions.Applications.Weigh;
+                var isAdjustableLinCurveDevice = applicationType == AppProTracApplications.Level || applicationType == AppProTracApplications.Interface;
+                var isWeighColumnLinCurveDevice = applicationType == AppProTracApplications.Flow_C || applicationType == AppProTracApplications.Flow_V;
+                var isWeighLinCurveDevice = applicationType == AppProTracApplications.Weigh;
                 var linYCompensation = false;
 
                 // Temperature compensation of the Y values only applies to flow applications. For

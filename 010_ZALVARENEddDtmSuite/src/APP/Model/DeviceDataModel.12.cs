@@ -9,7 +9,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
     using ZALVAREN.EddDtmSuite.Runtime;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.FdiOperationControllerDocuAccess;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
     /// <summary>

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Globalization;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.View.Core.Dependency;
 using Zalvaren.App.Repository.Proxy;
 using Zalvaren.App.Logging;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceListener;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Values;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.Common;
 using ZALVAREN.APP.ServiceInterface;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
@@ -406,7 +402,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         public static bool IsProtrac(string dtmId)
         {
             ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(dtmId);
-            return zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Protrac;
+            return zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.proTrac;
         }
 
         public void WriteCurrentAuraLocation(double latitude, double longitude, long timestamp)
@@ -458,7 +454,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 }
                 else
                 {
-                    ArrayList importVariables = new ArrayList();
+                    List<string> importVariables = new List<string>();
                     switch (mode)
                     {
                         case DtmMethodsBase.ImportMode.DeviceScalingOnly:
@@ -468,7 +464,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                                 // are flagged the import is skipped and false is returned.
                                 foreach (Parameter parameter in deviceArgument.ParameterList.Items)
                                 {
-                                    if (parameter.ImportOption != Parameter.ImportOptions.None)
+                                    if (parameter.ImportOption != Parameter.ImportableStates.NotImportable)
                                     {
                                         importVariables.Add(parameter.Name);
                                     }

@@ -5,22 +5,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
     using System.IO;
     using System.Xml.Serialization;
     using ZALVAREN.APP.ServiceInterface;
-    using ZALVAREN.EddDtmSuite.APP.Model.Business.Authentication;
-    using ZALVAREN.EddDtmSuite.APP.Model.Business.Device;
-    using ZALVAREN.EddDtmSuite.APP.Model.Business.EchoCurve;
-    using ZALVAREN.EddDtmSuite.APP.Model.Business.Mapping;
-    using ZALVAREN.EddDtmSuite.APP.Ressources.Xmls;
-    using ZALVAREN.EddDtmSuite.APP.Repository.ServiceRepository;
-    using ZALVAREN.EddDtmSuite.APP.ServiceInterface.DataContext;
-    using ZALVAREN.EddDtmSuite.APP.ServiceInterface.Proxy.Services;
-    using ZALVAREN.EddDtmSuite.Runtime.BackgroundProcess.SocketObjects;
     using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-    using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
     using ZALVAREN.EddDtmSuite.Runtime.Text;
-    using ZALVAREN.Library.Interface.Enum;
-    using ZALVAREN.EddDtmSuite.APP.Model.DeviceIndependent;
-    using ZALVAREN.EddDtmSuite.APP.Ressources.Xmls.TextLibrary.Texts;
-    using ZALVAREN.EddDtmSuite.Editor.Deserializer;
     using ZALVAREN.EddDtmSuite.Runtime.Variables;
     using DtmLib = CyraRen.DtmXmlsLib;
     using Zalvaren.App.Logging;
@@ -259,7 +245,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     new TransactionContent() { ArrayLength= 0, DataType= vVODataTypes, ParameterName=name }
                 },
                 Name = name,
-                Escape = (isVvo2) ? 1 : 0,
+                Escape = (byte)((isVvo2) ? 1 : 0),
                 Number = parameterNo,
                 IndexList = index
             };
@@ -276,9 +262,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     Name = name,
                     PropertyList =
                     {
-                        new ElementPropertyConst { Name = "TransactionName", ReturnType = Editor.KnownProperty.AttributeReturnTypes.String, ConstValue = name },
-                        new ElementPropertyConst { Name = "ReadOnly", ReturnType = Editor.KnownProperty.AttributeReturnTypes.Integer, ConstValue = "1" },
-                        new ElementPropertyConst { Name = "UploadException", ReturnType = Editor.KnownProperty.AttributeReturnTypes.Real, ConstValue = "1" }
+                        new ElementPropertyConst { Name = "TransactionName", ReturnType = Editor.KnownProperty.AttributeReturnTypes.tString, ConstValue = name },
+                        new ElementPropertyConst { Name = "ReadOnly", ReturnType = Editor.KnownProperty.AttributeReturnTypes.tInt, ConstValue = "1" },
+                        new ElementPropertyConst { Name = "UploadException", ReturnType = Editor.KnownProperty.AttributeReturnTypes.tDouble, ConstValue = "1" }
                     }
                 };
                 parameterList.Items.Add(par);

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
-using ZALVAREN.EddDtmSuite.CommonHART;
-using ZALVAREN.EddDtmSuite.DeviceNavigation;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.APP.ServiceInterface;
@@ -11,7 +9,6 @@ using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using System.Linq;
-using Robotics.Mobile.Core.Logger;
 using ZALVAREN.EddDtmSuite.Editor;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
@@ -255,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     {
                         Name = "DownloadOrder",
                         ConstValue = "-20",
-                        ReturnType = AttributeReturnTypes.Integer
+                        ReturnType = AttributeReturnTypes.tInt
                     });
                 }
             }
@@ -274,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     {
                         Name = "DownloadOrder",
                         ConstValue = "20",
-                        ReturnType = AttributeReturnTypes.Integer
+                        ReturnType = AttributeReturnTypes.tInt
                     });
                 }
             }
@@ -310,7 +307,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         {
                             Name = "DownloadException",
                             Function = "DownloadRealTimeClock",
-                            ReturnType = AttributeReturnTypes.Boolean
+                            ReturnType = AttributeReturnTypes.tBool
                         });
                     }
                 }
@@ -356,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     {
                         Name = "PostEditAction",
                         Function = "PostEditHartAddress",
-                        ReturnType = AttributeReturnTypes.Undefined
+                        ReturnType = AttributeReturnTypes.tUndefined
                     };
                     param.PropertyList.Add(postEditAction);
                 }
@@ -432,7 +429,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     {
                         Name = "DocumentationPage",
                         ConstValue = "90_D",
-                        ReturnType = AttributeReturnTypes.Boolean
+                        ReturnType = AttributeReturnTypes.tBool
                     });
                 }
             }

@@ -1,7 +1,7 @@
 using System;
 using System.Linq;
 using ZALVAREN.APP.ServiceInterface;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 
@@ -140,7 +140,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 						parameter3.PropertyList.Add(new ElementPropertyConst
 						{
 							Name = "TooltipId",
-							ReturnType = AttributeReturnTypes.STRING,
+							ReturnType = AttributeReturnTypes.tString,
 							ConstValue = "AuthorX_sId_230606_134120"
 						});
 					}
@@ -409,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 					parameter.PropertyList.Add(new ElementPropertyConst
 					{
 						Name = propname,
-						ReturnType = AttributeReturnTypes.STRING,
+						ReturnType = AttributeReturnTypes.tString,
 						ConstValue = accessCode
 					});
 				}

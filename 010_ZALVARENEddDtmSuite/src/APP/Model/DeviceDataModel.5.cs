@@ -1,10 +1,7 @@
 using System.Collections.Concurrent;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.Exceptions;
-using ZALVAREN.EddDtmSuite.Runtime.VariableService;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.DeviceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
+using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {

@@ -7,57 +7,28 @@ using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Xml.XPath;
-using ZALVAREN.Drv.KnownProperty;
-using ZALVAREN.EddDtmSuite.APP.DeviceSpecific;
-using ZALVAREN.EddDtmSuite.APP.DeviceSpecific.MetV3.MyZalvarenCommunication;
-using ZALVAREN.EddDtmSuite.APP.DeviceSpecific.Pmg41V1;
-using ZALVAREN.EddDtmSuite.APP.DeviceSpecific.Pmg41V1.MyZalvarenCommunication;
-using ZALVAREN.EddDtmSuite.APP.DeviceSpecific.Pmg41V1.MyZalvarenCommunication.DataObjects;
-using ZALVAREN.EddDtmSuite.APP.Diagnostics.MetV3;
-using ZALVAREN.EddDtmSuite.APP.Interfaces;
-using ZALVAREN.EddDtmSuite.APP.KnownCommunicationIdentifier;
-using ZALVAREN.EddDtmSuite.APP.Model.DynamicParameters;
 using ZALVAREN.EddDtmSuite.APP.Model.Mock;
-using ZALVAREN.EddDtmSuite.APP.Plausibility;
-using ZALVAREN.EddDtmSuite.APP.Repository;
-using ZALVAREN.EddDtmSuite.APP.Repository.FilterOptions;
-using ZALVAREN.EddDtmSuite.Editor.GenericPropertyEditor;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty;
-using ZALVAREN.EddDtmSuite.Editor.KnownProperty.Language.KnownValues;
-using ZALVAREN.EddDtmSuite.Editor.KnownPropertyEditor;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.KnownProperty.WriteTransaction;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Methods;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Model;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.APP.ServiceInterface.KeyRingStorage;
-using ZALVAREN.APP.RepositoryUtil;
-using ZALVAREN.APP.CoreUtil;
-using ZALVAREN.APP.Crypto;
+using KeyRingStorage = ZALVAREN.APP.ServiceInterface.KeyRingStorage;
 using Xamarin.Essentials;
-using ZALVAREN.EddDtmSuite.APP.DeviceSpecific.Pmg33V3;
-using ZALVAREN.EddDtmSuite.APP.DeviceSpecific.Pmg33V3.MyZalvarenCommunication;
 using System.Linq.Expressions;
 using Xamarin.Forms;
 using ExpressionType = System.Linq.Expressions.ExpressionType;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Math;
 using Command = System.Windows.Input.ICommand;
 using static System.Net.WebRequestMethods;
 using System.Windows.Input;
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
+using static ZALVAREN.EddDtmSuite.Editor.KnownProperty;
 using ZALVAREN.EddDtmSuite.Runtime;
 using System.Net.Http;
 using System.Net.Http.Headers;
-using ZALVAREN.EddDtmSuite.APP.DeviceSpecific.Pics1AppV2.MyZalvarenCommunication;
 using Robotics.Mobile.Core.Bluetooth.LE;
 
 #if android
-using Android.Content;
-using Xamarin.UITest;
 #endif
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {
@@ -159,14 +130,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 model.KeyRingStorageInterface?.StoreParameterProtectionStatus(serialnumber,
                     deviceLocked ? KeyRingStorage.ParameterProtection.Locked : KeyRingStorage.ParameterProtection.Unlocked);
             }
-        }
-
-        private void PrepareToRelease()
-        {
-            AllPictureLabelInfos = null;
-            ProgressCallback = null;
-            AuthenticationFailedCallback = null;
-            DeviceTagUpdateCallback = null;
         }
 
         #endregion on init
@@ -415,7 +378,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             }
             else if (attr is ElementPropertyConst)
             {
-                if (attr.ReturnType == AttributeReturnTypes.Boolean)
+                if (attr.ReturnType == AttributeReturnTypes.tBool)
                 {
                     var constValue = (attr as ElementPropertyConst).ConstValue;
                     if (constValue.ToUpperInvariant() == "FALSE")
@@ -428,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         return true;
                     return false;
                 }
-                if (attr.ReturnType == AttributeReturnTypes.Integer)
+                if (attr.ReturnType == AttributeReturnTypes.tInt)
                 {
                     var constValue = (attr as ElementPropertyConst).ConstValue;
                     if (int.TryParse(constValue, out int intValue))
@@ -436,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         return intValue;
                     }
                 }
-                if (attr.ReturnType == AttributeReturnTypes.Float)
+                if (attr.ReturnType == AttributeReturnTypes.tDouble)
                 {
                     var constValue = (attr as ElementPropertyConst).ConstValue;
                     if (double.TryParse(constValue, NumberStyles.Float, CultureInfo.InvariantCulture, out double doubleValue))

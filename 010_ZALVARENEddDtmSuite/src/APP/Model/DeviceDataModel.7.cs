@@ -1,36 +1,18 @@
 using BackupStorage;
-using Zalvaren.Ipic.App.Model.Proxy;
 using Robotics.Mobile.Core.Bluetooth.LE;
-using ServiceInterface;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Numerics;
-using Zalvaren.Ipic.Opendtm.Repository.Proxy;
-using Zalvaren.Ipic.Repository;
-using ZALVAREN.Addon.Library.EddDtm;
-using ZALVAREN.Addon.Library.PasswordPolicy;
-using ZALVAREN.EddDtmSuite.APP.Library;
-using ZALVAREN.EddDtmSuite.Runtime.BluetoothSupport;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.EddDtmSuite.Vvo;
-using ZALVAREN.EddDtmSuite.Vvo.Communication;
-using ZALVAREN.EddDtmSuite.Vvo.Protocol;
-using ZALVAREN.EddDtmSuite.Vvo.VvoServices;
-using WeakEvent;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using IsolatedStorageFile = BackupStorage.IsolatedStorageFile;
-using IsolatedStorageFileStream = BackupStorage.IsolatedStorageFileStream;
+using ZALVAREN.APP.ServiceInterface;
 
 using Color = Xamarin.Forms.Color;
 using static ZALVAREN.EddDtmSuite.Runtime.Variables.InstanceVariables;
-using ZALVAREN.EddDtmSuite.Runtime.File;
-using Zalvaren.Ipic.EDDSystemHost.ManagedApp;
-using ZALVAREN.EddDtmSuite.Runtime.Audit;
-using ZALVAREN.EddDtmSuite.Runtime.DtmHost;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {

@@ -10,12 +10,7 @@ using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
-using ZALVAREN.App.StorageLibrary;
 
-using ZALVAREN.App.ServiceInterface.Hart;
-using ZALVAREN.App.ServiceInterface.Hart.MasterTables;
-using ZALVAREN.App.View.Core;
-using ZALVAREN.App.Repository.Proxies;
 
 using ZALVAREN.APP.ServiceInterface;
 
@@ -480,10 +475,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         ret = VvoCommunication.WriteProtracLinTable(Context, DevData,"Weigh");
                     }
 
-                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, ProTracFunctions.Applications.DensitySummationSlave);
-                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, ProTracFunctions.Applications.VaporCompensation);
-                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, ProTracFunctions.Applications.WeighScale);
-                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, ProTracFunctions.Applications.WeighScaleSumSlave);
+                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, AppProTracApplications.DensitySummationSlave);
+                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, AppProTracApplications.VaporCompensation);
+                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, AppProTracApplications.WeighScale);
+                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, AppProTracApplications.WeighScaleSumSlave);
 
                     ret = VvoCommunication.WriteProtracTable(Context, DevData, "TempCompApiCoeff");
                     ret = VvoCommunication.WriteProtracTable(Context, DevData, "TempCompApiDensity");

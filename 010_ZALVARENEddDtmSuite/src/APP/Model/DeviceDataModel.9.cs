@@ -1,22 +1,15 @@
-using PF.DeviceDataStore;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 //For Exceptions
 using System.Resources;
-using ZALVAREN.EddDtmSuite.Huwei.Backup;
-using ZALVAREN.EddDtmSuite.Globalization;
 using System.Threading.Tasks;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.APP.ServiceInterface.KeyRingStorage;
-using ProtocolErrorException = ZALVAREN.APP.ServiceInterface.ProtocolErrorException;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Dictionary;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
-using ZALVAREN.APP.Model.Extensions;
-using ZALVAREN.APP.ServiceInterface.Extensions;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
@@ -701,7 +694,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
             #region Block VariableList
 
-            foreach (BlockGroup td in DevData.Groups)
+            foreach (Group td in DevData.Groups)
             {
                 foreach (Block tb in td.Blocks)
                 {

@@ -7,24 +7,18 @@ using Zalvaren.App.Core.Helper;
 using Zalvaren.App.Logging;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.APP.ServiceInterface.KeyRingStorage;
+using KeyRingStorage = ZALVAREN.APP.ServiceInterface.KeyRingStorage;
 using ZALVAREN.EddDtmSuite.APP.Model.Mock;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using Zalvaren.App.Repository.Proxy;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using CyraRen;
 using System.Linq;
-using Bec.TargetArchitecture.Rss;
-using UnitConverter;
-using Stg = ZalvarenHandheldAppSwServer.BackupStorage.BackupStorage;
 using System.Xml;
-using Bt.TargetArchitecture.Rss;
-using ZALVAREN.EddDtmSuite;
 using System.Reflection;
-using Zalvaren.App.Core.Model;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {
@@ -44,11 +38,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         /// new field, not existing in WPF or Android-version (VB) before (client server)
         /// </remarks>
         public static string DtmId { get; set; }
-
-        public string Serialnumber
-        {
-            get;
-        }
 
         public Parameters ParameterList { get; set; }
         public Transactions TransactionList { get; set; }
@@ -219,8 +208,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         public CommunicationScheduler Scheduler { get; private set; }
 
         public static bool IsSimulation { get; set; }
-        private static IBluetoothAdapter _bluetoothAdapter;
-        public static bool IgnoreBluetoothConnectableInfo;
 
         /// <summary>
         /// Checks whether the PLICSCOM PIN generator has to be used for the given combination of device and bluetooth device.
@@ -241,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         /// <param name="searchModel"></param>
         /// <param name="roboticsBluetoothAdapter"></param>
         /// <param name="IsAndroid"></param>
-        public static void InitializeModels(out BleDeviceSearchModel searchModel, IAdapter roboticsBluetoothAdapter, bool IsAndroid)
+        public static void InitializeModels(ref BleDeviceSearchModel searchModel, IAdapter roboticsBluetoothAdapter, bool IsAndroid)
         {
             // The manufacturer check is case- and whitespace-insensitive; a null manufacturer
             // leaves IgnoreBluetoothConnectableInfo unchanged.
@@ -455,6 +442,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 Scheduler.Terminate();
             Scheduler = null;
             VvoCommunication = null;
+            AllPictureLabelInfos = null;
+            ProgressCallback = null;
+            AuthenticationFailedCallback = null;
+            DeviceTagUpdateCallback = null;
         }
 
         public static byte[] Sha256Hash(byte[] h, byte[] r)
@@ -551,14 +542,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 Name = "FontIcon",
                 ConstValue = "0xE9A6",
-                ReturnType = Editor.KnownProperty.AttributeReturnTypes.String
+                ReturnType = Editor.KnownProperty.AttributeReturnTypes.tString
             });
 
             customerService.PropertyList.Add(new ElementPropertyConst
             {
                 Name = "FontIconColor",
                 ConstValue = "ARGBColor:255:226:82:12",
-                ReturnType = Editor.KnownProperty.AttributeReturnTypes.String
+                ReturnType = Editor.KnownProperty.AttributeReturnTypes.tString
             });
 
             // 100 = Global, 4872 = Supervisor (Maintenance), 4279 = Technician, 3312 = Monitoring mode

@@ -88,7 +88,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     {
                         // Backups are synced before documents. A failure in the backup sync skips
                         // the document sync.
-                        await Ioc.Current.GetInstance<IParameterBackupService>()
+                        await Ioc.Current.GetInstance<Interfaces.IParameterBackupService>()
                             .SyncLocalBackupsToServerAsync().ConfigureAwait(false);
 
                         await Ioc.Current.GetInstance<IDocumentationService>()

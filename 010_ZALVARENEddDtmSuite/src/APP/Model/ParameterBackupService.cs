@@ -15,7 +15,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model {
     /// Wraps BackupServer for the app: every public member does nothing, or returns an empty, null
     /// or success result, while DeviceDataModel.IsSimulation is set.
     /// </summary>
-    public class ParameterBackupService : IParameterBackupService
+    public class ParameterBackupService : Interfaces.IParameterBackupService
     {
         private readonly IAccountStoreManager _accountStoreManager;
         private readonly IAccountPermissionManager _accountPermissionManager;

@@ -7,13 +7,24 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
     /// <summary>
     /// Base of the typed parameter values; ordering uses DownloadOrder only.
     /// </summary>
-    public abstract class VvoDataItem : IComparable<VvoDataItem>
+    public abstract partial class VvoDataItem : IComparable<VvoDataItem>
     {
         public VvoDataItem(string id)
         {
             Id = id;
             // Items count as compatible until they are marked otherwise.
             IsCompatibleWithDeviceVersion = true;
+        }
+
+        /// <summary>
+        /// Item states a device answers: 0 is fine; the process data faults mean the device has
+        /// not finished preparing the data, and the request is repeated.
+        /// </summary>
+        public static class VvoStatusValues
+        {
+            public const int Ok = 0;
+            public const int ProcessDataTypeFault = 0x94;
+            public const int ProcessDataValueFault = 0x95;
         }
 
         public string Id { get; set; }

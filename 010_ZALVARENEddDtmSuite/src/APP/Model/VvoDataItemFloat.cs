@@ -1,6 +1,5 @@
 using System.Diagnostics;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using Robotics.Mobile.Core.Bluetooth;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {

@@ -1,15 +1,10 @@
 using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using ZALVAREN.APP.Core.Common;
-using ZALVAREN.APP.Core.Loop;
 using ZALVAREN.APP.ServiceInterface;
-using ZALVAREN.APP.ServiceInterface.Common;
 using ZALVAREN.EddDtmSuite.APP.Model.Communication;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Loop;
-using ZALVAREN.EddDtmSuite.Runtime.Sim;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
@@ -367,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
           ProTracFunctions funclib = new ProTracFunctions();
           var mapping = funclib.MappingDeviceLockStatesToP3(item.Value, instanceVariables.GetVariable("ApprovalSil").ValueInt);
-          if (mapping == DtmContext.DeviceLockStates.Locked)
+          if (mapping == AppDeviceLockStates.Locked)
           {
             readBackOk = true;
           }
@@ -383,13 +378,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
         // The cached lock state, the parametrization-state variable and SafeParamState are all set
         // to Locked, so the UI and later reads agree without another device read.
-        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Locked;
+        context.OnlineInfo.LockState = AppDeviceLockStates.Locked;
 
         // ensure state is consistent
         var item2 = GetParametrizationStateVariable(context, instanceVariables);
-        item2.ValueInt = (int)DtmContext.DeviceLockStates.Locked;
+        item2.ValueInt = (int)AppDeviceLockStates.Locked;
         item2 = instanceVariables.GetVariable("SafeParamState");
-        item2.ValueInt = (int)DtmContext.DeviceLockStates.Locked;
+        item2.ValueInt = (int)AppDeviceLockStates.Locked;
       }
       return true;
     }
@@ -516,7 +511,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         {
           // SIL action code: 6 when the device is currently UnlockedSil, otherwise 8. The non-SIL
           // unlock uses code 4.
-          parametrizationAction = context.OnlineInfo.LockState == DtmContext.DeviceLockStates.UnlockedSil ? 6 : 8;
+          parametrizationAction = context.OnlineInfo.LockState == AppDeviceLockStates.UnlockedSil ? 6 : 8;
         }
         else
         {
@@ -558,26 +553,26 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         {
           if (stateReadback.Value == 2) // LockedSIL
           {
-            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.LockedSil;
+            context.OnlineInfo.LockState = AppDeviceLockStates.LockedSil;
           }
           else if (stateReadback.Value == 4) // LockedFailure
           {
-            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.LockedFailure;
+            context.OnlineInfo.LockState = AppDeviceLockStates.LockedFailure;
           }
           else // Unlocked
           {
-            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.UnlockedSil;
+            context.OnlineInfo.LockState = AppDeviceLockStates.UnlockedSil;
           }
         }
         else
         {
           if (stateReadback.Value == 0)
           {
-            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
+            context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
           }
           else
           {
-            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Locked;
+            context.OnlineInfo.LockState = AppDeviceLockStates.Locked;
           }
         }
 
@@ -634,7 +629,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         } while (!writeDone);
 
         instanceVariables.GetVariable("AuthorizationState").SetOnlineValue(0);
-        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
+        context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
       }
       return true;
     }
@@ -678,7 +673,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         } while (!writeDone);
 
         instanceVariables.GetVariable("AuthorizationState").SetOnlineValue(2);
-        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
+        context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
       }
       return true;
     }

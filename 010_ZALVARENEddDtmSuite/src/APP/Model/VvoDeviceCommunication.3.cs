@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using ZALVAREN.EddDtmSuite.APP.Model.Communication;
 using ZALVAREN.EddDtmSuite.APP.Model.Mock;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Common;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
@@ -75,7 +74,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 DtmMethodArgument dtmMethodArgument = new DtmMethodArgument(instanceVariables, context);
                 P3Functions functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as P3Functions;
-                Transaction transaction = this.DeviceDataModel.DeviceModel.TransactionList.Items.GetItemByName(functions.GetSimulationParName(dtmMethodArgument));
+                Transaction transaction = DeviceDataModel.DeviceModel.TransactionList.Items.GetItemByName(functions.GetSimulationParName(dtmMethodArgument));
 
                 // Content[0] of the simulation transaction is the enable parameter; writing 1
                 // starts the simulation, and Content[1] is used below for the value.
@@ -121,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 DtmMethodArgument dtmMethodArgument = new DtmMethodArgument(instanceVariables, context);
                 P3Functions functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as P3Functions;
-                Transaction transaction = this.DeviceDataModel.DeviceModel.TransactionList.Items.GetItemByName(functions.GetSimulationParName(dtmMethodArgument));
+                Transaction transaction = DeviceDataModel.DeviceModel.TransactionList.Items.GetItemByName(functions.GetSimulationParName(dtmMethodArgument));
 
                 // The measured value is narrowed to float because this path always writes a float
                 // item, regardless of the parameter's type on the device.
@@ -140,7 +139,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 DtmMethodArgument dtmMethodArgument = new DtmMethodArgument(instanceVariables, context);
                 P3Functions functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as P3Functions;
-                Transaction transaction = this.DeviceDataModel.DeviceModel.TransactionList.Items.GetItemByName(functions.GetSimulationParName(dtmMethodArgument));
+                Transaction transaction = DeviceDataModel.DeviceModel.TransactionList.Items.GetItemByName(functions.GetSimulationParName(dtmMethodArgument));
 
                 var value = functions.GetSimulationMeasuredValue(dtmMethodArgument);
 
@@ -223,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     if (vvoDataItemPinEnabled.Value == 1)
                     {
                         ok = true;
-                        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Locked;
+                        context.OnlineInfo.LockState = AppDeviceLockStates.Locked;
                         var deviceLockStatus = DeviceDataModel.DeviceModel.DevData.GetVariable("PinEnabled");
                         if (deviceLockStatus != null)
                         {
@@ -267,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     if (vvoDataItemPinEnabled.Value == 0)
                     {
                         checkEnded = true;
-                        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
+                        context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
                         var deviceLockStatus = DeviceDataModel.DeviceModel.DevData.GetVariable("PinEnabled");
                         if (deviceLockStatus != null)
                         {
@@ -316,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // leaves in OnlineInfo.
             this.UnlockP3(context, instanceVariables, dataContainer, true, pin);
 
-            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.NonParameterized)
+            if (context.OnlineInfo.LockState == AppDeviceLockStates.NonParameterized)
             {
                 (dataContainer as object[])[0] = null; // Reset system message.
                 return true;
@@ -388,7 +387,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     // formatted by the device model, so a later session can reuse it.
                     if (safeParamStateDataItem.Value == 2)
                     { // Save pin to keyring.
-                        DeviceDataModel.StorePinInKeyRingStorage(DeviceDataModel.GetSerialnumber(instanceVariables), DeviceDataModel.DeviceModel.FormatPin(deviceUnlockDataItem.Value), false);
+                        DeviceDataModel.StorePinInKeyRingStorage(DeviceDataModel.GetSerialnumber(instanceVariables), DeviceDataModel.DeviceModel.FormatPin(deviceUnlockDataItem.Value, false), false);
                     }
 
                 }
@@ -399,12 +398,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // A device that is still parameterized after polling is given to
             // CheckAndCorrectProtracSilState before the final state is checked, so that call can
             // move it to NonParameterized.
-            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Parameterized)
+            if (context.OnlineInfo.LockState == AppDeviceLockStates.Parameterized)
             {
                 CheckAndCorrectProtracSilState(context, instanceVariables);
             }
 
-            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.NonParameterized)
+            if (context.OnlineInfo.LockState == AppDeviceLockStates.NonParameterized)
             {
                 return true;
             }
@@ -441,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     // safety-rated and other devices.
                     DtmContext.DeviceLockStates lockState = functions.MappingDeviceLockStatesToP3(vvoDataItemParametrize.Value, instanceVariables.GetVariable("ApprovalSil").ValueInt);
 
-                    if (lockState == DtmContext.DeviceLockStates.Unlocked) // P3 Unlocked
+                    if (lockState == AppDeviceLockStates.Unlocked) // P3 Unlocked
                     {
                         ok = true;
                     }
@@ -454,15 +453,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 }
                 while (ok == false);
 
-                context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
+                context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
                 onlineVariable = GetParametrizationStateVariable(context, instanceVariables);
                 // The parametrization variable is set to NonParameterized even though OnlineInfo
                 // says Unlocked, because the variable holds the parametrization view of the state.
-                onlineVariable.ValueInt = (int)DtmContext.DeviceLockStates.NonParameterized;
+                onlineVariable.ValueInt = (int)AppDeviceLockStates.NonParameterized;
 
 
                 var safeParamState = instanceVariables.GetVariable("SafeParamState");
-                safeParamState.ValueInt = (int)DtmContext.DeviceLockStates.NonParameterized;
+                safeParamState.ValueInt = (int)AppDeviceLockStates.NonParameterized;
             }
             return true;
         }

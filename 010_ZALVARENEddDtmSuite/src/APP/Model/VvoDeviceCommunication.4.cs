@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP.Model.Communication;
-using ZALVAREN.EddDtmSuite.APP.View;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

@@ -6,12 +6,8 @@ using ModelLibrary.Communication;
 using Zalvaren.App.Core.Constants;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Communication;
-using ZALVAREN.EddDtmSuite.APP.Model.DeviceModel;
-using ZALVAREN.EddDtmSuite.APP.Model.DtmBase;
 using ZALVAREN.EddDtmSuite.APP.Model.Mock;
-using ZALVAREN.EddDtmSuite.APP.VvoStackWrapper.Model;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Gui.TableGui;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using Xamarin.Forms;
 
@@ -589,7 +585,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 }
 
                 // update status of device 
-                context.OnlineInfo.LockState = Runtime.DtmContext.DeviceLockStates.SIL;
+                context.OnlineInfo.LockState = AppDeviceLockStates.SIL;
 
                 // read data
                 var loadParamChange = new VvoDataItemString("ParameterModificationChecksumLastLock_Crc32Value");

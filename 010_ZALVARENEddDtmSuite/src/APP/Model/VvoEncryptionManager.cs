@@ -4,7 +4,6 @@ using System.Linq;
 using System.Threading;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Logging;
-using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription.Extensions;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {

@@ -252,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     if (c.TransactionContent.ArrayLength > 0)
                         expectedMaxResponseLength += c.TransactionContent.ArrayLength;
                     else
-                        expectedMaxResponseLength += VvoTypeLength(c.TransactionContent.DataType);
+                        expectedMaxResponseLength += VvoTypeLength((VVO3DataTypes)c.TransactionContent.DataType);
                 }
                 if (vvoVersion == 2)
                 {
@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 //downloadData
                 foreach (var c in Items)
                 {
-                    downloadData.AddRange(CreateVvo1DataBytes(c.Data, c.TransactionContent.DataType,c.TransactionContent.ArrayLength));
+                    downloadData.AddRange(CreateVvo1DataBytes(c.Data, (VVO3DataTypes)c.TransactionContent.DataType,c.TransactionContent.ArrayLength));
                 }
             }
 

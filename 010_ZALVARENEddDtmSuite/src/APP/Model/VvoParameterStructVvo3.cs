@@ -2,7 +2,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using ZALVAREN.EddDtmSuite.DTM.Model.VVO;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {
@@ -55,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 if (item.TransactionContent.ArrayLength > 0)
                     expectedReplyLength += item.TransactionContent.ArrayLength;
                 else
-                    expectedReplyLength += VvoTypeLength(item.TransactionContent.DataType);
+                    expectedReplyLength += VvoTypeLength((VVO3DataTypes)item.TransactionContent.DataType);
             }
             expectedReplyLength = expectedReplyLength + 4;//Parameterno + VVO-Index
             if (CommunicateSeparatlyIndex > 0)

@@ -69,16 +69,16 @@ namespace ModelLibrary.Communication
 
             switch (this.applicationType)
             {
-                case ProTracFunctions.Applications.XRayLevel:
+                case AppProTracApplications.XRayLevel:
                     parAdrName = "InpXRayAddr";
                     break;
-                case ProTracFunctions.Applications.Autostandardize:
+                case AppProTracApplications.Autostandardize:
                     parAdrName = "InpAutostandardizeAddr";
                     break;
-                case ProTracFunctions.Applications.Summation:
+                case AppProTracApplications.Summation:
                     parAdrName = "InpSummationAddr";
                     break;
-                case ProTracFunctions.Applications.Normalization:
+                case AppProTracApplications.Normalization:
                     // only for compatible version
                     if (protracFunctions.IsCompatibleVersion("J", DevData))
                         parAdrName = "InpNormCompAddr";
@@ -113,7 +113,7 @@ namespace ModelLibrary.Communication
 
                         // Autostandardize sends extra values per input, interleaved with the
                         // address item of the same index.
-                        if (this.applicationType == ProTracFunctions.Applications.Autostandardize)
+                        if (this.applicationType == AppProTracApplications.Autostandardize)
                         {
                             // Version J devices use a value variable whose name depends on the
                             // device, plus a trigger; older devices use the fixed value name only.
@@ -157,7 +157,7 @@ namespace ModelLibrary.Communication
                     if (instanceVariables.GetVariable(parAdrName, "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.Initialized)
                         downloadRequired = true;
 
-                    if (this.applicationType == ProTracFunctions.Applications.Autostandardize)
+                    if (this.applicationType == AppProTracApplications.Autostandardize)
                     {
                         // The value name comes from GetInpAutostandardizeValName regardless of
                         // version, while the write path uses the fixed name on devices that are

@@ -24,7 +24,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             OverfillingDetectionData = 128,
             Baseline = 256,
             DifferenceBaseline = 512,
-            DetectionCurveInfo = 1024
+            DetectionCurveInfo = 1024,
+            SilFunctionTestCurve = 2048
         };
 
         private CurveTypes curveType;

@@ -19,6 +19,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 		public EchoDataFmcw EchoList;
 		public AdditionalInformationEchoCurveFmcw AddCurveData;
 		public OverfillingDetectionDataFmcw OverfillingDetection;
+		public CurveDataFmcw SilFunctionTestCurve;
+		public SilFunctionTestDataFmcw SilFunctionTestDataFmcw;
 
 		/// <summary>
 		/// Interpretiert Daten als Kennlinien- oder Echolisten-Antwort
@@ -63,6 +65,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 						{
 							PullUpFilteredCurve = new CurveDataFmcw(curveType);
 							if (!PullUpFilteredCurve.Read(responseData, ref idx)) { return false; }
+							break;
+						}
+					case EchoDataItem.CurveTypes.SilFunctionTestCurve: //0x800
+						{
+							SilFunctionTestCurve = new CurveDataFmcw(curveType);
+							if (!SilFunctionTestCurve.Read(responseData, ref idx)) { return false; }
 							break;
 						}
 					case EchoDataItem.CurveTypes.RawEchoCurve: //0x1,

@@ -109,9 +109,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 var deviceCheck = new ZalvarenSubDeviceId(base.Context.DeviceTypeId);
                 // If the type is none of the three, _deviceFamily keeps its earlier value, which
                 // is Puls for a fresh instance.
-                if (deviceCheck.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Pulse) _deviceFamily = DeviceFamilyTypes.Puls;
-                else if (deviceCheck.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Sonic) _deviceFamily = DeviceFamilyTypes.Son;
-                if (deviceCheck.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FlexProbe) _deviceFamily = DeviceFamilyTypes.Flex;
+                if (deviceCheck.MeasType == ZalvarenSubDeviceId.MeasuringTypes.puls) _deviceFamily = DeviceFamilyTypes.Puls;
+                else if (deviceCheck.MeasType == ZalvarenSubDeviceId.MeasuringTypes.son) _deviceFamily = DeviceFamilyTypes.Son;
+                if (deviceCheck.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex) _deviceFamily = DeviceFamilyTypes.Flex;
 
                 // Unit code 44 selects feet. All distances read in metres are later divided by
                 // _unitFactor. For example, 3.048 m / 0.3048 = 10 ft.
@@ -895,7 +895,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             VvoDataItemInt itemCount = new VvoDataItemInt("EchoLoaderCurvePacketCount");
 
             CommunicationActionStatus caSts = base.VvoStack.Read(itemCount, Subaddress, cancelActivity.Token, null);
-            if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+            if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
             // A count of 0 gives an empty array, never null.
             if (itemCount.Value == 0)
             {
@@ -919,7 +919,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 VvoDataItemInt itemProb = new VvoDataItemInt("EchoLoaderEchoPacket.Probability");
 
                 caSts = base.VvoStack.Read(new VvoDataItem[] { itemId, itemStart, itemDistance, itemAmplitude, itemAmplitudeStc, itemLength, itemProb }, Subaddress, cancelActivity.Token, null);
-                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
 
                 // Positions arrive in hundredths of a metre. For example, 1234 gives 12.34 m, or
                 // 40.49 ft with factor 0.3048. Amplitudes and probabilities are taken as they are.
@@ -950,7 +950,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 caSts = base.VvoStack.Read(new VvoDataItem[] { itemTheshold, itemRelAmp, itemFalseEchoProb }, Subaddress, cancelActivity.Token, null);
                 // A failed read here still returns true. Echoes without additional values keep
                 // their defaults from the first pass.
-                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return true; //Not possible request some value. Do not return false
+                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return true; //Not possible request some value. Do not return false
 
                 edata.Echos[i].FalseEchoProbability = (float)itemFalseEchoProb.Value;
                 edata.Echos[i].Threashold = (float)itemTheshold.Value;
@@ -998,7 +998,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 VvoDataItemInt itemProb = new VvoDataItemInt("EchoLoaderFalseEchoPacket.Probability");
 
                 var caSts = base.VvoStack.Read(new VvoDataItem[] { itemId, itemStart, itemEnd, itemAmplitude, itemProb }, Subaddress, cancelActivity.Token, null);
-                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
 
                 edata.UserDefinedFalseEchos[i] = new ManualFalseEchoDataP2()
                 {
@@ -1049,7 +1049,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
                     VvoDataItemByteArray itemPayload = new VvoDataItemByteArray("EchoLoaderCurvePacket");
                     CommunicationActionStatus caSts = base.VvoStack.Read(itemPayload, Subaddress, cancelActivity.Token);
-                    if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+                    if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
 
                     // Packet bytes are joined in index order. Decompress expects one continuous
                     // stream.
@@ -1107,7 +1107,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                     PlicsMethods plicsMethods = new PlicsMethods();
                     double plicsFlexRasterVoltageOffset = DtmMethodsBase.DoubleParse(plicsMethods.FlexVoltageOffset(new DtmMethodArgument(DevData, Context, Dictionary)));
                     ZalvarenSubDeviceId deviceCheck = new ZalvarenSubDeviceId(Context.DeviceTypeId);
-                    bool isFlex = deviceCheck.MeasType == ZalvarenSubDeviceId.MeasuringTypes.FlexProbe;
+                    bool isFlex = deviceCheck.MeasType == ZalvarenSubDeviceId.MeasuringTypes.flex;
 
                     // The offset and the device type are needed only for the amplitude scaling
                     // below.
@@ -1322,7 +1322,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
             VvoDataItemInt[] resultItems = enumerable.Select(p => new VvoDataItemInt(p) { Value = 1 }).ToArray();
             CommunicationActionStatus caSts = base.VvoStack.Write(resultItems, Subaddress, cancelActivity.Token, null);
-            if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+            if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
 
             bool processOk = true;
             // One timeout is shared by all parameters that are polled, not one per parameter.
@@ -1333,7 +1333,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 {
                     VvoDataItemInt item = new VvoDataItemInt(s);
                     caSts = base.VvoStack.Read(item, Subaddress, cancelActivity.Token, null);
-                    if (item.VvoStatus == CommunicationActionStatus.StatusValue.Ok)
+                    if (item.VvoStatus == CommunicationActionStatus.VvoStatusValue.Ok)
                     {
                         if (item.Value == 0)
                         {
@@ -1366,7 +1366,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 VvoDataItemFloat itemSmplr = new VvoDataItemFloat("EchoLoaderCurveSamplingRate");
 
                 caSts = base.VvoStack.Read(new VvoDataItem[] { itemCount, itemSmplr }, Subaddress, cancelActivity.Token, null);
-                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
                 // Point spacing = device sampling rate × raster. For example, 0.01 × 4 gives 0.04.
                 crv.Schrittweite = itemSmplr.Value * crv.Abtastrate;
                 crv.PacketCount = itemCount.Value;
@@ -1377,7 +1377,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                     base.DevData.GetVariable("EchoLoaderCurveIdRef").ValueInt = 3;
                     itemCount = new VvoDataItemInt("EchoLoaderCurvePacketCount");
                     caSts = base.VvoStack.Read(itemCount, Subaddress, cancelActivity.Token, null);
-                    if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+                    if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
                     crv.FalseEchoPacketCount = itemCount.Value;
                 }
             }
@@ -1398,7 +1398,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
             VvoDataItemInt[] resultItems = enumerable.Select(p => new VvoDataItemInt(p) { Value = 1 }).ToArray();
             CommunicationActionStatus caSts = base.VvoStack.Write(resultItems, Subaddress, cancelActivity.Token, null);
-            if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+            if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
 
             bool processOk = true;
             TimeoutCheck timeout = new TimeoutCheck(30);
@@ -1406,7 +1406,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             {
                 VvoDataItemInt item = new VvoDataItemInt(enumerable[0]);
                 caSts = base.VvoStack.Read(item, Subaddress, cancelActivity.Token, null);
-                if (item.VvoStatus == CommunicationActionStatus.StatusValue.Ok)
+                if (item.VvoStatus == CommunicationActionStatus.VvoStatusValue.Ok)
                 {
                     if (item.Value == 0)
                     {
@@ -1430,7 +1430,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 VvoDataItemFloat itemSmplr = new VvoDataItemFloat("EchoLoaderCurveSamplingRate");
 
                 caSts = base.VvoStack.Read(new VvoDataItem[] { itemCount, itemSmplr }, Subaddress, cancelActivity.Token, null);
-                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+                if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
                 curve.Schrittweite = itemSmplr.Value * curve.Abtastrate;
                 curve.PacketCount = itemCount.Value;
 
@@ -1439,7 +1439,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                     base.DevData.GetVariable("EchoLoaderCurveIdRef").ValueInt = 3;
                     itemCount = new VvoDataItemInt("EchoLoaderCurvePacketCount");
                     caSts = base.VvoStack.Read(itemCount, Subaddress, cancelActivity.Token, null);
-                    if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.StatusValue.Ok) || cancelActivity.IsCancellationRequested) return false;
+                    if ((caSts.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || cancelActivity.IsCancellationRequested) return false;
                     curve.FalseEchoPacketCount = itemCount.Value;
                 }
             }

@@ -5,15 +5,14 @@ using System.Threading;
 using System.Threading.Tasks;
 using ModelLibrary.Communication;
 using ZALVAREN.APP.ServiceInterface;
-using ZALVAREN.APP.ServiceInterface.EchoCurveTypes;
 using ZALVAREN.EddDtmSuite.APP.Model.Communication;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.CurveDataP3;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.EchoP3;
-using ZALVAREN.EddDtmSuite.Runtime.MessageAndApplication;
 using static ZALVAREN.APP.ServiceInterface.EchoCurve;
+using static ZALVAREN.APP.ServiceInterface.EchoCurveTypes;
+using EchoCurvesSelectionP3 = ZALVAREN.APP.ServiceInterface.EchoCurve.EchoCurvesSelection;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 {
@@ -171,7 +170,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             {
                 List<VvoDataItem> downloadVvos = new List<VvoDataItem>() {
                     new VvoDataItemInt("EchoCurveRequest_CurveSelection"){Value = (int)curves },
-                    new VvoDataItemInt("EchoCurveRequest_XResolution"){Value = request.XResolution},
+                    new VvoDataItemInt("EchoCurveRequest_XResolution"){Value = (int)request.XResolution},
                     new VvoDataItemInt("EchoCurveRequest_PacketSize"){Value = packetLen },
                     new VvoDataItemInt("EchoCurveRequest_GUI_Id"){Value = guiId },
                     new VvoDataItemInt("EchoCurveRequest_Timeout"){Value = timeout},

@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using ZALVAREN.APP.ServiceInterface;
-using ZALVAREN.APP.ServiceInterface.Protocol.ZalvarenKabel;
 using ZALVAREN.EddDtmSuite.APP.Model.Communication;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLib.ds.Item;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Communication

@@ -1,7 +1,7 @@
 using ZALVAREN.EddDtmSuite.Runtime.EchoP3;
 using ZALVAREN.APP.ServiceInterface;
-using ZALVAREN.APP.ServiceInterface.EchoCurve;
-using ZALVAREN.APP.ServiceInterface.EchoCurveTypes;
+using static ZALVAREN.APP.ServiceInterface.EchoCurve;
+using static ZALVAREN.APP.ServiceInterface.EchoCurveTypes;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 {

@@ -3,11 +3,9 @@ using Zalvaren.App.VvoProtocol;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
-using ZALVAREN.EddDtmSuite.APP.Model.UI.Base;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.My;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 {

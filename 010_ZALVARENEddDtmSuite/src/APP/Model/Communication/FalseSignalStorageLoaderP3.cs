@@ -5,7 +5,7 @@ using System.Threading.Tasks;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using static ZALVAREN.EddDtmSuite.Runtime.CommunicationActionStatus;
+using static ZALVAREN.EddDtmSuite.APP.Model.CommunicationActionStatus;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 {

@@ -2,7 +2,6 @@ using ModelLibrary.Communication;
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using ZALVAREN.Vvo.Vvo3or4;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 {

@@ -1,5 +1,4 @@
 using ModelLibrary;
-using ZALVAREN.Vvo.Vvo3or4;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 {

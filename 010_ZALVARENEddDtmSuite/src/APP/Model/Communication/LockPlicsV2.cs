@@ -1,7 +1,6 @@
 using ModelLibrary.Communication;
 using System;
 using System.Threading;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 

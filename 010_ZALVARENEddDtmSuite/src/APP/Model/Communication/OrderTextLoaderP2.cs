@@ -2,7 +2,6 @@ using ModelLibrary.Communication;
 using System.Collections.Generic;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Threading;
 

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Threading;
 

@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             ZalvarenSubDeviceId zalvarenSubDeviceId = new ZalvarenSubDeviceId(Context.DeviceTypeId);
             switch (zalvarenSubDeviceId.MeasType)
             {
-                case ZalvarenSubDeviceId.MeasuringTypes.Level:
+                case ZalvarenSubDeviceId.MeasuringTypes.HydrostaticPressure:
                     isLevel = true;
                     isHydrostatic = true;
                     break;
@@ -39,12 +39,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                     isFlow = true;
                     break;
 
-                case ZalvarenSubDeviceId.MeasuringTypes.Distance:
+                case ZalvarenSubDeviceId.MeasuringTypes.laser:
                     isLevel = true;
                     isDistance = true;
                     break;
 
-                case ZalvarenSubDeviceId.MeasuringTypes.Capacitance:
+                case ZalvarenSubDeviceId.MeasuringTypes.Capacitive:
                     isCapacitive = true;
                     break;
             }

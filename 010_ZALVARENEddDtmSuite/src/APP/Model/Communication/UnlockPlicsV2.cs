@@ -1,9 +1,7 @@
 using ModelLibrary.Communication;
 using System.Threading;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using ZALVAREN.EddDtmSuite.APP.Model.Mock;
@@ -30,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             VvoStackMock vvoStackMock = VvoStack as VvoStackMock;
             if (vvoStackMock != null)
             {
-                Context.OnlineInfo.LockState = DtmContext.DeviceLockStates.tableDeviceLockState_tableenumInst_unlocked;
+                Context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
                 DevData.GetVariable("ParameterizationState_State").SetOnlineValue((int)Context.OnlineInfo.LockState);
                 vvoStackMock.SetSilLockState((int)Context.OnlineInfo.LockState);
                 return true;

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using ZALVAREN.EddDtmSuite.Collaboration.BluetoothProxy;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
 {

@@ -2,7 +2,6 @@ using System;
 using Zalvaren.App.Core.Enums;
 using System.Linq;
 using System.Threading;
-using ZALVAREN.EddDtmSuite.APP.Repository;
 using Zalvaren.App.Core.Helper;
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zalvaren.App.Core.DataModel.Variable;
 using ZALVAREN.EddDtmSuite.APP.Model.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 

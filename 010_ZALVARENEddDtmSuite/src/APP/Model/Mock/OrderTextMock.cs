@@ -1,4 +1,3 @@
-using Zalvaren.App.Core.DataModel.Variable;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
 {

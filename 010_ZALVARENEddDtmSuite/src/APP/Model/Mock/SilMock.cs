@@ -1,7 +1,6 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Collections.Generic;
-using ZALVAREN.EddDtmSuite.APP.Model.DeviceOperation;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
 {

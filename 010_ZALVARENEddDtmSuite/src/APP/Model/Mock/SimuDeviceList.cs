@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Zalvaren.Usm.ApplicationContext.Element;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
   /// <summary>

@@ -573,7 +573,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording
                 var zalvarenSubDeviceId = new ZalvarenSubDeviceId(Context.DeviceTypeId);
                 // Rows are recorded only for the P3 platform, for the measuring type Other, or for
                 // the DISG1 family.
-                if (Context.Plattform == "P3" || zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.Other || zalvarenSubDeviceId.FamilyName == "DISG1")
+                if (Context.Plattform == "P3" || zalvarenSubDeviceId.MeasType == ZalvarenSubDeviceId.MeasuringTypes.undefined || zalvarenSubDeviceId.FamilyName == "DISG1")
                 {
                     newData = new ArrayList(dtmTrendData.alName.Count);
                     ArrayList alQuality = new ArrayList(dtmTrendData.alName.Count);

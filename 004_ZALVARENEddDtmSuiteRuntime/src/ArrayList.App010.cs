@@ -1,0 +1,19 @@
+using System;
+using System.Collections.Generic;
+
+namespace ZALVAREN.EddDtmSuite.Runtime
+{
+    /// <summary>
+    /// The constructor with an initial capacity that the trend of the device model (010) uses.
+    /// </summary>
+    public partial class ArrayList
+    {
+        public ArrayList()
+        {
+        }
+
+        public ArrayList(int capacity) : base(capacity)
+        {
+        }
+    }
+}

@@ -1,0 +1,13 @@
+namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
+{
+    /// <summary>
+    /// The firmware version text the device model (010) shows for a display.
+    /// </summary>
+    public partial class DisFunctions
+    {
+        public string GetFirmwareVersionAscii(DtmMethodArgument arg)
+        {
+            return arg.Variables.GetVariable("SoftwareVersion")?.ValueStr ?? "";
+        }
+    }
+}

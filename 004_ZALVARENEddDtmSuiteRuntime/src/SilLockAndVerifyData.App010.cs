@@ -1,0 +1,27 @@
+namespace ZALVAREN.EddDtmSuite.Runtime
+{
+    /// <summary>
+    /// The one data set of the lock-and-verify steps that the device model (010) hands between
+    /// them, and whether the PIN given is the emergency code.
+    /// </summary>
+    public partial class SilLockAndVerifyData
+    {
+        private static SilLockAndVerifyData instance;
+
+        public static SilLockAndVerifyData GetInstance()
+        {
+            return instance ?? (instance = new SilLockAndVerifyData());
+        }
+
+        public bool IsEmergencyCode { get; set; }
+    }
+
+    public partial class OnlineDeviceTypeInfo
+    {
+        /// <summary>
+        /// The Bluetooth PIN last read from the device, kept for the connection.
+        /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
+        public string BlePinCache { get; set; }
+    }
+}
