@@ -1,4 +1,5 @@
 using Zalvaren.App.Configurator.Contracts.Interfaces;
+using Zalvaren.App.Configurator.View.ViewModel;
 using Zalvaren.App.Core.Ioc;
 
 namespace Zalvaren.App.Configurator.Business
@@ -13,6 +14,7 @@ namespace Zalvaren.App.Configurator.Business
             // Registered as a single instance, so the language code and URL computed in the
             // constructor stay fixed for the life of the container.
             ioc.RegisterSingle<IConfiguratorManager, ConfiguratorManager>();
+            ioc.Register<ConfiguratorFilesViewModel>();
         }
     }
 }

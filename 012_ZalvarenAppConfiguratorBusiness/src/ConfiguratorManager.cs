@@ -5,10 +5,9 @@ using JalvaVio.App.Core.ServiceHelper;
 using Zalvaren.App.Configurator.Contracts.Interfaces;
 using Zalvaren.App.Configurator.Contracts.Models;
 using Zalvaren.App.Core.Extensions;
-using Zalvaren.App.Core.Helper;
+using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
-using Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
 
 namespace Zalvaren.App.Configurator.Business
 {

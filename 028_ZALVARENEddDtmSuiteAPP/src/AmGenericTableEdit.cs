@@ -7,8 +7,6 @@ using ZALVAREN.EddDtmSuite.APP.Model.Pages;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Service;
-using ZALVAREN.EddDtmSuite.Runtime.Upload;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using Xamarin.Forms;
 

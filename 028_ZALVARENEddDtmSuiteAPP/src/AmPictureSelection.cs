@@ -6,9 +6,6 @@ using Xamarin.Forms;
 using SkiaSharp;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-using ZALVAREN.EddDtmSuite.APP.Model.DtmDataModel;
-using ZALVAREN.EddDtmSuite.APP.Model.EddInteraction;
-using ZALVAREN.EddDtmSuite.APP.Model.Sub_Classes.ViewControlInformation;
 using JalvaVio.App.View.Core;
 
 namespace ZALVAREN.EddDtmSuite.APP

@@ -1,10 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.APP.Model.DtmDataModel;
-using ZALVAREN.EddDtmSuite.APP.Model.EddInteraction;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-using ZALVAREN.EddDtmSuite.APP.Model.Sub_Classes.ViewControlInformation;
 using JalvaVio.App.View.Core;
 
 

@@ -7,7 +7,6 @@ using Zalvaren.App.Core.Ioc;
 using System.Threading;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.Common;
 using System.Threading.Tasks;
 using ZALVAREN.EddDtmSuite.Runtime;
 using System.ComponentModel;

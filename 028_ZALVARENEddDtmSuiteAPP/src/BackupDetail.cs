@@ -1,6 +1,4 @@
-using Zalvaren.App.View.Core.Models;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.APP.ViewModel;
 
 using Xamarin.Forms;
 

@@ -1,11 +1,9 @@
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Threading.Tasks;
-using Zalvaren.App.Core.Helpers;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.View.Core;
 using Zalvaren.App.View.Core.Helpers;
-using Zalvaren.App.View.Core.Templates;
 using Zalvaren.App.View.Core.ZalvarenControls;
 using Zalvaren.App.View.Core.Styles;
 using ZALVAREN.EddDtmSuite.APP.Model;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZALVAREN.EddDtmSuite.APP.Model.DeviceDataModel;
+using static ZALVAREN.EddDtmSuite.APP.Model.DeviceDataModel;
 using Zalvaren.App.View.Core.Styles;
 using CyraRen;
 

@@ -2,21 +2,16 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
-using Zalvaren.App.TransferContract;
 
 using Zalvaren.App.View.Core;
 using Zalvaren.App.View.Core.ZalvarenControls;
-using Zalvaren.App.View.Core.ViewModel;
 
-using Zeiss.IMT.PBS.Plugins.Contracts.MessageBox;
 using Zalvaren.App.View.Core.Styles;
 
 using Xamarin.Forms;
 
 using ZALVAREN.EddDtmSuite.APP.CustomRenderer;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.APP.View;
-using ZalvarenFormsTools;
 
 namespace ZALVAREN.EddDtmSuite.APP
 {

@@ -35,6 +35,8 @@ namespace ZALVAREN.EddDtmSuite.APP
         protected Grid _pmobMvList;
         protected bool _isPlicsmobile;
         protected ZalvarenMenuEntry[] _menuEntry;
+        protected static Color _mvTextColor;
+        protected static Color _mvLabelColor;
 
         /// <summary>
         /// Dashboard page for one device. It initializes the view model on first appearance, shows

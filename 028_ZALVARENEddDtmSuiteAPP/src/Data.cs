@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
     }
 
-    class OptionViewFactory
+    class OptionImageViewFactory
     {
         /// <summary>
         /// Builds one tappable row; the info line is stacked under the title only when InfoText is

@@ -4,7 +4,6 @@ using System.Threading;
 using System.Timers;
 using System.Xml.Serialization;
 using JalvaVio.App.Core;
-using JalvaVio.App.Core.Communication;
 using JalvaVio.App.View.Core;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
@@ -72,7 +71,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         /// <summary>
         /// Startet den Download
         /// </summary>
-        public async void Run(ISplitViewController parentPage, DeviceDataModel dm, Action isFinishedCallback)
+        public async void Run(ISplitViewController parentPage, DeviceDataModel dm, Action isFinishedCallback = null)
         {
             bool isCommunicating = false;
             serviceData = true;

@@ -1,5 +1,3 @@
-using EddProtocol.Edd.Model;
-using EddProtocol.Edd.Model.Properties;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
@@ -10,13 +8,11 @@ using System.Linq;
 using System.Text;
 using JalvaVio.App.Core;
 using JalvaVio.App.View.Core;
-using JalvaVio.App.View.Core.ViewNavigation;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.View.Core.ZalvarenControls;
-using JalvaVio.ZalvarenAppBaseClasses.Views;
 using Xamarin.Essentials;
 using Zalvaren.App.Core.Helper;
 

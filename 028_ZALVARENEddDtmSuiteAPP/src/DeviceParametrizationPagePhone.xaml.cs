@@ -1,16 +1,13 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using Com.Zalvaren.Device.FunctionBlock.DataItem;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.APP.Model.Helpers;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
 using ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording;
 using ZALVAREN.EddDtmSuite.APP.NavigationVisualization;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.View.Core.Helpers;
-using Zalvaren.App.Core.PluginLogging;
 using Zalvaren.App.View.Core.Styles;
 using Zalvaren.App.View.Core.ZalvarenControls;
 using Xamarin.Essentials;

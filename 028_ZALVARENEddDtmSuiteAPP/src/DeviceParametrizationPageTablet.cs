@@ -6,7 +6,6 @@ using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
 using ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording;
 using ZALVAREN.EddDtmSuite.APP.NavigationVisualization;
-using ZALVAREN.EddDtmSuite.APP.Views.RecorderManagement;
 
 using Zalvaren.App.View.Core.Styles;
 using Zalvaren.App.View.Core.ZalvarenControls;
@@ -14,17 +13,12 @@ using Xamarin.Essentials;
 using Xamarin.Forms;
 
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.Core.Ioc.Contracts;
 
 using Zalvaren.App.View.Core.Helpers;
 using JalvaVio.App.View.Core;
-using Xamarin.CommunityToolkit.Views;
-using VVOI.Controller.Data.Contracts.Enumerations;
 using NormeBex.Contracts.MENU.Interfaces;
-using ZALVAREN.EddDtmSuite.APP.Model.Configuration;
 
 using ZALVAREN.APP.ServiceInterface;
-using Documentation.Contracts;
 
 namespace ZALVAREN.EddDtmSuite.APP {
     /// <remarks>Material design spec: https://material.io/archive/guidelines/patterns/transitions.html

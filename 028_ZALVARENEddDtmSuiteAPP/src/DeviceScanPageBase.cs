@@ -7,18 +7,14 @@ using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
-using Zalvaren.App.Core.Applications;
 using Zalvaren.App.Core.CrossPlatformPlugins;
-using Zalvaren.App.Core.CrossPlatformPlugins.Parametrization;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.Core.Parametrization;
 using Zalvaren.App.Core.Helper.Interfaces;
 using ZALVAREN.APP.ServiceInterface.KeyRingStorage;
 using Zalvaren.App.View.Core.Helpers;
 using JalvaVio.App.Core.Parametrization;
 using JalvaVio.App.View.Core;
 using Xamarin.Forms;
-using Zalvaren.App.View.Core.Parametrization;
 
 namespace ZALVAREN.EddDtmSuite.APP
 {

@@ -1,12 +1,9 @@
 using System;
 
-using Zalvaren.App.BluetoothDevice.View;
 using Zalvaren.App.View.Core;
-using Zalvaren.App.View.Core.CustomControls;
 using Zalvaren.App.View.Core.Styles;
 
 using ZALVAREN.APP.ServiceInterface;
-using ZALVAREN.EddDtmSuite.APP.Helper;
 
 using Xamarin.Forms;
 

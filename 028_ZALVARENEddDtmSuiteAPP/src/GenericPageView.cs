@@ -8,22 +8,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-using ZALVAREN.EddDtmSuite.APP.Model.Behaviour;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Services;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.Core.Helper.Extensions;
 using Zalvaren.App.Core.Helper.Interfaces;
-using Zalvaren.App.Core.Helper.Events.EventArgs;
-using Zalvaren.App.Core.Model.Interfaces;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Interfaces;
 using Zalvaren.App.View.Core.Styles;
 using JalvaVio.App.View.Core;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using Zalvaren.App.Core.Model.Pages;
 
 namespace ZALVAREN.EddDtmSuite.APP
 {

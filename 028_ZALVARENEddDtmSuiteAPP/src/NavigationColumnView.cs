@@ -1,12 +1,10 @@
 using System;
 
 using Zalvaren.App.View.Core;
-using Zalvaren.App.View.Core.CustomControls;
 using Zalvaren.App.View.Core.Styles;
 using Zalvaren.App.View.Core.ZalvarenControls;
 
 using ZALVAREN.APP.ServiceInterface;
-using ZALVAREN.EddDtmSuite.APP.Helper;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.NavigationVisualization;
 

@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.IO;
 using CyraRen;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using Xamarin.Forms;
 
 namespace ZALVAREN.EddDtmSuite.APP

@@ -1,42 +1,17 @@
 using System;
 using System.Linq;
-using Zalvaren.App.Core.Model;
-using Zalvaren.App.Core.Logging;
-using Zalvaren.NGraphics;
 using SkiaSharp;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Pages;
-using ZALVAREN.EddDtmSuite.APP.Pages.Command;
 using Zalvaren.App.View.Core;
-using Zalvaren.App.View.Core.Wrap.PageView;
 using Zalvaren.App.View.Core.ZalvarenControls;
-using Zalvaren.App.View.Core.Dialog;
 using Zalvaren.App.View.Core.Styles;
 using Zalvaren.App.View.Core.Converters;
-using Zalvaren.App.Core.AppApi;
-using JalvaVio.App.Core.Model;
-using JalvaVio.App.Resources;
-using Zalvaren.App.Core.Wrap.Actions;
-using JalvaVio.App.Core.Wrap.DeviceListView;
-using ZALVAREN.EddDtmSuite.APP.Pages.Assistants;
-using ZALVAREN.EddDtmSuite.APP.Pages.Assistants.Linearization;
-using ZALVAREN.EddDtmSuite.APP.Pages.Assistants.FalseSignalSuppression;
-using ZALVAREN.EddDtmSuite.APP.Pages.Assistants.SensorListing;
-using ZALVAREN.EddDtmSuite.APP.Pages.StateViewer;
-using ZALVAREN.EddDtmSuite.APP.Pages.Assistants.Verify;
-using ZALVAREN.EddDtmSuite.APP.Pages.Parameterization;
-using ZALVAREN.EddDtmSuite.APP.Pages.DisplaySettings;
 using static ZALVAREN.EddDtmSuite.APP.Model.AppConstants;
-using Zalvaren.App.SerialNumberSearch.View;
-using Zalvaren.App.SerialNumberSearch.Contracts;
-using JalvaVio.App.Controls.FontIcon;
-using NormeBex.Contracts;
-using ZALVAREN.EddDtmSuite.APP.Pages.Assistants.ApplicationAssistant;
-using ZALVAREN.EddDtmSuite.APP.Model.Converter;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-using ZALVAREN.EddDtmSuite.APP.Model.Markup;
+using DeviceListItem = ZALVAREN.EddDtmSuite.APP.Model.VvoDevice;
 
 namespace ZALVAREN.EddDtmSuite.APP
 {
@@ -1270,7 +1245,7 @@ namespace ZALVAREN.EddDtmSuite.APP
             // phone that is 320 units.
             var labelEditorHeight = screenHeight * (Device.Idiom != TargetIdiom.Tablet ? 0.4 : 0.33);
 
-            Editor editor = new Editor()
+            Xamarin.Forms.Editor editor = new Xamarin.Forms.Editor()
             {
                 MaxLength = maxLength,
                 BackgroundColor = ZalvarenColors.ParametrizationPageBackgroundColor,
@@ -1279,7 +1254,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                 BindingContext = vm
             };
 
-            editor.SetBinding(Editor.TextProperty, commentTextBinding);
+            editor.SetBinding(Xamarin.Forms.Editor.TextProperty, commentTextBinding);
 
             var buttonStack = new ZALVAREN.EddDtmSuite.APP.Model.Pages.PopupViewFactory().CreateButtonLine(vm, okButtonTextBinding, okButtonCommandBinding, cancelButtonTextBinding, cancelCommandBinding);
             buttonStack.Margin = new Thickness(4, 0);
@@ -1318,6 +1293,14 @@ namespace ZALVAREN.EddDtmSuite.APP
         /// Builds a device list row; with a status indicator it adds value, signal and status icons
         /// plus an arrow, otherwise a check box when selection is on, else only the arrow.
         /// </summary>
+        /// <summary>
+        /// Device list row of the scan lists: a simple row shows the status indicators, a selectable one a check box.
+        /// </summary>
+        public static ViewCell CreateDeviceListItemTemplate(object ListItemViewModel, bool IsSimpleListItem, bool IsSelectableListItem, DeviceListItemImageConverter ImageConverter, NamurIconSourceConverter NamurIconConverter, BoolToOpacityConverter BoolToOpacityConverter, DeviceBackgroundColorConverter DeviceItemBackColorConverter)
+        {
+            return CreateDeviceListItemTemplate(null, IsSimpleListItem, IsSelectableListItem, ImageConverter, NamurIconConverter, BoolToOpacityConverter, DeviceItemBackColorConverter);
+        }
+
         public static ViewCell CreateDeviceListItemTemplate(string addressLabel, bool showStatusIndicator, bool showSensorSelection, DeviceListItemImageConverter imageConverter, NamurIconSourceConverter namurIconConverter, BoolToOpacityConverter boolToOpacityConverter, DeviceBackgroundColorConverter deviceBackgroundColorConverter)
         {
 

@@ -1,6 +1,6 @@
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.Core.Ioc.Attributes;
+using Zalvaren.App.View.Core.Helpers;
 using Zalvaren.App.View.Core.Styles;
 using Xamarin.Forms;
 

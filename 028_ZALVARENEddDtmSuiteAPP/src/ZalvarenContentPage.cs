@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.APP
             }
         }
 
-        public void InfoMessage(string title, string message)
+        public void InfoMessage(string title, string message = null)
         {
             // The alert is queued on the main thread and not awaited, so this returns before the
             // user closes it.

@@ -1,5 +1,6 @@
 // Stands in for the Android head (MainActivity): starts the app with no screen, prints the page on top, runs until standard input closes.
 using System;
+using System.Linq;
 using System.Threading;
 using JalvaVio.App.Host.Headless;
 using Xamarin.Forms;
@@ -11,7 +12,13 @@ namespace JalvaVio.App.Host
         public static int Main(string[] args)
         {
             HeadlessForms.Init();
-            HeadlessForms.TopPageChanged += page => Console.WriteLine($"top: {page?.GetType().FullName} \"{page?.Title}\"");
+            HeadlessForms.TopPageChanged += page =>
+            {
+                // The content pages shown beside the top one (the tablet's menu in the split view).
+                var beside = HeadlessForms.ShownPages.Where(p => p != page && !(p is NavigationPage) && !(p is FlyoutPage))
+                    .Select(p => $" beside {p.GetType().FullName} \"{p.Title}\"");
+                Console.WriteLine($"top: {page?.GetType().FullName} \"{page?.Title}\"{string.Concat(beside)}");
+            };
             HeadlessForms.Run(() => StartApp());
 
             var input = new Thread(() =>

@@ -5,9 +5,9 @@ namespace Zalvaren.App.Configurator.Contracts.Enums
     /// </summary>
     public enum ConfiguratorAction
     {
-        OpenInConfigurator,
-        OpenPdf,
-        DeleteFile,
-        DeleteAllFiles
+        SHOW_ON_CONFIGURATOR,
+        SHOW_AS_PDF,
+        DELETE,
+        DELETE_ALL
     }
 }

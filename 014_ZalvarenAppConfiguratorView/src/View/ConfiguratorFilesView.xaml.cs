@@ -12,7 +12,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Zalvaren.App.View.Core.Styles;
-using JalvaVio.App.Core.Constants;
+using Zalvaren.App.Core.Constants;
 using Xamarin.Forms;
 using Zalvaren.App.View.Core.ZalvarenControls;
 using Constraint = Xamarin.Forms.Constraint;

@@ -2,7 +2,6 @@ using System.Collections.ObjectModel;
 using Zalvaren.App.Configurator.Contracts.Interfaces;
 using Zalvaren.App.Configurator.Contracts.Models;
 using Zalvaren.App.Core.Ioc;
-using JalvaVio.App.Core;
 using Zalvaren.App.Core.ViewModelBase;
 
 namespace Zalvaren.App.Configurator.View.ViewModel

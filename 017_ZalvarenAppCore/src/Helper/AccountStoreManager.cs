@@ -50,7 +50,7 @@ namespace Zalvaren.App.Core.Helper
 
         public void ClearAssignedPolicies() => _keyValueStore.Remove(NormeBexConstants.User.Policies);
 
-        public WebPolicy[] GetAssignedPolicies() => _keyValueStore.Load<WebPolicy[]>(NormeBexConstants.User.Policies) ?? new WebPolicy[0];
+        public WebPolicy[] GetAssignedPolicies() => _keyValueStore.Load<WebPolicy[]>(NormeBexConstants.User.Policies);
 
         public void SetAccountCredentials(ClientCredentials credentials) => StoreCredentials(credentials);
 

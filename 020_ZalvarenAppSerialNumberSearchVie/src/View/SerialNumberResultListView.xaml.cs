@@ -6,7 +6,6 @@ using Zalvaren.App.SerialNumberSearch.View.ViewModel;
 using Zalvaren.App.View.Core.ZalvarenControls;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using SerialNumberSearchResultModel = Zalvaren.App.SerialNumberSearch.Contracts.Models.SerialNumberSearchResult;
 using Xamarin.Forms.Internals;
 using Zalvaren.App.SerialNumberSearch.Contracts;
 

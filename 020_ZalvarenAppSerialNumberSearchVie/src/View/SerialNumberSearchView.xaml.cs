@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using ModelLibrary;
 using Zalvaren.App.Core;
 using Zalvaren.App.Core.Constants;
 using Zalvaren.App.Core.Ioc;
@@ -22,7 +21,6 @@ using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Xamarin.Forms.Internals;
 using System.Linq;
-using SerialNumberSearchResultModel = Zalvaren.App.SerialNumberSearch.Contracts.Models.SerialNumberSearchResult;
 
 namespace Zalvaren.App.SerialNumberSearch.View.View
 {

@@ -8,9 +8,7 @@ using System.Windows.Input;
 using Zalvaren.App.Core.Constants;
 using Zalvaren.App.Core.CrossPlatformPlugins;
 using Zalvaren.App.Core.CrossPlatformPlugins.DataObjects;
-using Zalvaren.App.Core.ExtensionMethods;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.Core.IO;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.Core.ViewModelBase;
 using Zalvaren.App.SerialNumberSearch.Contracts.DataObjects;
@@ -269,7 +267,7 @@ namespace Zalvaren.App.SerialNumberSearch.View.ViewModel
         {
             var scanMessage = "scan...";
 
-            if (NfcReader.StartScan(scanMessage, NfcFunction.COM_APPLE_CORE_NFC_NDEF))
+            if (NfcReader.StartScan(scanMessage, NfcFunction.ReadInfoTag))
             {
                 // The app's own scan overlay is shown only on Android.
                 NfcScanViewIsVisible = _isAndroid;
@@ -453,7 +451,7 @@ namespace Zalvaren.App.SerialNumberSearch.View.ViewModel
             {
                 if (NfcReader.ReadingAvailable)
                 {
-                    if (NfcReader.StartScan(NfcInfoText, NfcFunction.COM_APPLE_CORE_NFC_NDEF))
+                    if (NfcReader.StartScan(NfcInfoText, NfcFunction.ReadInfoTag))
                     {
                         NfcScanViewIsVisible = _isAndroid;
                         nfcScanFinished = false;

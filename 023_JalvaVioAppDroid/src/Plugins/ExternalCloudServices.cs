@@ -1,6 +1,4 @@
-using AndroidX.Core.Content;
 using Zalvaren.App.Core.CrossPlatformPlugins;
-using Android.Content;
 
 namespace JalvaVio.App.Droid.Plugins
 {

@@ -1,4 +1,3 @@
-using DtmLib;
 using System;
 using System.Threading.Tasks;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;

@@ -2,7 +2,6 @@ using System;
 using ZALVAREN.EddDtmSuite.APP;
 using Zalvaren.App.View.Core.Styles;
 using Zalvaren.App.View.Core.ZalvarenControls;
-using ZALVAREN.EddDtmSuite.APP.Converters;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using Xamarin.Forms;
 using JalvaVio.App.View.Core;
@@ -26,7 +25,7 @@ namespace ZALVAREN.EddDtmSuite.APP.NavigationVisualization
 
 			VerticalOptions = LayoutOptions.FillAndExpand;
 			_table = new StackLayout { VerticalOptions = LayoutOptions.FillAndExpand, BackgroundColor = ZalvarenColors.ParametrizationPageBackgroundColor, Spacing = 0 };
-			_viewGrid.Children.Insert(index: 0, child: _table);
+			_viewGrid.Children.Insert(index: 0, item: _table);
 		}
 
 		/// <summary>

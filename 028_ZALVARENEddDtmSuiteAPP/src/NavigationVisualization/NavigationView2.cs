@@ -3,27 +3,18 @@ using System.Linq;
 using CyraRen;
 using Zalvaren.App.View.Core;
 using Zalvaren.App.Core;
-using Zalvaren.App.Core.Interfaces;
-using Zalvaren.App.Core.MasterData;
 using Zalvaren.App.Repository.Proxy;
-using Zalvaren.App.ServiceInterface;
 using Zalvaren.App.View.Core.ZalvarenControls;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.APP.Utils;
-using NormeBex.Contracts.Dependency;
-using ZALVAREN.EddDtmSuite.APP.Localization;
 using ZALVAREN.EddDtmSuite.APP.NavigationVisualization;
-using ZALVAREN.EddDtmSuite.APP.Services;
 using Zalvaren.App.View.Core.Styles;
 using System.Collections.Generic;
 using static Zalvaren.App.View.Core.Styles.ZalvarenImageStyles;
-using static Zalvaren.Localization.LanguageTranslator;
 using Xamarin.Essentials;
 
 using System.IO.Compression;
 using Zalvaren.App.View.Core.Converters;
 using Xamarin.Forms;
-using NormeBex.Contracts.Model;
 
 
 namespace ZALVAREN.EddDtmSuite.APP.NavigationVisualization

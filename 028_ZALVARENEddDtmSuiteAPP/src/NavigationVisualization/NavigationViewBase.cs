@@ -1,6 +1,6 @@
 using System;
 using System.Windows.Input;
-using ZALVAREN.EddDtmSuite.APP.Model.DeviceDataModel;
+using static ZALVAREN.EddDtmSuite.APP.Model.DeviceDataModel;
 using ZALVAREN.EddDtmSuite.APP.Search;
 using Zalvaren.App.View.Core.Converters;
 using Zalvaren.App.View.Core.Styles;

@@ -1,9 +1,7 @@
 using System;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Common;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.APP.ViewModel;
 using JalvaVio.App.Core;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages

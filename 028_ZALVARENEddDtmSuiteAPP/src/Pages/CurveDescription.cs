@@ -1,6 +1,6 @@
 using NGraphics;
 using System.Collections.Generic;
-using ZALVAREN.APP.ServiceInterface.EchoCurve;
+using static ZALVAREN.APP.ServiceInterface.EchoCurve;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Threading.Tasks;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP;
-using ZALVAREN.EddDtmSuite.APP.Data;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;

@@ -1,17 +1,11 @@
-using ZALVAREN.VVO.MainClient.App.View;
-using ZALVAREN.VVO.MainClient.ServiceInterface;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using ZALVAREN.MeasurementConfiguration;
-using ZALVAREN.EddDtmSuite.APP.Controls;
-using ZALVAREN.VVO.MainClient.App;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Runtime.CompilerServices;
 using System.Linq;
 using System;
 using ZALVAREN.EddDtmSuite.APP.Model;		
-using XFormsAppAus.Helper;
 using Zalvaren.App.View.Core.Styles;
 using ZALVAREN.APP.ServiceInterface;
 
@@ -406,6 +400,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         }
         public string Label { get; set; }
         public EchoCurve.EchoCurvesSelection Id { get; set; }
+        public Color TextColor { get; set; }
 
         protected void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {

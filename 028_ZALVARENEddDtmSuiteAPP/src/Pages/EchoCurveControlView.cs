@@ -1,5 +1,4 @@
 using ZALVAREN.APP.ServiceInterface;
-using ZALVAREN.APP.Shared;
 
 using Xamarin.Forms;
 

@@ -1,6 +1,6 @@
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.APP.Styles;
 using Zalvaren.App.View.Core;
+using ZalvarenControls = Zalvaren.App.View.Core.ZalvarenControls;
 using Zalvaren.App.View.Core.Styles;
 using Xamarin.Forms;
 

@@ -1,21 +1,13 @@
 using Xamarin.Forms.Xaml;
-using ZALVAREN.VVO.MainClient.App.View;
-using ZALVAREN.VVO.MainClient.ServiceInterface;
-using ZALVAREN.VVO.MainClient.ModelLibrary;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using System.Threading.Tasks;
 using System.Threading;
 using System.Collections.Concurrent;
-using ZALVAREN.VVO.MainClient.ServiceInterface.EchoCurve;
 using System;
 using Zalvaren.App.View.Core.Styles;
 using Xamarin.Forms;
 using JalvaVio.App.View.Core;
 using ZALVAREN.EddDtmSuite.APP.Pages;
-using ZALVAREN.Parametrization;
-using ZALVAREN.VVO.MainClient.App;
-using JalvaVio.App.View.Core.Controls;
-using ZALVAREN.EddDtmSuite.APP.Controls;
 using System.Linq;
 using ZALVAREN.APP.ServiceInterface;
 

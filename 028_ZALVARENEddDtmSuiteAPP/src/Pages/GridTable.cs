@@ -1,4 +1,3 @@
-using ZALVAREN.EddDtmSuite.APP.Context;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using System;
 using System.Collections.Generic;

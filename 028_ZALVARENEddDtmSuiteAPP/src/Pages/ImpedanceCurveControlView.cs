@@ -1,5 +1,3 @@
-using ZALVAREN.APP.Drawing;
-using ZALVAREN.APP.Functions;
 using Xamarin.Forms;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages

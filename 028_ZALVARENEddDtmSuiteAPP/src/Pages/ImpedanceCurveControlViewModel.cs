@@ -1,18 +1,9 @@
 using System;
 using System.ComponentModel;
-using ZALVAREN.APP.ViewCore;
-using ControlData = JalvaVio.XChartControlData;
 using ZALVAREN.APP.ServiceInterface;
-using JalvaVio;
-using ZALVAREN.APP.ViewInterface.Services;
 using NGraphics;
-using ZALVAREN.APP.View.Core;
-using ZALVAREN.APP.Model.Core;
-using ZALVAREN.APP.View.MMI.DevicePage;
-using ZALVAREN.APP.View.Core.ExtAlgorithm;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using Plotter;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

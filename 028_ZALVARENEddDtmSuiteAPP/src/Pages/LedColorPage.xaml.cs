@@ -2,16 +2,11 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Zalvaren.App.View.Core;
-using Zalvaren.App.View.Core.CustomControls;
 using Zalvaren.App.View.Core.Styles;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-using ZALVAREN.EddDtmSuite.APP.Model.UiComponents;
-using ZALVAREN.EddDtmSuite.Runtime.DtmContext;
+using static ZALVAREN.EddDtmSuite.Runtime.DtmContext;
 using JalvaVio.App.View.Core;
-using JalvaVio.App.View.Core.Styles;
-using JalvaVio.App.View.Core.ToolsUI;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 

@@ -1,12 +1,9 @@
 using System.Threading;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Communication;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using JalvaVio.App.View.Core;
-using static ZALVAREN.EddDtmSuite.Runtime.Equipment.DeviceCommunicationManager;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

@@ -4,7 +4,6 @@ using Zalvaren.App.Core;
 using Zalvaren.App.View.Core;
 using Zalvaren.App.View.Core.Helpers;
 
-using ZALVAREN.EddDtmSuite.APP.ViewModels.LinAssistant;
 
 using Xamarin.Forms;
 

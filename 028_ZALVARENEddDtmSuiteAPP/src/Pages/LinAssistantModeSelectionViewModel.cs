@@ -3,32 +3,15 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Threading.Tasks;
-using ZALVAREN.EddDtmSuite.APP.Exceptions;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Pages;
-using ZALVAREN.EddDtmSuite.APP.View.Xaml.Pages;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using System.Web;
-using ZALVAREN.EddDtmSuite.Communication;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-using Zalvaren.App.UserProfile.Model;
-using Zalvaren.App.Repository.Service.Contracts.DeviceType;
 using Zalvaren.App.View.Core.Helpers;
-using Zalvaren.Windows3.Editor.Common.Views.Helper;
-using Zalvaren.Windows3.GraphicsBase.ViewModels;
-using Zalvaren.Common.Helper;
-using ZALVAREN.EddDtmSuite.APP.Model.Clients;
-using ZALVAREN.EddDtmSuite.APP.View.Xaml.Controls.Wizzards;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.APP.View.Xaml.Controls;
-using Zalvaren.App.BlobStore.Model;
-using Zalvaren.App.BlobStore.Model.Devices;
-using Zalvaren.App.MetaData.Model;
-using ZALVAREN.EddDtmSuite.APP.View.Xaml.Controls.Wizzards.Common;
 using JalvaVio.App.Core;
 using JalvaVio.App.View.Core;
-using WpfViewModel.WebInterface;
-using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.FunctionsForScripting;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

@@ -1,8 +1,5 @@
 using System.Linq;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using JalvaVio.App.Core.Interface;
-using JalvaVio.App.Core.Model;
-using JalvaVio.App.Core.ViewModel;
 using Zalvaren.App.Repository.Proxy;
 using Zalvaren.App.View.Core;
 using Zalvaren.App.View.Core.Styles;

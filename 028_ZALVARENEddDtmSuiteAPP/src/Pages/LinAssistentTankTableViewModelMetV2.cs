@@ -3,10 +3,8 @@ using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.APP.Interfaces;
 using JalvaVio.App.View.Core;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Threading;
 

@@ -8,6 +8,7 @@ using Point = NGraphics.Point;
 using Size = NGraphics.Size;
 using Rectangle = NGraphics.Rectangle;
 using Brush = NGraphics.Brush;
+using Rect = NGraphics.Rect;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

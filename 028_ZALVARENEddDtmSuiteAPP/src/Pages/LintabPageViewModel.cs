@@ -1,18 +1,13 @@
 using System;
 using System.Threading.Tasks;
 
-using ZALVAREN.EddDtmSuite.APP.Interface;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-using ZALVAREN.EddDtmSuite.DeviceDefinitions;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.LanguageGenerator;
-using ZALVAREN.EddDtmSuite.Runtime.Provider;
 
 using Zalvaren.App.View.Core;
 using JalvaVio.App.View.Core;
-using static ZALVAREN.EddDtmSuite.APP.Pages.LintabContent;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

@@ -4,20 +4,11 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Xamarin.Essentials;
 
-using Zalvaren.App.Core.Logging;
-using Zalvaren.App.Core.Presentation;
 using Zalvaren.App.View.Core;
 using Zalvaren.App.View.Core.Styles;
 
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ModelLibrary.EDD.DataTypes;
-using ServiceInterface.EDD.HHTSession;
-using DtmLib;
 using CyraRen;
-using Zalvaren.App.View.Core.ViewModels;
-using Zalvaren.App.Core.Framework;
-using ServiceInterface.EDD.PLC;
-using Documentation;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

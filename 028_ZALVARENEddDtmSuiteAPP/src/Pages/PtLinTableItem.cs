@@ -1,16 +1,10 @@
 using System;
 
 using Xamarin.Forms;
-using Xamarin.CommunityToolkit;
 using Zalvaren.App.View.Core;
 using Zalvaren.App.View.Core.Styles;
 using CyraRen;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ServiceInterface.EDD.HHTSession;
-using ModelLibrary.EDD.DataTypes;
-using Documentation;
-using Zalvaren.App.Core.Presentation;
-using ZALVAREN.EddDtmSuite.APP.Helpers;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

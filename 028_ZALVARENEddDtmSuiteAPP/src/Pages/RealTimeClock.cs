@@ -5,10 +5,8 @@ using ZALVAREN.EddDtmSuite.APP.Model;
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {
     using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-    using ZALVAREN.EddDtmSuite.APP.Pages.UiElements;
     using Zalvaren.App.View.Core;
     using Zalvaren.App.View.Core.Styles;
-    using Zalvaren.DeviceImplementations.Device.Parametrization.UiElements;
     using JalvaVio.App.View.Core;
     using Xamarin.Forms;
 

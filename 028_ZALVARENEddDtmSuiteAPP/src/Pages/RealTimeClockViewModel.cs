@@ -11,7 +11,6 @@ using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using JalvaVio.App.View.Core;
-using JalvaVio.App.View.Core.Controls;
 using Command = Xamarin.Forms.Command;
 using Device = Xamarin.Forms.Device;
 

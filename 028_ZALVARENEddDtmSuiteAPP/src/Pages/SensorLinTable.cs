@@ -1,9 +1,6 @@
 using System.Collections.Generic;
 
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.APP.ViewModel;
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
-using ZALVAREN.EddDtmSuite.Runtime.GUI.LinTable;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using Xamarin.Forms;

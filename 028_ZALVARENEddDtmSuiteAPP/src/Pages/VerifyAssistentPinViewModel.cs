@@ -3,8 +3,6 @@ using System.ComponentModel;
 using System.Windows.Input;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
-using ZALVAREN.EddDtmSuite.APP.Tools;
-using ZALVAREN.EddDtmSuite.APP.View;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

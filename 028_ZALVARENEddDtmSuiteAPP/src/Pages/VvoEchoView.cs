@@ -1,23 +1,12 @@
 using Xamarin.Forms;
 using System;
-using VvoPlotter;
 using NGraphics;
-using DtmLib;
 using System.Threading.Tasks;
-using JalvaVio.App.View.Core.FormControls;
-using ZALVAREN.APP.ServiceInterface.EchoCurve;
-using ZALVAREN.Apps.XS.EddDtmSuite;
 using JalvaVio.App.View.Core;
 using CyraRen;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.APP.ServiceInterface.CommunicationJobs;
-using ZALVAREN.App.View.Core.View;
 using static ZALVAREN.EddDtmSuite.APP.Pages.EchoCurvePageViewModel;
-using ZALVAREN.APP.ServiceInterface.DevCommunication;
-using JalvaVio.App.View.Core.GraphicHelper;
 using Xamarin.Essentials;
-using ZALVAREN.App.Core.UniqueIdentification;
-using ZALVAREN.App.Core.Projects;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {

@@ -4,7 +4,6 @@ using System.Linq;
 using Zalvaren.App.Core;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.View.Core.Styles;
-using ZALVAREN.Documentation;
 using ZALVAREN.Documentation.Contracts.DataObjects;
 using ZALVAREN.Documentation.Contracts.Enums;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;

@@ -1,6 +1,5 @@
 using System;
 using ZALVAREN.EddDtmSuite.Runtime;
-using ZALVAREN.EddDtmSuite.Runtime.Common;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 using SkiaSharp;
 using System.IO;

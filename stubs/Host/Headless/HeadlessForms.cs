@@ -19,6 +19,9 @@ namespace JalvaVio.App.Host.Headless
 
         public static event Action<Page> TopPageChanged;
 
+        // Every page shown, outermost first (a split flyout page shows its menu and its detail).
+        public static System.Collections.Generic.IReadOnlyList<Page> ShownPages => _screen?.ShownPages ?? Array.Empty<Page>();
+
         // Safe to call more than once; each call takes the idiom again from JALVAVIO_IDIOM=Phone|Tablet (Phone by default).
         public static void Init()
         {

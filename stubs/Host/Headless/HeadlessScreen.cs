@@ -30,6 +30,8 @@ namespace JalvaVio.App.Host.Headless
 
         public Page TopPage => _shown.LastOrDefault();
 
+        public IReadOnlyList<Page> ShownPages => _shown;
+
         void Watch(Element element)
         {
             if (element is Page page && _watched.Add(page))

@@ -22,7 +22,7 @@ namespace NormeBex.View.View.ALH
         /// </summary>
         private void TakeAngleButton_OnClicked(object sender, EventArgs e)
         {
-            Navigation.PushAsync(new AlignmentHelpAdjustmentView(ViewModel.CurrentAngle));
+            Navigation.PushAsync(new AlignmentHelpAdjustmentView((double)ViewModel.CurrentAngle));
         }
     }
 }

@@ -1,11 +1,9 @@
 using System;
 using System.Threading.Tasks;
-using NormeBex.View.Hints;
 using NormeBex.View.ViewModel.CONF;
 using Zalvaren.App.Core.CrossPlatformPlugins;
 using Zalvaren.App.Core.Enums;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.View.Core.Parser.Controls;
 using JalvaVio.App.Core;
 using JalvaVio.App.View.Core;
 using Xamarin.Forms;
@@ -96,7 +94,7 @@ namespace NormeBex.View.View.CONF
       // Redirect URLs show the progress HUD; every other navigation hides it and sets IsLoading.
       if (e.Url.Contains("api/sitecore/AppRedirect"))
       {
-        _progressHud.Show();
+        _progressHud.Show(string.Empty);
       }
       else
       {

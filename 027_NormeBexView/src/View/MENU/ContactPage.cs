@@ -9,7 +9,6 @@ using Zalvaren.App.Core.Localization;
 using Zalvaren.App.View.Core.Helpers;
 using Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
 using Zalvaren.App.View.Core.Styles;
-using Xamarin.CommunityToolkit.Helpers;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;

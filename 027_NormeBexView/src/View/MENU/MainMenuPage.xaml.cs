@@ -9,7 +9,6 @@ using Zalvaren.App.Core.Services;
 using Zalvaren.App.Logging;
 using Zalvaren.App.SerialNumberSearch.View.View;
 using Zalvaren.App.View.Core.Helpers;
-using Zalvaren.App.View.Core.Shared.View;
 using Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
 using NormeBex.Contracts.MENU.Enums;
 using JalvaVio.App.Core;

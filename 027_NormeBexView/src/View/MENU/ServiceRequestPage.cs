@@ -7,8 +7,6 @@ using Zalvaren.App.Core.Helper;
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.View.Core;
 using Zalvaren.App.View.Core.Converters;
-using Zalvaren.App.View.Core.Helpers.Logging;
-using Zalvaren.App.View.Core.Helpers.MessageCenter;
 using Zalvaren.App.View.Core.Styles;
 using Zalvaren.App.View.Core.ZalvarenControls;
 using NormeBex.View.ViewModel.MENU;
@@ -21,7 +19,6 @@ using JalvaVio.App.View.Core;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using Zalvaren.App.Core.Localization;
-using Zalvaren.App.View.Core.Contracts;
 
 namespace NormeBex.View.View.MENU;
 

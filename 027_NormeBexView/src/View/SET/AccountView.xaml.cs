@@ -1,7 +1,6 @@
 using System;
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.View.Core.Shared.View;
 using JalvaVio.App.View.Core;
 using NormeBex.View.ViewModel.SET;
 using Xamarin.Forms;

@@ -3,7 +3,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NormeBex.View.View.SET
 {
-	[XamlFilePath("View/SET/LicensePage.xaml")]
 	public partial class LicensePage : ContentPage
 	{
 		public LicensePage()

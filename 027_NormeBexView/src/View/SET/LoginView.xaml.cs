@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NormeBex.View.View.SET
 {
-    [XamlFilePath("View\\SET\\LoginView.xaml")]
     public partial class LoginView : ContentPage
     {
         private readonly ValidateAccountViewModel _viewmodel;

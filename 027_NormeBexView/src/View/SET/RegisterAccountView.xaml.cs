@@ -1,5 +1,4 @@
 using System;
-using ModelLibrary.Implementation.Security;
 using Tools.Service.Contract.Common;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
@@ -10,7 +9,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NormeBex.View.View.SET
 {
-	[XamlFilePath("View\\SET\\RegisterAccountView.xaml")]
 	public partial class RegisterAccountView
 	{
 		private readonly Action<EmailAndPasswordDto> _onSuccess;

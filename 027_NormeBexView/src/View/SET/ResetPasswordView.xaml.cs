@@ -1,7 +1,6 @@
 using System;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
-using Zalvaren.App.Core.Logging;
 using Zalvaren.App.Core.Services;
 using NormeBex.View.ViewModel.SET;
 using Xamarin.Forms;
@@ -9,7 +8,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NormeBex.View.View.SET
 {
-	[XamlFilePath("View\\SET\\ResetPasswordView.xaml")]
 	public partial class ResetPasswordView
 	{
 		private readonly ResetPasswordViewModel _viewModel;

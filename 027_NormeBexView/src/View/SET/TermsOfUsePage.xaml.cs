@@ -9,7 +9,6 @@ namespace NormeBex.View.View.SET
 	/// </summary>
 	/// <seealso cref="Xamarin.Forms.ContentPage" />
     [XamlCompilation(XamlCompilationOptions.Compile)]
-    [XamlFilePath("View\\SET\\TermsOfUsePage.xaml")]
     public partial class TermsOfUsePage : ContentPage
     {
         /// <summary>

@@ -1,6 +1,7 @@
 using Zalvaren.App.Core.CrossPlatformPlugins;
 using Zalvaren.App.Core.ViewModelBase;
 using Xamarin.Forms;
+using DeviceOrientation = Zalvaren.App.Core.CrossPlatformPlugins.Enums.OrientationEnum;
 
 namespace NormeBex.View.ViewModel.ALH
 {

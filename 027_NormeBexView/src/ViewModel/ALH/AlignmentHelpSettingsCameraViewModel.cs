@@ -6,6 +6,7 @@ using Zalvaren.App.Core.ViewModelBase;
 using Zalvaren.App.View.Core.Styles;
 using JalvaVio.App.Core;
 using Xamarin.Forms;
+using DeviceOrientation = Zalvaren.App.Core.CrossPlatformPlugins.Enums.OrientationEnum;
 
 namespace NormeBex.View.ViewModel.ALH
 {

@@ -10,6 +10,7 @@ using JalvaVio.App.Core;
 using NormeBex.Contracts.ALH.Intefaces;
 using NormeBex.Contracts.ALH.Enums;
 using Xamarin.Forms;
+using DeviceOrientation = Zalvaren.App.Core.CrossPlatformPlugins.Enums.OrientationEnum;
 
 namespace NormeBex.View.ViewModel.ALH
 {

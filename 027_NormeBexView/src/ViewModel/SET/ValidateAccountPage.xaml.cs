@@ -11,6 +11,7 @@ using NormeBex.Contracts.SET.Interfaces;
 using Zalvaren.App.Core.Services;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.Core.ViewModelBase;
+using IKeySyncManager = Zalvaren.App.Core.Helper.Interfaces.IKeySyncManager;
 using Xamarin.Forms;
 
 namespace NormeBex.View.ViewModel.SET

@@ -1,9 +1,7 @@
 using System.Windows.Input;
-using Zalvaren.App.View.Core.BindableComponents;
 using Xamarin.Forms;
 using ZALVAREN.EddDtmSuite.APP.CustomRenderer;
 using Zalvaren.App.View.Core.Styles;
-using Zalvaren.App.View.Core.Components.Images;
 using System;
 using Xamarin.Essentials;
 using Zalvaren.App.Core;

@@ -2,13 +2,10 @@ using System;
 using Zalvaren.App.View.Core.Converters;
 using Zalvaren.App.View.Core.Styles;
 
-using Xamarin.CommunityToolkit.UI.Views;
 using Xamarin.Essentials;
 using Xamarin.Forms;
-using XFormsAppAusSuite.View.Core;
 
 using static ZALVAREN.EddDtmSuite.APP.Model.AppConstants;
-using static XFormsAppAusSuite.View.Core.StyleSheets;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 {

@@ -1,5 +1,6 @@
 using ZALVAREN.EddDtmSuite.APP;
 using Zalvaren.App.View.Core.Styles;
+using Xamarin.Forms;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 {

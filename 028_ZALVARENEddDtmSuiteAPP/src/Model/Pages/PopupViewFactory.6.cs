@@ -1,12 +1,7 @@
 using System;
 
 using Xamarin.Forms;
-using Xamarin.CommunityToolkit.UI.Views;
-using Zalvaren.App.View.Core.ViewModels;
 using Zalvaren.App.View.Core.Styles;
-using ZALVAREN.EddDtmSuite.APP.Services;
-using Zalvaren.App.View.Core.Services;
-using Xamarin.CommunityToolkit.Extensions;
 using ZALVAREN.EddDtmSuite.APP.CustomRenderer;
 using CyraRen;
 using Zalvaren.App.View.Core.Converters;

@@ -1,4 +1,3 @@
-using ZALVAREN.EddDtmSuite.APP.UnitConversion;
 using Zalvaren.App.View.Core.Styles;
 using Xamarin.Essentials;
 using Xamarin.Forms;

@@ -1,8 +1,7 @@
 using System;
 using ZALVAREN.EddDtmSuite.APP.CustomRenderer;
-using ZALVAREN.EddDtmSuite.APP.FalseEchoTable;
-using Zalvaren.App.SerialNumberSearch.View.Application;
 using JalvaVio.App.View.Core;
+using Xamarin.Forms;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 {

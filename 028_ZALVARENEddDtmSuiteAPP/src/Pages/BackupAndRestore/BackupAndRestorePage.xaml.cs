@@ -8,7 +8,6 @@ using Zalvaren.App.View.Core.ZalvarenControls;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
 using ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording;
-using Xamarin.CommunityToolkit.Behaviors;
 using Xamarin.Essentials;
 using Xamarin.Forms;
 

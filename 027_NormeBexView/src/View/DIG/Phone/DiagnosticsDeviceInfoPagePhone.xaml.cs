@@ -8,10 +8,10 @@ using NormeBex.View.ViewModel.DIG;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using static JalvaVio.App.View.Core.ThreadHelper;
+using ZalvarenViewCell = Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
 
 namespace NormeBex.View.View.DIG.Phone
 {
-    [XamlFilePath("View/DIG/Phone/DiagnosticsDeviceInfoPagePhone.xaml")]
     public partial class DiagnosticsDeviceInfoPagePhone
     {
         public DiagnosticsDeviceInfoPagePhone(DiagnosticsViewModel diagnosticsViewModel)

@@ -7,7 +7,6 @@ using Xamarin.Forms.Xaml;
 
 namespace NormeBex.View.View.DIG.Phone
 {
-    [XamlFilePath("View/DIG/Phone/DiagnosticsEchoCurvePagePhone.xaml")]
     public partial class DiagnosticsEchoCurvePagePhone
     {
         private readonly EchoCurveControlView _echoView;

@@ -5,13 +5,9 @@ using NormeBex.Contracts.MENU.Interfaces;
 using NormeBex.View.ViewModel.DIG;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
-using Zalvaren.App.View.Core.EnumsConstants;
 using Zalvaren.App.View.Core.Helpers;
-using Zalvaren.App.View.Core.BindableObject;
-using Zalvaren.App.View.Core.ValueConverters;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
-using Zalvaren.App.View.Core.ViewModel;
 
 namespace NormeBex.View.View.DIG.Phone
 {

@@ -1,14 +1,9 @@
 using System;
 using System.Linq;
-using DigAusSuite;
-using NormeBex.Contracts.Interfaces;
-using NormeBex.View.Base;
 using NormeBex.View.ViewModel.DIG;
-using ModelLibrary.Models;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.SerialNumberSearch.View.View;
-using Zalvaren.App.SerialNumberSearch.View.Xaml;
 using ZALVAREN.APP.ServiceInterface;
 using JalvaVio.App.View.Core;
 using Xamarin.Forms;

@@ -1,14 +1,12 @@
 using System;
 using System.Linq;
 using System.Threading.Tasks;
-using JalvaVio.App.View.Core.Helpers;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP;
 using ZALVAREN.EddDtmSuite.APP.Pages;
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
-using Zalvaren.App.Repository.Proxy.Api;
 using Zalvaren.App.SerialNumberSearch.Contracts.Enums;
 using Zalvaren.App.SerialNumberSearch.Contracts.Models;
 using Zalvaren.App.SerialNumberSearch.View.View;
@@ -18,14 +16,12 @@ using Zalvaren.App.View.Core.ZalvarenControls;
 using JalvaVio.App.View.Core;
 using NormeBex.Contracts.MENU.Interfaces;
 using NormeBex.View.ViewModel.DIG;
-using Xamarin.CommunityToolkit.Extensions;
 using Xamarin.Forms;
 using Xamarin.Forms.Xaml;
 using View = Xamarin.Forms.View;
 using Zalvaren.App.Core.Enums;
 using Zalvaren.App.SerialNumberSearch.Contracts.DataObjects;
 using Zalvaren.App.View.Core;
-using Device = Xamarin.Essentials.Device;
 
 namespace NormeBex.View.View.DIG.Tablet
 {

@@ -1,0 +1,14 @@
+namespace ZALVAREN.EddDtmSuite.APP
+{
+    /// <summary>
+    /// Display behaviour of a page: sleep mode and orientation.
+    /// </summary>
+    public interface IDisplaySettings
+    {
+        bool IsSleepModeLocked { get; set; }
+
+        void EnableSleepMode(bool enable);
+
+        event OrientationChangedEvent OrientationChanged;
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace ZALVAREN.EddDtmSuite.APP
+{
+    /// <summary>
+    /// A text of several translated lines.
+    /// </summary>
+    public class UIElementMultiLineText : UiElement
+    {
+        private IList<string> _translatedText;
+
+        public IList<string> TranslatedText
+        {
+            get => _translatedText;
+            set => SetProperty(ref _translatedText, value);
+        }
+    }
+}

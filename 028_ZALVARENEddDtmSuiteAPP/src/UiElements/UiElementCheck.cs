@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace ZALVAREN.EddDtmSuite.APP
+{
+    /// <summary>
+    /// A value that is on or off, shown as a switch.
+    /// </summary>
+    public class UiElementCheck : UiElement
+    {
+        private bool _isChecked;
+
+        public bool IsChecked
+        {
+            get => _isChecked;
+            set => SetProperty(ref _isChecked, value);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace ZALVAREN.EddDtmSuite.APP
+{
+    /// <summary>
+    /// A date or time shown as text and edited in the date and time popup.
+    /// </summary>
+    public class UiElementDateTimePicker : UiElement
+    {
+        private string _displayValue;
+
+        public string DisplayValue
+        {
+            get => _displayValue;
+            set => SetProperty(ref _displayValue, value);
+        }
+    }
+}

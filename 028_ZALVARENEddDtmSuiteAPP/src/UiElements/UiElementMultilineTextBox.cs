@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Input;
+using Xamarin.Forms;
+
+namespace ZALVAREN.EddDtmSuite.APP
+{
+    /// <summary>
+    /// A text over several lines.
+    /// </summary>
+    public class UiElementMultilineTextBox : UiElementTextBox
+    {
+        private int _numberOfLines;
+
+        public int NumberOfLines
+        {
+            get => _numberOfLines;
+            set => SetProperty(ref _numberOfLines, value);
+        }
+    }
+}

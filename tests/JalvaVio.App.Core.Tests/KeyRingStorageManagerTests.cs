@@ -1,0 +1,27 @@
+namespace JalvaVio.App.Core.Tests
+{
+    public class KeyRingStorageManagerTests
+    {
+        [Fact]
+        public void A_stored_device_key_is_found_by_its_serial_number_until_it_is_removed()
+        {
+            var keyRing = MemoryStores.NewKeyRing();
+
+            keyRing.StoreBluetoothAuthentication("SN1", "1234");
+            keyRing.StoreUserAuthorization("SN1", "5678", "alice");
+
+            Assert.Equal("1234", keyRing.ReadBluetoothAuthentication("SN1").Pin);
+            Assert.Equal("5678", Assert.Single(keyRing.ReadUserAuthorizations("SN1")).Pin);
+            Assert.Null(keyRing.ReadBluetoothAuthentication("SN2"));
+            Assert.Equal(1, keyRing.CountAllActiveKeyItems());
+
+            keyRing.DeleteBluetoothAuthentication("SN1");
+            Assert.Null(keyRing.ReadBluetoothAuthentication("SN1"));
+            Assert.Single(keyRing.ReadUserAuthorizations("SN1"));
+
+            keyRing.MarkAsDeletedKeyItem(keyRing.GetKeyItemsAsync(false).Result[0]);
+            Assert.Empty(keyRing.ReadUserAuthorizations("SN1"));
+            Assert.Equal(0, keyRing.CountAllActiveKeyItems());
+        }
+    }
+}
