@@ -7,6 +7,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
         /// <summary>
         /// Only code inside this assembly can set this flag; everyone else can only read it.
         /// </summary>
+        [System.Xml.Serialization.XmlIgnore]
         public bool ComtestAvailable { get; internal set; }
     }
 }

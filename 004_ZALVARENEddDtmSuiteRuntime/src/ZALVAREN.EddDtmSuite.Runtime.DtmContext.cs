@@ -856,7 +856,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             lockedNotSIL,
             parameterizationSIL,
             verifySIL,
-            safeOperatingModeSIL
+            safeOperatingModeSIL,
+            LockedFailure,
+            NonParameterized,
+            Parameterized,
+            ProTrac,
+            P4,
+            KeyLocked,
+            SUL_SIL2_Unlocked_SIL3_Locked,
+            SUL_SIL2_Locked_SIL3_Locked,
+            Unlocked = parameterizationNotSIL,
+            tableDeviceLockState_tableenumInst_unlocked = parameterizationNotSIL,
+            Locked = lockedNotSIL,
+            UnlockedSil = parameterizationSIL,
+            SIL = verifySIL,
+            LockedSil = safeOperatingModeSIL
         }
 
         /// <summary>

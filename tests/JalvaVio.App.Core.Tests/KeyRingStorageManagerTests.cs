@@ -23,5 +23,18 @@ namespace JalvaVio.App.Core.Tests
             Assert.Empty(keyRing.ReadUserAuthorizations("SN1"));
             Assert.Equal(0, keyRing.CountAllActiveKeyItems());
         }
+
+        [Fact]
+        public void A_device_name_and_tag_are_stored_for_a_device_not_yet_in_the_key_ring()
+        {
+            var keyRing = MemoryStores.NewKeyRing();
+
+            keyRing.StoreDeviceName("SN1", "Tank 1");
+            keyRing.StoreDeviceTag("SN2", "LT-2");
+
+            var items = keyRing.GetKeyItemsAsync(false).Result;
+            Assert.Equal("Tank 1", Assert.Single(items, i => i.SerialNumber == "SN1").DeviceName);
+            Assert.Equal("LT-2", Assert.Single(items, i => i.SerialNumber == "SN2").DeviceTag);
+        }
     }
 }

@@ -14,6 +14,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.Tests
 {
+    [Collection(nameof(DeviceDataModel))]
     public class EchoCurveTests
     {
         [Fact]
@@ -53,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Assert.Equal(74, curve.Points[0].Amplitude);
         }
 
-        static T Answer<T>(object value) where T : class
+        internal static T Answer<T>(object value) where T : class
         {
             var proxy = DispatchProxy.Create<T, AnswerProxy>();
             ((AnswerProxy)(object)proxy).Value = value;

@@ -55,6 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
     }
 
     [XmlInclude(typeof(VvoTransaction))]
+    [XmlInclude(typeof(VvoG3Transaction))]
     public class Transaction
     {
         public enum HandlingType { Read, Write, ReadWrite }

@@ -3,26 +3,40 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     public partial class ProTracFunctions
     {
         /// <summary>
-        /// The application (ApplicationTypeSel) of a ProTrac device.
+        /// The application (ApplicationTypeSel) of a ProTrac device; the numbers are those the demo
+        /// device's ProtracLinSimulator stores in ApplicationTypeSel.
         /// </summary>
         public enum Applications
         {
             undefined = 0,
-            density = 1,
-            pointLevel = 2,
-            level = 3,
+            level = 1,
+            density = 2,
+            pointLevel = 3,
             massFlow = 4,
-            xRayAlarm = 5,
-            stdSlave = 6,
-            weighScale = 7,
-            summationSlave = 8,
-            customized1 = 9,
-            customized2 = 10,
-            weighScaleSumSlave = 11,
-            vaporCompensation = 12,
-            normCompensation = 13,
+            weighScale = 5,
+            summationSlave = 6,
+            xRayAlarm = 7,
+            stdSlave = 8,
+            vaporCompensation = 9,
+            weighScaleSumSlave = 10,
+            normCompensation = 11,
+            customized1 = 12,
+            customized2 = 13,
             pointLevelSlave = 14,
-            densitySlave = 15
+            densitySlave = 15,
+            Interface = 16,
+            Flow_V = 17,
+            Level = level,
+            Flow_C = massFlow,
+            Weigh = weighScale,
+            WeighScale = weighScale,
+            WeighScaleSumSlave = weighScaleSumSlave,
+            VaporCompensation = vaporCompensation,
+            DensitySummationSlave = densitySlave,
+            Summation = summationSlave,
+            Normalization = normCompensation,
+            XRayLevel = xRayAlarm,
+            Autostandardize = stdSlave
         }
 
         /// <summary>

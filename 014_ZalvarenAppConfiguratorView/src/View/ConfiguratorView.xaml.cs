@@ -7,7 +7,6 @@ using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.Core.Services;
 using JalvaVio.App.Core;
-using JalvaVio.App.Core.Constants;
 using JalvaVio.App.Core.ServiceHelper;
 using Tools.Service.Contract.Account;
 using NormeBex.Contracts.SET.Interfaces;

@@ -1,5 +1,5 @@
 using System;
-using JalvaVio.App.Core.Constants;
+using Zalvaren.App.Core.Constants;
 using Xamarin.Forms.Xaml;
 
 namespace JalvaVio.App.Core.Extensions

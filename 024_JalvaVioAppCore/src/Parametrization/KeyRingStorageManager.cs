@@ -630,8 +630,8 @@ namespace JalvaVio.App.Core.Parametrization
                 device.Deleted = false;
             }
 
-            // This compares by value; a null stored DeviceName would throw.
-            if (!device.DeviceName.Equals(deviceName))
+            // This compares by value.
+            if (device.DeviceName != deviceName)
             {
                 changed = true;
             }
@@ -669,7 +669,7 @@ namespace JalvaVio.App.Core.Parametrization
                 device.Deleted = false;
             }
 
-            if (!device.DeviceTag.Equals(deviceTag))
+            if (device.DeviceTag != deviceTag)
             {
                 changed = true;
             }

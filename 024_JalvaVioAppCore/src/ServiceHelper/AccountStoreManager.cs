@@ -3,7 +3,7 @@ using Zalvaren.App.Core.CrossPlatformPlugins;
 using Zalvaren.App.Core.Helper;
 using Zalvaren.App.Core.Extensions;
 using Xamarin.Forms;
-using JalvaVio.App.Core.Constants;
+using Zalvaren.App.Core.Constants;
 
 namespace JalvaVio.App.Core.ServiceHelper
 {

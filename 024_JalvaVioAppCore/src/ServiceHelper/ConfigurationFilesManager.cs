@@ -4,7 +4,7 @@ using System.Linq;
 using Zalvaren.App.Core.CrossPlatformPlugins;
 using Zalvaren.App.Core.Helper;
 using Xamarin.Forms;
-using JalvaVio.App.Core.Constants;
+using Zalvaren.App.Core.Constants;
 
 namespace JalvaVio.App.Core.ServiceHelper
 {

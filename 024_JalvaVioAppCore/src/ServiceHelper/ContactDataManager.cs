@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using Xamarin.Forms;
 using Zalvaren.App.Core.HttpClient;
 using Tools.Service.Contract.Account;
-using JalvaVio.App.Core.Constants;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.Core.Extensions;

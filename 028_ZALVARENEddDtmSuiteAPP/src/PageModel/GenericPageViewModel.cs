@@ -259,8 +259,8 @@ namespace ZALVAREN.EddDtmSuite.APP
                     break;
                 case PageElement.InputFieldType.Button:
                 case PageElement.InputFieldType.Command:
-                    var button = new UIElementButton();
-                    button.TapCommand = new Command(async () => await RunActionAsync(pageElement.ID));
+                    var button = new UIElementButton { Function = pageElement.ID };
+                    button.TapCommand = new Command(async () => await RunActionAsync(button.Function));
                     element = button;
                     break;
                 case PageElement.InputFieldType.IEC:
@@ -360,13 +360,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         /// </summary>
         private void OnValueChanged(UiElement element, string value)
         {
-            if (GetVariable(element) == null)
-            {
-                return;
-            }
-
-            var arg = dm.CreateDtmMethodArgument(element.BlockIndex);
-            DtmMethodsBase.ChangeVariable(element.Id, value, arg, dm.ParameterList);
+            GetVariable(element)?.SetOfflineValue(value);
         }
 
         /// <summary>
@@ -571,7 +565,8 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>
-        /// Shows the text input popup for an element until the input is written or cancelled.
+        /// Shows the input popup for an element, the IP address popup for an IP address, until
+        /// the input is written or cancelled.
         /// </summary>
         public static void ShowInputDialog(UiElement uie, IPageViewModel page, IMessageBox messageBox, ISplitViewController parent)
         {
@@ -582,16 +577,29 @@ namespace ZALVAREN.EddDtmSuite.APP
 
             ThreadHelper.BeginInvokeOnMainThread(async () =>
             {
-                var textInput = new AmTextInput { UiElement = textBox, PageModel = page, MessageBox = messageBox };
+                var dataModel = DeviceDataModel.DeviceModel;
+                var textInput = textBox.InputFormat == FormatValues.IPaddress ? null : new AmTextInput { UiElement = textBox, PageModel = page, MessageBox = messageBox };
+                ActionManager input = textInput ?? (ActionManager)new AmIPAddressInput { UiElement = textBox, PageModelIsWizard = page.IsExecutedInWizzard, MessageBox = messageBox };
+                dataModel.Scheduler.Pause();
                 do
                 {
-                    var view = textInput.GetView(DeviceDataModel.DeviceModel);
-                    await parent.ShowPopup(textInput, view);
-                    await textInput.Run();
+                    var view = input.GetView(dataModel);
+                    await parent.ShowPopup(input, view);
+                    await input.Run();
                     await parent.ClosePopup();
-                } while (!textInput.IsFinished);
+                } while (!input.IsFinished && dataModel.IsConnected);
+
+                if (!dataModel.IsConnected)
+                {
+                    textBox.RestoreOriginalValue();
+                }
+                else if (textInput != null && textInput.UploadRequired && page is GenericPageViewModel genericPage)
+                {
+                    await Task.Run(() => genericPage.ReadDataFromDevice(false));
+                }
 
                 page.UpdateView();
+                dataModel.Scheduler.Resume();
             });
         }
     }

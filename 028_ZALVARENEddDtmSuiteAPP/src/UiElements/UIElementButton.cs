@@ -1,14 +1,11 @@
-using System;
-using System.Collections.Generic;
-using System.Windows.Input;
-using Xamarin.Forms;
-
 namespace ZALVAREN.EddDtmSuite.APP
 {
     /// <summary>
-    /// A button that runs the tap command.
+    /// A button that runs the tap command; it starts the action named by <see cref="Function"/>.
     /// </summary>
     public class UIElementButton : UiElement
     {
+        /// <summary>The id of the action the button starts.</summary>
+        public string Function { get; set; }
     }
 }

@@ -1,6 +1,4 @@
-using System;
 using System.Collections.Generic;
-using System.Windows.Input;
 using Xamarin.Forms;
 
 namespace ZALVAREN.EddDtmSuite.APP
@@ -10,7 +8,6 @@ namespace ZALVAREN.EddDtmSuite.APP
     /// </summary>
     public class UIElementDetailExpander : UiElement
     {
-
         public UIElementDetailExpander()
         {
             TapCommand = new Command(() => IsExpanded = !IsExpanded);

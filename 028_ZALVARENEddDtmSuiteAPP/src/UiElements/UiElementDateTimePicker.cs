@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Windows.Input;
-using Xamarin.Forms;
-
 namespace ZALVAREN.EddDtmSuite.APP
 {
     /// <summary>

@@ -1,8 +1,3 @@
-using System;
-using System.Collections.Generic;
-using System.Windows.Input;
-using Xamarin.Forms;
-
 namespace ZALVAREN.EddDtmSuite.APP
 {
     /// <summary>
@@ -10,5 +5,7 @@ namespace ZALVAREN.EddDtmSuite.APP
     /// </summary>
     public class UiElementDynamicValue : UiElementTextBox
     {
+        /// <summary>Whether a separator line is drawn below the row.</summary>
+        public bool SeparatorIsVisible { get; set; }
     }
 }

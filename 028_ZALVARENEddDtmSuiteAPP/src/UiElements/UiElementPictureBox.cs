@@ -1,7 +1,4 @@
-using System;
-using System.Collections.Generic;
 using System.Windows.Input;
-using Xamarin.Forms;
 
 namespace ZALVAREN.EddDtmSuite.APP
 {

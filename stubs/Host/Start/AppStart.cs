@@ -29,9 +29,7 @@ namespace JalvaVio.App.Host.Start
             BootstrapLogging.Register(Ioc.Current);
 
             // On the phone the settings plugin registers itself with DependencyService.
-            var keyValueStore = new HostKeyValueStore();
-            DependencyService.RegisterSingleton<Zalvaren.App.Core.Helper.IKeyValueStore>(keyValueStore);
-            DependencyService.RegisterSingleton<IKeyValueStore>(keyValueStore);
+            DependencyService.RegisterSingleton<Zalvaren.App.Core.Helper.IKeyValueStore>(new HostKeyValueStore());
 
             DependencyService.RegisterSingleton<ILocalize>(new HostLocalize());
             DependencyService.RegisterSingleton<IParametrization>(new JalvaVio.App.Droid.Parametrization.Parametrization());

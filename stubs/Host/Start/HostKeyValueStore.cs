@@ -3,11 +3,11 @@ using System.IO;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
+using Zalvaren.App.Core.Helper;
 
 namespace JalvaVio.App.Host.Start
 {
-    // The app names the store under two interfaces of 017 (Helper and CrossPlatformPlugins); one store serves both.
-    public class HostKeyValueStore : Zalvaren.App.Core.Helper.IKeyValueStore, Zalvaren.App.Core.CrossPlatformPlugins.IKeyValueStore
+    public class HostKeyValueStore : IKeyValueStore
     {
         private static readonly object Gate = new object();
         private JObject _entries;

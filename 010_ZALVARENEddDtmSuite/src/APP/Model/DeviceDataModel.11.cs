@@ -480,9 +480,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 // The application type must already have been uploaded by the standard read above,
                 // because it decides which linearization curve is read.
                 var applicationType = (ProTracFunctions.Applications)DevData.GetVariable("ApplicationTypeSel").ValueInt;
-                var isAdjustableLinCurveDevice = applicationType == AppProTracApplications.Level || applicationType == AppProTracApplications.Interface;
-                var isWeighColumnLinCurveDevice = applicationType == AppProTracApplications.Flow_C || applicationType == AppProTracApplications.Flow_V;
-                var isWeighLinCurveDevice = applicationType == AppProTracApplications.Weigh;
+                var isAdjustableLinCurveDevice = applicationType == ProTracFunctions.Applications.Level || applicationType == ProTracFunctions.Applications.Interface;
+                var isWeighColumnLinCurveDevice = applicationType == ProTracFunctions.Applications.Flow_C || applicationType == ProTracFunctions.Applications.Flow_V;
+                var isWeighLinCurveDevice = applicationType == ProTracFunctions.Applications.Weigh;
                 var linYCompensation = false;
 
                 // Temperature compensation of the Y values only applies to flow applications. For

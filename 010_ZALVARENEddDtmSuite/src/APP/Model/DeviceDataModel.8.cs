@@ -475,10 +475,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         ret = VvoCommunication.WriteProtracLinTable(Context, DevData,"Weigh");
                     }
 
-                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, AppProTracApplications.DensitySummationSlave);
-                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, AppProTracApplications.VaporCompensation);
-                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, AppProTracApplications.WeighScale);
-                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, AppProTracApplications.WeighScaleSumSlave);
+                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, ProTracFunctions.Applications.DensitySummationSlave);
+                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, ProTracFunctions.Applications.VaporCompensation);
+                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, ProTracFunctions.Applications.WeighScale);
+                    ret = VvoCommunication.WriteProtracInputTable(Context, DevData, ProTracFunctions.Applications.WeighScaleSumSlave);
 
                     ret = VvoCommunication.WriteProtracTable(Context, DevData, "TempCompApiCoeff");
                     ret = VvoCommunication.WriteProtracTable(Context, DevData, "TempCompApiDensity");

@@ -44,8 +44,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         }
 
         /// <summary>
-        /// Loads the device description of the DTM (context, parameters, transactions, pages) from
-        /// the description files and creates the device data for it. False when a file is missing.
+        /// Loads the device description of the DTM (context, parameters, transactions, pages, menu)
+        /// from the description files and creates the device data for it. False when a file is missing.
         /// </summary>
         private bool ExecuteLoadParameterDefinitionsForDeviceType(string dtmId, VvoDevice device)
         {
@@ -57,6 +57,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 Parameters parameters = LoadDescriptionFile<Parameters>(dtmId, "Parameters");
                 Transactions transactions = LoadDescriptionFile<Transactions>(dtmId, "Transactions");
                 Pages pages = LoadDescriptionFile<Pages>(dtmId, "Pages");
+                Treenodes menu = LoadDescriptionFile<Treenodes>(dtmId, "Treenodes");
                 if (context == null || parameters == null || transactions == null)
                     return false;
                 InstanceVariables devData = null;
@@ -65,6 +66,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 ParameterList = parameters;
                 TransactionList = transactions;
                 Pages = pages ?? new Pages();
+                ParameterTree = menu ?? new Treenodes();
                 DevData = devData;
                 return true;
             }

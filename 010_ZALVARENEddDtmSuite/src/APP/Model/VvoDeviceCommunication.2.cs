@@ -362,7 +362,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
           ProTracFunctions funclib = new ProTracFunctions();
           var mapping = funclib.MappingDeviceLockStatesToP3(item.Value, instanceVariables.GetVariable("ApprovalSil").ValueInt);
-          if (mapping == AppDeviceLockStates.Locked)
+          if (mapping == DtmContext.DeviceLockStates.Locked)
           {
             readBackOk = true;
           }
@@ -378,13 +378,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
         // The cached lock state, the parametrization-state variable and SafeParamState are all set
         // to Locked, so the UI and later reads agree without another device read.
-        context.OnlineInfo.LockState = AppDeviceLockStates.Locked;
+        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Locked;
 
         // ensure state is consistent
         var item2 = GetParametrizationStateVariable(context, instanceVariables);
-        item2.ValueInt = (int)AppDeviceLockStates.Locked;
+        item2.ValueInt = (int)DtmContext.DeviceLockStates.Locked;
         item2 = instanceVariables.GetVariable("SafeParamState");
-        item2.ValueInt = (int)AppDeviceLockStates.Locked;
+        item2.ValueInt = (int)DtmContext.DeviceLockStates.Locked;
       }
       return true;
     }
@@ -511,7 +511,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         {
           // SIL action code: 6 when the device is currently UnlockedSil, otherwise 8. The non-SIL
           // unlock uses code 4.
-          parametrizationAction = context.OnlineInfo.LockState == AppDeviceLockStates.UnlockedSil ? 6 : 8;
+          parametrizationAction = context.OnlineInfo.LockState == DtmContext.DeviceLockStates.UnlockedSil ? 6 : 8;
         }
         else
         {
@@ -553,26 +553,26 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         {
           if (stateReadback.Value == 2) // LockedSIL
           {
-            context.OnlineInfo.LockState = AppDeviceLockStates.LockedSil;
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.LockedSil;
           }
           else if (stateReadback.Value == 4) // LockedFailure
           {
-            context.OnlineInfo.LockState = AppDeviceLockStates.LockedFailure;
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.LockedFailure;
           }
           else // Unlocked
           {
-            context.OnlineInfo.LockState = AppDeviceLockStates.UnlockedSil;
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.UnlockedSil;
           }
         }
         else
         {
           if (stateReadback.Value == 0)
           {
-            context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
           }
           else
           {
-            context.OnlineInfo.LockState = AppDeviceLockStates.Locked;
+            context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Locked;
           }
         }
 
@@ -629,7 +629,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         } while (!writeDone);
 
         instanceVariables.GetVariable("AuthorizationState").SetOnlineValue(0);
-        context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
+        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
       }
       return true;
     }
@@ -673,7 +673,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         } while (!writeDone);
 
         instanceVariables.GetVariable("AuthorizationState").SetOnlineValue(2);
-        context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
+        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
       }
       return true;
     }

@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     if (vvoDataItemPinEnabled.Value == 1)
                     {
                         ok = true;
-                        context.OnlineInfo.LockState = AppDeviceLockStates.Locked;
+                        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Locked;
                         var deviceLockStatus = DeviceDataModel.DeviceModel.DevData.GetVariable("PinEnabled");
                         if (deviceLockStatus != null)
                         {
@@ -266,7 +266,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     if (vvoDataItemPinEnabled.Value == 0)
                     {
                         checkEnded = true;
-                        context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
+                        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
                         var deviceLockStatus = DeviceDataModel.DeviceModel.DevData.GetVariable("PinEnabled");
                         if (deviceLockStatus != null)
                         {
@@ -315,7 +315,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // leaves in OnlineInfo.
             this.UnlockP3(context, instanceVariables, dataContainer, true, pin);
 
-            if (context.OnlineInfo.LockState == AppDeviceLockStates.NonParameterized)
+            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.NonParameterized)
             {
                 (dataContainer as object[])[0] = null; // Reset system message.
                 return true;
@@ -398,12 +398,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // A device that is still parameterized after polling is given to
             // CheckAndCorrectProtracSilState before the final state is checked, so that call can
             // move it to NonParameterized.
-            if (context.OnlineInfo.LockState == AppDeviceLockStates.Parameterized)
+            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.Parameterized)
             {
                 CheckAndCorrectProtracSilState(context, instanceVariables);
             }
 
-            if (context.OnlineInfo.LockState == AppDeviceLockStates.NonParameterized)
+            if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.NonParameterized)
             {
                 return true;
             }
@@ -440,7 +440,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     // safety-rated and other devices.
                     DtmContext.DeviceLockStates lockState = functions.MappingDeviceLockStatesToP3(vvoDataItemParametrize.Value, instanceVariables.GetVariable("ApprovalSil").ValueInt);
 
-                    if (lockState == AppDeviceLockStates.Unlocked) // P3 Unlocked
+                    if (lockState == DtmContext.DeviceLockStates.Unlocked) // P3 Unlocked
                     {
                         ok = true;
                     }
@@ -453,15 +453,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 }
                 while (ok == false);
 
-                context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
+                context.OnlineInfo.LockState = DtmContext.DeviceLockStates.Unlocked;
                 onlineVariable = GetParametrizationStateVariable(context, instanceVariables);
                 // The parametrization variable is set to NonParameterized even though OnlineInfo
                 // says Unlocked, because the variable holds the parametrization view of the state.
-                onlineVariable.ValueInt = (int)AppDeviceLockStates.NonParameterized;
+                onlineVariable.ValueInt = (int)DtmContext.DeviceLockStates.NonParameterized;
 
 
                 var safeParamState = instanceVariables.GetVariable("SafeParamState");
-                safeParamState.ValueInt = (int)AppDeviceLockStates.NonParameterized;
+                safeParamState.ValueInt = (int)DtmContext.DeviceLockStates.NonParameterized;
             }
             return true;
         }

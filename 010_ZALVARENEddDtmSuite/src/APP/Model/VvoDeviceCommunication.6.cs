@@ -585,7 +585,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 }
 
                 // update status of device 
-                context.OnlineInfo.LockState = AppDeviceLockStates.SIL;
+                context.OnlineInfo.LockState = Runtime.DtmContext.DeviceLockStates.SIL;
 
                 // read data
                 var loadParamChange = new VvoDataItemString("ParameterModificationChecksumLastLock_Crc32Value");

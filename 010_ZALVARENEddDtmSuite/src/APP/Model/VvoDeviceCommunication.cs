@@ -337,7 +337,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
                 // Any state other than ProTrac counts as a failed lock. The PIN is then not
                 // stored, and slot 0 keeps the default message id.
-                if (context.OnlineInfo.LockState != AppDeviceLockStates.ProTrac)
+                if (context.OnlineInfo.LockState != DtmContext.DeviceLockStates.ProTrac)
                 {
                     // for some reason SIL locking failed. so return.
                     return false;
@@ -499,7 +499,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
                 // The lock runs only while the device is in the P4 state. In every other state,
                 // the verify data is simply read back.
-                if (context.OnlineInfo.LockState == AppDeviceLockStates.P4)
+                if (context.OnlineInfo.LockState == DtmContext.DeviceLockStates.P4)
                 {
                     // With the mock stack, the lock is simulated by filling silData with fixed
                     // values and setting the mock state, and the method returns without reading
@@ -507,8 +507,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     Mock.VvoStackMock vsMock = vvoStack as Mock.VvoStackMock;
                     if (vsMock != null)
                     {
-                        instanceVariables.GetVariable("ParameterizationState_State").SetOnlineValue((int)AppDeviceLockStates.ProTrac);
-                        context.OnlineInfo.LockState = AppDeviceLockStates.ProTrac;
+                        instanceVariables.GetVariable("ParameterizationState_State").SetOnlineValue((int)DtmContext.DeviceLockStates.ProTrac);
+                        context.OnlineInfo.LockState = DtmContext.DeviceLockStates.ProTrac;
 
                         instanceVariables.GetVariable("ParameterizationState_ConnectionState")?.SetOnlineValue(0);
                         instanceVariables.GetVariable("ParameterizationState_BusId")?.SetOnlineValue(1);

@@ -69,16 +69,16 @@ namespace ModelLibrary.Communication
 
             switch (this.applicationType)
             {
-                case AppProTracApplications.XRayLevel:
+                case ProTracFunctions.Applications.XRayLevel:
                     parAdrName = "InpXRayAddr";
                     break;
-                case AppProTracApplications.Autostandardize:
+                case ProTracFunctions.Applications.Autostandardize:
                     parAdrName = "InpAutostandardizeAddr";
                     break;
-                case AppProTracApplications.Summation:
+                case ProTracFunctions.Applications.Summation:
                     parAdrName = "InpSummationAddr";
                     break;
-                case AppProTracApplications.Normalization:
+                case ProTracFunctions.Applications.Normalization:
                     // only for compatible version
                     if (protracFunctions.IsCompatibleVersion("J", DevData))
                         parAdrName = "InpNormCompAddr";
@@ -113,7 +113,7 @@ namespace ModelLibrary.Communication
 
                         // Autostandardize sends extra values per input, interleaved with the
                         // address item of the same index.
-                        if (this.applicationType == AppProTracApplications.Autostandardize)
+                        if (this.applicationType == ProTracFunctions.Applications.Autostandardize)
                         {
                             // Version J devices use a value variable whose name depends on the
                             // device, plus a trigger; older devices use the fixed value name only.
@@ -157,7 +157,7 @@ namespace ModelLibrary.Communication
                     if (instanceVariables.GetVariable(parAdrName, "", 0, i).Status != InstanceVariables.InstanceDataStatusTypes.Initialized)
                         downloadRequired = true;
 
-                    if (this.applicationType == AppProTracApplications.Autostandardize)
+                    if (this.applicationType == ProTracFunctions.Applications.Autostandardize)
                     {
                         // The value name comes from GetInpAutostandardizeValName regardless of
                         // version, while the write path uses the fixed name on devices that are

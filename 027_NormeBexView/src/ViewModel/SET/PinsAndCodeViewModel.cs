@@ -5,7 +5,7 @@ using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
 using Zalvaren.App.Core.Services;
 using Zalvaren.App.Core.ViewModelBase;
-using JalvaVio.App.Core.Constants;
+using Zalvaren.App.Core.Constants;
 using JalvaVio.App.Core.Parametrization;
 using JalvaVio.App.Core.ServiceHelper;
 using NormeBex.Contracts.SET.Enums;

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using System.Windows.Input;
 using Tools.Service.Contract.Common;
 using JalvaVio.App.Core;
-using JalvaVio.App.Core.Constants;
 using JalvaVio.App.Core.Parametrization;
 using JalvaVio.App.Core.ServiceHelper;
 using NormeBex.Contracts.SET.Interfaces;
@@ -443,7 +442,7 @@ namespace NormeBex.View.ViewModel.SET
                                 // UtcOffset is matched in minutes; for example an offset of 3600
                                 // seconds becomes 60.0.
                                 var localTimeZoneOffsetInMinutes =
-                                    _infoService.LocalTimeZoneOffsetInSeconds / 60.0d;
+                                    _infoService.LocalTimeZoneOffsetInSeconds / 60m;
                                 var localTimeZoneInfo =
                                     AllTimeZoneInfos.FirstOrDefault(
                                         x => x.UtcOffset.Equals(localTimeZoneOffsetInMinutes));

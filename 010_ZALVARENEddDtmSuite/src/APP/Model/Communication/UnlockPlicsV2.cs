@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             VvoStackMock vvoStackMock = VvoStack as VvoStackMock;
             if (vvoStackMock != null)
             {
-                Context.OnlineInfo.LockState = AppDeviceLockStates.Unlocked;
+                Context.OnlineInfo.LockState = DtmContext.DeviceLockStates.tableDeviceLockState_tableenumInst_unlocked;
                 DevData.GetVariable("ParameterizationState_State").SetOnlineValue((int)Context.OnlineInfo.LockState);
                 vvoStackMock.SetSilLockState((int)Context.OnlineInfo.LockState);
                 return true;

@@ -65,6 +65,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
         {
             var itemList = items.Where(i => i != null).ToList();
             var device = GetAddressedDevice(subaddress);
+            if (device == null && !cancel.IsCancellationRequested && (subaddress == null || subaddress.Length == 0) && (BluetoothAdapter as BluetoothAdapterMock)?.ConnectedDevice != null)
+            {
+                // The PLICSCOM in front of the device answers at the empty subaddress, and holds
+                // none of the device's items.
+                foreach (var item in itemList)
+                    item.VvoStatus = StatusUnknownParameter;
+                return CreateStatus(false, itemList);
+            }
             if (device == null || cancel.IsCancellationRequested)
             {
                 foreach (var item in itemList)
