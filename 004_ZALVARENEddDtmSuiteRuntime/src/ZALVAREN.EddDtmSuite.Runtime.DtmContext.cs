@@ -12,7 +12,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     /// a parameterless one beside it. Field initializers supply the values for attributes that are
     /// missing from the XML on load.
     /// </summary>
-    public class DtmContext
+    public partial class DtmContext
     {
         private string languageId = "1033";
         private FdtTypes.FdtUsers fdtUser = FdtTypes.FdtUsers.Observer;

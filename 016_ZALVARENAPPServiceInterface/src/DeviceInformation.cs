@@ -31,6 +31,7 @@ namespace ZALVAREN.APP.ServiceInterface
         {
             VVO2,
             VVO3,
+            P3 = VVO3, // the P3 platform speaks VVO3
         }
     }
 }

@@ -12,7 +12,7 @@ namespace ZALVAREN.APP.ServiceInterface
         /// curve's meaning. That is why 0x800 and 0x1000 stay unused here.
         /// </summary>
         [Flags]
-        public enum EchoCurvesSelection : ushort
+        public enum EchoCurvesSelection : uint
         {
             EchoCurve = 1,
             SensitivityReferenceCurve = 2,
@@ -29,8 +29,8 @@ namespace ZALVAREN.APP.ServiceInterface
 
             SilFunctionTestCurveWithMedium = 8 * 1024,
             /// <summary>
-            /// 16384 is the second-highest bit of the ushort base type. Only 32768 is left for a
-            /// new flag.
+            /// 16384 is the second-highest bit of the 16-bit device layout; the names of the
+            /// echo curve control use the bits above it.
             /// </summary>
             SilFunctionTestCurveWithoutMedium = 16 * 1024,
 
@@ -54,6 +54,18 @@ namespace ZALVAREN.APP.ServiceInterface
             BaselineCurveAndEnvelope = Baseline | BaselineDifference,
             SilTestWithMedium = SilFunctionTestCurveWithMedium,
             SilTestWithoutMedium = SilFunctionTestCurveWithoutMedium,
+
+            // Names of the echo curve control.
+            NoCurve = 0,
+            MainCurve = EchoCurve,
+            TeachCurve = FalseSignalSuppressionCurve,
+            DynThreshold = DetectionThresholdCurve,
+            SilFunctionTestDataWithMedium = SilFunctionTestCurveWithMedium,
+            SilFunctionTestDataWithoutMedium = SilFunctionTestCurveWithoutMedium,
+            LineCurve = 1 << 16, LostEcho = 1 << 17, MeasDistance = 1 << 18, LockGate = 1 << 19,
+            SecondEcho = 1 << 20, PredictedEcho = 1 << 21, LockGateLockEdges = 1 << 22, LockGateFocusEdges = 1 << 23,
+            DistanceUnit = 1 << 24, Distance = 1 << 25, EchoAmplitude = 1 << 26, EchoAmplitudeBar = 1 << 27,
+            EchoAmplitudeSTCSEK = 1 << 28, LineAmp = 1 << 29,
         }
 
         public EchoCurvesSelection CurveType { get; set; }

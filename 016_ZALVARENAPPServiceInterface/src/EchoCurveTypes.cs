@@ -11,7 +11,9 @@ namespace ZALVAREN.APP.ServiceInterface
         {
             High,
             Low,
-            None
+            None,
+            Xhigh = High,
+            Xlow = Low
         }
 
         /// <summary>
@@ -74,7 +76,8 @@ namespace ZALVAREN.APP.ServiceInterface
         public enum YAxisType
         {
             DB,
-            Volt
+            Volt,
+            Decibel = DB
         }
 
         /// <summary>

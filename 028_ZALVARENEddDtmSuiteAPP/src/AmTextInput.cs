@@ -239,7 +239,7 @@ namespace ZALVAREN.EddDtmSuite.APP
 				Name = UiElement.Label;
 				Value = UiElement.CurrentValue;
 				Unit = UiElement.Unit;
-				Range = dm.GetRangeText(UiElement.Id, UiElement.BlockIndex, ref _maxStringLength, ref _minValue, ref _maxValue);
+				Range = dm.GetRangeText(UiElement.Id, UiElement.BlockIndex, out _maxStringLength, out _minValue, out _maxValue);
 
 				if (_minValue.HasValue && _maxValue.HasValue)
 				{

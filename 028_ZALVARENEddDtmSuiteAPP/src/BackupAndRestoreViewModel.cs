@@ -100,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                 await mainNavi.RootNavigation.PushAsync(
                     new BackupDetail(new BackupDetailViewModel(selectedBackupItem, dm,
                     OnBackupListChanged,
-                    selectedBackupItem.SerialNumber == thisSerialnumber ? DtmMethodsBase.ImportMode.ForceVerificateOnly : DtmMethodsBase.ImportMode.ForceImportOnly))
+                    selectedBackupItem.SerialNumber.ToString() == thisSerialnumber ? DtmMethodsBase.ImportMode.ForceVerificateOnly : DtmMethodsBase.ImportMode.ForceImportOnly))
                     { Title = "Backup" });
 
                 // Clearing the selection afterwards lets the same item be chosen again and fire
@@ -178,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                 bool inAlarm = false;
                 // The read's result is stored in success but not used below; the backup is saved
                 // whenever the page is still open.
-                success = dm.ReadAllDeviceParameter(cancel.Token, out inAlarm);
+                success = dm.ReadAllDeviceParameter(cancel.Token);
                 dm.ProgressCallback = progressCallback;
 
                 // When the page closed during the read, nothing is stored and the running flag

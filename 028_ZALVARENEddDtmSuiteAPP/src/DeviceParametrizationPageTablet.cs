@@ -123,7 +123,7 @@ namespace ZALVAREN.EddDtmSuite.APP {
             };
             _grid.Children.Add(_detailViewStack, 1, 0);
             _parameterBackground = CreateEmptyColumn();
-            AbsoluteLayout.SetLayoutFlags(_parameterBackground, AbsoluteLayout.All);
+            AbsoluteLayout.SetLayoutFlags(_parameterBackground, AbsoluteLayoutFlags.All);
             // The proportional bounds (0, 0, 1, 1) make the empty background fill the whole detail
             // stack.
             AbsoluteLayout.SetLayoutBounds(_parameterBackground, new Rectangle(0.0, 0.0, 1, 1));
@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.APP {
                     // scroll that follows, keeps the panel scrollable. Example: a 800-unit stack,
                     // 60-unit bar and 40-unit status bar give a spacer of 701.
                     _navigationView.SetSpacerHeight((navBar.Height - _leftNavigationBar.Height) - _navigationPanel.GetStatusBarHeight() + 1);
-                    _ = _navigationPanel.ScrollToAsync(0, 1, false);
+                    _navigationPanel.ScrollToAsync(0, 1, false);
                 }
             };
 
@@ -478,9 +478,9 @@ namespace ZALVAREN.EddDtmSuite.APP {
         /// Resize all elements
         /// </summary>
         private void ResizeElements() {
-            AbsoluteLayout.SetLayoutFlags(_grid, AbsoluteLayout.All);
+            AbsoluteLayout.SetLayoutFlags(_grid, AbsoluteLayoutFlags.All);
             AbsoluteLayout.SetLayoutBounds(_grid, new Rectangle(0.0, 0.0, 1, 1));
-            AbsoluteLayout.SetLayoutFlags(_parameterBackground, AbsoluteLayout.All);
+            AbsoluteLayout.SetLayoutFlags(_parameterBackground, AbsoluteLayoutFlags.All);
             AbsoluteLayout.SetLayoutBounds(_parameterBackground, new Rectangle(0.0, 0.0, 1, 1));
         }
 
@@ -521,7 +521,7 @@ namespace ZALVAREN.EddDtmSuite.APP {
 
             //Clear all parameter backgrounds
             _detailViewStack.PopAllViews();
-            _ = _detailViewStack.PushView(detailview, () => {
+            _detailViewStack.PushView(detailview, () => {
                 detailview.ReadDataFromDevice();
             });
         }
@@ -555,7 +555,7 @@ namespace ZALVAREN.EddDtmSuite.APP {
                 return;   // abort if page closed
             }
 
-            _ = _detailViewStack.PushView(detailview, () => {
+            _detailViewStack.PushView(detailview, () => {
                 detailview.ReadDataFromDevice();
             }, true);
         }
@@ -572,12 +572,12 @@ namespace ZALVAREN.EddDtmSuite.APP {
 
             // After the pop, the view that is now on top resumes the reading that was paused in
             // ShowSubPage.
-            _ = _detailViewStack.PopView(() => {
+            _detailViewStack.PopView(() => {
                 currentview = _detailViewStack.GetViewList().LastOrDefault() as ParameterColumnView;
                 if (currentview != null) {
                     currentview.Continue();              // let continue parameter reading
                 }
-            }, popSubPages: true);
+            });
         }
 
         public override void ShowAssistant(AssistantManager assistant) {

@@ -1,3 +1,4 @@
+using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using System;
 using System.Globalization;
 using System.IO;

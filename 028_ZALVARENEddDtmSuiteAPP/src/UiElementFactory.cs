@@ -927,7 +927,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                     {
 			                    var mainLayout = new StackLayout { Padding=new Thickness(6) };
 
-                        GridTable table = new GridTable(autoRowHeight: false, autoHideMarkedColumns: false)
+                        GridTable table = new GridTable(Device.Idiom == TargetIdiom.Tablet, true)
                         {
                             HeightRequest = 280,
                         };

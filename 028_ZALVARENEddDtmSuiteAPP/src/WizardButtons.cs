@@ -1,3 +1,4 @@
+using Zalvaren.App.Core.Enums;
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.View.Core.Helpers;

@@ -59,14 +59,18 @@ namespace NormeBex.View.Tests
         /// </summary>
         public static void PopToMenu()
         {
-            HeadlessForms.Run(() => Navigation.PopToRootAsync(false));
+            HeadlessForms.Run(() =>
+            {
+                MenuList(MainMenu).SelectedItem = null;
+                return Navigation.PopToRootAsync(false);
+            });
             HeadlessForms.Drain();
         }
 
         public static void Tap(Xamarin.Forms.View view)
         {
             var recognizer = view.GestureRecognizers.OfType<TapGestureRecognizer>().Single();
-            var sendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.NonPublic);
+            var sendTapped = typeof(TapGestureRecognizer).GetMethod("SendTapped", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
             HeadlessForms.Run(() => sendTapped.Invoke(recognizer, new object[] { view }));
             HeadlessForms.Drain();
         }

@@ -57,7 +57,7 @@ namespace NormeBex.View.Tests
                 {
                     var page = new LoginView();
                     // As the platform does for a page it shows, so that its alerts are sent.
-                    typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(page, true);
+                    typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(page, true);
                     TestApp.Navigation.PushAsync(page, false);
                     return page;
                 });

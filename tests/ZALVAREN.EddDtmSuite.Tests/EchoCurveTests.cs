@@ -18,7 +18,7 @@ namespace ZALVAREN.EddDtmSuite.Tests
     public class EchoCurveTests
     {
         [Fact]
-        public void DemoDeviceFalseEchoCurveLoadsThroughTheP2Loader()
+        public void DemoDeviceFalseEchoAndRawCurvesLoadThroughTheP2Loader()
         {
             Ioc.Current.RegisterSingle(Answer<IAppConfiguration>(new BranchConfiguration()));
             Ioc.Current.RegisterSingle(Answer<IAppEventLogger>(null));
@@ -44,7 +44,8 @@ namespace ZALVAREN.EddDtmSuite.Tests
                 VvoStack = new VvoStackMock { BluetoothAdapter = adapter, DeviceModel = model },
                 Subaddress = new byte[1]
             };
-            var request = new EchoCurveRequestP2 { Curves = EchoCurve.EchoCurvesSelection.EchoCurveFalseEcho };
+            // The raw curve is loaded with the echo list, which the echoes request provides.
+            var request = new EchoCurveRequestP2 { Curves = EchoCurve.EchoCurvesSelection.EchoCurveFalseEcho | EchoCurve.EchoCurvesSelection.EchoCurveRwkLin };
 
             Assert.True(loader.Run(request, new CancellationTokenSource()));
             var curve = Assert.Single(request.Data.Curves, c => c.CurveType == EchoCurve.EchoCurvesSelection.EchoCurveFalseEcho);
@@ -52,6 +53,7 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Assert.Equal(149, curve.Points.Length);
             Assert.Equal(0.05167, curve.Points[1].Distance - curve.Points[0].Distance, 5);
             Assert.Equal(74, curve.Points[0].Amplitude);
+            Assert.Equal(514, request.Data.Curves.Single(c => c.CurveType == EchoCurve.EchoCurvesSelection.MainCurve).Points.Length);
         }
 
         internal static T Answer<T>(object value) where T : class

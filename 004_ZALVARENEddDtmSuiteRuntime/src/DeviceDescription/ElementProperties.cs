@@ -32,8 +32,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         }
 
         /// <summary>
-        /// Text in the form the return type names: tInt gives an int (null when the text is no
-        /// number), tBool a bool, anything else the text.
+        /// Text in the form the return type names: tInt gives an int, tDouble an int when the
+        /// number is whole (its callers read it as int) and a double otherwise (null when the
+        /// text is no number), tBool a bool, anything else the text.
         /// </summary>
         protected object Convert(string value)
         {
@@ -44,12 +45,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             switch (this.ReturnType)
             {
                 case AttributeReturnTypes.tInt:
+                case AttributeReturnTypes.tDouble:
                     double number;
                     if (!double.TryParse(value.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture, out number))
                     {
                         return null;
                     }
-                    return (int) number;
+                    return this.ReturnType == AttributeReturnTypes.tDouble && number != Math.Floor(number) ? (object) number : (int) number;
                 case AttributeReturnTypes.tBool:
                     return value == "1" || string.Equals(value, "true", StringComparison.OrdinalIgnoreCase);
                 default:

@@ -5,7 +5,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
     /// <summary>
     /// A page of the device description, with its properties (ParameterList, ...).
     /// </summary>
-    public class Page
+    public partial class Page
     {
         public Page()
         {

@@ -16,7 +16,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             undefined, //Default
             postEdit, //Klasse wird von der "PostEdit()"-Methode verwendet
-            postLoad
+            postLoad, UserInput // the user entered the value on a device screen
         }
         
         /// <summary>

@@ -21,7 +21,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     {
     }
 
-    public class LinTable
+    public partial class LinTable
     {
         public LinTable()
         {

@@ -15,7 +15,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// reaches these methods by name through reflection. Renaming a method or changing its
     /// parameter list therefore changes how, or whether, pages can call it.
     /// </summary>
-    public class PagePictureFiles
+    public partial class PagePictureFiles
     {
         /// <summary>
         /// This instance only supplies the type for reflection and serves as the Invoke target.

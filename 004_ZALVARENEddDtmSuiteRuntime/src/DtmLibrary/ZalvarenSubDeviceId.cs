@@ -68,7 +68,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             bar = 19,
             mbar = 20,
             // names the documentation reads; tilt, conductive and flow get values no code yields
-            Pressure = barAbs, HydrostaticPressure = barRel, DifferentialPressure = barDif, Diff = barDif, Capacitive = cap, Point = point, Tilt = 1001, Conductive = 1002, Flow = 1003
+            Pressure = barAbs, HydrostaticPressure = barRel, DifferentialPressure = barDif, Diff = barDif, Capacitive = cap, Point = point, Tilt = 1001, Conductive = 1002, Flow = 1003, FlexRadar = flex
         }
         private string deviceTypeNo;
         private bool sVersion;

@@ -467,6 +467,22 @@ namespace ZALVAREN.EddDtmSuite.APP
                     return new AdjustmentAssiWellPageViewModel(dm, pageInfo);
                 case "DeviceDetails":
                     return new DeviceDetailsViewModel(dm, pageInfo);
+                case "MetSensorSelectionV2":
+                    return new SensorSelectionPageMetV2ViewModel(dm, pageInfo);
+                case "MessageAssistantFbSelection":
+                    return new MessageAssistantFbSelectionViewModel(dm, pageInfo);
+                case "StoersignalEditieren":
+                    return new FalseSignalEditionPageViewModel(dm, pageInfo);
+                case "DiagnoseSensorP3_Group_RegisterTable":
+                    return new ModbusRegisterDiagnoseViewModel(dm, pageInfo);
+                case "ApplicationAssiApplication1":
+                case "ApplicationAssiApplication2":
+                    return new ApplicationAssiApplicationViewModel(dm, pageInfo);
+                case "DisplayAreasSettings":
+                case "DisplayOperatingStatusMetV2":
+                    return new LedColorPageViewModel(dm, pageInfo);
+                case "ProviderListSelectionPM2":
+                    return new ProviderListSelectionPM2ViewModel(dm, pageInfo);
                 default:
                     return new GenericPageViewModel(dm, pageInfo);
             }

@@ -26,5 +26,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         Task ShowPopup(Xamarin.Forms.View popup);
 
         Task ClosePopup();
+
+        void InfoMessage(string title, string message);
     }
 }

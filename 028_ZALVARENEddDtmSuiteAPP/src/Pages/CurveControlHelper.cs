@@ -14,7 +14,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         /// minPixelDistance apart when the range is drawn over pixelLength, and that gives at most
         /// maxSteps ticks. The format shows as many decimals as the step needs.
         /// </summary>
-        public static double CalcStep(double range, double pixelLength, double minPixelDistance, out string format, int maxSteps = int.MaxValue)
+        public static double CalcStep(double range, double pixelLength, double minPixelDistance, out string format, int? maxSteps = null)
         {
             range = Math.Abs(range);
             if (range <= 0 || pixelLength <= 0 || double.IsNaN(range) || double.IsInfinity(range))
@@ -23,7 +23,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 return 1;
             }
 
-            var minStep = Math.Max(range * Math.Max(minPixelDistance, 1) / pixelLength, range / Math.Max(maxSteps, 1));
+            var minStep = Math.Max(range * Math.Max(minPixelDistance, 1) / pixelLength, range / Math.Max(maxSteps ?? int.MaxValue, 1));
             var exponent = (int)Math.Floor(Math.Log10(minStep));
             double step = 0;
             for (var e = exponent; step == 0; e++)

@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
                 IEnumerable<OrderText> OutOrderTexts = null;
                 // The progress callback is deliberately empty. The popup only uses the title.
-                if (dm.ReadOrderText(ref OutOrderTexts, (int _) => { }) == ServiceResult.OK)
+                if (dm.ReadOrderText(out OutOrderTexts, (int _) => { }) == ServiceResult.OK)
                 {
                     if (OutOrderTexts != null)
                     {

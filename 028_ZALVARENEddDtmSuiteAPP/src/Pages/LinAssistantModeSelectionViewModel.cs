@@ -10,6 +10,7 @@ using System.Web;
 using ZALVAREN.EddDtmSuite.APP.Model.Pages;
 using Zalvaren.App.View.Core.Helpers;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using DtmLibrary = ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using JalvaVio.App.Core;
 using JalvaVio.App.View.Core;
 

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using JalvaVio.App.View.Core;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -99,7 +100,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             {
                 // For a gauge table the device supplies the manager and units, replacing the units
                 // read just above, and only this mode reads the live sensor value cyclically.
-                DtmMethodsBase.InitLinTabManagerV2Met(args, out emptyDistOrHeight, out ltm, out scaleMax, out adjustMax, out adjustMin, out scalingUnit, out scalingFormat, out adjustUnit);
+                DtmMethodsBase.InitLinTabManagerV2Met(args, ref emptyDistOrHeight, ref ltm, ref scaleMax, ref adjustMax, ref adjustMin, ref scalingUnit, ref scalingFormat, ref adjustUnit);
                 lengthUnit = ul.Unit(adjustUnit);
                 volumeUnit = ul.Unit(scalingUnit);
                 lengthFormat = args.Variables.GetVariable("FbAdjustFormat", "FB", args.BlockNo).ValueInt;

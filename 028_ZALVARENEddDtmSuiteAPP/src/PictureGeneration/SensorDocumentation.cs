@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Zalvaren.App.Core;
 using Zalvaren.App.Core.Localization;
+using Ioc = Zalvaren.App.Core.Ioc;
 using Zalvaren.App.View.Core.Styles;
 using ZALVAREN.Documentation.Contracts.DataObjects;
 using ZALVAREN.Documentation.Contracts.Enums;

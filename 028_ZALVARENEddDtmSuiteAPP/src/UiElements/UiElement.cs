@@ -55,6 +55,9 @@ namespace ZALVAREN.EddDtmSuite.APP
             set => SetProperty(ref _visible, value);
         }
 
+        /// <summary>Whether the line below the element's row is shown.</summary>
+        public bool SeparatorIsVisible { get; set; } = true;
+
         public bool Enabled
         {
             get => _enabled;

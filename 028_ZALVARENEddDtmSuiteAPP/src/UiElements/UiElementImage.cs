@@ -1,3 +1,4 @@
+using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.APP.Model;

@@ -76,7 +76,7 @@ namespace ZALVAREN.Documentation.Contracts.DataObjects
 
         public string ValueUnit { get; set; }
 
-        public List<EchoCurve> EchoCurves { get; set; } = new List<EchoCurve>();
+        public EchoCurve[] EchoCurves { get; set; } = new EchoCurve[0];
 
         public List<Area> Areas { get; set; } = new List<Area>();
 

@@ -1,8 +1,9 @@
-// Stands in for the phone's key-value settings plugin: the entries kept as JSON in a file of the data folder.
+// Stands in for the Android head's KeyValueStore (shared preferences): each value kept as JSON text in a file of the data folder.
+using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
-using Newtonsoft.Json.Linq;
 using Xamarin.Essentials;
+using Zalvaren.App.Core.Extensions;
 using Zalvaren.App.Core.Helper;
 
 namespace JalvaVio.App.Host.Start
@@ -10,45 +11,40 @@ namespace JalvaVio.App.Host.Start
     public class HostKeyValueStore : IKeyValueStore
     {
         private static readonly object Gate = new object();
-        private JObject _entries;
 
-        private static string StorePath => Path.Combine(FileSystem.AppDataDirectory, "settings.json");
+        private static string StorePath => Path.Combine(FileSystem.AppDataDirectory, "preferences.json");
 
-        public void Save(string key, object value)
-        {
-            lock (Gate)
-            {
-                Entries[key] = value == null ? JValue.CreateNull() : JToken.FromObject(value);
-                File.WriteAllText(StorePath, Entries.ToString(Formatting.None));
-            }
-        }
+        public void Save(string key, object value) => Change(entries => entries[key] = value.SerializeJson());
 
-        // A missing key gives the type's default.
+        // A missing key and an empty stored text both give default(T).
         public T Load<T>(string key)
         {
-            lock (Gate)
-            {
-                return Entries.TryGetValue(key, out var token) ? token.ToObject<T>() : default;
-            }
+            var entries = Read();
+            return entries.TryGetValue(key, out var text) && !string.IsNullOrEmpty(text) ? text.DeserializeJson<T>() : default;
         }
 
-        public void Remove(string key)
+        public void Remove(string key) => Change(entries => entries.Remove(key));
+
+        public bool Contains(string key) => Read().TryGetValue(key, out var text) && text != null;
+
+        private static Dictionary<string, string> Read()
         {
             lock (Gate)
             {
-                if (Entries.Remove(key))
-                    File.WriteAllText(StorePath, Entries.ToString(Formatting.None));
+                return File.Exists(StorePath)
+                    ? JsonConvert.DeserializeObject<Dictionary<string, string>>(File.ReadAllText(StorePath))
+                    : new Dictionary<string, string>();
             }
         }
 
-        public bool Contains(string key)
+        private static void Change(System.Action<Dictionary<string, string>> change)
         {
             lock (Gate)
             {
-                return Entries.ContainsKey(key);
+                var entries = Read();
+                change(entries);
+                File.WriteAllText(StorePath, JsonConvert.SerializeObject(entries));
             }
         }
-
-        private JObject Entries => _entries ??= File.Exists(StorePath) ? JObject.Parse(File.ReadAllText(StorePath)) : new JObject();
     }
 }

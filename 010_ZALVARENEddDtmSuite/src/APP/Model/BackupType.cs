@@ -7,6 +7,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
     {
         UploadToWebService,
 
-        ExportToFile
+        ExportToFile,
+
+        LatestReport
     }
 }

@@ -12,6 +12,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         public enum VvoStatusSum
         {
             Ok,                                     // communication und parameter ok
+            allValuesTransmitted = Ok,
             ParameterStatus,                        // communication ok, aber parameterfehler
             CommunicationStatus,                    // communication error
         }

@@ -20,6 +20,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             Authenticated = 3,
             Ready = 4,
             Reconnecting = 5,
+            BlReset = 6,
+            Closed = 7,
+            CommErrMV = 8,
         }
 
         /// <summary>

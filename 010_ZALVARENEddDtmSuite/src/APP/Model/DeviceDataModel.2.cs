@@ -347,7 +347,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         /// same instance never run ExecuteLoadParameterDefinitionsForDeviceType at once. A null
         /// dtmId is allowed and only changes the log text.
         /// </summary>
-        public bool LoadParameterDefinitionsForDeviceType(string dtmId, VvoDevice device = null)
+        public bool LoadParameterDefinitionsForDeviceType(string dtmId = null, VvoDevice device = null)
         {
             if (dtmId == null)
             {

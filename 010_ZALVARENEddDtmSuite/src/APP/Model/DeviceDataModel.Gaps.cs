@@ -45,12 +45,21 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
         /// <summary>
         /// Loads the device description of the DTM (context, parameters, transactions, pages, menu)
-        /// from the description files and creates the device data for it. False when a file is missing.
+        /// from the description files, adds the app's own transactions and patches to it and
+        /// creates the device data for it. False when a file is missing. Without a DTM id (the
+        /// device type is not known yet) only the transactions that identify and authenticate a
+        /// device are set up.
         /// </summary>
         private bool ExecuteLoadParameterDefinitionsForDeviceType(string dtmId, VvoDevice device)
         {
             if (dtmId == null)
-                return false;
+            {
+                TransactionList = new Transactions();
+                ParameterList = new Parameters();
+                AddIdentificationParameters(TransactionList, ParameterList);
+                AddAuthenticationTransactions(TransactionList);
+                return true;
+            }
             try
             {
                 DtmContext context = LoadDescriptionFile<DtmContext>(dtmId, "Context");
@@ -60,13 +69,22 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 Treenodes menu = LoadDescriptionFile<Treenodes>(dtmId, "Treenodes");
                 if (context == null || parameters == null || transactions == null)
                     return false;
-                InstanceVariables devData = null;
-                VariableHandling.LoadDevData(parameters, true, context, ref devData, Dictionary);
                 Context = context;
                 ParameterList = parameters;
                 TransactionList = transactions;
                 Pages = pages ?? new Pages();
                 ParameterTree = menu ?? new Treenodes();
+                AddIdentificationParameters(transactions, parameters, context.Plattform);
+                AddAuthenticationTransactions(transactions);
+                P2ParameterCorrections(transactions, parameters, dtmId, context.Plattform);
+                if (context.Plattform == "P3")
+                {
+                    SpecialP3ParameterPatchesForApp(transactions, parameters, Pages);
+                    AddSpecialP3Transactions();
+                }
+                AddCustomerServiceMenu(ParameterTree, context);
+                InstanceVariables devData = null;
+                VariableHandling.LoadDevData(parameters, true, context, ref devData, Dictionary);
                 DevData = devData;
                 return true;
             }
@@ -146,17 +164,17 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         }
 
         /// <summary>
-        /// The unit text of a parameter: its unit code in the unit table of the device, else its
-        /// unit property, else the default.
+        /// The unit text of a parameter in a block: its unit code in the unit table of the device,
+        /// else its unit property, else empty.
         /// </summary>
-        private string GetUnit(Parameter parameter, DtmMethodArgument arg, string defaultUnit)
+        public string GetUnit(Parameter parameter, DtmMethodArgument arg, string blockType)
         {
             if (parameter == null)
-                return defaultUnit;
-            object code = parameter.GetPropertyValue("UnitCode", Context, DevData, Dictionary, "", arg?.BlockNo ?? 0, null);
+                return "";
+            object code = parameter.GetPropertyValue("UnitCode", Context, DevData, Dictionary, blockType ?? "", arg?.BlockNo ?? 0, null);
             if (code is int unitCode && unitCode != 0)
                 return new UnitList(Context.TypeData.UnitTableSelection).Unit(unitCode);
-            return parameter.GetPropertyValue("Unit", Context, DevData, Dictionary, "", arg?.BlockNo ?? 0, defaultUnit) as string ?? defaultUnit;
+            return parameter.GetPropertyValue("Unit", Context, DevData, Dictionary, blockType ?? "", arg?.BlockNo ?? 0, "") as string ?? "";
         }
 
         #endregion

@@ -26,6 +26,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         Time = 16,
         Color = 17,
         MultiLineText = 18,
+        HEX = 19,
+        ASCII = Text, Double = Float,
 
     }
 }

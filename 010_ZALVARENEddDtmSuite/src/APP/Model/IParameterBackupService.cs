@@ -42,6 +42,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         /// Alles ok
         /// </summary>
         Ok = 0x01,
+        Success = Ok,
         /// <summary>
         /// Kein Inhalt auf dem Server (204)
         /// </summary>

@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
     /// A device found by a scan or behind a gateway: its identification, the Bluetooth device it
     /// is reached through, its VVO subaddress there, and what its advertising shows.
     /// </summary>
-    public class VvoDevice : INotifyPropertyChanged
+    public partial class VvoDevice : INotifyPropertyChanged
     {
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             DtmId = dtmId;
         }
 
-        public string DeviceName { get => _deviceName; set { _deviceName = value; SendPropertyChanged(nameof(DeviceName)); } }
+        public string DeviceName { get => _deviceName; set { _deviceName = value; SendPropertyChanged(nameof(DeviceName)); SendPropertyChanged(nameof(DeviceNameAndSerialNumber)); } }
         public string DeviceTag { get => _deviceTag; set { _deviceTag = value; SendPropertyChanged(nameof(DeviceTag)); } }
         public string SerialNumber { get; set; }
         public string SerialNumberAscii { get; set; }
@@ -64,12 +64,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         public byte[] VvoSubaddress { get; set; }
 
         public string ExposedPv { get => _exposedPv; set { _exposedPv = value; SendPropertyChanged(nameof(ExposedPv)); } }
-        public uint? ExposedNamurState { get => _exposedNamurState; set { _exposedNamurState = value; SendPropertyChanged(nameof(ExposedNamurState)); } }
+        public uint? ExposedNamurState { get => _exposedNamurState; set { _exposedNamurState = value; SendPropertyChanged(nameof(ExposedNamurState)); SendPropertyChanged(nameof(NamurIcon)); } }
 
         /// <summary>
         /// int.MinValue marks a device that was not seen for a while.
         /// </summary>
-        public int Rssi { get => _rssi; set { _rssi = value; SendPropertyChanged(nameof(Rssi)); SendPropertyChanged(nameof(IsOutOfRange)); } }
+        public int Rssi { get => _rssi; set { _rssi = value; SendPropertyChanged(nameof(Rssi)); SendPropertyChanged(nameof(IsOutOfRange)); SendPropertyChanged(nameof(RssiIcon)); SendPropertyChanged(nameof(RssiIconColor)); } }
         public bool IsOutOfRange => Rssi == int.MinValue;
 
         public double IsChecked { get => _isChecked; set { _isChecked = value; SendPropertyChanged(nameof(IsChecked)); } }

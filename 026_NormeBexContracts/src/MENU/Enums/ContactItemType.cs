@@ -13,6 +13,14 @@ namespace NormeBex.Contracts.MENU.Enums
         ServiceRequest,
         InternalSales,
         Agent,
-        Company
+        Company,
+        // The contact pages switch on these names for the same rows.
+        Service = ServicePhone,
+        Hotline = ServiceHotline,
+        CROHotline = ServiceRequest,
+        Salesman1 = Agent,
+        CompanyPhone = Company,
+        Phone = ServicePhone,
+        Mail = ServiceEmail
     }
 }

@@ -8,6 +8,9 @@ namespace NormeBex.Contracts.SET.Enums
         Tcp,
         Bluetooth,
         DefaultUser,
-        User
+        User,
+        // The key sync detail page switches on these names for the same sections.
+        DefaultUserInfo = DefaultUser,
+        UserInfo = User
     }
 }

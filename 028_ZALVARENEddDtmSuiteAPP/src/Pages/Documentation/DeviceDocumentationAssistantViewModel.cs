@@ -5,6 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
 using ZALVAREN.Documentation.Contracts;
+using ZALVAREN.Documentation.Generator;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Interfaces;
 using ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording;
@@ -108,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.Documentation
             // Everything after this depends on ok. When reading fails, no peak indicators, backup
             // or echo curve are produced; the method skips to the error alert but still returns
             // true. Only a cancel returns false.
-            ok = dm.ReadDeviceDocumentationData(_cancel.Token, ref errorInfo, OnProgress);
+            ok = dm.ReadDeviceDocumentationData(_cancel.Token, out errorInfo, OnProgress);
             // Cancellation is checked after each long step (reading, backup, echo curve) because
             // the cancel command both cancels the token and aborts device communication.
             if (_cancel.IsCancellationRequested)
@@ -120,7 +121,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.Documentation
             {
                 DtmMethodsBase f = DtmMethodsBase.GetFunctionsByNamespace(dm.Context.FunctionNameSpace);
                 _hasPeakIndicators = false;
-                if (_deviceModel.InitializePeakIndicators(ref _peakIndicators))
+                if (_deviceModel.InitializePeakIndicators(out _peakIndicators))
                 {
                     if (_peakIndicators != null)
                     {

@@ -126,6 +126,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
                     (item as VvoDataItemInt).Value = LabParamUword30;
                     break;
                 case "EchoLoaderCurveRequestSechos":
+                case "EchoLoaderCurveRequestEchos":
                     curves[EchoCurvesId.RwkLog].CommRequest(item as VvoDataItemInt, write, RequestDelay);
                     break;
                 case "EchoLoaderCurveRequestEk":

@@ -60,8 +60,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
             if (ulong.TryParse(SerialNumber, out serial))
             {
                 data["DeviceIdentification.SerialNumber"] = serial;
-                if (data.ContainsKey("Serialnumber"))
-                    data["Serialnumber"] = (uint)serial;
+                data["Serialnumber"] = (uint)serial;
             }
             ulong dtm;
             if (ulong.TryParse(DtmId, out dtm))

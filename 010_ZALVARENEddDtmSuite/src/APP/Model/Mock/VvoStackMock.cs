@@ -164,13 +164,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
         private bool Simulate(SimuVvoDevice device, bool write, VvoDataItem item)
         {
             IEchoCurveSimulator echo;
-            if (!_echoSimulators.TryGetValue(device, out echo))
+            // The platform is known once the description is loaded, after the first reads.
+            bool p3 = DeviceModel?.Context?.Plattform == "P3";
+            if (!_echoSimulators.TryGetValue(device, out echo) || echo is EchoCurveP3Simulator != p3)
             {
-                if (DeviceModel?.Context?.Plattform == "P3")
+                if (p3)
                     echo = new EchoCurveP3Simulator { DeviceModel = DeviceModel };
                 else
                     echo = new EchoCurveP2Simulator(device.DtmId ?? "") { DeviceModel = DeviceModel };
-                _echoSimulators.Add(device, echo);
+                _echoSimulators[device] = echo;
             }
             if (echo.Communicate(write, item))
                 return true;

@@ -1,4 +1,4 @@
-namespace ZALVAREN.EddDtmSuite.APP
+namespace ZALVAREN.EddDtmSuite.Runtime.GUI.Util
 {
     /// <summary>
     /// One layer of a generated picture: a picture file of the picture library, or, without a

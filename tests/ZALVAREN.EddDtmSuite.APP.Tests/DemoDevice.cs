@@ -1,0 +1,84 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using JalvaVio.App.Host.Headless;
+using Xamarin.Forms;
+using Zalvaren.App.Core.CrossPlatformPlugins;
+using Zalvaren.App.Core.Helper;
+using Zalvaren.App.Core.Helper.Interfaces;
+using Zalvaren.App.Core.Ioc;
+using Zalvaren.App.Logging;
+using Zalvaren.App.View.Core.Helpers;
+using ZALVAREN.EddDtmSuite.APP.Model;
+using ZALVAREN.EddDtmSuite.APP.Model.Communication;
+using ZALVAREN.EddDtmSuite.APP.Model.Mock;
+
+namespace ZALVAREN.EddDtmSuite.APP.Tests
+{
+    [CollectionDefinition("Application")]
+    public class ApplicationCollection
+    {
+    }
+
+    /// <summary>
+    /// The headless Forms stand-in with the services the device screens ask for, and a demo
+    /// device connected as the scan page's demo path connects it.
+    /// </summary>
+    internal static class DemoDevice
+    {
+        public const string Name = "VEGAPULS 64";
+
+        public static void Init()
+        {
+            HeadlessForms.Init();
+            Ioc.Current.RegisterSingle(Answer<IAppConfiguration>(new BranchConfiguration()));
+            Ioc.Current.RegisterSingle(Answer<IAppEventLogger>(null));
+            Ioc.Current.RegisterSingle(Answer<IInfoService>("1.0"));
+            Ioc.Current.RegisterSingle(Answer<IMainNavigation>(null));
+            Ioc.Current.RegisterSingle<ICompression>(new Compression());
+        }
+
+        public static DeviceDataModel Connect(out VvoDevice device, out SimuVvoDevice simu)
+        {
+            Init();
+            DeviceDataModel.InitSimuDevices();
+            DeviceDataModel.PrepareForDemo(null, null, null);
+            device = DeviceDataModel.VvoDeviceList.First(d => d.DeviceName == Name);
+            DeviceDataModel dm = DeviceDataModel.DeviceModel;
+            Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, CancellationToken.None, true));
+            Assert.True(dm.AuthenticateReadWaitTime(out _, out _, CancellationToken.None, out _));
+            Assert.True(dm.LoadParameterDefinitionsForDeviceType(device.DtmId, device));
+            Assert.True(dm.ReadInitialDeviceParameter(false, true));
+            simu = ((VvoStackMock)dm.VvoCommunication.VvoStack).GetAddressedDevice(device.VvoSubaddress);
+            return dm;
+        }
+
+        /// <summary>The views below an element, the element first.</summary>
+        public static IEnumerable<Element> Descendants(Element root)
+        {
+            yield return root;
+            foreach (var child in ((IElementController)root).LogicalChildren)
+                foreach (var e in Descendants(child))
+                    yield return e;
+        }
+
+        internal static T Answer<T>(object value) where T : class
+        {
+            var proxy = DispatchProxy.Create<T, AnswerProxy>();
+            ((AnswerProxy)(object)proxy).Value = value;
+            return proxy;
+        }
+
+        // Answers a call whose return type fits Value with it, every other call with the default.
+        public class AnswerProxy : DispatchProxy
+        {
+            public object Value;
+
+            protected override object Invoke(MethodInfo method, object[] args) =>
+                Value != null && method.ReturnType.IsInstanceOfType(Value) ? Value
+                : method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
+    }
+}

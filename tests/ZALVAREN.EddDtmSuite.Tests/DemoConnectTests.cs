@@ -1,0 +1,95 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using Zalvaren.App.Core.CrossPlatformPlugins;
+using Zalvaren.App.Core.Helper;
+using Zalvaren.App.Core.Helper.Interfaces;
+using Zalvaren.App.Core.Ioc;
+using Zalvaren.App.Logging;
+using Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Models;
+using ZALVAREN.APP.ServiceInterface;
+using ZALVAREN.EddDtmSuite.APP.Model;
+using ZALVAREN.EddDtmSuite.APP.Model.Communication;
+using ZALVAREN.EddDtmSuite.APP.Model.Mock;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using static ZALVAREN.EddDtmSuite.Tests.EchoCurveTests;
+
+namespace ZALVAREN.EddDtmSuite.Tests
+{
+    /// <summary>
+    /// The demo path of the scan page: PrepareForDemo, the pairing's connect and authentication
+    /// check, then the dashboard's description load and initial read.
+    /// </summary>
+    [Collection(nameof(DeviceDataModel))]
+    public class DemoConnectTests
+    {
+        private static DeviceDataModel ConnectDemoDevice(out SimuVvoDevice simu)
+        {
+            Ioc.Current.RegisterSingle(Answer<IAppConfiguration>(new BranchConfiguration()));
+            Ioc.Current.RegisterSingle(Answer<IAppEventLogger>(null));
+            Ioc.Current.RegisterSingle(Answer<IInfoService>("1.0"));
+            Ioc.Current.RegisterSingle<ICompression>(new Compression());
+
+            DeviceDataModel.InitSimuDevices();
+            DeviceDataModel.PrepareForDemo(null, null, null);
+            VvoDevice device = DeviceDataModel.VvoDeviceList.First(d => d.DtmId == "11164");
+            Assert.True(DeviceDataModel.CheckIfDeviceIsSupported(device));
+
+            DeviceDataModel dm = DeviceDataModel.DeviceModel;
+            Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, CancellationToken.None, true));
+            Assert.True(dm.AuthenticateReadWaitTime(out _, out bool isRequired, CancellationToken.None, out _));
+            Assert.False(isRequired);
+            Assert.True(dm.LoadParameterDefinitionsForDeviceType(device.DtmId, device));
+            Assert.True(dm.ReadInitialDeviceParameter(false, true));
+            simu = ((VvoStackMock)dm.VvoCommunication.VvoStack).GetAddressedDevice(device.VvoSubaddress);
+            return dm;
+        }
+
+        [Fact]
+        public void DemoDeviceLoadsItsDescriptionReadsAndWritesParameters()
+        {
+            DeviceDataModel dm = ConnectDemoDevice(out SimuVvoDevice simu);
+
+            Assert.Equal(DeviceDataModel.States.Ready, DeviceDataModel.State);
+            Assert.Equal(simu.DeviceName, dm.DevData.GetVariable("DeviceName").ValueStr);
+            Assert.Equal(9, dm.DevData.GetVariable("SW_VersionFunction").ValueInt);
+            Assert.Equal(simu.SerialNumber, DeviceDataModel.GetSerialnumber(dm.DevData));
+            Assert.Equal("Identification", dm.ParameterTree.Items.Single().Items.Single().PageName);
+
+            dm.DevData.GetVariable("DeviceTag").ValueStr = "Tank 7";
+            Assert.True(dm.WriteDeviceParameter(new List<string> { "DeviceTag" }));
+            Assert.Equal("Tank 7", simu.VvoData["DeviceTag"]);
+
+            // Behind the PLICSCOM no device answers at sub-address 9: the connection is dropped.
+            Assert.False(dm.ConnectToDeviceWithVvoCheck(dm.ConnectedBluetoothDevice, new byte[] { 0, 9 }, CancellationToken.None, true));
+            Assert.Equal(DeviceDataModel.States.NotConnected, DeviceDataModel.State);
+            Assert.False(dm.IsConnected);
+        }
+
+        [Fact]
+        public void DemoDeviceEchoCurveLoadsFromItsP3Simulator()
+        {
+            DeviceDataModel dm = ConnectDemoDevice(out _);
+
+            var request = new EchoCurveRequestP3 { Curves = EchoCurve.EchoCurvesSelection.EchoCurve, XResolution = EchoCurveTypes.Resolution.Low };
+            Assert.True(dm.VvoCommunication.EchoUpload(dm.Context, dm.DevData, dm.TransactionList, request, null, false));
+            Assert.Equal(135, request.Data.Curves.Single(c => c.CurveType == EchoCurve.EchoCurvesSelection.MainCurve).Points.Length);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task DemoDeviceBackupIsStoredAndRestored()
+        {
+            DeviceDataModel dm = ConnectDemoDevice(out SimuVvoDevice simu);
+            string file = Path.GetTempFileName();
+
+            Assert.True(dm.CreateBackup(CancellationToken.None, false));
+            Assert.Equal(InsertState.Ok, await dm.StoreBackupAsync(BackupType.ExportToFile, file));
+            simu.VvoData["DeviceTag"] = "Other";
+            Assert.True(dm.ImportDeviceParameter(File.ReadAllText(file), DtmMethodsBase.ImportMode.MenuResetOnly, out _));
+            Assert.True(await dm.WriteRestoreDeviceParameterAsync(true, new CancellationTokenSource()));
+            Assert.Equal(simu.DeviceTag, simu.VvoData["DeviceTag"]);
+            File.Delete(file);
+        }
+    }
+}
