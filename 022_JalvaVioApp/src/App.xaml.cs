@@ -26,7 +26,6 @@ using NormeBex.View.ViewModel.CONF;
 using NormeBex.View.ViewModel.DIG;
 using NormeBex.View.ViewModel.MENU;
 using NormeBex.View.ViewModel.SET;
-using Zalvaren.App.View.Core.Shared.ViewModel;
 using ZALVAREN.EddDtmSuite.APP;
 using ZALVAREN.EddDtmSuite.APP.Model.Interfaces;
 using ZALVAREN.EddDtmSuite.APP.Model;

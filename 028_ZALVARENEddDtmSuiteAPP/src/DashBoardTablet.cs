@@ -78,10 +78,10 @@ namespace ZALVAREN.EddDtmSuite.APP
                                         () => ThreadHelper.BeginInvokeOnMainThread(async () =>
                                         {
                                             await ClosePageAsync();
-                                        }), closeAction: null,  onChecklistBack: null, onStartListeningAction: async () =>
+                                        }), serviceRecordingAction: async () =>
                                                                                                 {
                                                                                                     await ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording.ServiceRecordingManager.RequestStopAsync(this);
-                                                                                                }, isStartListeningAvailable: false)
+                                                                                                })
             {
                 // Height and minimum height are both pinned, so the bar keeps its size when the
                 // layout below needs more room.

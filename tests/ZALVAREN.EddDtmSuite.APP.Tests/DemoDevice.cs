@@ -33,11 +33,18 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         public static void Init()
         {
             HeadlessForms.Init();
-            Ioc.Current.RegisterSingle(Answer<IAppConfiguration>(new BranchConfiguration()));
+            Ioc.Current.RegisterSingle(Answer<IKeyValueStore>(null));
+            Ioc.Current.RegisterSingle<IAppConfiguration>(new AppConfiguration());
             Ioc.Current.RegisterSingle(Answer<IAppEventLogger>(null));
             Ioc.Current.RegisterSingle(Answer<IInfoService>("1.0"));
             Ioc.Current.RegisterSingle(Answer<IMainNavigation>(null));
             Ioc.Current.RegisterSingle<ICompression>(new Compression());
+            // As the start does: the Bluetooth stand-in, which finds no device.
+            DeviceDataModel.OsSpecificBluetoothAdapter = new Robotics.Mobile.Core.Bluetooth.LE.Adapter();
+            Ioc.Current.RegisterSingle<Zalvaren.App.Core.Localization.ILocalizationManager>(new JalvaVio.App.Core.Localization.LocalizationManager());
+            // As the start does; the text files are not shipped, so the dictionary stays empty.
+            if (ZALVAREN.EddDtmSuite.Runtime.Text.TextManager.Dictionary == null)
+                ZALVAREN.EddDtmSuite.Runtime.Text.TextManager.LoadTextDictionary("EN");
         }
 
         public static DeviceDataModel Connect(out VvoDevice device, out SimuVvoDevice simu)

@@ -7,6 +7,7 @@ using Xamarin.Forms;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Mock;
 using ZALVAREN.EddDtmSuite.APP.Pages;
+using ZALVAREN.APP.ServiceInterface;
 
 namespace ZALVAREN.EddDtmSuite.APP.Tests
 {
@@ -51,9 +52,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
             HeadlessForms.Drain();
 
-            var menu = HeadlessForms.Run(() => DemoDevice.Descendants(page).OfType<BindableObject>()
-                .Select(v => v.BindingContext).OfType<NavigationViewModelBase>().First().NavItems);
-            var identification = menu.SelectMany(i => new[] { i }.Concat(i.Items ?? Enumerable.Empty<NavigationItem>())).First(i => i.Id == "Identification");
+            HeadlessForms.Run(() => page.SendAppearing());
+            List<NavigationItem> menu = null;
+            WaitFor(() => (menu = DemoDevice.Descendants(page).OfType<BindableObject>()
+                .Select(v => v.BindingContext).OfType<NavigationViewModelBase>().First().NavItems)?.Count > 0);
+            var identification = menu.SelectMany(i => new[] { i }.Concat(i.Items ?? Enumerable.Empty<NavigationItem>())).FirstOrDefault(i => i.Id == "Identification" || i.Label == "Identification");
+            Assert.True(identification != null, string.Join(",", menu.Select(i => i.Id + "/" + i.Label + "/" + (i.Items?.Count ?? 0))));
 
             HeadlessForms.Run(() => page.ShowPage(identification));
             UiElementTextBox tag = null;
@@ -71,6 +75,51 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
 
             WaitFor(() => input.IsFinished && simu.VvoData["DeviceTag"] as string == "Tank 7");
             Assert.Equal("Tank 7", dm.DevData.GetVariable("DeviceTag").ValueStr);
+        }
+    
+        [Fact]
+        public void EchoCurveViewModelHoldsTheCurvePointsAndZooms()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out _, out _);
+            // As the parametrization page does before it shows a page.
+            dm.InitializeScheduler();
+            var pageModel = (EchoCurvePageViewModel)GenericPageViewModel.CreatePageViewModel(dm, new NavigationItem(null) { Id = "Echokurve" });
+            var page = HeadlessForms.Run(() => new EchoCurvePage(pageModel, null));
+            var curve = HeadlessForms.Run(() => DemoDevice.Descendants(page).OfType<EchoCurveControlView>().Single()).vm;
+
+            HeadlessForms.Run(() => page.ReadDataFromDevice());
+            WaitFor(() => page.IsEnabled);
+            HeadlessForms.Run(() => page.Refresh());
+            WaitFor(() => curve.CurveDescriptions.Any(c => c.CurveItem.Id == EchoCurve.EchoCurvesSelection.MainCurve && c.CurvePoints.Count == 135));
+
+            // Zooming out stops where the whole distance range fills the graph; zooming in is kept.
+            curve.GraphWidth = 400;
+            double fit = 400 / (curve.MaxX - curve.MinX);
+            curve.ZoomScaleX = fit / 10;
+            Assert.Equal(fit, curve.ZoomScaleX, 6);
+            curve.ZoomScaleX = fit * 4;
+            Assert.Equal(fit * 4, curve.ZoomScaleX, 6);
+        }
+    
+        [Fact]
+        public async System.Threading.Tasks.Task BackupIsMadeListedAndRestoredOnADemoDevice()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out _, out SimuVvoDevice simu);
+            var store = new MemoryBackupStore();
+            Zalvaren.App.Core.Ioc.Ioc.Current.RegisterSingle<ZALVAREN.EddDtmSuite.APP.Model.Interfaces.IParameterBackupService>(store);
+            string tag = simu.VvoData["DeviceTag"] as string;
+
+            Assert.True(dm.CreateBackup(System.Threading.CancellationToken.None, false));
+            await dm.StoreBackupAsync();
+
+            var list = new ZALVAREN.EddDtmSuite.APP.Pages.BackupAndRestore.BackupAndRestoreViewModel();
+            list.Initialize();
+            WaitFor(() => list.BackupItems?.Count == 1);
+
+            simu.VvoData["DeviceTag"] = "Other";
+            var detail = new BackupDetailViewModel(list.BackupItems[0], dm, () => { }, Runtime.DtmLibrary.DtmMethodsBase.ImportMode.ForceVerificateOnly);
+            detail.RestoreBackupCommand.Execute(null);
+            WaitFor(() => !detail.IsCommRunning && simu.VvoData["DeviceTag"] as string == tag);
         }
     }
 }

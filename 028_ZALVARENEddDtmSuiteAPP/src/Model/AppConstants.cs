@@ -41,5 +41,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         public static Color ProgressBackgroundColor => ZalvarenColors.LightGrayColor;
 
         public static Color ProgressForeColor => ZalvarenColors.CompanyColor;
+
+        /// <summary>The icon in front of a menu row; the size is not known from the callers.</summary>
+        public static Style MenuIconStyle => new Style(typeof(Image))
+        {
+            Setters =
+            {
+                new Setter { Property = VisualElement.WidthRequestProperty, Value = 24.0 },
+                new Setter { Property = VisualElement.HeightRequestProperty, Value = 24.0 },
+                new Setter { Property = View.VerticalOptionsProperty, Value = LayoutOptions.Center },
+            }
+        };
     }
 }

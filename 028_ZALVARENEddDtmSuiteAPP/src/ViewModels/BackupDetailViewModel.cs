@@ -118,7 +118,9 @@ namespace ZALVAREN.EddDtmSuite.APP
                 return;
             }
 
-            if (!_dm.ImportDeviceParameter(xml, _importMode, out var checks))
+            // The device data take over values only in the menu reset and scaling modes; the menu
+            // reset one takes every importable parameter, whichever way the page was opened.
+            if (!_dm.ImportDeviceParameter(xml, DtmMethodsBase.ImportMode.MenuResetOnly, out var checks))
             {
                 var reasons = checks?.Where(c => c.IsRelevant).Select(c => $"{c.Label}: {c.Message}") ?? Enumerable.Empty<string>();
                 ParentPage?.InfoMessage(BackupDescription, string.Join(Environment.NewLine, reasons));

@@ -61,10 +61,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.Documentation
             // On Android the second title text is passed as null.
             _navigationBar = new Zalvaren.App.View.Core.ZalvarenControls.NavigationBarView(_deviceModel.Dictionary.Text("muellerk_sId_210602_142126"),
                                                                                    Device.RuntimePlatform == "Android" ? null : _deviceModel.Dictionary.Text("5349"),
-                                                                                   onBackCommand: async () => await Ioc.Current.GetInstance<IMainNavigation>().RootNavigation.PopAsync(true),
-                                                                                   onAboutCommand: null,
-                                                                                   onAboutLongCommand: null,
-                                                                                   onStopRecording: async () => await ServiceRecordingManager.RequestStopAsync(this))
+                                                                                   async () => await Ioc.Current.GetInstance<IMainNavigation>().RootNavigation.PopAsync(true),
+                                                                                   serviceRecordingAction: async () => await ServiceRecordingManager.RequestStopAsync(this))
             {
                 Margin = new Thickness(0, -6)
             };
