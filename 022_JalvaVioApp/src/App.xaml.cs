@@ -242,6 +242,8 @@ namespace JalvaVio.App
                 var p = Ioc.Current.GetInstance<MainMenuPage>();
                 return p.MainNavigation;
             });
+            // Some pages read the same navigation under the app core's interface.
+            Ioc.Current.RegisterSingle<JalvaVio.App.Core.ServiceHelper.IMainNavigation>(() => Ioc.Current.GetInstance<MainMenuPage>().MainNavigation);
 
             Ioc.Current.Register<AlignmentHelpAdjustmentViewModel>();
             Ioc.Current.Register<AlignmentHelpSettingsCameraViewModel>();

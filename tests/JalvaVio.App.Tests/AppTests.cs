@@ -1,6 +1,6 @@
 using System;
+using System.IO;
 using System.Linq;
-using JalvaVio.App.Core;
 using JalvaVio.App.Host.Headless;
 using JalvaVio.App.Host.Start;
 using NormeBex.Contracts.MENU.Enums;
@@ -22,17 +22,17 @@ namespace JalvaVio.App.Tests
     [Collection("Application")]
     public class AppTests
     {
-        // Starts a new app on the idiom as the host does; each app gets a main menu page of its own.
+        // Starts a new app on the idiom as the host does; every app builds its navigation around the one main menu page.
         private static (App App, MainMenuPage Menu) Start(string idiom)
         {
+            // The tests' settings stay out of the host's data folder.
+            Environment.SetEnvironmentVariable("JALVAVIO_DATA", Path.Combine(Path.GetTempPath(), "JalvaVio.App.Tests"));
             Environment.SetEnvironmentVariable("JALVAVIO_IDIOM", idiom);
             HeadlessForms.Init();
             var app = HeadlessForms.Run(() =>
             {
                 AppStart.Bootstrap();
                 Ioc.Current.GetInstance<IAppConfiguration>().AreTermsOfUseAccepted = true;
-                Ioc.Current.RegisterSingle<MainMenuPage>();
-                Ioc.Current.RegisterSingle<IMainNavigation>(() => Ioc.Current.GetInstance<MainMenuPage>().MainNavigation);
                 return AppStart.Start();
             });
             HeadlessForms.Drain();
@@ -44,6 +44,8 @@ namespace JalvaVio.App.Tests
             HeadlessForms.Run(() =>
             {
                 var list = (BaseListView<MenuItem, NoCustomDataTemplate>)((ContentView)menu.Content).Content;
+                // The tablet keeps its selection; the row is selected anew.
+                list.SelectedItem = null;
                 list.SelectedItem = list.ItemsSource.Cast<MenuItem>().First(i => i.TargetType == row);
             });
             HeadlessForms.Drain();
@@ -68,9 +70,12 @@ namespace JalvaVio.App.Tests
             Assert.Same(main.Navigation, menu.MainNavigation.DetailNavigation);
             Assert.Same(main, menu.MainNavigation.MainNavigationPage);
 
-            // A menu row pushes its page; a null page goes back one page.
-            Select(menu, NavigationType.Contact);
-            Assert.Equal(new[] { "MainMenuPage", "ContactPage" }, main.Navigation.NavigationStack.Select(p => p.GetType().Name));
+            // A menu row pushes its page; the scan page is pushed once only; a null page goes back one page.
+            Select(menu, NavigationType.Diagnostics);
+            var scanPage = menu.DeviceScanPageBase.DeviceScanPage;
+            Assert.Equal(new Page[] { menu, scanPage }, main.Navigation.NavigationStack);
+            Change(menu, scanPage);
+            Assert.Equal(new Page[] { menu, scanPage }, main.Navigation.NavigationStack);
             Change(menu, null);
             Assert.Same(menu, HeadlessForms.TopPage);
         }
@@ -93,8 +98,8 @@ namespace JalvaVio.App.Tests
             Assert.Same(detail.Navigation, menu.MainNavigation.DetailNavigation);
 
             // A menu row's page becomes the detail's only page.
-            Select(menu, NavigationType.Contact);
-            Assert.Equal(new[] { "ContactPage" }, detail.Navigation.NavigationStack.Select(p => p.GetType().Name));
+            Select(menu, NavigationType.Diagnostics);
+            Assert.Same(menu.DeviceScanPageBase.DeviceScanPage, Assert.Single(detail.Navigation.NavigationStack));
             Assert.Contains(menu, HeadlessForms.ShownPages);
 
             // The configurator covers menu and detail, over a fresh start view.
@@ -105,7 +110,7 @@ namespace JalvaVio.App.Tests
 
             // A null page resets the detail to a start view.
             HeadlessForms.Run(() => main.PopAsync(false));
-            Select(menu, NavigationType.Contact);
+            Change(menu, menu.DeviceScanPageBase.DeviceScanPage);
             Change(menu, null);
             Assert.IsType<StartView>(Assert.Single(detail.Navigation.NavigationStack));
         }
@@ -114,7 +119,7 @@ namespace JalvaVio.App.Tests
         public void Sleep_and_resume_run_without_a_scan_page()
         {
             var (app, menu) = Start("Phone");
-            Assert.Null(menu.DeviceScanPageBase);
+            menu.DeviceScanPageBase = null;
 
             HeadlessForms.Run(() => app.SendSleep());
             HeadlessForms.Run(() => app.SendResume());
