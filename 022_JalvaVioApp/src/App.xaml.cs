@@ -22,14 +22,15 @@ using NormeBex.Business;
 using NormeBex.View;
 using NormeBex.View.View.MENU;
 using NormeBex.View.ViewModel.ALH;
-using NormeBex.View.ViewModel.CONF;
+using Zalvaren.App.Configurator.View.ViewModel;
 using NormeBex.View.ViewModel.DIG;
 using NormeBex.View.ViewModel.MENU;
 using NormeBex.View.ViewModel.SET;
 using ZALVAREN.EddDtmSuite.APP;
 using ZALVAREN.EddDtmSuite.APP.Model.Interfaces;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using NormeBex.View.View.CONF;
+using Zalvaren.App.Configurator.View.View;
+using Zalvaren.App.Configurator.Business;
 using Xamarin.Forms;
 
 namespace JalvaVio.App
@@ -231,6 +232,7 @@ namespace JalvaVio.App
             BootstrapXFormsAppAusSuite.Setup();
             BootstrapZalvarenAppRepositoryProxy.Setup(Ioc.Current);
             BootstrapJalvaVioView.Setup(Ioc.Current);
+            BootstrapConfigurator.Setup(Ioc.Current);
             
             // The constructor resolves MainMenuPage, so Bootstrap must run before an App is
             // created.

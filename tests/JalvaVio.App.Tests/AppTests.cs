@@ -4,7 +4,7 @@ using System.Linq;
 using JalvaVio.App.Host.Headless;
 using JalvaVio.App.Host.Start;
 using NormeBex.Contracts.MENU.Enums;
-using NormeBex.View.View.CONF;
+using Zalvaren.App.Configurator.View.View;
 using NormeBex.View.View.MENU;
 using Xamarin.Forms;
 using Zalvaren.App.Core.Helper.Interfaces;

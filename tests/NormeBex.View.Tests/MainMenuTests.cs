@@ -5,7 +5,7 @@ using JalvaVio.App.Host.Headless;
 using JalvaVio.App.Host.Start;
 using NormeBex.Contracts.MENU.Enums;
 using NormeBex.View.View.ALH;
-using NormeBex.View.View.CONF;
+using Zalvaren.App.Configurator.View.View;
 using NormeBex.View.View.MENU;
 using NormeBex.View.View.SET;
 using Xamarin.Forms;

@@ -19,7 +19,7 @@ namespace Zalvaren.App.Configurator.View.ViewModel
     /// Holds the configurator URL bound to the web view and handles sign-in and saving of PDFs the
     /// site produces.
     /// </summary>
-    internal class ConfiguratorViewModel : ViewModelBase
+    public class ConfiguratorViewModel : ViewModelBase
     {
         private readonly IAccountStoreManager _accountStoreManager;
         private readonly IConfiguratorManager _appConfig;

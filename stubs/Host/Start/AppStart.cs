@@ -31,6 +31,7 @@ namespace JalvaVio.App.Host.Start
             // On the phone the settings plugin registers itself with DependencyService.
             DependencyService.RegisterSingleton<Zalvaren.App.Core.Helper.IKeyValueStore>(new HostKeyValueStore());
 
+            DependencyService.RegisterSingleton<Zalvaren.App.Core.HttpClient.IHttpClient>(new HostHttpClient());
             DependencyService.RegisterSingleton<ILocalize>(new HostLocalize());
             DependencyService.RegisterSingleton<IParametrization>(new JalvaVio.App.Droid.Parametrization.Parametrization());
             DependencyService.RegisterSingleton<IInfoService>(new HostInfoService());

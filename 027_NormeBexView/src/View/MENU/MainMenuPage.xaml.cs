@@ -18,7 +18,7 @@ using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using NormeBex.View.View.ALH;
-using NormeBex.View.View.CONF;
+using Zalvaren.App.Configurator.View.View;
 using NormeBex.View.View.DIG.Phone;
 using NormeBex.View.View.DIG.Tablet;
 using NormeBex.View.View.SET;
