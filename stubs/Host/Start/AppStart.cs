@@ -32,6 +32,8 @@ namespace JalvaVio.App.Host.Start
             DependencyService.RegisterSingleton<Zalvaren.App.Core.Helper.IKeyValueStore>(new HostKeyValueStore());
 
             DependencyService.RegisterSingleton<Zalvaren.App.Core.HttpClient.IHttpClient>(new HostHttpClient());
+            DependencyService.RegisterSingleton<IFileManager>(new HostFileManager());
+            DependencyService.RegisterSingleton<IConfigurationFileLoader>(new HostConfigurationFileLoader());
             DependencyService.RegisterSingleton<ILocalize>(new HostLocalize());
             DependencyService.RegisterSingleton<IParametrization>(new JalvaVio.App.Droid.Parametrization.Parametrization());
             DependencyService.RegisterSingleton<IInfoService>(new HostInfoService());
