@@ -19,6 +19,9 @@ namespace JalvaVio.App.Host
                     .Select(p => $" beside {p.GetType().FullName} \"{p.Title}\"");
                 Console.WriteLine($"top: {page?.GetType().FullName} \"{page?.Title}\"{string.Concat(beside)}");
             };
+            // Nobody answers a dialog here: it is printed, and it stays open.
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(typeof(Program), Page.AlertSignalName,
+                (page, alert) => Console.WriteLine($"alert: \"{alert.Title}\" \"{alert.Message}\""));
             HeadlessForms.Run(() => StartApp());
 
             var input = new Thread(() =>

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using System.Threading;
 using JalvaVio.App.Host.Headless;
 using NormeBex.View.View.SET;
@@ -56,8 +55,6 @@ namespace NormeBex.View.Tests
                 var login = HeadlessForms.Run(() =>
                 {
                     var page = new LoginView();
-                    // As the platform does for a page it shows, so that its alerts are sent.
-                    typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(page, true);
                     TestApp.Navigation.PushAsync(page, false);
                     return page;
                 });

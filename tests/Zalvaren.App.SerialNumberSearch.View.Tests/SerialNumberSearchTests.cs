@@ -1,5 +1,4 @@
 using System.Linq;
-using System.Reflection;
 using JalvaVio.App.Host.Headless;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
@@ -21,8 +20,6 @@ namespace Zalvaren.App.SerialNumberSearch.View.Tests
                 var view = new SerialNumberSearchView();
                 var app = new Application { MainPage = new NavigationPage(view) };
                 HeadlessForms.Start(app);
-                // As a platform renderer does, so that its alerts are sent.
-                typeof(VisualElement).GetProperty("IsPlatformEnabled", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(view, true);
                 return view;
             });
         }

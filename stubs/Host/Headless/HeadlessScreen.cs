@@ -9,6 +9,9 @@ namespace JalvaVio.App.Host.Headless
 {
     sealed class HeadlessScreen
     {
+        static readonly System.Reflection.PropertyInfo IsPlatformEnabled = typeof(VisualElement).GetProperty(
+            nameof(VisualElement.IsPlatformEnabled), System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic);
+
         readonly Application _app;
         readonly HashSet<Page> _watched = new HashSet<Page>();
         List<Page> _shown = new List<Page>();
@@ -66,7 +69,11 @@ namespace JalvaVio.App.Host.Headless
                 page.SendDisappearing();
             _shown = shown;
             foreach (var page in shown)
+            {
+                // As the platform does for a page it shows, so that its alerts and action sheets are sent.
+                IsPlatformEnabled.SetValue(page, true);
                 page.SendAppearing();
+            }
             if (TopPage != oldTop)
                 TopPageChanged?.Invoke(TopPage);
         }
