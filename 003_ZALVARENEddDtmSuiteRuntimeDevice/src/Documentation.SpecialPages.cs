@@ -641,7 +641,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // The total shown is (Vol_100 - Vol_0) * dVolFactor. For example, Vol_100 =
                     // 1000, Vol_0 = 50 and factor 0.001 give 0.95, formatted with sVolFormat and
                     // followed by the unit.
-                    AddAttribute("Value", ((tbase.Vol_100 - tbase.Vol_0) * dVolFactor).ToString(sVolFormat) + " " + sVolUnit, xData8);
+                    AddAttribute("Value", ((tank.Vol_100 - tank.Vol_0) * dVolFactor).ToString(sVolFormat) + " " + sVolUnit, xData8);
                     AddAttribute("Visible", true.ToString(), xData8);
                     xData7.AddElement(xData8);
 
@@ -709,7 +709,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         // Each volume cell is built as (Vol_100 * Yp[i] / 100 + Vol_0) *
                         // dVolFactor, formatted with sVolFormat. For example, Vol_100 = 1000,
                         // Vol_0 = 50, Yp = 25 and factor 1 give 1000 * 0.25 + 50 = 300.
-                        AddAttribute("Value", ((tbase.Vol_100 * ((LinCurveDefinition)tank).Yp[i] / 100d + tbase.Vol_0) * dVolFactor).ToString(sVolFormat), xPar);
+                        AddAttribute("Value", ((tank.Vol_100 * ((LinCurveDefinition)tank).Yp[i] / 100d + tank.Vol_0) * dVolFactor).ToString(sVolFormat), xPar);
 
                         xData13.AddElement(xPar);
                     }

@@ -3,8 +3,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     using System.IO;
     using System.Xml.Serialization;
     using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-    using ZALVAREN.EddDtmSuite.Runtime.Text;
     using ZALVAREN.EddDtmSuite.Runtime.FdtInterface;
+    using ZALVAREN.EddDtmSuite.Runtime.Text;
 
     /// <summary>
     /// Session context shared by the runtime, saved and restored as XML. XmlSerializer uses the

@@ -1,8 +1,8 @@
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using System;
 using System.Globalization;
 using System.IO;
 using CyraRen;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using Xamarin.Forms;
 
 namespace ZALVAREN.EddDtmSuite.APP

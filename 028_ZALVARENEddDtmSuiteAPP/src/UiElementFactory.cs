@@ -1290,10 +1290,6 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>
-        /// Builds a device list row; with a status indicator it adds value, signal and status icons
-        /// plus an arrow, otherwise a check box when selection is on, else only the arrow.
-        /// </summary>
-        /// <summary>
         /// Device list row of the scan lists: a simple row shows the status indicators, a selectable one a check box.
         /// </summary>
         public static ViewCell CreateDeviceListItemTemplate(object ListItemViewModel, bool IsSimpleListItem, bool IsSelectableListItem, DeviceListItemImageConverter ImageConverter, NamurIconSourceConverter NamurIconConverter, BoolToOpacityConverter BoolToOpacityConverter, DeviceBackgroundColorConverter DeviceItemBackColorConverter)
@@ -1301,6 +1297,10 @@ namespace ZALVAREN.EddDtmSuite.APP
             return CreateDeviceListItemTemplate(null, IsSimpleListItem, IsSelectableListItem, ImageConverter, NamurIconConverter, BoolToOpacityConverter, DeviceItemBackColorConverter);
         }
 
+        /// <summary>
+        /// Builds a device list row; with a status indicator it adds value, signal and status icons
+        /// plus an arrow, otherwise a check box when selection is on, else only the arrow.
+        /// </summary>
         public static ViewCell CreateDeviceListItemTemplate(string addressLabel, bool showStatusIndicator, bool showSensorSelection, DeviceListItemImageConverter imageConverter, NamurIconSourceConverter namurIconConverter, BoolToOpacityConverter boolToOpacityConverter, DeviceBackgroundColorConverter deviceBackgroundColorConverter)
         {
 

@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
     /// </summary>
     internal static class DemoDevice
     {
-        public const string Name = "VEGAPULS 64";
+        public const string DtmId = "11164";
 
         public static void Init()
         {
@@ -52,7 +52,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Init();
             DeviceDataModel.InitSimuDevices();
             DeviceDataModel.PrepareForDemo(null, null, null);
-            device = DeviceDataModel.VvoDeviceList.First(d => d.DeviceName == Name);
+            device = DeviceDataModel.VvoDeviceList.First(d => d.DtmId == DtmId);
             DeviceDataModel dm = DeviceDataModel.DeviceModel;
             Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, CancellationToken.None, true));
             Assert.True(dm.AuthenticateReadWaitTime(out _, out _, CancellationToken.None, out _));

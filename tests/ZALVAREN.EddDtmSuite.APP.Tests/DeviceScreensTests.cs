@@ -40,8 +40,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             HeadlessForms.Drain();
 
             var shown = HeadlessForms.Run(() => DemoDevice.Descendants(page).OfType<ListView>()
-                .Select(l => l.ItemsSource as IEnumerable<VvoDevice>).Where(s => s != null).SelectMany(s => s).Select(d => d.DeviceName).ToList());
-            Assert.Contains(DemoDevice.Name, shown);
+                .Select(l => l.ItemsSource as IEnumerable<VvoDevice>).Where(s => s != null).SelectMany(s => s).Select(d => d.DtmId).ToList());
+            Assert.Contains(DemoDevice.DtmId, shown);
             Assert.Equal(DemoDevices.GetDemoDeviceList().Length, shown.Count);
         }
 

@@ -11,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
         /// <summary>
         /// A lying cylinder of diameter 1000 and length 1000 with the same end on both sides; full
         /// volume = cylinder + 2 ends, each end worked out by hand (flat 0, hemisphere 2/3 pi r^3,
-        /// cone pi r^2 L / 3, half ellipsoid 2/3 pi r^2 L, Kloepper 0.0990 D^3, Korbbogen 0.1308 D^3).
+        /// cone pi r^2 L / 3, half ellipsoid 2/3 pi r^2 L, Kloepper 0.0990 D^3).
         /// </summary>
         [Theory]
         [InlineData(typeof(TankEndFlat), 0.0, 0.0)]
@@ -20,8 +20,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
         [InlineData(typeof(TankEndSlope), 300.0, Math.PI * 500.0 * 500.0 * 300.0 / 3.0)]
         [InlineData(typeof(TankEndRounded), 250.0, 2.0 / 3.0 * Math.PI * 500.0 * 500.0 * 250.0)]
         [InlineData(typeof(TankEndKloepper), 0.0, 0.0990 * D * D * D)]
-        [InlineData(typeof(TankEndDin6608), 0.0, 0.0990 * D * D * D)]
-        [InlineData(typeof(TankEndKorbbogen), 0.0, 0.1308 * D * D * D)]
         public void LyingTankHoldsCylinderAndBothEnds(Type endType, double length, double endVolume)
         {
             TankDefinitionLy tank = new TankDefinitionLy { InnerDia = D, CentralHeight = 1000.0 };

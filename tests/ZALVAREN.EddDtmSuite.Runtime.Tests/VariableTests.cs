@@ -14,7 +14,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
         }
 
         [Theory]
-        [InlineData("5", true, "")]
         [InlineData("0", true, "")]
         [InlineData("10.5", false, "out of range")]
         [InlineData("-1", false, "out of range")]

@@ -8,9 +8,7 @@ using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Logging;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Proxy.Models;
-using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP.Model;
-using ZALVAREN.EddDtmSuite.APP.Model.Communication;
 using ZALVAREN.EddDtmSuite.APP.Model.Mock;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using static ZALVAREN.EddDtmSuite.Tests.EchoCurveTests;
@@ -65,16 +63,6 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Assert.False(dm.ConnectToDeviceWithVvoCheck(dm.ConnectedBluetoothDevice, new byte[] { 0, 9 }, CancellationToken.None, true));
             Assert.Equal(DeviceDataModel.States.NotConnected, DeviceDataModel.State);
             Assert.False(dm.IsConnected);
-        }
-
-        [Fact]
-        public void DemoDeviceEchoCurveLoadsFromItsP3Simulator()
-        {
-            DeviceDataModel dm = ConnectDemoDevice(out _);
-
-            var request = new EchoCurveRequestP3 { Curves = EchoCurve.EchoCurvesSelection.EchoCurve, XResolution = EchoCurveTypes.Resolution.Low };
-            Assert.True(dm.VvoCommunication.EchoUpload(dm.Context, dm.DevData, dm.TransactionList, request, null, false));
-            Assert.Equal(135, request.Data.Curves.Single(c => c.CurveType == EchoCurve.EchoCurvesSelection.MainCurve).Points.Length);
         }
 
         [Fact]

@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.Tests
             DeviceDataModel.DeviceModel = model;
 
             var adapter = new BluetoothAdapterMock();
-            adapter.InitializeTestData("VEGAPULS 61 HART (P2)");
+            adapter.InitializeTestData(SimuDeviceList.SimuDevices.First(d => d.FrontDevice.DtmId == "11061").FrontDevice.DeviceName);
             Assert.True(adapter.Connect(new BtAddress("10"), true));
             var loader = new EchoCurveLoaderP2
             {

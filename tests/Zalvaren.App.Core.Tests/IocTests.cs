@@ -44,19 +44,14 @@ namespace Zalvaren.App.Core.Tests
         }
 
         [Fact]
-        public void Factories_run_per_call_with_Register_and_once_with_RegisterSingle()
+        public void A_factory_runs_once_with_RegisterSingle()
         {
             var ioc = new Ioc.Ioc();
-            var perCallRuns = 0;
             var singleRuns = 0;
-            ioc.Register<IDependency>(() => { perCallRuns++; return new Dependency(); });
             ioc.RegisterSingle(() => { singleRuns++; return new Consumer(null); });
 
-            ioc.GetInstance<IDependency>();
-            ioc.GetInstance<IDependency>();
             Assert.Same(ioc.GetInstance<Consumer>(), ioc.GetInstance<Consumer>());
 
-            Assert.Equal(2, perCallRuns);
             Assert.Equal(1, singleRuns);
         }
 

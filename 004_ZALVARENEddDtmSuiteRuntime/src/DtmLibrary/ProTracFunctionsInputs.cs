@@ -80,16 +80,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return unit == null ? 57 : unit.ValueInt;
         }
 
-        /// <summary>Every ProTrac device type belongs to the rod and fiber class.</summary>
+        /// <summary>The device types with the ST31 or fiber pictures form the soli and fiber class.</summary>
         public ProtracDeviceClass GetDeviceClass(string deviceTypeId)
         {
-            return ProtracDeviceClass.soliAndFiber;
+            string ext = GetStandardPicExtFromDevType(new ZalvarenSubDeviceId(deviceTypeId).DeviceTypeNo);
+            return ext == "_ST31" || ext == "_Fiber" ? ProtracDeviceClass.soliAndFiber : ProtracDeviceClass.other;
         }
 
-        /// <summary>Suffix of the device type's pictures; the standard pictures have none.</summary>
+        /// <summary>Suffix of the device type's pictures (the level picture's); other types have none.</summary>
         public string GetStandardPicExtFromDevType(string deviceTypeNo)
         {
-            return "";
+            switch (deviceTypeNo)
+            {
+                case "202": case "211": case "206": return "_ST31";
+                case "203": case "210": return "_MT31";
+                case "197": case "196": case "204": case "209": return "_MT32";
+                case "200": case "223": case "201": case "222": return "_Fiber";
+                default: return "";
+            }
         }
     }
 }

@@ -38,13 +38,5 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 return writer.ToString();
             }
         }
-
-        public static RequestEchoCurvesP3 DeserializeXml(string xml)
-        {
-            using (StringReader reader = new StringReader(xml))
-            {
-                return (RequestEchoCurvesP3) new XmlSerializer(typeof(RequestEchoCurvesP3)).Deserialize(reader);
-            }
-        }
     }
 }

@@ -19,6 +19,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         protected double[] xp = new double[33];
         protected double[] yp = new double[33];
         protected int np;
+        protected double vol_0;
+        protected double vol_100;
 
         public double[] Xp
         {
@@ -37,6 +39,20 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         {
             get { return this.np; }
             set { this.np = value; }
+        }
+
+        [XmlAttribute]
+        public double Vol_0
+        {
+            get { return this.vol_0; }
+            set { this.vol_0 = value; }
+        }
+
+        [XmlAttribute]
+        public double Vol_100
+        {
+            get { return this.vol_100; }
+            set { this.vol_100 = value; }
         }
 
         /// <summary>Full name of the definition's type, e.g. "...Tank.TankDefinitionMcert".</summary>

@@ -22,8 +22,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         protected bool valid;
         protected double hTotal;
         protected double wTotal;
-        protected double vol_0;
-        protected double vol_100;
         protected double volTotal;
         protected double abglHe_0;
         protected double abglHe_100;
@@ -53,20 +51,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
         public double WTotal
         {
             get { return this.wTotal; }
-        }
-
-        [XmlAttribute]
-        public double Vol_0
-        {
-            get { return this.vol_0; }
-            set { this.vol_0 = value; }
-        }
-
-        [XmlAttribute]
-        public double Vol_100
-        {
-            get { return this.vol_100; }
-            set { this.vol_100 = value; }
         }
 
         /// <summary>Volume of the whole vessel, fading-out ranges included.</summary>

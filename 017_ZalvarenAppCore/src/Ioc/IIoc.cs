@@ -12,8 +12,6 @@ namespace Zalvaren.App.Core.Ioc
 
         void Register<TService, TImplementation>() where TService : class where TImplementation : class, TService;
 
-        void Register<T>(Func<T> factory) where T : class;
-
         void RegisterSingle<T>() where T : class;
 
         void RegisterSingle<TService, TImplementation>() where TService : class where TImplementation : class, TService;
@@ -32,7 +30,5 @@ namespace Zalvaren.App.Core.Ioc
         /// Returns null for a type registered neither here nor with Xamarin.Forms' DependencyService.
         /// </summary>
         T GetInstance<T>() where T : class;
-
-        object GetInstance(Type serviceType);
     }
 }

@@ -25,8 +25,6 @@ namespace Zalvaren.App.Core.Ioc
         public void Register<TService, TImplementation>() where TService : class where TImplementation : class, TService
             => Add(typeof(TService), () => Create(typeof(TImplementation)), false);
 
-        public void Register<T>(Func<T> factory) where T : class => Add(typeof(T), factory, false);
-
         public void RegisterSingle<T>() where T : class => Add(typeof(T), () => Create(typeof(T)), true);
 
         public void RegisterSingle<TService, TImplementation>() where TService : class where TImplementation : class, TService

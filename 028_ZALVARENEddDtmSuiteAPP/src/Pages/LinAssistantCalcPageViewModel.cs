@@ -1,8 +1,8 @@
-using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using System;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
+using ZALVAREN.EddDtmSuite.Runtime.GUI.Util;
 using ZALVAREN.EddDtmSuite.Runtime.Tank;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages

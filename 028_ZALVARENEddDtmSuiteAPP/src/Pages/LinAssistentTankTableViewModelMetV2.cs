@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
-using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using JalvaVio.App.View.Core;
 using ZALVAREN.EddDtmSuite.APP.Model;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 using System.Threading;
 

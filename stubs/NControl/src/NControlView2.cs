@@ -1,4 +1,4 @@
-// Stands in for the NControl drawing view that the Android renderer (NControlViewRenderer2) draws: with no screen, a redraw keeps the list of shapes drawn.
+// Stands in for the NControl drawing view that the Android renderer (NControlViewRenderer2) draws: with no screen, a redraw draws onto a canvas that renders nothing.
 using System.Collections.Generic;
 using NGraphics;
 using Xamarin.Forms;
@@ -9,9 +9,6 @@ namespace ZALVAREN.EddDtmSuite.APP.CustomRenderer
 {
     public class NControlView2 : ContentView
     {
-        // The shapes of the last redraw; null until the view has a size and was invalidated.
-        public RecordingCanvas LastDrawing { get; private set; }
-
         public virtual void Draw(ICanvas canvas, Rect rect)
         {
         }
@@ -23,9 +20,7 @@ namespace ZALVAREN.EddDtmSuite.APP.CustomRenderer
         {
             if (Width <= 0 || Height <= 0)
                 return;
-            var canvas = new RecordingCanvas();
-            Draw(canvas, new Rect(0, 0, Width, Height));
-            LastDrawing = canvas;
+            Draw(new RecordingCanvas(), new Rect(0, 0, Width, Height));
         }
 
         public virtual bool TouchesBegan(IEnumerable<Point> points) => false;

@@ -112,7 +112,5 @@ namespace NGraphics
             x.B * y.C + x.D * y.D,
             x.A * y.E + x.C * y.F + x.E,
             x.B * y.E + x.D * y.F + x.F);
-
-        public Point TransformPoint(Point p) => new Point(A * p.X + C * p.Y + E, B * p.X + D * p.Y + F);
     }
 }

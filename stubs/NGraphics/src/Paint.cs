@@ -77,8 +77,6 @@ namespace NGraphics
     public static class Pens
     {
         public static Pen White => new Pen(Colors.White);
-
-        public static Pen Black => new Pen(Colors.Black);
     }
 
     public abstract class Brush

@@ -8,24 +8,14 @@ namespace Xamarin.Essentials
         Landscape = 2
     }
 
-    public enum DisplayRotation
-    {
-        Unknown = 0,
-        Rotation0 = 1,
-        Rotation90 = 2,
-        Rotation180 = 3,
-        Rotation270 = 4
-    }
-
     public readonly struct DisplayInfo
     {
-        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation, DisplayRotation rotation)
+        public DisplayInfo(double width, double height, double density, DisplayOrientation orientation)
         {
             Width = width;
             Height = height;
             Density = density;
             Orientation = orientation;
-            Rotation = rotation;
         }
 
         public double Width { get; }
@@ -35,8 +25,6 @@ namespace Xamarin.Essentials
         public double Density { get; }
 
         public DisplayOrientation Orientation { get; }
-
-        public DisplayRotation Rotation { get; }
     }
 
     public static class DeviceDisplay

@@ -14,10 +14,6 @@ namespace Xamarin.Essentials
 
         public static DevicePlatform iOS { get; } = new DevicePlatform("iOS");
 
-        public static DevicePlatform UWP { get; } = new DevicePlatform("UWP");
-
-        public static DevicePlatform Unknown { get; } = new DevicePlatform("Unknown");
-
         public static DevicePlatform Create(string devicePlatform) => new DevicePlatform(devicePlatform);
 
         public bool Equals(DevicePlatform other) => string.Equals(devicePlatform, other.devicePlatform);
@@ -42,10 +38,6 @@ namespace Xamarin.Essentials
         public static DeviceIdiom Phone { get; } = new DeviceIdiom("Phone");
 
         public static DeviceIdiom Tablet { get; } = new DeviceIdiom("Tablet");
-
-        public static DeviceIdiom Desktop { get; } = new DeviceIdiom("Desktop");
-
-        public static DeviceIdiom Unknown { get; } = new DeviceIdiom("Unknown");
 
         public bool Equals(DeviceIdiom other) => string.Equals(deviceIdiom, other.deviceIdiom);
 

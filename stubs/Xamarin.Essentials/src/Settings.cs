@@ -44,7 +44,7 @@ namespace Xamarin.Essentials
                 var height = double.Parse(size[1], CultureInfo.InvariantCulture);
                 var density = sizeAndDensity.Length > 1 ? double.Parse(sizeAndDensity[1], CultureInfo.InvariantCulture) : 1.0;
                 return new DisplayInfo(width, height, density,
-                    width > height ? DisplayOrientation.Landscape : DisplayOrientation.Portrait, DisplayRotation.Rotation0);
+                    width > height ? DisplayOrientation.Landscape : DisplayOrientation.Portrait);
             }
         }
     }
