@@ -159,6 +159,31 @@ namespace ZALVAREN.EddDtmSuite.APP
             }
         }
 
+        /// <summary>
+        /// The visible top level nodes, each holding its visible pages.
+        /// </summary>
+        protected List<NavigationItem> CreateTopLevelItemsWithPages()
+        {
+            var items = new List<NavigationItem>();
+            foreach (var node in dm.ParameterTree?.Items ?? new List<Treenode>())
+            {
+                var group = new List<NavigationItem>();
+                CreateNavNodes(dm, new List<Treenode> { node }, group, string.Empty, string.Empty, 0);
+                if (group.Count == 0)
+                {
+                    continue;
+                }
+
+                var top = CreateItem(node, string.Empty, string.Empty, 0, true);
+                var children = new List<NavigationItem>();
+                CreateNavNodes(dm, node.Items, children, string.Empty, string.Empty, 0);
+                top.Items.AddRange(children.Select(child => CreateItem(child.Node, string.Empty, string.Empty, 0, false)));
+                items.Add(top);
+            }
+
+            return items;
+        }
+
         private static NavigationItem CreateNavItem(DeviceDataModel dm, Treenode node, string blockType, string blockPhysType, int blockIndex, bool isRootLevel, Action<NavigationItem> onClicked)
         {
             var pageName = string.IsNullOrEmpty(node.PageName) ? node.Name : node.PageName;
@@ -210,29 +235,7 @@ namespace ZALVAREN.EddDtmSuite.APP
 
         public override void CreateTopLevelNavItemList()
         {
-            var items = new List<NavigationItem>();
-            foreach (var node in dm.ParameterTree?.Items ?? new List<Treenode>())
-            {
-                var group = new List<NavigationItem>();
-                CreateNavNodes(dm, new List<Treenode> { node }, group, string.Empty, string.Empty, 0);
-                if (group.Count == 0)
-                {
-                    continue;
-                }
-
-                var title = CreateItem(node, string.Empty, string.Empty, 0, true);
-                items.Add(title);
-                var children = new List<NavigationItem>();
-                CreateNavNodes(dm, node.Items, children, string.Empty, string.Empty, 0);
-                foreach (var child in children)
-                {
-                    var item = CreateItem(child.Node, string.Empty, string.Empty, 0, false);
-                    title.Items.Add(item);
-                    items.Add(item);
-                }
-            }
-
-            NavItems = items;
+            NavItems = CreateTopLevelItemsWithPages().SelectMany(title => new[] { title }.Concat(title.Items)).ToList();
         }
     }
 
@@ -248,24 +251,7 @@ namespace ZALVAREN.EddDtmSuite.APP
 
         public override void CreateTopLevelNavItemList()
         {
-            var items = new List<NavigationItem>();
-            foreach (var node in dm.ParameterTree?.Items ?? new List<Treenode>())
-            {
-                var group = new List<NavigationItem>();
-                CreateNavNodes(dm, new List<Treenode> { node }, group, string.Empty, string.Empty, 0);
-                if (group.Count == 0)
-                {
-                    continue;
-                }
-
-                var top = CreateItem(node, string.Empty, string.Empty, 0, true);
-                var children = new List<NavigationItem>();
-                CreateNavNodes(dm, node.Items, children, string.Empty, string.Empty, 0);
-                top.Items.AddRange(children.Select(child => CreateItem(child.Node, string.Empty, string.Empty, 0, false)));
-                items.Add(top);
-            }
-
-            NavItems = items;
+            NavItems = CreateTopLevelItemsWithPages();
         }
     }
 }

@@ -16,17 +16,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording
     /// </summary>
     public class AppEchoManager
     {
-        private InstanceVariables _devData;
         private DtmContext _context;
-        private TextProvider _dictionary;
         private string _fileName;
         private readonly List<EchoDiagram> _shots = new List<EchoDiagram>();
 
         public void SetEnv(InstanceVariables devData, DtmContext context, TextProvider dictionary)
         {
-            _devData = devData;
             _context = context;
-            _dictionary = dictionary;
         }
 
         public void CreatEcho(string fileName)

@@ -14,18 +14,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording
     /// </summary>
     public class AppImpedanceCurveManager
     {
-        private InstanceVariables _devData;
-        private DtmContext _context;
-        private TextProvider _dictionary;
         private string _fileName;
         private RequestImpedanceCurvesPoint _request;
         private readonly List<ImpedanceCurveShot> _shots = new List<ImpedanceCurveShot>();
 
+        // The recording needs nothing of the device's environment; the service recording hands it on to every manager alike.
         public void SetEnv(InstanceVariables devData, DtmContext context, TextProvider dictionary)
         {
-            _devData = devData;
-            _context = context;
-            _dictionary = dictionary;
         }
 
         public void NewFile(string fileName)
