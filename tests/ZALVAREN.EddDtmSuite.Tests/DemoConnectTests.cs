@@ -28,6 +28,8 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Ioc.Current.RegisterSingle(Answer<IAppEventLogger>(null));
             Ioc.Current.RegisterSingle(Answer<IInfoService>("1.0"));
             Ioc.Current.RegisterSingle<ICompression>(new Compression());
+            // As the start does.
+            ZALVAREN.EddDtmSuite.Runtime.Text.TextManager.LoadTextDictionary("EN");
 
             DeviceDataModel.InitSimuDevices();
             DeviceDataModel.PrepareForDemo(null, null, null);

@@ -1102,9 +1102,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "DeviceTag",                           "Sensor"         },
             { "SW_VersionSystem",                    (ushort) 1       },
             { "SW_VersionFunction",                  (uint) 9         },
+            { "FirmwareVersion",                     (uint) 4000000   },
             { "SW_VersionError",                     (ushort) 9       },
             { "SW_VersionCustomer",                  (uint) 9         },
             { "ApplicationLocked",                   (byte) 0         },
+            { "DeviceUnit",                          (byte) 45        },
           }
         }
       });
