@@ -17,7 +17,9 @@ namespace ZALVAREN.EddDtmSuite.APP
     /// Runs a generic wizard of the device description: it starts at the wizard's "StartPage",
     /// hands each wizard page's page model to the <see cref="AssistantPage"/> through
     /// <see cref="OnShowPage"/>, writes the values of a page that asks for it when the user goes
-    /// forward, follows the page's next-page links and finishes after a page without one.
+    /// forward, follows the page's next-page links and finishes after a page without one. A wizard
+    /// page's "PrePageAction" runs once the page has read its values, its "PostPageAction" when the
+    /// user leaves it forward; the data a page hands on goes to the pages after it.
     /// </summary>
     public class AssistantManager : ActionManager, IWizardButtonsViewModel
     {
@@ -25,6 +27,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         private readonly Stack<GenericWizardPage> _history = new Stack<GenericWizardPage>();
         private GenericWizardPage _currentPage;
         private IPageViewModel _currentModel;
+        private object _wizardData;
         private ISplitViewController _parent;
         private bool _rightIsActive = true;
         private int _bulletListItemsCount = 1;
@@ -104,6 +107,7 @@ namespace ZALVAREN.EddDtmSuite.APP
             }
 
             _history.Clear();
+            _wizardData = null;
             ShowPage(firstPage);
         }
 
@@ -144,6 +148,11 @@ namespace ZALVAREN.EddDtmSuite.APP
             if (forward && _currentModel is IWizardPageViewModel wizardPage && wizardPage.IsUploadRequired)
             {
                 stay = !dm.WriteChangedDeviceParameter(false);
+            }
+
+            if (forward && !stay)
+            {
+                stay = !RunPageAction(_currentPage, "PostPageAction");
             }
 
             if (!stay)
@@ -219,6 +228,8 @@ namespace ZALVAREN.EddDtmSuite.APP
                 return;
             }
 
+            _wizardData = (_currentModel as IWizardPageViewModel)?.WizardData ?? _wizardData;
+
             _history.Push(_currentPage);
             ShowPage(next);
         }
@@ -230,11 +241,30 @@ namespace ZALVAREN.EddDtmSuite.APP
             _currentModel = GenericPageViewModel.CreatePageViewModel(dm, pageInfo);
             _currentModel.IsExecutedInWizzard = true;
             _currentModel.InfoMessage = (title, message) => OnMessage?.Invoke(title, message);
+            (_currentModel as IWizardPageViewModel)?.Initialize(_wizardData);
             _rightIsActive = true;
 
             SetTitle?.Invoke(Title);
             SendPropertyChanged(nameof(BulletListPassedItems));
-            OnShowPage?.Invoke(_currentModel, uploadProgressViewRequired, null);
+            OnShowPage?.Invoke(_currentModel, uploadProgressViewRequired, () =>
+            {
+                // A page whose preparation failed can't be left forward.
+                if (!RunPageAction(wizardPage, "PrePageAction"))
+                {
+                    _rightIsActive = false;
+                    SendPropertyChanged(nameof(RightIsActive));
+                    OnMessage?.Invoke(Title, dm.Dictionary.Text("usere_sId_248"));
+                }
+            });
+        }
+
+        /// <summary>
+        /// Runs the device method a wizard page names under the property; true when it has none.
+        /// </summary>
+        private bool RunPageAction(GenericWizardPage wizardPage, string propertyName)
+        {
+            var action = wizardPage.PropertyList.GetItemByName(propertyName);
+            return action == null || Convert.ToBoolean(DeviceDataModel.ResolveAttributeValue(action, true, dm.CreateDtmMethodArgument(BlockIndex)));
         }
     }
 }

@@ -95,6 +95,13 @@ namespace ZALVAREN.EddDtmSuite.APP
             _uiParent = parent;
         }
 
+        /// <summary>A generic page keeps its values in the device data and hands no data of its own on.</summary>
+        public object WizardData => null;
+
+        public void Initialize(object wizardData)
+        {
+        }
+
         /// <summary>
         /// Makes one element per page element and has the view build their rows.
         /// </summary>
@@ -276,11 +283,18 @@ namespace ZALVAREN.EddDtmSuite.APP
                     else
                     {
                         var textBox = pageElement.Type == PageElement.InputFieldType.LongString ? new UiElementMultilineTextBox() : new UiElementTextBox();
-                        textBox.ShowInputDialog = uie => ShowInputDialog(uie, this, _uiParent as IMessageBox, _uiParent);
                         if (parameter != null)
                         {
                             SetInputFormatInfo(textBox, pageElement, parameter, arg);
                         }
+
+                        // A colour value is shown as a colour element (the display areas page tells them from the range values).
+                        if (textBox.InputFormat == FormatValues.Color)
+                        {
+                            textBox = new UiElementColor { InputFormat = FormatValues.Color };
+                        }
+
+                        textBox.ShowInputDialog = uie => ShowInputDialog(uie, this, _uiParent as IMessageBox, _uiParent);
                         element = textBox;
                     }
                     break;

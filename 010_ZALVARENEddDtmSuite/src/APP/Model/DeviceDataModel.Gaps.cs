@@ -44,8 +44,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         }
 
         /// <summary>
-        /// Loads the device description of the DTM (context, parameters, transactions, pages, menu)
-        /// from the description files, adds the app's own transactions and patches to it and
+        /// Loads the device description of the DTM (context, parameters, transactions, pages, menu,
+        /// wizards) from the description files, adds the app's own transactions and patches to it and
         /// creates the device data for it. False when a file is missing. Without a DTM id (the
         /// device type is not known yet) only the transactions that identify and authenticate a
         /// device are set up.
@@ -67,6 +67,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 Transactions transactions = LoadDescriptionFile<Transactions>(dtmId, "Transactions");
                 Pages pages = LoadDescriptionFile<Pages>(dtmId, "Pages");
                 Treenodes menu = LoadDescriptionFile<Treenodes>(dtmId, "Treenodes");
+                GenericWizards wizards = LoadDescriptionFile<GenericWizards>(dtmId, "Wizards");
                 if (context == null || parameters == null || transactions == null)
                     return false;
                 Context = context;
@@ -74,6 +75,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 TransactionList = transactions;
                 Pages = pages ?? new Pages();
                 ParameterTree = menu ?? new Treenodes();
+                WizardList = wizards ?? new GenericWizards();
                 AddIdentificationParameters(transactions, parameters, context.Plattform);
                 AddAuthenticationTransactions(transactions);
                 P2ParameterCorrections(transactions, parameters, dtmId, context.Plattform);

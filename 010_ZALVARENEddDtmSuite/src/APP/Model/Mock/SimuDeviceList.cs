@@ -1107,6 +1107,25 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "SW_VersionCustomer",                  (uint) 9         },
             { "ApplicationLocked",                   (byte) 0         },
             { "DeviceUnit",                          (byte) 45        },
+            // The clock, display areas and assistants (linearisation, adjustment, tank table).
+            { "Time_Year",                           (ushort) 2024    },
+            { "Time_Month",                          (byte) 5         },
+            { "Time_Day",                            (byte) 17        },
+            { "Time_Hour",                           (byte) 9         },
+            { "Time_Minute",                         (byte) 30        },
+            { "Time_Second",                         (byte) 0         },
+            { "Time_Meridiem",                       (byte) 0         },
+            { "TimeFormat",                          (byte) 0         },
+            { "LedRangesNumRanges_SignalisationStyle", (byte) 2       },
+            { "LedRangeColourRange1_UpperValue",     2.0f             },
+            { "LedRangeColourRange2_UpperValue",     5.0f             },
+            { "LedRangeColourRange3_UpperValue",     8.0f             },
+            { "LedRangeColourRange4_UpperValue",     10.0f            },
+            { "LedRangeColourRange1_ColourSelection", (byte) 1        },
+            { "LedRangeColourRange2_ColourSelection", (byte) 2        },
+            { "LedRangeColourRange3_ColourSelection", (byte) 3        },
+            { "LedRangeColourRange4_ColourSelection", (byte) 4        },
+            { "LedRangeColourRange5_ColourSelection", (byte) 5        },
           }
         }
       });
