@@ -134,8 +134,9 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>
-        /// Leaves the shown page; going forward writes its values when the page asks for it.
-        /// The out value tells whether writing failed, so the page should stay.
+        /// Leaves the shown page; going forward writes the values the page changed (its inputs only
+        /// change the device data while the assistant runs). The out value tells whether writing
+        /// failed, so the page should stay.
         /// </summary>
         public void OnPageLeaving(bool forward, out bool stay)
         {
@@ -145,14 +146,14 @@ namespace ZALVAREN.EddDtmSuite.APP
                 return;
             }
 
-            if (forward && _currentModel is IWizardPageViewModel wizardPage && wizardPage.IsUploadRequired)
+            if (forward)
             {
                 stay = !dm.WriteChangedDeviceParameter(false);
             }
 
             if (forward && !stay)
             {
-                stay = !RunPageAction(_currentPage, "PostPageAction");
+                stay = !IsPagePropertyTrue(_currentPage, "PostPageAction");
             }
 
             if (!stay)
@@ -210,6 +211,12 @@ namespace ZALVAREN.EddDtmSuite.APP
                 return;
             }
 
+            // A page takes its values over when it is left forward, and refuses values it can't take.
+            if (_currentModel is IWizardPageViewModel wizardPage && !wizardPage.ValidatePage())
+            {
+                return;
+            }
+
             bool stay = false;
             await Task.Run(() => OnPageLeaving(true, out stay));
             if (stay)
@@ -218,9 +225,10 @@ namespace ZALVAREN.EddDtmSuite.APP
                 return;
             }
 
+            // The first linked page that is there and visible (its "Visible" property) comes next.
             var next = _currentPage.NextWizardPages.Cast<NextWizardPage>()
                 .Select(link => _wizard.Items.GetItemByName(link.Page))
-                .FirstOrDefault(page => page != null && page != _currentPage);
+                .FirstOrDefault(page => page != null && page != _currentPage && IsPagePropertyTrue(page, "Visible"));
 
             if (next == null)
             {
@@ -249,7 +257,7 @@ namespace ZALVAREN.EddDtmSuite.APP
             OnShowPage?.Invoke(_currentModel, uploadProgressViewRequired, () =>
             {
                 // A page whose preparation failed can't be left forward.
-                if (!RunPageAction(wizardPage, "PrePageAction"))
+                if (!IsPagePropertyTrue(wizardPage, "PrePageAction"))
                 {
                     _rightIsActive = false;
                     SendPropertyChanged(nameof(RightIsActive));
@@ -259,9 +267,10 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>
-        /// Runs the device method a wizard page names under the property; true when it has none.
+        /// Evaluates the property of a wizard page (a device method it names, a variable it refers
+        /// to); true when the page has none.
         /// </summary>
-        private bool RunPageAction(GenericWizardPage wizardPage, string propertyName)
+        private bool IsPagePropertyTrue(GenericWizardPage wizardPage, string propertyName)
         {
             var action = wizardPage.PropertyList.GetItemByName(propertyName);
             return action == null || Convert.ToBoolean(DeviceDataModel.ResolveAttributeValue(action, true, dm.CreateDtmMethodArgument(BlockIndex)));

@@ -137,7 +137,13 @@ namespace ZALVAREN.EddDtmSuite.APP
             IsUserInteractionEnabled = false;
             try
             {
-                dm.ReadDeviceParameter(_selectedPage.UsedVariables.Select(u => u.Name).ToList());
+                // A variable of a block type is read in the page's block.
+                dm.ReadDeviceParameter(_selectedPage.UsedVariables.Select(u => new VariableDefinition
+                {
+                    Id = u.Name,
+                    BlockIndex = _pageBlockNo,
+                    BlockType = dm.ParameterList.Items.GetItemByName(u.Name)?.GetPropertyValue("BlockType", null) as string
+                }).ToList());
             }
             finally
             {

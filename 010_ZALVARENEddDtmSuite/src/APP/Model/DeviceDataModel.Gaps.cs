@@ -87,6 +87,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 AddCustomerServiceMenu(ParameterTree, context);
                 InstanceVariables devData = null;
                 VariableHandling.LoadDevData(parameters, true, context, ref devData, Dictionary);
+                AddDescriptionBlocks(parameters, context, devData);
                 DevData = devData;
                 return true;
             }
@@ -94,6 +95,31 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 _logger.Log("Loading the device description failed", "DeviceDataModel", e);
                 return false;
+            }
+        }
+
+        /// <summary>
+        /// The parameters of a block type (their BlockType property), which the device data leave
+        /// out, make up block 0 of that type, each with its default.
+        /// </summary>
+        private void AddDescriptionBlocks(Parameters parameters, DtmContext context, InstanceVariables devData)
+        {
+            foreach (Parameter parameter in parameters.Items)
+            {
+                string blockType = (string)parameter.GetPropertyValue("BlockType", context, devData, Dictionary, "", 0, "none");
+                if (blockType == "none" || devData.GetVariable(parameter.Name, blockType, 0) != null)
+                    continue;
+                Group group = devData.Groups[blockType];
+                if (group == null)
+                    devData.Groups.Add(group = new Group { Name = blockType });
+                Block block = group.Blocks.GetItemByName("0");
+                if (block == null)
+                    group.Blocks.Add(block = new Block { Name = "0" });
+                block.Variables.Add(new InstanceVariable(parameter.Name, parameter.DtmDataType)
+                {
+                    ValueStr = (string)parameter.GetPropertyValue("Default", context, devData, Dictionary, blockType, 0, ""),
+                    BlockType = blockType
+                });
             }
         }
 

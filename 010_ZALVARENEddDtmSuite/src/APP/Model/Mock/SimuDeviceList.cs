@@ -1126,6 +1126,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "LedRangeColourRange3_ColourSelection", (byte) 3        },
             { "LedRangeColourRange4_ColourSelection", (byte) 4        },
             { "LedRangeColourRange5_ColourSelection", (byte) 5        },
+            { "FbUnitSel",                           (byte) 45        },
+            { "FbAdjustFormat",                      (byte) 2         },
+            { "FbSensorValue",                       3.25f            },
+            { "Level_AdjustmentData_MinPhysicalValue", 10.0f          },
+            { "Level_AdjustmentData_MaxPhysicalValue", 1.0f           },
+            { "Level_AdjustmentData_MinPercentValue", 0.0f            },
+            { "Level_AdjustmentData_MaxPercentValue", 100.0f          },
           }
         }
       });
