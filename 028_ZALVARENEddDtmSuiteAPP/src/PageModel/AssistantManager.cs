@@ -16,8 +16,8 @@ namespace ZALVAREN.EddDtmSuite.APP
     /// <summary>
     /// Runs a generic wizard of the device description: it starts at the wizard's "StartPage",
     /// hands each wizard page's page model to the <see cref="AssistantPage"/> through
-    /// <see cref="OnShowPage"/>, writes the values of a page that asks for it when the user goes
-    /// forward, follows the page's next-page links and finishes after a page without one. A wizard
+    /// <see cref="OnShowPage"/>, writes the values a page changed when the user leaves it forward,
+    /// follows the page's next-page links and finishes after a page without one. A wizard
     /// page's "PrePageAction" runs once the page has read its values, its "PostPageAction" when the
     /// user leaves it forward; the data a page hands on goes to the pages after it.
     /// </summary>
@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.APP
 
             if (forward && !stay)
             {
-                stay = !IsPagePropertyTrue(_currentPage, "PostPageAction");
+                stay = !RunPageAction(_currentPage, "PostPageAction");
             }
 
             if (!stay)
@@ -225,10 +225,9 @@ namespace ZALVAREN.EddDtmSuite.APP
                 return;
             }
 
-            // The first linked page that is there and visible (its "Visible" property) comes next.
             var next = _currentPage.NextWizardPages.Cast<NextWizardPage>()
                 .Select(link => _wizard.Items.GetItemByName(link.Page))
-                .FirstOrDefault(page => page != null && page != _currentPage && IsPagePropertyTrue(page, "Visible"));
+                .FirstOrDefault(page => page != null && page != _currentPage);
 
             if (next == null)
             {
@@ -257,7 +256,7 @@ namespace ZALVAREN.EddDtmSuite.APP
             OnShowPage?.Invoke(_currentModel, uploadProgressViewRequired, () =>
             {
                 // A page whose preparation failed can't be left forward.
-                if (!IsPagePropertyTrue(wizardPage, "PrePageAction"))
+                if (!RunPageAction(wizardPage, "PrePageAction"))
                 {
                     _rightIsActive = false;
                     SendPropertyChanged(nameof(RightIsActive));
@@ -267,10 +266,9 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>
-        /// Evaluates the property of a wizard page (a device method it names, a variable it refers
-        /// to); true when the page has none.
+        /// Runs the device method a wizard page names under the property; true when it has none.
         /// </summary>
-        private bool IsPagePropertyTrue(GenericWizardPage wizardPage, string propertyName)
+        private bool RunPageAction(GenericWizardPage wizardPage, string propertyName)
         {
             var action = wizardPage.PropertyList.GetItemByName(propertyName);
             return action == null || Convert.ToBoolean(DeviceDataModel.ResolveAttributeValue(action, true, dm.CreateDtmMethodArgument(BlockIndex)));

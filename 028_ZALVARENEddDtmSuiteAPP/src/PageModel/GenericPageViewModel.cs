@@ -468,6 +468,15 @@ namespace ZALVAREN.EddDtmSuite.APP
                     return new LintabPageViewModel(dm, pageInfo);
                 case "LinAssistentModeSelectionP3":
                     return new LinAssistantModeSelectionViewModelP3(dm, pageInfo);
+                case "LinAssistentTankTable":
+                case "LinAssistentTankTableBar80":
+                case "LinAssist_Bearing_Table":
+                case "LinAssist_Gauge_Table":
+                case "LinAssist_Gauge_TableP3":
+                case "LinAssist_Gauge_TableBar80":
+                    return DeviceDataModel.IsMetV2(dm.Context.DeviceTypeId)
+                        ? new LinAssistentTankTableViewModelMetV2(dm, pageInfo)
+                        : (IPageViewModel)new LinAssistentTankTableViewModelP3(dm, pageInfo);
                 case "LinAssist_EmptyDistance":
                 case "LinAssist_Calc_EmptyDistance":
                 case "LinAssist_Calc_HorizontalTankLevel":

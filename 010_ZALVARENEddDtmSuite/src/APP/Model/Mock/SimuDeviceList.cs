@@ -1133,6 +1133,17 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "Level_AdjustmentData_MaxPhysicalValue", 1.0f           },
             { "Level_AdjustmentData_MinPercentValue", 0.0f            },
             { "Level_AdjustmentData_MaxPercentValue", 100.0f          },
+            { "Interface_Scaling_MaxScaledValue",    5000.0f          },
+            { "Interface_Scaling_ScalingUnit",       (ushort) 41      },
+            { "Interface_Scaling_DecimalPlacesDisplay", (byte) 1      },
+            { "Level_Scaling_ScalingUnit",           (ushort) 41      },
+            { "LinarizationCurve_VesselHeight",      9.0f             },
+            { "LinarizationCurve_SensorZeroToVesselTopDistance", 1.0f },
+            { "Level_PhysicalDistanceAndHeightValues_Value1", 4.2f    },
+            { "LinarizationPoints1And2_FirstLevelValue", 0f }, { "LinarizationPoints1And2_FirstVolumeValue", 0f },
+            { "LinarizationPoints1And2_SecondLevelValue", 50f }, { "LinarizationPoints1And2_SecondVolumeValue", 40f },
+            { "LinarizationPoints3And4_FirstLevelValue", 100f }, { "LinarizationPoints3And4_FirstVolumeValue", 100f },
+            { "LinarizationPoints3And4_SecondLevelValue", 0f }, { "LinarizationPoints3And4_SecondVolumeValue", 0f },
           }
         }
       });
