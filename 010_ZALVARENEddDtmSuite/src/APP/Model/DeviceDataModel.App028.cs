@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         /// </summary>
         public string GetTooltip(string parameterId)
         {
-            Parameter parameter = ParameterList?.Items.GetItemByName(parameterId);
+            Parameter parameter = parameterId == null ? null : ParameterList?.Items.GetItemByName(parameterId);
             string textId = parameter?.GetPropertyValue("InfoText", Context, DevData, Dictionary, "", 0, "") as string;
             return string.IsNullOrEmpty(textId) ? null : Dictionary.Text(textId);
         }
@@ -54,7 +54,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             maxStringLength = null;
             minValue = null;
             maxValue = null;
-            Parameter parameter = ParameterList?.Items.GetItemByName(parameterId);
+            Parameter parameter = parameterId == null ? null : ParameterList?.Items.GetItemByName(parameterId);
             if (parameter == null)
                 return string.Empty;
             var checker = new RangeChecker(Context, Dictionary, DevData, ParameterList);

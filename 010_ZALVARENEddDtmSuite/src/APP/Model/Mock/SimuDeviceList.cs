@@ -1144,6 +1144,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "LinarizationPoints1And2_SecondLevelValue", 50f }, { "LinarizationPoints1And2_SecondVolumeValue", 40f },
             { "LinarizationPoints3And4_FirstLevelValue", 100f }, { "LinarizationPoints3And4_FirstVolumeValue", 100f },
             { "LinarizationPoints3And4_SecondLevelValue", 0f }, { "LinarizationPoints3And4_SecondVolumeValue", 0f },
+            { "FbSourceBlock",                       (byte) 0         },
+            { "FbTag",                               "Input 1"        },
           }
         }
       });
