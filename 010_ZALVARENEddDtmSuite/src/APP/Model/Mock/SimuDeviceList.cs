@@ -1146,6 +1146,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "LinarizationPoints3And4_SecondLevelValue", 0f }, { "LinarizationPoints3And4_SecondVolumeValue", 0f },
             { "FbSourceBlock",                       (byte) 0         },
             { "FbTag",                               "Input 1"        },
+            { "FirmwareVersionAscii",                "4.0.0"          },
+            { "HW_VersionAscii",                     "1.0.2"          },
           }
         }
       });
