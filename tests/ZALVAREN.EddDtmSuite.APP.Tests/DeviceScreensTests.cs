@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
     [Collection("Application")]
     public class DeviceScreensTests
     {
-        private static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
             while (!HeadlessForms.Run(condition))
