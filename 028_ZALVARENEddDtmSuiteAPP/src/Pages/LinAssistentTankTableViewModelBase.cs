@@ -7,6 +7,7 @@ using System;
 using System.ComponentModel;
 using System.Collections.Generic;
 using System.Linq;
+using ZALVAREN.EddDtmSuite.Runtime.GUI;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {
@@ -292,6 +293,71 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         protected abstract void DoChangeAction(float h, float v);
 
         protected abstract void CreateTableData(DtmMethodArgument arg);
+
+        /// <summary>
+        /// The header and page name of the kind of table: flow table, gauge table or tank table.
+        /// </summary>
+        protected void SetHeaderAndPageName()
+        {
+            if (flowTable)
+            {
+                Header = dm.Dictionary.Text("DammR_sId_200519_141155"); // Scale custom unit
+                PageName = dm.Dictionary.Text("DammR_sId_200519_104900"); // Flow Rate
+            }
+            else
+            {
+                if (isGaugeTable)
+                {
+                    Header = dm.Dictionary.Text("DammR_sId_190517_134109"); // Liquid level custom unit
+                    PageName = dm.Dictionary.Text("roland_sId_130313_135445"); // Display adjustment
+                }
+                else
+                {
+                    Header = dm.Dictionary.Text("DammR_sId_171220_133831"); // Level Units Transducer
+                    PageName = dm.Dictionary.Text("DammR_sId_180921_145913"); // Level k Factor Conversion
+                }
+            }
+        }
+
+        /// <summary>
+        /// Makes the table and the curve of the curve table editor's points, heights and values
+        /// shown with the decimals the two formats give.
+        /// </summary>
+        protected void CreateTableData(LinTabManagerPlicsLightBase ltm, int lengthFormat, int scalingFormat)
+        {
+            // The format strings give the chosen number of decimals, e.g. lengthFormat 2 gives
+            // "0.00"; 0 gives "0." with no decimals.
+            this.data = new SensorLinTable(SensorLinTable.Mode.TankTable) { IsP2 = false, LengthFormat = "0." + new string('0', lengthFormat), VolumeFormat = "0." + new string('0', scalingFormat) };
+            if (ltm != null && ltm.ScaledTable.Pts.Count > 0)
+            {
+                List<Tuple<float, float>> ttTableValues = new List<Tuple<float, float>>();
+                for (int i = 0; i < ltm.ScaledTable.Pts.Count; i++)
+                {
+                    // With exactly two points and a second point of volume zero, that point is
+                    // left out of the chart, so only the first point is drawn.
+                    if (i == 1 && ltm.ScaledTable.Pts.Count == 2 && ltm.ScaledTable.Pts[i].Y == 0)
+                    {
+                        continue;
+                    }
+                    ttTableValues.Add(new Tuple<float, float>(ltm.ScaledTable.Pts[i].X, ltm.ScaledTable.Pts[i].Y));
+                }
+                // The last kept X value is passed as the range end, so the chart is scaled to the
+                // last table point and not to the largest height.
+                this.data.FillBearingTableV2(ttTableValues, ttTableValues.Last().Item1);
+            }
+
+            this.TableHeaders = new[] { dm.Dictionary.Text("78") + "[" + this.lengthUnit + "]", dm.Dictionary.Text(this.flowTable ? "57" : "2610") + "[" + this.volumeUnit + "]" };
+            this.TableUnitHeaders = null;
+            CurveModel.LeftBlankOutRange = null;
+            CurveModel.RightBlankOutRange = null;
+            CurveModel.RegressionCurveClear();
+            for (int i = 0; i < data.Count; i++)
+            {
+                SensorLinTableItem item = data.GetItem(i);
+                if (item.IsVisibleInChart)
+                    CurveModel.RegressionCurveAdd(item.HPercent, item.VPercent);
+            }
+        }
 
 
         public bool ValidatePage()

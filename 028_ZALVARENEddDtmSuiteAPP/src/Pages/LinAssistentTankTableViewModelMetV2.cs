@@ -39,24 +39,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         public LinAssistentTankTableViewModelMetV2(DeviceDataModel deviceDataModel, IPageInfo navigationItem) : base(deviceDataModel, navigationItem)
         {
             PageId = navigationItem.Id;
-            if (flowTable)
-            {
-                Header = dm.Dictionary.Text("DammR_sId_200519_141155"); // Scale custom unit
-                PageName = dm.Dictionary.Text("DammR_sId_200519_104900"); // Flow Rate
-            }
-            else
-            {
-                if (isGaugeTable)
-                {
-                    Header = dm.Dictionary.Text("DammR_sId_190517_134109"); // Liquid level custom unit
-                    PageName = dm.Dictionary.Text("roland_sId_130313_135445"); // Display adjustment
-                }
-                else
-                {
-                    Header = dm.Dictionary.Text("DammR_sId_171220_133831"); // Level Units Transducer
-                    PageName = dm.Dictionary.Text("DammR_sId_180921_145913"); // Level k Factor Conversion
-                }
-            }
+            SetHeaderAndPageName();
 
             this.pageBlockNo = navigationItem.BlockNo;
             var args = dm.CreateDtmMethodArgument(this.pageBlockNo);
@@ -194,38 +177,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             arg.BlockNo = this.pageBlockNo;
             var ul = new UnitList(dm.Context.TypeData.UnitTableSelection);
             MetV2Functions f = DtmMethodsBase.GetFunctionsByNamespace(dm.Context.FunctionNameSpace) as MetV2Functions;
-            // The format strings give the chosen number of decimals, e.g. lengthFormat 2 gives
-            // "0.00"; 0 gives "0." with no decimals.
-            this.data = new SensorLinTable(SensorLinTable.Mode.TankTable) { IsP2 = false, LengthFormat = "0." + new string('0', lengthFormat), VolumeFormat = "0." + new string('0', scalingFormat) };
-            if (this.ltm != null && ltm.ScaledTable.Pts.Count > 0)
-            {
-                List<Tuple<float, float>> ttTableValues = new List<Tuple<float, float>>();
-                for (int i = 0; i < ltm.ScaledTable.Pts.Count; i++)
-                {
-                    // With exactly two points and a second point of volume zero, that point is
-                    // left out of the chart, so only the first point is drawn.
-                    if (i == 1 && ltm.ScaledTable.Pts.Count == 2 && ltm.ScaledTable.Pts[i].Y == 0)
-                    {
-                        continue;
-                    }
-                    ttTableValues.Add(new Tuple<float, float>(ltm.ScaledTable.Pts[i].X, ltm.ScaledTable.Pts[i].Y));
-                }
-                // The last kept X value is passed as the range end, so the chart is scaled to the
-                // last table point and not to the largest height.
-                this.data.FillBearingTableV2(ttTableValues, ttTableValues.Last().Item1);
-            }
-
-            this.TableHeaders = new[] { dm.Dictionary.Text("78") + "[" + this.lengthUnit + "]", dm.Dictionary.Text(this.flowTable ? "57" : "2610") + "[" + this.volumeUnit + "]" };
-            this.TableUnitHeaders = null;
-            CurveModel.LeftBlankOutRange = null;
-            CurveModel.RightBlankOutRange = null;
-            CurveModel.RegressionCurveClear();
-            for (int i = 0; i < data.Count; i++)
-            {
-                SensorLinTableItem item = data.GetItem(i);
-                if (item.IsVisibleInChart)
-                    CurveModel.RegressionCurveAdd(item.HPercent, item.VPercent);
-            }
+            CreateTableData(this.ltm, lengthFormat, scalingFormat);
         }
 
 
