@@ -1,6 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using JalvaVio.App.Host.Headless;
 using JalvaVio.App.Host.Start;
 using NormeBex.Contracts.MENU.Enums;
@@ -8,6 +11,7 @@ using NormeBex.View.View.ALH;
 using NormeBex.View.View.MENU;
 using NormeBex.View.View.SET;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Zalvaren.App.Configurator.View.View;
 using Zalvaren.App.Core.AuthenticationProvider;
 using Zalvaren.App.Core.Enums;
@@ -25,18 +29,39 @@ namespace NormeBex.View.Tests
     }
 
     /// <summary>
-    /// The app as the host starts it (phone idiom), in the edition whose menu has every row.
+    /// The app as the host starts it (phone idiom), in the edition whose menu has every row, with the cloud service
+    /// replacement running in this process on a free port; the app's files and the service's data are the run's own.
     /// </summary>
     internal static class TestApp
     {
+        private static readonly List<AlertArguments> ShownAlerts = new List<AlertArguments>();
+
         private static readonly Lazy<MainMenuPage> Started = new Lazy<MainMenuPage>(() =>
         {
+            var folder = Path.Combine(Path.GetTempPath(), "NormeBex.View.Tests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("JALVAVIO_DATA", Path.Combine(folder, "app"));
+            ServiceData = Path.Combine(folder, "service");
+            var service = JalvaVio.CloudService.Program.Create("http://127.0.0.1:0", ServiceData);
+            service.StartAsync().GetAwaiter().GetResult();
+            var serviceUrl = service.Urls.Single();
             HeadlessForms.Init();
+            // Dialogs are recorded and answered, as a user closes them.
+            MessagingCenter.Subscribe<Page, AlertArguments>(ShownAlerts, Page.AlertSignalName, (_, alert) =>
+            {
+                lock (ShownAlerts)
+                {
+                    ShownAlerts.Add(alert);
+                }
+
+                alert.SetResult(alert.Accept != null);
+            });
             HeadlessForms.Run(() =>
             {
                 AppStart.Bootstrap();
                 var appConfiguration = Ioc.Current.GetInstance<IAppConfiguration>();
                 appConfiguration.CurrentBranchConfiguration.EnvironmentType = EnvironmentType.Coyote;
+                appConfiguration.CurrentBranchConfiguration.ServiceBaseUrl = serviceUrl;
+                appConfiguration.CurrentBranchConfiguration.WebConfiguratorBaseUrl = serviceUrl + "/configurator/";
                 appConfiguration.AreTermsOfUseAccepted = true;
                 AppStart.Start();
             });
@@ -45,6 +70,68 @@ namespace NormeBex.View.Tests
         });
 
         public static MainMenuPage MainMenu => Started.Value;
+
+        /// <summary>
+        /// The service's data folder: what the app sent it.
+        /// </summary>
+        public static string ServiceData { get; private set; }
+
+        public static int AlertCount
+        {
+            get
+            {
+                lock (ShownAlerts)
+                {
+                    return ShownAlerts.Count;
+                }
+            }
+        }
+
+        public static Page Top => HeadlessForms.TopPage;
+
+        /// <summary>
+        /// Opens the menu row's page.
+        /// </summary>
+        public static Page Open(NavigationType row)
+        {
+            var page = MainMenu;
+            var item = HeadlessForms.Run(() => Rows(page)).Single(r => r.TargetType == row);
+            HeadlessForms.Run(() => MenuList(page).SelectedItem = item);
+            HeadlessForms.Drain();
+            return Top;
+        }
+
+        /// <summary>
+        /// Waits, letting the main thread work, until the condition holds there.
+        /// </summary>
+        public static void Until(Func<bool> condition)
+        {
+            var end = DateTime.Now.AddSeconds(20);
+            while (!HeadlessForms.Run(condition))
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(20);
+            }
+
+            HeadlessForms.Drain();
+        }
+
+        public static T Find<T>(Element root) => HeadlessForms.Run(() => All<T>(root).First());
+
+        public static IEnumerable<T> All<T>(Element root) =>
+            new[] { root }.OfType<T>().Concat(((IElementController)root).LogicalChildren.SelectMany(All<T>));
+
+        public static void Click(Button button)
+        {
+            HeadlessForms.Run(() => ((IButtonController)button).SendClicked());
+            HeadlessForms.Drain();
+        }
+
+        public static void TapRow(ListView list, int row)
+        {
+            HeadlessForms.Run(() => ((IListViewController)list).NotifyRowTapped(row, null));
+            HeadlessForms.Drain();
+        }
 
         public static INavigation Navigation => MainMenu.MainNavigation.DetailNavigation;
 
@@ -55,14 +142,19 @@ namespace NormeBex.View.Tests
             MenuList(page).ItemsSource.Cast<MenuItem>().Where(i => i.DataTemplateType != DataTemplateType.Section).ToArray();
 
         /// <summary>
-        /// Back to the main menu alone on the stack.
+        /// Back to the main menu alone on the stack, no page shown over it.
         /// </summary>
         public static void PopToMenu()
         {
-            HeadlessForms.Run(() =>
+            HeadlessForms.Run(async () =>
             {
                 MenuList(MainMenu).SelectedItem = null;
-                return Navigation.PopToRootAsync(false);
+                while (Navigation.ModalStack.Count > 0)
+                {
+                    await Navigation.PopModalAsync(false);
+                }
+
+                await Navigation.PopToRootAsync(false);
             });
             HeadlessForms.Drain();
         }

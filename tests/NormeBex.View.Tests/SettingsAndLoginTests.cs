@@ -1,12 +1,11 @@
-using System.Collections.Generic;
+using System;
 using System.Linq;
-using System.Threading;
 using JalvaVio.App.Host.Headless;
+using NormeBex.Contracts.MENU.Enums;
 using NormeBex.View.View.SET;
 using Xamarin.Forms;
-using Xamarin.Forms.Internals;
 using Zalvaren.App.Core.Ioc;
-using Zalvaren.App.Core.Localization;
+using Zalvaren.App.View.Core.ZalvarenControls;
 
 namespace NormeBex.View.Tests
 {
@@ -38,49 +37,64 @@ namespace NormeBex.View.Tests
         }
 
         [Fact]
-        public void Login_with_an_empty_password_is_refused_with_the_error_message()
+        public void An_account_is_registered_once_signs_in_with_its_password_only_and_can_ask_for_a_password_reset()
         {
-            var menu = TestApp.MainMenu;
-            var alerts = new List<AlertArguments>();
-            var subscriber = new object();
-            MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (_, alert) =>
-            {
-                lock (alerts)
-                {
-                    alerts.Add(alert);
-                }
-            });
+            var email = $"pat-{Guid.NewGuid():N}@example.com";
+            var accountStore = Ioc.Current.GetInstance<JalvaVio.App.Core.ServiceHelper.IAccountStoreManager>();
             try
             {
-                var login = HeadlessForms.Run(() =>
+                var login = (LoginView)TestApp.Open(NavigationType.WelcomeGuest);
+                Entry Field(string name) => login.FindByName<Entry>(name);
+                void Register()
                 {
-                    var page = new LoginView();
-                    TestApp.Navigation.PushAsync(page, false);
-                    return page;
-                });
-                HeadlessForms.Drain();
-
-                HeadlessForms.Run(() =>
-                {
-                    login.FindByName<Entry>("EntryEmail").Text = "someone@example.com";
-                    login.FindByName<Entry>("EntryPassword").Text = string.Empty;
-                    ((IButtonController)login.FindByName<Button>("LoginButton")).SendClicked();
-                });
-
-                for (var i = 0; i < 300 && alerts.Count == 0; i++)
-                {
-                    Thread.Sleep(100);
-                    HeadlessForms.Drain();
+                    TestApp.Click(HeadlessForms.Run(() => TestApp.All<Button>(login).Last()));
+                    var form = (RegisterAccountView)TestApp.Top;
+                    TestApp.Until(() => form.FindByName<Picker>("TimeZoneInfoPicker").SelectedIndex >= 0);
+                    var alerts = TestApp.AlertCount;
+                    HeadlessForms.Run(() =>
+                    {
+                        foreach (var field in TestApp.All<TitleEntryMinMaxValidGrid>(form))
+                            field.EntryControl.Text = field.TitleText.StartsWith("Email") ? email : field.TitleText.StartsWith("Password") ? "Tank-2024!" : "Pat";
+                        TestApp.Find<Switch>(form).IsToggled = true;
+                    });
+                    TestApp.Click(HeadlessForms.Run(() => TestApp.All<Button>(form).Last()));
+                    TestApp.Until(() => TestApp.AlertCount > alerts);
                 }
 
-                var localizer = Ioc.Current.GetInstance<ILocalizationManager>();
-                var refused = Assert.Single(alerts);
-                Assert.Equal(localizer.GetRessource("Kopf_sId_171018_22"), refused.Title);
-                Assert.Equal(localizer.GetRessource("Kopf_sId_171018_23"), refused.Message);
+                void SignIn(string password)
+                {
+                    HeadlessForms.Run(() =>
+                    {
+                        Field("EntryEmail").Text = email;
+                        Field("EntryPassword").Text = password;
+                    });
+                    TestApp.Click(login.FindByName<Button>("LoginButton"));
+                    TestApp.Until(() => !((NormeBex.View.ViewModel.SET.ValidateAccountViewModel)login.BindingContext).IsLoading);
+                }
+
+                // Registered: the login page gets the new account's email back.
+                Register();
+                TestApp.Until(() => TestApp.Top == login);
+                Assert.Equal(email, HeadlessForms.Run(() => Field("EntryEmail").Text));
+                // The same email again is refused: the form stays open.
+                Register();
+                Assert.IsType<RegisterAccountView>(TestApp.Top);
+                HeadlessForms.Run(() => login.Navigation.PopAsync(false));
+                HeadlessForms.Drain();
+
+                SignIn("wrong");
+                Assert.False(accountStore.IsAccountStored());
+                SignIn("Tank-2024!");
+                Assert.True(accountStore.IsAccountStoredAndValid());
+
+                // A known email's reset is asked for, and the reset page closes.
+                TestApp.Click(HeadlessForms.Run(() => TestApp.All<Button>(login).ElementAt(1)));
+                TestApp.Click(HeadlessForms.Run(() => TestApp.All<Button>(TestApp.Top).Last()));
+                TestApp.Until(() => TestApp.Top == login);
             }
             finally
             {
-                MessagingCenter.Unsubscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName);
+                accountStore.DeleteAccountData();
                 TestApp.PopToMenu();
             }
         }
