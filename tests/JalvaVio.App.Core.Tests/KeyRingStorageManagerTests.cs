@@ -1,3 +1,6 @@
+using System.Linq;
+using NormeBex.View.ViewModel.MENU;
+
 namespace JalvaVio.App.Core.Tests
 {
     public class KeyRingStorageManagerTests
@@ -35,6 +38,22 @@ namespace JalvaVio.App.Core.Tests
             var items = keyRing.GetKeyItemsAsync(false).Result;
             Assert.Equal("Tank 1", Assert.Single(items, i => i.SerialNumber == "SN1").DeviceName);
             Assert.Equal("LT-2", Assert.Single(items, i => i.SerialNumber == "SN2").DeviceTag);
+        }
+
+        [Fact]
+        public void The_key_importer_brings_the_former_keys_into_the_key_ring_and_clears_the_former_ones()
+        {
+            var keyRing = MemoryStores.NewKeyRing();
+            keyRing.WriteKey("SN1", new byte[28], new byte[32], null);
+            keyRing.WriteKey("SN2", new byte[28], new byte[32], "bob");
+            var importer = new KeyRingStorageKeyImporterViewModel(keyRing);
+            Assert.Equal(new[] { "SN1", "SN2 (bob)" }, importer.OldKeys);
+
+            importer.ImportOldKeys();
+
+            Assert.Equal(0, keyRing.CountAllAvailableSensorDataOld());
+            Assert.Equal(new[] { "SN1", "SN2" }, keyRing.GetKeyItemsAsync(false).Result.Select(i => i.SerialNumber));
+            Assert.Equal("bob", Assert.Single(keyRing.ReadUserAuthorizations("SN2")).User);
         }
     }
 }

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Text;
 using JalvaVio.App.Core.Localization;
+using Zalvaren.App.Core.Constants;
+using Zalvaren.App.Core.Helper;
 using ZALVAREN.EddDtmSuite.Runtime.Text;
 
 namespace JalvaVio.App.Core.Tests
@@ -20,6 +22,19 @@ namespace JalvaVio.App.Core.Tests
             Assert.Equal("Hallo", localization.GetRessource("a"));
             Assert.Equal("Goodbye", localization.GetRessource("b"));
             Assert.Equal("?c?", localization.GetRessource("c"));
+        }
+
+        [Fact]
+        public void Each_supported_language_loads_its_shipped_text_table_with_the_English_fallback()
+        {
+            Zalvaren.App.Core.Ioc.Ioc.Current.RegisterSingle<ICompression>(new Compression());
+
+            foreach (var language in NormeBexConstants.SupportedLanguages)
+            {
+                TextManager.Dictionary = null;
+                Assert.True(TextManager.LoadTextDictionary(language.ShortName.ToUpper()), language.ShortName);
+                Assert.Equal("?a?", new LocalizationManager().GetRessource("a"));
+            }
         }
     }
 }

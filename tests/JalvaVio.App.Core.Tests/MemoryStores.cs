@@ -35,6 +35,7 @@ namespace JalvaVio.App.Core.Tests
             Zalvaren.App.Core.Ioc.Ioc.Current.RegisterSingle<IKeyValueStore>(stores);
             Zalvaren.App.Core.Ioc.Ioc.Current.RegisterSingle<IZalvarenSecureStorage>(stores);
             Zalvaren.App.Core.Ioc.Ioc.Current.RegisterSingle<ISecureKeyValueStore>(stores);
+            DependencyService.RegisterSingleton<ISecureKeyValueStore>(stores);
             BootstrapJalvaVioCore.Setup(Zalvaren.App.Core.Ioc.Ioc.Current);
             return Zalvaren.App.Core.Ioc.Ioc.Current.GetInstance<KeyRingStorageManager>();
         }

@@ -11,6 +11,7 @@ using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
 using MenuItem = NormeBex.Contracts.MENU.Models.MenuItem;
+using MenuList = NormeBex.Contracts.MENU.Models.MenuList;
 
 namespace JalvaVio.App.Tests
 {
@@ -96,6 +97,13 @@ namespace JalvaVio.App.Tests
             Assert.Same(main.Navigation, menu.MainNavigation.RootNavigation);
             Assert.Same(menuStack.Navigation, menu.MainNavigation.MenuNavigation);
             Assert.Same(detail.Navigation, menu.MainNavigation.DetailNavigation);
+
+            // The shipped edition lists every row; the tablet leaves out the alignment help.
+            Assert.Equal(new[]
+            {
+                NavigationType.WelcomeGuest, NavigationType.Diagnostics, NavigationType.NfcSensorActivation,
+                NavigationType.Configurator, NavigationType.SerialNumber, NavigationType.Contact
+            }, HeadlessForms.Run(() => MenuList.Items).Where(i => i.DataTemplateType != DataTemplateType.Section).Select(i => i.TargetType));
 
             // A menu row's page becomes the detail's only page.
             Select(menu, NavigationType.Diagnostics);

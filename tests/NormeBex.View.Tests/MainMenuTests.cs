@@ -1,19 +1,24 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using JalvaVio.App.Host.Headless;
 using JalvaVio.App.Host.Start;
 using NormeBex.Contracts.MENU.Enums;
 using NormeBex.View.View.ALH;
 using NormeBex.View.View.MENU;
 using NormeBex.View.View.SET;
+using NormeBex.View.ViewModel.MENU;
 using Xamarin.Forms;
 using Zalvaren.App.Configurator.View.View;
 using Zalvaren.App.Core.AuthenticationProvider;
 using Zalvaren.App.Core.Enums;
+using Zalvaren.App.Core.Helper;
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.SerialNumberSearch.View.View;
+using Zalvaren.App.View.Core.ZalvarenControls;
 using Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
 using MenuItem = NormeBex.Contracts.MENU.Models.MenuItem;
 
@@ -36,7 +41,6 @@ namespace NormeBex.View.Tests
             {
                 AppStart.Bootstrap();
                 var appConfiguration = Ioc.Current.GetInstance<IAppConfiguration>();
-                appConfiguration.CurrentBranchConfiguration.EnvironmentType = EnvironmentType.Coyote;
                 appConfiguration.AreTermsOfUseAccepted = true;
                 AppStart.Start();
             });
@@ -67,6 +71,33 @@ namespace NormeBex.View.Tests
             HeadlessForms.Drain();
         }
 
+        /// <summary>
+        /// The PDF page on top shows the named file, a PDF; its close label takes it away.
+        /// </summary>
+        public static void ReadAndClosePdf(string fileName)
+        {
+            Until(() => (Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() as NavigationPage)?.CurrentPage is PdfDisplayPage);
+            var pdf = HeadlessForms.Run(() => (PdfDisplayPage)((NavigationPage)Application.Current.MainPage.Navigation.ModalStack.Last()).CurrentPage);
+            var file = ((PdfDisplayViewModel)pdf.BindingContext).FileUri;
+            Assert.Equal(fileName, Path.GetFileName(file));
+            Assert.StartsWith("%PDF-", File.ReadAllText(file));
+
+            Tap(HeadlessForms.Run(() => pdf.FindByName<Xamarin.Forms.View>("CloseButton")));
+            Assert.DoesNotContain(pdf, HeadlessForms.ShownPages);
+        }
+
+        /// <summary>
+        /// Waits, letting the main thread work, until the condition holds there (at most five seconds).
+        /// </summary>
+        public static void Until(Func<bool> condition)
+        {
+            for (var i = 0; i < 50 && !HeadlessForms.Run(condition); i++)
+            {
+                Thread.Sleep(100);
+                HeadlessForms.Drain();
+            }
+        }
+
         public static void Tap(Xamarin.Forms.View view)
         {
             var recognizer = view.GestureRecognizers.OfType<TapGestureRecognizer>().Single();
@@ -86,12 +117,15 @@ namespace NormeBex.View.Tests
             var accountStore = Ioc.Current.GetInstance<IAccountStoreManager>();
 
             // The phone idiom (the host's default) shows the alignment help row too.
-            var guestRows = HeadlessForms.Run(() => TestApp.Rows(page)).Select(r => r.TargetType).ToArray();
+            var rows = HeadlessForms.Run(() => TestApp.Rows(page));
+            var guestRows = rows.Select(r => r.TargetType).ToArray();
             Assert.Equal(new[]
             {
                 NavigationType.WelcomeGuest, NavigationType.Diagnostics, NavigationType.AlignmentHelp, NavigationType.NfcSensorActivation,
                 NavigationType.Configurator, NavigationType.SerialNumber, NavigationType.Contact
             }, guestRows);
+            // The shipped text tables are empty: each text shows as its id.
+            Assert.Equal("?KopfL_sId_180410_112102?", rows.Single(r => r.TargetType == NavigationType.Diagnostics).Title);
 
             try
             {
@@ -116,6 +150,36 @@ namespace NormeBex.View.Tests
                     accountStore.FireAccountChangedEvent();
                 });
                 HeadlessForms.Drain();
+            }
+        }
+
+        [Fact]
+        public void In_the_soft_labeler_edition_the_contact_row_shows_the_selected_labelers_data()
+        {
+            var page = TestApp.MainMenu;
+            var branch = Ioc.Current.GetInstance<IAppConfiguration>().CurrentBranchConfiguration;
+            var contact = HeadlessForms.Run(() => TestApp.Rows(page)).Single(r => r.TargetType == NavigationType.Contact);
+            try
+            {
+                branch.EnvironmentType = EnvironmentType.SoftLabeler;
+                foreach (var code in new[] { "1", "2" })
+                {
+                    var labeler = new SoftLabelerData { IdentifierCode = code, ContactPhone = "+00 " + code, ContactEmail = code + "@labeler.example", WebSiteUrl = "https://" + code + ".labeler.example" };
+                    HeadlessForms.Run(() => branch.SelectedSoftLabeler = labeler);
+                    HeadlessForms.Run(() => TestApp.MenuList(page).SelectedItem = contact);
+                    HeadlessForms.Drain();
+
+                    var viewModel = (PrivateLabelerContactViewModel)HeadlessForms.Run(() => Assert.IsType<PrivateLabelerContactPage>(TestApp.Navigation.NavigationStack.Last()).BindingContext);
+                    TestApp.Until(() => viewModel.MenuItems.Count == 3);
+                    Assert.Equal(new[] { labeler.ContactPhone, labeler.ContactEmail, labeler.WebSiteUrl }, HeadlessForms.Run(() => viewModel.MenuItems.Select(i => i.Title).ToArray()));
+                    TestApp.PopToMenu();
+                }
+            }
+            finally
+            {
+                branch.EnvironmentType = EnvironmentType.Coyote;
+                HeadlessForms.Run(() => branch.SelectedSoftLabeler = null);
+                TestApp.PopToMenu();
             }
         }
 

@@ -2,9 +2,11 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using JalvaVio.App.Host.Headless;
+using NormeBex.View.View.MENU;
 using NormeBex.View.View.SET;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.Core.Localization;
 
@@ -34,6 +36,63 @@ namespace NormeBex.View.Tests
             finally
             {
                 TestApp.PopToMenu();
+            }
+        }
+
+        [Theory]
+        [InlineData("ShowTermsOfUseGrid", "TermsOfUseV_1_0_EN.pdf")]
+        [InlineData("ShowDataProtectionNotesGrid", "DataProtectionNotes_EN.pdf")]
+        public void Terms_of_use_and_data_protection_rows_open_their_shipped_file(string row, string fileName)
+        {
+            var menu = TestApp.MainMenu;
+            try
+            {
+                HeadlessForms.Run(() => ((IMenuItemController)menu.ToolbarItems.Single()).Activate());
+                HeadlessForms.Drain();
+                var settings = HeadlessForms.Run(() => TestApp.Navigation.NavigationStack.Last());
+
+                TestApp.Tap(HeadlessForms.Run(() => settings.FindByName<Grid>(row)));
+
+                TestApp.ReadAndClosePdf(fileName);
+            }
+            finally
+            {
+                TestApp.PopToMenu();
+            }
+        }
+
+        [Fact]
+        public void Declined_terms_of_use_open_for_reading_and_ask_again_until_accepted()
+        {
+            var appConfiguration = Ioc.Current.GetInstance<IAppConfiguration>();
+            var alerts = new List<AlertArguments>();
+            var subscriber = new object();
+            MessagingCenter.Subscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName, (_, alert) => alerts.Add(alert));
+            var finished = false;
+            try
+            {
+                appConfiguration.AreTermsOfUseAccepted = false;
+                HeadlessForms.Run(() => TestApp.MainMenu.Navigation.PushModalAsync(new AcceptTermsOfUsePage(() => finished = true), false));
+                HeadlessForms.Drain();
+
+                HeadlessForms.Run(() => Assert.Single(alerts).SetResult(false));
+                HeadlessForms.Drain();
+                TestApp.ReadAndClosePdf("TermsOfUseV_1_0_EN.pdf");
+                TestApp.Until(() => alerts.Count == 2);
+                Assert.False(finished);
+
+                HeadlessForms.Run(() => alerts.Last().SetResult(true));
+                TestApp.Until(() => finished);
+                Assert.Equal(2, alerts.Count);
+                Assert.True(finished);
+                Assert.True(appConfiguration.AreTermsOfUseAccepted);
+            }
+            finally
+            {
+                MessagingCenter.Unsubscribe<Page, AlertArguments>(subscriber, Page.AlertSignalName);
+                appConfiguration.AreTermsOfUseAccepted = true;
+                HeadlessForms.Run(() => TestApp.MainMenu.Navigation.PopModalAsync(false));
+                HeadlessForms.Drain();
             }
         }
 

@@ -42,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             // As the start does: the Bluetooth stand-in, which finds no device.
             DeviceDataModel.OsSpecificBluetoothAdapter = new Robotics.Mobile.Core.Bluetooth.LE.Adapter();
             Ioc.Current.RegisterSingle<Zalvaren.App.Core.Localization.ILocalizationManager>(new JalvaVio.App.Core.Localization.LocalizationManager());
-            // As the start does; the text files are not shipped, so the dictionary stays empty.
+            // As the start does; the shipped text tables are empty, so each text shows as "?id?".
             if (ZALVAREN.EddDtmSuite.Runtime.Text.TextManager.Dictionary == null)
                 ZALVAREN.EddDtmSuite.Runtime.Text.TextManager.LoadTextDictionary("EN");
         }

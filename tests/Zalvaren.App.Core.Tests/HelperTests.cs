@@ -64,7 +64,7 @@ namespace Zalvaren.App.Core.Tests
             var appConfiguration = new AppConfiguration();
 
             var branch = appConfiguration.CurrentBranchConfiguration;
-            Assert.Equal(EnvironmentType.Default, branch.EnvironmentType);
+            Assert.Equal(EnvironmentType.Coyote, branch.EnvironmentType);
             Assert.True(appConfiguration.IsDev);
             Assert.StartsWith("http://127.0.0.1", branch.ServiceBaseUrl);
             Assert.True(branch.ManufacturerId.Match("98"));

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
@@ -55,9 +54,8 @@ namespace Zalvaren.App.SerialNumberSearch.View.Tests
                     BootstrapZalvarenAppRepositoryProxy.Setup(Ioc.Current);
                     Ioc.Current.Register<SerialNumberDetailViewModel>();
                     Ioc.Current.Register<SerialNumberSearchViewModel>();
-                    // The phone's text files aren't shipped: an empty text collection gives each text as "?id?".
-                    TextManager.Dictionary = new TextProvider(new LanguageList(new Language[0]));
-                    TextManager.Dictionary.LoadTextStorage(new MemoryStream(Encoding.UTF8.GetBytes("<TextCollection></TextCollection>")), "EN");
+                    // As the start does: the shipped text tables are empty, so each text shows as "?id?".
+                    TextManager.LoadTextDictionary("EN");
                     _service = new LocalService();
                     Ioc.Current.GetInstance<IAppConfiguration>().CurrentBranchConfiguration.ServiceBaseUrl = _service.BaseUrl;
                 }

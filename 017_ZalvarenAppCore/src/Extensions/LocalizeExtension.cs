@@ -8,7 +8,9 @@ namespace Zalvaren.App.Core.Extensions
     /// <summary>
     /// Each ProvideValue call pulls ILocalizationManager from the container, so the container must
     /// be registered before any XAML that uses these extensions loads.
+    /// The key may stand without its name, as in {extensions:Localize id}.
     /// </summary>
+    [Xamarin.Forms.ContentProperty(nameof(Key))]
     public class LocalizeExtension : IMarkupExtension
     {
         public string Key { get; set; }

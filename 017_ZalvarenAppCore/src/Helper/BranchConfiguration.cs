@@ -42,9 +42,10 @@ namespace Zalvaren.App.Core.Helper
         public FullLabelerData FullLabelerData { get; set; }
 
         /// <summary>
-        /// The labeler data of the contact pages: that of the FullLabeler edition.
+        /// The labeler data of the contact pages: the selected soft labeler's in the SoftLabelers
+        /// edition, else that of the FullLabeler edition.
         /// </summary>
-        public PrivateLabelerData PrivateLabelerData => FullLabelerData;
+        public PrivateLabelerData PrivateLabelerData => EnvironmentType == EnvironmentType.SoftLabelers ? SelectedSoftLabeler : FullLabelerData;
 
         public List<SoftLabelerData> SoftLabelersData { get; set; } = new List<SoftLabelerData>();
 

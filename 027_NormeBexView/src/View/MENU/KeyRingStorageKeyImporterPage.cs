@@ -9,7 +9,7 @@ namespace NormeBex.View.View.MENU
 {
     /// <summary>
     /// Shown modally at the start while the key ring of a former version holds keys: lists them,
-    /// and on confirmation clears them and calls finished.
+    /// and on confirmation imports them into the key ring, clears them and calls finished.
     /// </summary>
     public class KeyRingStorageKeyImporterPage : ContentPage
     {
@@ -26,7 +26,7 @@ namespace NormeBex.View.View.MENU
             };
             confirmButton.Clicked += (_, __) =>
             {
-                viewModel.ClearOldKeys();
+                viewModel.ImportOldKeys();
                 finished?.Invoke();
             };
 

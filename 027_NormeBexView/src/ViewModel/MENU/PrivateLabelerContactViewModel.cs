@@ -30,10 +30,8 @@ namespace NormeBex.View.ViewModel.MENU
 
         public async Task LoadContactData()
         {
-            if (!_contactDataManager.AreContactDataAlreadyLoaded())
-            {
-                await _contactDataManager.ReloadContactData().ConfigureAwait(false);
-            }
+            // Loaded anew at each opening, so that the data follow the labeler selected since.
+            await _contactDataManager.ReloadContactData().ConfigureAwait(false);
 
             _phone = await _contactDataManager.GetPhone().ConfigureAwait(false);
             _email = await _contactDataManager.GetEmail().ConfigureAwait(false);
