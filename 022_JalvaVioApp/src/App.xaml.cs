@@ -266,6 +266,7 @@ namespace JalvaVio.App
             Ioc.Current.Register<ServiceLoginViewModel>();
             Ioc.Current.Register<SettingsViewModel>();
             Ioc.Current.Register<ValidateAccountViewModel>();
+            Ioc.Current.Register<Zalvaren.App.View.Core.Shared.ViewModel.ValidateAccountViewModel>();
             Ioc.Current.Register<SerialNumberDetailViewModel>();
             Ioc.Current.Register<SerialNumberSearchViewModel>();
             Ioc.Current.Register<ConfiguratorViewModel>();

@@ -17,16 +17,20 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService
     /// </summary>
     public class AccountRepository : IAccountRepository
     {
-        private readonly IAccountsProxy _accountsProxy;
+        private readonly IProxyFactory _proxyFactory;
         private readonly ILogger<AccountRepository> _logger;
 
         public AccountRepository(IProxyFactory proxyFactory, ILogger<AccountRepository> logger)
         {
-            // The proxy and its HTTP client are fixed at construction, so a repository built
-            // before sign-in keeps an unauthenticated client.
-            _accountsProxy = proxyFactory.GetAccountsProxy();
+            _proxyFactory = proxyFactory;
             _logger = logger;
         }
+
+        /// <summary>
+        /// A new proxy for each call, so its HTTP client carries the sign-in that holds at the
+        /// call, also in a repository built before sign-in.
+        /// </summary>
+        private IAccountsProxy _accountsProxy => _proxyFactory.GetAccountsProxy();
 
         public async Task RequestResetPasswort(string email)
         {

@@ -14,14 +14,20 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService
     /// </summary>
     public class DeviceKeyRepository : IDeviceKeyRepository
     {
-        private readonly IDeviceKeysProxy _deviceKeysProxy;
+        private readonly IProxyFactory _proxyFactory;
         private readonly ILogger<DeviceKeyRepository> _logger;
 
         public DeviceKeyRepository(ILogger<DeviceKeyRepository> logger, IProxyFactory proxyFactory)
         {
-            _deviceKeysProxy = proxyFactory.GetDeviceKeysProxy();
+            _proxyFactory = proxyFactory;
             _logger = logger;
         }
+
+        /// <summary>
+        /// A new proxy for each call, so the key sync manager, built at the start, sends the
+        /// sign-in that holds at the call.
+        /// </summary>
+        private IDeviceKeysProxy _deviceKeysProxy => _proxyFactory.GetDeviceKeysProxy();
 
         public async Task<IsKeySyncRequiredResponse> GetIsKeySyncRequiredAsync(int version, string hash)
         {

@@ -13,6 +13,7 @@ using Zalvaren.App.Logging;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Exceptions;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Interfaces;
 using Zalvaren.App.View.Core.Helpers;
+using IFileManager = Zalvaren.App.View.Core.Helpers.IFileManager;
 using JalvaVio.App.View.Core;
 using Xamarin.Forms;
 

@@ -77,6 +77,9 @@ namespace NormeBex.View.ViewModel.SET
                         // Credentials are stored only after a successful check. Contact data is
                         // then cleared and key sync started, in that order.
                         _accountStoreManager.SetAccountData(email, password, true);
+                        // The token sign-in follows the password check, so the menu, the account
+                        // page, key sync and backups see the account too.
+                        Ioc.Current.GetInstance<Zalvaren.App.View.Core.Shared.ViewModel.ValidateAccountViewModel>().LoginAsync().Wait();
                         _contactDataManager.ClearContactData();
                         Ioc.Current.GetInstance<IKeySyncManager>().StartKeySync();
                     }
