@@ -60,10 +60,14 @@ namespace JalvaVio.CloudService
         }
 
         /// <summary>
-        /// The account a request's bearer token names. Those tokens come from the sign-in stand-in (ENDPOINTS row 29);
-        /// until it is here, no token names an account.
+        /// The account a request's bearer token names. Those tokens come from the sign-in stand-in (Identity).
         /// </summary>
         public Func<HttpRequest, Account> BearerAccount { get; set; } = request => null;
+
+        /// <summary>
+        /// The email of the account that last passed the password check: the one the sign-in stand-in signs in.
+        /// </summary>
+        public string LastChecked { get; private set; }
 
         public Account Find(string email)
         {
@@ -117,7 +121,7 @@ namespace JalvaVio.CloudService
                 return new { Success = true, AccountRegisterError = 0 };
             });
 
-            // AccountError: 1 the email and password name no account. A passed check opens a session for the account's details.
+            // AccountError: 1 the email and password name no account. A passed check opens a session for the account's details, and the sign-in stand-in signs the account in.
             app.MapPost("/Account/ValidateWithDeviceIdentification", (Account request, HttpContext context) =>
             {
                 var account = Check(request.Email, request.Password);
@@ -129,6 +133,7 @@ namespace JalvaVio.CloudService
                     Save();
                 }
 
+                LastChecked = account.Email;
                 var session = Convert.ToHexString(RandomNumberGenerator.GetBytes(16));
                 _sessions[session] = account.Email;
                 context.Response.Cookies.Append(SessionCookie, session, new CookieOptions { Path = "/", HttpOnly = true });
@@ -158,16 +163,7 @@ namespace JalvaVio.CloudService
                 var account = context.Request.Cookies.TryGetValue(SessionCookie, out var session) && _sessions.TryGetValue(session, out var email) ? Find(email) : null;
                 if (account == null)
                     return Results.Unauthorized();
-                return Results.Ok(new
-                {
-                    account.FirstName, account.LastName, account.Email, account.Organization, account.Street, account.PostalCode,
-                    account.Locality, account.PhoneNumber, account.MandatorId, account.AddressCountryId, account.LanguageId,
-                    Mandator = _registration.Mandators.FirstOrDefault(m => m.Id == account.MandatorId)?.Description,
-                    Language = _registration.Languages.FirstOrDefault(l => l.Id == account.LanguageId)?.Description,
-                    AddressCountry = _registration.Countries.FirstOrDefault(c => c.CountryId == account.AddressCountryId)?.CountryDescription,
-                    IsKeySharingActive = false,
-                    account.TimeZoneId, account.State
-                });
+                return Results.Ok(Details(account));
             });
 
             app.MapPost("/Account/GetSingleSignOnKey", (Account request) =>
@@ -180,6 +176,21 @@ namespace JalvaVio.CloudService
                 return new { Success = true, SingleLoginKey = key };
             });
         }
+
+        /// <summary>
+        /// The account's details, its mandator, language and country named from the registration lists.
+        /// </summary>
+        public object Details(Account account) => new
+        {
+            account.FirstName, account.LastName, account.Email, account.Organization, account.Street, account.PostalCode,
+            account.Locality, account.PhoneNumber, account.MandatorId, account.AddressCountryId, account.LanguageId,
+            Mandator = _registration.Mandators.FirstOrDefault(m => m.Id == account.MandatorId)?.Description,
+            Language = _registration.Languages.FirstOrDefault(l => l.Id == account.LanguageId)?.Description,
+            AddressCountry = _registration.Countries.FirstOrDefault(c => c.CountryId == account.AddressCountryId)?.CountryDescription,
+            AddressCountryCode = _registration.CountryCodeOf(account.AddressCountryId),
+            IsKeySharingActive = false,
+            account.TimeZoneId, account.State
+        };
 
         private static byte[] Hash(string password, byte[] salt) => Rfc2898DeriveBytes.Pbkdf2(password, salt, 100000, HashAlgorithmName.SHA256, 32);
 

@@ -51,6 +51,12 @@ namespace JalvaVio.CloudService
             Contacts.Map(app, seedFolder, accounts, registration);
             ServiceRequests.Map(app, Path.Combine(dataFolder, "ServiceRequests"), accounts);
             accounts.Map(app);
+            var identity = new Identity(accounts);
+            accounts.BearerAccount = identity.BearerAccount;
+            identity.Map(app);
+            SignedInAccount.Map(app, seedFolder, accounts);
+            new DeviceKeys(Path.Combine(dataFolder, "devicekeys.json")).Map(app, identity.BearerAccount);
+            DataSystem.Map(app, Path.Combine(dataFolder, "DataSystem"), identity.BearerAccount);
             Configurator.Map(app, Path.Combine(seedFolder, "Configurator"), accounts);
             return app;
         }

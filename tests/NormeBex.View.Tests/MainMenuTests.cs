@@ -43,7 +43,7 @@ namespace NormeBex.View.Tests
             ServiceData = Path.Combine(folder, "service");
             var service = JalvaVio.CloudService.Program.Create("http://127.0.0.1:0", ServiceData);
             service.StartAsync().GetAwaiter().GetResult();
-            var serviceUrl = service.Urls.Single();
+            ServiceUrl = service.Urls.Single();
             HeadlessForms.Init();
             // Dialogs are recorded and answered, as a user closes them.
             MessagingCenter.Subscribe<Page, AlertArguments>(ShownAlerts, Page.AlertSignalName, (_, alert) =>
@@ -60,8 +60,9 @@ namespace NormeBex.View.Tests
                 AppStart.Bootstrap();
                 var appConfiguration = Ioc.Current.GetInstance<IAppConfiguration>();
                 appConfiguration.CurrentBranchConfiguration.EnvironmentType = EnvironmentType.Coyote;
-                appConfiguration.CurrentBranchConfiguration.ServiceBaseUrl = serviceUrl;
-                appConfiguration.CurrentBranchConfiguration.WebConfiguratorBaseUrl = serviceUrl + "/configurator/";
+                appConfiguration.CurrentBranchConfiguration.ServiceBaseUrl = ServiceUrl;
+                appConfiguration.CurrentBranchConfiguration.WebConfiguratorBaseUrl = ServiceUrl + "/configurator/";
+                appConfiguration.CurrentBranchConfiguration.OidcConfiguration.Authority = ServiceUrl + "/identity";
                 appConfiguration.AreTermsOfUseAccepted = true;
                 AppStart.Start();
             });
@@ -70,6 +71,8 @@ namespace NormeBex.View.Tests
         });
 
         public static MainMenuPage MainMenu => Started.Value;
+
+        public static string ServiceUrl { get; private set; }
 
         /// <summary>
         /// The service's data folder: what the app sent it.
@@ -155,6 +158,20 @@ namespace NormeBex.View.Tests
                 }
 
                 await Navigation.PopToRootAsync(false);
+            });
+            HeadlessForms.Drain();
+        }
+
+        /// <summary>
+        /// Signs out as the account page does: both account stores cleared.
+        /// </summary>
+        public static void SignOut()
+        {
+            HeadlessForms.Run(() =>
+            {
+                var accountStore = Ioc.Current.GetInstance<IAccountStoreManager>();
+                accountStore.Clear();
+                accountStore.FireAccountChangedEvent();
             });
             HeadlessForms.Drain();
         }

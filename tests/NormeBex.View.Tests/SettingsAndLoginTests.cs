@@ -37,7 +37,7 @@ namespace NormeBex.View.Tests
         }
 
         [Fact]
-        public void An_account_is_registered_once_signs_in_with_its_password_only_and_can_ask_for_a_password_reset()
+        public void An_account_is_registered_once_can_ask_for_a_password_reset_and_signs_in_with_its_password_only_to_the_menus_welcome()
         {
             var email = $"pat-{Guid.NewGuid():N}@example.com";
             var accountStore = Ioc.Current.GetInstance<JalvaVio.App.Core.ServiceHelper.IAccountStoreManager>();
@@ -84,17 +84,21 @@ namespace NormeBex.View.Tests
 
                 SignIn("wrong");
                 Assert.False(accountStore.IsAccountStored());
-                SignIn("Tank-2024!");
-                Assert.True(accountStore.IsAccountStoredAndValid());
 
                 // A known email's reset is asked for, and the reset page closes.
                 TestApp.Click(HeadlessForms.Run(() => TestApp.All<Button>(login).ElementAt(1)));
                 TestApp.Click(HeadlessForms.Run(() => TestApp.All<Button>(TestApp.Top).Last()));
                 TestApp.Until(() => TestApp.Top == login);
+
+                // The password signs the app in for the menu too: back on the menu, its first row welcomes the account.
+                SignIn("Tank-2024!");
+                Assert.True(accountStore.IsAccountStoredAndValid());
+                TestApp.Until(() => TestApp.Top == TestApp.MainMenu && TestApp.Rows(TestApp.MainMenu)[0].SubTitle == email);
+                Assert.Equal(NavigationType.WelcomeLoggedIn, HeadlessForms.Run(() => TestApp.Rows(TestApp.MainMenu)[0].TargetType));
             }
             finally
             {
-                accountStore.DeleteAccountData();
+                TestApp.SignOut();
                 TestApp.PopToMenu();
             }
         }
