@@ -23,7 +23,7 @@ namespace JalvaVio.App.Tests
     public class AppTests
     {
         // Starts a new app on the idiom as the host does; every app builds its navigation around the one main menu page.
-        private static (App App, MainMenuPage Menu) Start(string idiom)
+        internal static (App App, MainMenuPage Menu) Start(string idiom)
         {
             // The tests' settings stay out of the host's data folder.
             Environment.SetEnvironmentVariable("JALVAVIO_DATA", Path.Combine(Path.GetTempPath(), "JalvaVio.App.Tests"));
@@ -39,7 +39,7 @@ namespace JalvaVio.App.Tests
             return (app, Ioc.Current.GetInstance<MainMenuPage>());
         }
 
-        private static void Select(MainMenuPage menu, NavigationType row)
+        internal static void Select(MainMenuPage menu, NavigationType row)
         {
             HeadlessForms.Run(() =>
             {

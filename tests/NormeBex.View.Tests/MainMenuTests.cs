@@ -153,5 +153,39 @@ namespace NormeBex.View.Tests
                 TestApp.PopToMenu();
             }
         }
+
+        [Fact]
+        public void Nfc_sensor_activation_shows_the_serial_number_and_device_name_of_the_tag_read()
+        {
+            var page = TestApp.MainMenu;
+            var item = HeadlessForms.Run(() => TestApp.Rows(page)).Single(r => r.TargetType == NavigationType.NfcSensorActivation);
+            // The tag that the host's reader stand-in reads: "<device name> <serial number>".
+            Environment.SetEnvironmentVariable("JALVAVIO_NFC_TAG", "NORMEBEX 21 43210987");
+            try
+            {
+                HeadlessForms.Run(() => TestApp.MenuList(page).SelectedItem = item);
+                var activation = HeadlessForms.Run(() => (NfcSensorActivationPage)TestApp.Navigation.NavigationStack.Last());
+                var texts = new string[0];
+                for (var i = 0; i < 100 && !texts.Contains("43210987"); i++)
+                {
+                    System.Threading.Thread.Sleep(50);
+                    HeadlessForms.Drain();
+                    texts = HeadlessForms.Run(() => Shown(activation).OfType<Label>().Select(l => l.Text).ToArray());
+                }
+
+                Assert.Contains("43210987", texts);
+                Assert.Contains("NORMEBEX 21", texts);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("JALVAVIO_NFC_TAG", null);
+                TestApp.PopToMenu();
+            }
+        }
+
+        // The views of an element that are visible, with all the views around them.
+        private static System.Collections.Generic.IEnumerable<Element> Shown(Element element) =>
+            element is VisualElement visual && !visual.IsVisible ? Enumerable.Empty<Element>()
+                : new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Shown));
     }
 }

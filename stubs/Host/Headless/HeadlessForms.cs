@@ -19,6 +19,10 @@ namespace JalvaVio.App.Host.Headless
 
         public static event Action<Page> TopPageChanged;
 
+        // Raised on the main thread when a page is first shown, before it appears: the host's renderers hand it what the
+        // Android head's renderers set on it.
+        public static event Action<Page> PageRendered;
+
         // Every page shown, outermost first (a split flyout page shows its menu and its detail).
         public static System.Collections.Generic.IReadOnlyList<Page> ShownPages => _screen?.ShownPages ?? Array.Empty<Page>();
 
@@ -110,6 +114,7 @@ namespace JalvaVio.App.Host.Headless
                 throw new InvalidOperationException("Start runs on the main thread: call it inside HeadlessForms.Run.");
             _screen = new HeadlessScreen(app);
             _screen.TopPageChanged += page => TopPageChanged?.Invoke(page);
+            _screen.PageRendered += page => PageRendered?.Invoke(page);
             app.SendStart();
             _screen.Update();
         }

@@ -86,8 +86,15 @@ namespace JalvaVio.App.Host.Headless
 
         public void QuitApplication() => HeadlessForms.Quit();
 
-        // Nothing is drawn: a view measures as the size it requests.
-        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint) =>
-            new SizeRequest(new Size(Math.Max(view.WidthRequest, 0), Math.Max(view.HeightRequest, 0)));
+        // Nothing is drawn: a view measures as the size it requests, a label's or button's text at least at an average glyph
+        // width of 0.55 em, on lines of 1.2 em that wrap at the width given.
+        public SizeRequest GetNativeSize(VisualElement view, double widthConstraint, double heightConstraint)
+        {
+            var (text, em) = view is Label label ? (label.Text, label.FontSize) : view is Button button ? (button.Text, button.FontSize) : (null, 0);
+            var textWidth = (text?.Length ?? 0) * em * 0.55;
+            var width = Math.Min(textWidth, widthConstraint);
+            var height = width > 0 ? Math.Ceiling(textWidth / width) * em * 1.2 : 0;
+            return new SizeRequest(new Size(Math.Max(view.WidthRequest, width), Math.Max(view.HeightRequest, height)));
+        }
     }
 }

@@ -1,4 +1,5 @@
-// Stands in for the Android platform's page presenter: sends Appearing/Disappearing as the shown pages change.
+// Stands in for the Android platform's page presenter: renders each shown page (hands it to the host's renderers, enables
+// its views), sends Appearing/Disappearing as the shown pages change, and lays them out on the display.
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -14,6 +15,7 @@ namespace JalvaVio.App.Host.Headless
 
         readonly Application _app;
         readonly HashSet<Page> _watched = new HashSet<Page>();
+        readonly HashSet<Page> _rendered = new HashSet<Page>();
         List<Page> _shown = new List<Page>();
         bool _updateQueued;
 
@@ -31,6 +33,9 @@ namespace JalvaVio.App.Host.Headless
 
         public event Action<Page> TopPageChanged;
 
+        // Raised once for each page when it is first shown, before it appears, as a renderer is made for it on the phone.
+        public event Action<Page> PageRendered;
+
         public Page TopPage => _shown.LastOrDefault();
 
         public IReadOnlyList<Page> ShownPages => _shown;
@@ -39,6 +44,12 @@ namespace JalvaVio.App.Host.Headless
         {
             if (element is Page page && _watched.Add(page))
                 page.PropertyChanged += OnPagePropertyChanged;
+            // A view added to a shown page gets its renderer at once.
+            var owner = element;
+            while (owner != null && !(owner is Page))
+                owner = owner.Parent;
+            if (element is VisualElement && _shown.Contains(owner as Page))
+                IsPlatformEnabled.SetValue(element, true);
             QueueUpdate();
         }
 
@@ -70,12 +81,45 @@ namespace JalvaVio.App.Host.Headless
             _shown = shown;
             foreach (var page in shown)
             {
-                // As the platform does for a page it shows, so that its alerts and action sheets are sent.
-                IsPlatformEnabled.SetValue(page, true);
+                if (_rendered.Add(page))
+                    PageRendered?.Invoke(page);
+                // As the platform does for a page it shows and its views, so that alerts are sent and layouts measure.
+                foreach (var visual in new Element[] { page }.Concat(page.Descendants()).OfType<VisualElement>())
+                    IsPlatformEnabled.SetValue(visual, true);
                 page.SendAppearing();
             }
+            if (shown.Count > 0)
+                LayOut(shown[0], new Rectangle(Point.Zero, Device.Info.ScaledScreenSize));
             if (TopPage != oldTop)
                 TopPageChanged?.Invoke(TopPage);
+        }
+
+        // Lays the page out in its bounds and the pages it shows in their parts of them: below a navigation page's bar
+        // (the Android action bar, 56 dp), and a flyout page's menu beside its detail at the Android default width (320 dp).
+        void LayOut(Page page, Rectangle bounds)
+        {
+            page.Layout(bounds);
+            var area = new Rectangle(Point.Zero, bounds.Size);
+            switch (page)
+            {
+                case NavigationPage navigationPage when navigationPage.CurrentPage != null:
+                    var bar = NavigationPage.GetHasNavigationBar(navigationPage.CurrentPage) ? 56 : 0;
+                    area = new Rectangle(0, bar, area.Width, area.Height - bar);
+                    ((IPageController)page).ContainerArea = area;
+                    LayOut(navigationPage.CurrentPage, area);
+                    break;
+                case FlyoutPage flyoutPage:
+                    var controller = (IFlyoutPageController)flyoutPage;
+                    var flyoutWidth = Math.Min(320, area.Width);
+                    controller.FlyoutBounds = new Rectangle(0, 0, flyoutWidth, area.Height);
+                    controller.DetailBounds = controller.ShouldShowSplitMode ? new Rectangle(flyoutWidth, 0, area.Width - flyoutWidth, area.Height) : area;
+                    LayOut(flyoutPage.Flyout, controller.FlyoutBounds);
+                    LayOut(flyoutPage.Detail, controller.DetailBounds);
+                    break;
+                case MultiPage<Page> multiPage when multiPage.CurrentPage != null:
+                    LayOut(multiPage.CurrentPage, area);
+                    break;
+            }
         }
 
         static void Collect(Page page, List<Page> shown)

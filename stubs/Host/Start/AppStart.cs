@@ -42,6 +42,8 @@ namespace JalvaVio.App.Host.Start
             DependencyService.RegisterSingleton<IDeviceMotion>(new HostDeviceMotion());
             DependencyService.RegisterSingleton<INfcReader>(new HostNfcReader());
             DependencyService.RegisterSingleton<IOrientation>(new HostOrientation());
+            // The renderers of the Android head hand each shown page what the shared pages call.
+            HeadlessForms.PageRendered += HostPageRenderer.Render;
             DeviceDataModel.OsSpecificBluetoothAdapter = new Adapter();
 
             DeviceDataModel.CreateRandomNumber = CryptoTools.CreateRandomNumber;

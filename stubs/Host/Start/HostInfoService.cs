@@ -1,4 +1,5 @@
-// Stands in for the Android head's InfoService: the desktop machine, with no BLE radio or NFC and no permissions to ask.
+// Stands in for the Android head's InfoService: the desktop machine, with no BLE radio, NFC only when a tag is given
+// (JALVAVIO_NFC_TAG), and no permissions to ask.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -44,7 +45,7 @@ namespace JalvaVio.App.Host.Start
 
         public bool HasFeatureBluetoothLe => false;
 
-        public bool HasFeatureNfc => false;
+        public bool HasFeatureNfc => !string.IsNullOrEmpty(HostNfcReader.TagText);
 
         // A desktop asks for no runtime permissions.
         public bool HasBluetoothPermissions => true;

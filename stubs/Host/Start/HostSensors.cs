@@ -1,5 +1,8 @@
-// Stands in for the Android head's sensor and NFC plugins (DeviceMotion, Orientation, ZalvarenNfcReader): a desktop has none of them.
+// Stands in for the Android head's sensor and NFC plugins (DeviceMotion, Orientation, ZalvarenNfcReader): a desktop has none of
+// them; a sensor's NFC tag can be given as its text in the setting JALVAVIO_NFC_TAG.
 using System;
+using System.Text;
+using System.Threading.Tasks;
 using Xamarin.Essentials;
 using Zalvaren.App.Core.CrossPlatformPlugins;
 using Zalvaren.App.Core.CrossPlatformPlugins.DataObjects;
@@ -44,10 +47,13 @@ namespace JalvaVio.App.Host.Start
         }
     }
 
-    // No NFC adapter: reading is not available and a scan does not start.
+    // No NFC adapter, unless JALVAVIO_NFC_TAG gives the text that a sensor's tag holds ("<device name> <serial number>"):
+    // then reading is available, and each scan reads that tag.
     public class HostNfcReader : INfcReader
     {
-        public bool ReadingAvailable => false;
+        public static string TagText => Environment.GetEnvironmentVariable("JALVAVIO_NFC_TAG");
+
+        public bool ReadingAvailable => !string.IsNullOrEmpty(TagText);
 
         public bool HasFoundTag { get; set; }
 
@@ -57,7 +63,15 @@ namespace JalvaVio.App.Host.Start
 
         public Action OnCancelled { get; set; }
 
-        public bool StartScan(string userMessage, NfcFunction nfcFunction) => false;
+        // As the phone's reader: the tag's memory, read with status 0, is handed over from another thread.
+        public bool StartScan(string userMessage, NfcFunction nfcFunction)
+        {
+            var text = TagText;
+            if (string.IsNullOrEmpty(text))
+                return false;
+            Task.Run(() => OnTagFound?.Invoke(new NfcTagInfo { Data = Encoding.UTF8.GetBytes(text), ReadStatus = 0 }));
+            return true;
+        }
 
         public void CancelScan()
         {
