@@ -320,26 +320,32 @@ namespace NormeBex.View.Tests
         }
 
         [Fact]
-        public void Nfc_sensor_activation_shows_the_serial_number_and_device_name_of_the_tag_read()
+        public void Nfc_sensor_activation_shows_the_serial_number_and_device_name_of_the_tag_read_and_fails_on_a_tag_without_one()
+        {
+            // The tag that the host's reader stand-in reads: "<device name> <serial number>".
+            var activation = ReadTag("NORMEBEX 21 43210987");
+            var texts = HeadlessForms.Run(() => Shown(activation).OfType<Label>().Select(l => l.Text).ToArray());
+            Assert.True(((NfcSensorActivationViewModel)activation.BindingContext).IsSuccess);
+            Assert.Contains("43210987", texts);
+            Assert.Contains("NORMEBEX 21", texts);
+
+            var failed = (NfcSensorActivationViewModel)ReadTag("blank tag").BindingContext;
+            Assert.False(failed.IsSuccess);
+            Assert.Null(failed.DeviceName);
+        }
+
+        // Opens the NFC sensor activation row with the tag given to the host's reader, until the page shows its result, and back.
+        private static NfcSensorActivationPage ReadTag(string tag)
         {
             var page = TestApp.MainMenu;
             var item = HeadlessForms.Run(() => TestApp.Rows(page)).Single(r => r.TargetType == NavigationType.NfcSensorActivation);
-            // The tag that the host's reader stand-in reads: "<device name> <serial number>".
-            Environment.SetEnvironmentVariable("JALVAVIO_NFC_TAG", "NORMEBEX 21 43210987");
+            Environment.SetEnvironmentVariable("JALVAVIO_NFC_TAG", tag);
             try
             {
                 HeadlessForms.Run(() => TestApp.MenuList(page).SelectedItem = item);
                 var activation = HeadlessForms.Run(() => (NfcSensorActivationPage)TestApp.Navigation.NavigationStack.Last());
-                var texts = new string[0];
-                for (var i = 0; i < 100 && !texts.Contains("43210987"); i++)
-                {
-                    System.Threading.Thread.Sleep(50);
-                    HeadlessForms.Drain();
-                    texts = HeadlessForms.Run(() => Shown(activation).OfType<Label>().Select(l => l.Text).ToArray());
-                }
-
-                Assert.Contains("43210987", texts);
-                Assert.Contains("NORMEBEX 21", texts);
+                TestApp.Until(() => ((NfcSensorActivationViewModel)activation.BindingContext).ResultViewIsVisible);
+                return activation;
             }
             finally
             {

@@ -198,8 +198,15 @@ namespace NormeBex.View.ViewModel.MENU
 
             var text = Encoding.UTF8.GetString(tag.Data).Trim('\0', ' ', '\r', '\n');
             var serialNumber = Regex.Match(text, @"\d{8,}");
-            Serialnumber = serialNumber.Success ? serialNumber.Value : null;
-            DeviceName = serialNumber.Success ? text.Substring(0, serialNumber.Index).Trim('\0', ' ', '\r', '\n') : text;
+            // A tag without a serial number is no sensor's tag: it fails as an unreadable one.
+            if (!serialNumber.Success)
+            {
+                ShowResult(false, _localizer.GetRessource("DevB_sId_221010_144347"), null);
+                return;
+            }
+
+            Serialnumber = serialNumber.Value;
+            DeviceName = text.Substring(0, serialNumber.Index).Trim('\0', ' ', '\r', '\n');
             ShowResult(true, _localizer.GetRessource("authora_sId_201007_110916"), null);
         }
 
