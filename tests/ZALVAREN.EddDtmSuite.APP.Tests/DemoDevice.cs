@@ -39,20 +39,31 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Ioc.Current.RegisterSingle(Answer<IInfoService>("1.0"));
             Ioc.Current.RegisterSingle(Answer<IMainNavigation>(null));
             Ioc.Current.RegisterSingle<ICompression>(new Compression());
-            // As the start does: the Bluetooth stand-in, which finds no device.
+            // As the start does: the Bluetooth stand-in, which finds no device, and the crypto functions.
             DeviceDataModel.OsSpecificBluetoothAdapter = new Robotics.Mobile.Core.Bluetooth.LE.Adapter();
+            DeviceDataModel.CreateSha256Hash = ZALVAREN.Cryptogrphy.CryptoTools.CreateSha256Hash;
+            DeviceDataModel.CreateRandomNumber = ZALVAREN.Cryptogrphy.CryptoTools.CreateRandomNumber;
             Ioc.Current.RegisterSingle<Zalvaren.App.Core.Localization.ILocalizationManager>(new JalvaVio.App.Core.Localization.LocalizationManager());
             // As the start does; the text files are not shipped, so the dictionary stays empty.
             if (ZALVAREN.EddDtmSuite.Runtime.Text.TextManager.Dictionary == null)
                 ZALVAREN.EddDtmSuite.Runtime.Text.TextManager.LoadTextDictionary("EN");
         }
 
-        public static DeviceDataModel Connect(out VvoDevice device, out SimuVvoDevice simu)
+        /// <summary>
+        /// The demo device with the serial number, with the model prepared as the scan page's demo
+        /// list prepares it.
+        /// </summary>
+        public static VvoDevice Pick(string serialNumber)
         {
             Init();
             DeviceDataModel.InitSimuDevices();
             DeviceDataModel.PrepareForDemo(null, null, null);
-            device = DeviceDataModel.VvoDeviceList.First(d => d.DtmId == DtmId);
+            return DeviceDataModel.VvoDeviceList.First(d => d.SerialNumber == serialNumber);
+        }
+
+        public static DeviceDataModel Connect(out VvoDevice device, out SimuVvoDevice simu)
+        {
+            device = Pick("32210464");
             DeviceDataModel dm = DeviceDataModel.DeviceModel;
             Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, CancellationToken.None, true));
             Assert.True(dm.AuthenticateReadWaitTime(out _, out _, CancellationToken.None, out _));

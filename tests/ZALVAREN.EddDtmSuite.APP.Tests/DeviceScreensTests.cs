@@ -45,10 +45,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Assert.Equal(DemoDevices.GetDemoDeviceList().Length, shown.Count);
         }
 
-        [Fact]
-        public void ParametrizationPageShowsTheMenuAndWritesAChangedParameter()
+        // Opens the parametrization page, the menu's page and the input of its element, as a user taps them.
+        private static AmTextInput OpenInput(string pageId, string elementId, out DeviceDataModel dm, out SimuVvoDevice simu)
         {
-            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            dm = DemoDevice.Connect(out VvoDevice device, out simu);
             var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
             HeadlessForms.Drain();
 
@@ -56,27 +56,104 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             List<NavigationItem> menu = null;
             WaitFor(() => (menu = DemoDevice.Descendants(page).OfType<BindableObject>()
                 .Select(v => v.BindingContext).OfType<NavigationViewModelBase>().First().NavItems)?.Count > 0);
-            var identification = menu.SelectMany(i => new[] { i }.Concat(i.Items ?? Enumerable.Empty<NavigationItem>())).FirstOrDefault(i => i.Id == "Identification" || i.Label == "Identification");
-            Assert.True(identification != null, string.Join(",", menu.Select(i => i.Id + "/" + i.Label + "/" + (i.Items?.Count ?? 0))));
+            var item = menu.SelectMany(i => new[] { i }.Concat(i.Items ?? Enumerable.Empty<NavigationItem>())).FirstOrDefault(i => i.Id == pageId);
+            Assert.True(item != null, string.Join(",", menu.Select(i => i.Id + "/" + i.Label + "/" + (i.Items?.Count ?? 0))));
 
-            HeadlessForms.Run(() => page.ShowPage(identification));
-            UiElementTextBox tag = null;
-            WaitFor(() => (tag = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext)
-                .OfType<UiElementTextBox>().FirstOrDefault(e => e.Id == "DeviceTag" && e.CurrentValue != null)) != null);
+            HeadlessForms.Run(() => page.ShowPage(item));
+            UiElementTextBox element = null;
+            WaitFor(() => (element = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext)
+                .OfType<UiElementTextBox>().FirstOrDefault(e => e.Id == elementId && e.CurrentValue != null)) != null);
 
-            HeadlessForms.Run(() => tag.TapCommand.Execute(null));
+            HeadlessForms.Run(() => element.TapCommand.Execute(null));
             AmTextInput input = null;
             WaitFor(() => (input = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<AmTextInput>().FirstOrDefault()) != null);
-            HeadlessForms.Run(() =>
-            {
-                input.Value = "Tank 7";
-                input.OkCommand.Execute(null);
-            });
+            return input;
+        }
+
+        private static void Enter(AmTextInput input, string value) => HeadlessForms.Run(() =>
+        {
+            input.Value = value;
+            input.OkCommand.Execute(null);
+        });
+
+        [Fact]
+        public void ParametrizationPageShowsTheMenuAndWritesAChangedParameter()
+        {
+            AmTextInput input = OpenInput("Identification", "DeviceTag", out DeviceDataModel dm, out SimuVvoDevice simu);
+
+            // Longer than the tag the device holds: refused.
+            Enter(input, "Tank 7 with a tag far too long");
+            WaitFor(() => input.ErrorIsVisible);
+            Enter(input, "Tank 7");
 
             WaitFor(() => input.IsFinished && simu.VvoData["DeviceTag"] as string == "Tank 7");
             Assert.Equal("Tank 7", dm.DevData.GetVariable("DeviceTag").ValueStr);
         }
-    
+
+        [Fact]
+        public void ANumberOutsideTheParametersRangeIsRefusedOneInsideIsWritten()
+        {
+            AmTextInput input = OpenInput("Damping", "Damping", out _, out SimuVvoDevice simu);
+
+            Enter(input, "1500");
+            WaitFor(() => input.ErrorIsVisible);
+            Assert.Equal(1f, simu.VvoData["Damping"]);
+
+            Enter(input, "2.5");
+            WaitFor(() => input.IsFinished && 2.5f.Equals(simu.VvoData["Damping"]));
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task DashboardShowsTheMeasuredValueWithItsUnitAndTheDevicesNamurState()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            simu.VvoData["NamurState"] = (byte)2;
+            var dashboard = new DashBoardViewModel(dm, device) { EnableUpdate = true };
+
+            await dashboard.Initialize(device.DtmId);
+
+            WaitFor(() => dashboard.MValueName1 == "Distance" && dashboard.MValue1 == "2.346 m" && dashboard.StatusText == "Maintenance required");
+            // The value's own status, read with it: a failed value is not shown.
+            simu.VvoData["MeasuredValueStatus"] = (byte)MeasurementValue.Status.FAILURE;
+            WaitFor(() => dashboard.MValue1 == "--- m");
+            dashboard.CancelComm();
+        }
+
+        [Fact]
+        public void TheSecondDemoDeviceConnectsOnlyWithItsPin()
+        {
+            VvoDevice device = DemoDevice.Pick("33778296");
+            bool? connected = null;
+            var pairing = new BleAuthenticationPageViewModel();
+
+            pairing.StartPairing(device, ok => connected = ok, null);
+            WaitFor(() => pairing.IsPinInputVisible);
+            pairing.Pin = "1234";
+            pairing.OkCommand.Execute(null);
+            WaitFor(() => pairing.Pin == "" && !pairing.IsBusy);
+            Assert.Null(connected);
+
+            pairing.Pin = "4711";
+            pairing.OkCommand.Execute(null);
+            WaitFor(() => connected == true);
+        }
+
+        [Fact]
+        public async System.Threading.Tasks.Task ADeviceWithoutDescriptionIsIncompatibleAndItsDashboardClosesAfterAnotherPick()
+        {
+            VvoDevice device = DemoDevice.Pick("10142000");
+            DeviceDataModel dm = DeviceDataModel.DeviceModel;
+            Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, System.Threading.CancellationToken.None, true));
+            var dashboard = new DashBoardViewModel(dm, device);
+
+            await dashboard.Initialize(device.DtmId);
+            Assert.True(dashboard.IsIncompatibleDevice);
+
+            // Another device is picked while this dashboard is still open; closing it then must not fail.
+            DeviceDataModel.PrepareForDemo(null, null, null);
+            dashboard.CancelComm();
+        }
+
         [Fact]
         public void EchoCurveViewModelHoldsTheCurvePointsAndZooms()
         {

@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Assert.Equal(simu.DeviceName, dm.DevData.GetVariable("DeviceName").ValueStr);
             Assert.Equal(9, dm.DevData.GetVariable("SW_VersionFunction").ValueInt);
             Assert.Equal(simu.SerialNumber, DeviceDataModel.GetSerialnumber(dm.DevData));
-            Assert.Equal("Identification", dm.ParameterTree.Items.Single().Items.Single().PageName);
+            Assert.Equal("Identification", dm.ParameterTree.Items.Single().Items.First().PageName);
 
             dm.DevData.GetVariable("DeviceTag").ValueStr = "Tank 7";
             Assert.True(dm.WriteDeviceParameter(new List<string> { "DeviceTag" }));
@@ -65,6 +65,31 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Assert.False(dm.ConnectToDeviceWithVvoCheck(dm.ConnectedBluetoothDevice, new byte[] { 0, 9 }, CancellationToken.None, true));
             Assert.Equal(DeviceDataModel.States.NotConnected, DeviceDataModel.State);
             Assert.False(dm.IsConnected);
+        }
+
+        [Fact]
+        public void StateListsTheDiagnosisGroupsAndARowReadsItsValuesFromTheDevice()
+        {
+            DeviceDataModel dm = ConnectDemoDevice(out SimuVvoDevice simu);
+            simu.VvoData["ElectronicsTemperature"] = 40.5f;
+
+            Assert.Equal(ZALVAREN.APP.ServiceInterface.ServiceResult.Success, dm.ReadDiagnosisGroups(out var groups));
+            Assert.Equal(new[] { "Group_00", "DiagnoseSensorP3_Group_Sensor" }, groups.Select(g => g.ID));
+            Assert.Equal(ZALVAREN.APP.ServiceInterface.ServiceResult.Success, dm.ReadDiagnosisValues(groups.Last(), out var values));
+            Assert.Equal("40.5 °C", values.First().Value);
+        }
+
+        [Fact]
+        public void EventLogListsTheEventsOfTheDemoDeviceNewestLast()
+        {
+            DeviceDataModel dm = ConnectDemoDevice(out SimuVvoDevice simu);
+
+            Assert.Equal(ZALVAREN.APP.ServiceInterface.ServiceResult.Success, dm.ReadEventLog(out var log, null, CancellationToken.None));
+            Assert.Equal(((string[])simu.VvoData["EventMemory_Entry"]).Length, log.Items.Length);
+            Assert.Equal(ZALVAREN.APP.ServiceInterface.NamurStatus.Failure, log.Items[1].NamurState);
+            Assert.Equal("1.0", log.Items.Last().Value);
+            Assert.Equal(ZALVAREN.APP.ServiceInterface.ServiceResult.Success, dm.CheckForNewEventData(out bool newData));
+            Assert.False(newData);
         }
 
         [Fact]

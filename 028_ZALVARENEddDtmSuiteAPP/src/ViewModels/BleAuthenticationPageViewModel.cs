@@ -75,6 +75,8 @@ namespace ZALVAREN.EddDtmSuite.APP
             _finished = finished;
             _cancel = new CancellationTokenSource();
             var dm = DeviceDataModel.DeviceModel;
+            // The authentication tells the device types apart by the DTM id of the device connected.
+            DeviceDataModel.DtmId = device.DtmId;
             InfoText = dm?.Dictionary?.Text("editorA_sId_710");
             IsBusy = true;
 

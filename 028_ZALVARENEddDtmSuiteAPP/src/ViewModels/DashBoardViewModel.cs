@@ -210,10 +210,13 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>
-        /// Starts the cyclic status reading again, after the dashboard was covered by another page.
+        /// Starts the cyclic status reading again, after the dashboard was covered by another page;
+        /// the page stops the scheduler each time it appears, so it is started anew first, as the
+        /// parametrization page does.
         /// </summary>
         public void Continue()
         {
+            _dm.InitializeScheduler();
             _dm.RegisterStatusReader(OnStatus);
         }
 

@@ -616,7 +616,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
         public void UnregisterStatusReader()
         {
-            Scheduler.UnRegisterStatusReader();
+            Scheduler?.UnRegisterStatusReader();
         }
 
         public bool ReadDeviceParameter(List<string> usedVariables)

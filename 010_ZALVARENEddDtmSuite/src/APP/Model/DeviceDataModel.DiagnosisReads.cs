@@ -122,9 +122,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     if (param == null)
                         continue;
                     names.Add(request.ID);
-                    foreach (string related in new[] { "Status", "PeakValueMin", "PeakValueMax", "PeakTimeMin", "PeakTimeMax" })
+                    foreach (string related in new[] { "StatusReference", "PeakValueMin", "PeakValueMax", "PeakTimeMin", "PeakTimeMax" })
                     {
-                        if ((related == "Status" || request.ReadPeakValues) && param.GetPropertyValue(related, null) is string id)
+                        if ((related == "StatusReference" || request.ReadPeakValues) && param.GetPropertyValue(related, null) is string id)
                             names.Add(id);
                     }
                 }
@@ -146,7 +146,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             if (!ok || cancel.IsCancellationRequested)
                 return ServiceResult.Fail;
             _eventLogGeneration = storage.Generation;
-            eventLog = storage.ToEventLog();
+            eventLog = storage.ToEventLog(CreateDtmMethodArgument());
             return ServiceResult.Success;
         }
 

@@ -75,7 +75,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
                 object value = GetValue(item);
                 variable.SetOnlineValue(value);
-                variable.Status = InstanceVariables.InstanceDataStatusTypes.IstwertOk;
+                variable.Status = InstanceVariables.InstanceDataStatusTypes.Ok;
                 if (item.Id == "DeviceTag" && value is string tag)
                     deviceTagUpdateCallback?.Invoke(tag);
             }

@@ -6,6 +6,7 @@ using System.Threading;
 using ModelLibrary.Communication;
 using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
+using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 {
@@ -24,7 +25,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
         public List<EventHistoryItem> Items { get; } = new List<EventHistoryItem>();
 
-        public EventLog ToEventLog()
+        /// <summary>
+        /// The entries as the event pages list them: a status event described by the text of its
+        /// status code, a security event by its type, a parameter change by its new value.
+        /// </summary>
+        public EventLog ToEventLog(DtmMethodArgument arg)
         {
             uint id = 0;
             return new EventLog
@@ -38,6 +43,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                         : EventLogTableItem.EventClass.StatusEvent,
                     EventType = (item as EventHistoryStatusItem)?.EventZalvarenCode ?? (item as EventHistorySecurityItem)?.EventType,
                     State = (item as EventHistoryStatusItem)?.EventNamur ?? (item as EventHistorySecurityItem)?.EventState,
+                    Description = (item as EventHistoryStatusItem)?.EventTypeString(arg) ?? (item as EventHistorySecurityItem)?.EventType ?? (item as EventHistoryParameterItem)?.Value,
+                    NamurState = int.TryParse((item as EventHistoryStatusItem)?.EventNamur, out int namur) ? (NamurStatus)namur : (NamurStatus?)null,
                     Value = (item as EventHistoryParameterItem)?.Value,
                     OldValue = (item as EventHistoryParameterItem)?.OldValue
                 }).ToArray()

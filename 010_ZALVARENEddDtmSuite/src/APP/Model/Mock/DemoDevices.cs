@@ -335,7 +335,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
 			if (isDev)
             { 
 				btDevices.Add(50, new VvoBtDevice { Address = (new BtAddress("50")), ShortName = "33778296" });
-				simuBtDevices.Add(50, new SimuVvoDevice("VEGAPULS 64", "33778296", "Demo4B&R", "11164") { WithPlicscom3 = true, DeviceTypeId = 25278 });
+				// This one asks for its PIN, 4711, before it connects.
+				simuBtDevices.Add(50, new SimuVvoDevice("VEGAPULS 64", "33778296", "Demo4B&R", "11164") { WithPlicscom3 = true, DeviceTypeId = 25278, VvoData =
+				{
+					{ "AuthenticationState.TimeAvailability", (byte) 1 },
+					{ "AuthenticationState.TimeToNextAuthentication", (uint) 0 },
+					{ "AuthenticationState.UsernameNecessary", (byte) 0 },
+					{ "AuthenticationState.AuthenticationRequired", (byte) 1 },
+					{ "AuthenticationState.AccessCodeFormat", (byte) 0 },
+					{ "Pin", (uint) 4711 }
+				} });
 			
 				btDevices.Add(151, new VvoBtDevice { Address = (new BtAddress("151")), ShortName = "10000151" });
 				simuBtDevices.Add(151, new SimuVvoDevice("VEGADIS", "10000151", "Demo", "160820") { WithPlicscom3 = true });

@@ -1107,6 +1107,20 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "SW_VersionCustomer",                  (uint) 9         },
             { "ApplicationLocked",                   (byte) 0         },
             { "DeviceUnit",                          (byte) 45        },
+            // Measured values with their state, sensor state, damping and the event memory
+            // (time;kind;code;state;value;old value, kind P parameter change, S security, else status)
+            { "Distance",                            2.346f           },
+            { "Percent",                             64.3f            },
+            { "MeasuredValueStatus",                 (byte) 0         },
+            { "NamurState",                          (byte) 0         },
+            { "ZalvarenState",                       (uint) 0         },
+            { "DetailedState",                       ""               },
+            { "ElectronicsTemperature",              31.5f            },
+            { "MeasurementReliability",              42.7f            },
+            { "Damping",                             1.0f             },
+            { "EventMemory_Counter",                 (long) 4         },
+            { "EventMemory_Count",                   (byte) 4         },
+            { "EventMemory_Entry", new[] { "2025-01-14T07:30:00;E;0;0", "2025-02-03T11:05:00;E;13;4", "2025-02-03T11:20:00;E;0;0", "2025-03-10T09:00:00;P;;;1.0;2.0" } },
           }
         }
       });

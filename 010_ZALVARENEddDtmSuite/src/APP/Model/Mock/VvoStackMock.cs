@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Security.Cryptography;
 using System.Text;
 using System.Threading;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -67,10 +68,20 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
             var device = GetAddressedDevice(subaddress);
             if (device == null && !cancel.IsCancellationRequested && (subaddress == null || subaddress.Length == 0) && (BluetoothAdapter as BluetoothAdapterMock)?.ConnectedDevice != null)
             {
-                // The PLICSCOM in front of the device answers at the empty subaddress, and holds
-                // none of the device's items.
-                foreach (var item in itemList)
-                    item.VvoStatus = StatusUnknownParameter;
+                // The PLICSCOM in front of the device answers at the empty subaddress: it
+                // authenticates the user of the device, and holds none of the device's items.
+                var front = ((BluetoothAdapterMock)BluetoothAdapter).ConnectedDevice.FrontDevice;
+                lock (_lock)
+                {
+                    foreach (var item in itemList)
+                    {
+                        item.VvoStatus = 0;
+                        if (item.Id.StartsWith("Authentication") && front.VvoData.ContainsKey("AuthenticationState.AuthenticationRequired"))
+                            Authenticate(front, write, item);
+                        else
+                            item.VvoStatus = StatusUnknownParameter;
+                    }
+                }
                 return CreateStatus(false, itemList);
             }
             if (device == null || cancel.IsCancellationRequested)
@@ -116,8 +127,36 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
             }
 
             object value;
-            if (!device.VvoData.TryGetValue(item.Id, out value) || !SetItemValue(item, value))
+            // A list in the data is an array parameter, read entry by entry by item number.
+            if (device.VvoData.TryGetValue(item.Id, out value) && value is string[] entries)
+                value = item.ItemNo < entries.Length ? entries[item.ItemNo] : null;
+            if (value == null || !SetItemValue(item, value))
                 item.VvoStatus = StatusUnknownParameter;
+        }
+
+        /// <summary>
+        /// The authentication as the PLICSCOM runs it with the state and PIN in the device's data:
+        /// the app's hash of the PIN (its four bytes) and its random number is hashed with the
+        /// device's random number, and must match the hash the app sends.
+        /// </summary>
+        private void Authenticate(SimuVvoDevice device, bool write, VvoDataItem item)
+        {
+            if (!write && item.Id == "AuthenticationGetRandomNumber.RandomNumberDevice")
+            {
+                ((VvoDataItemByteArray)item).Value = RandomNumberGenerator.GetBytes(28);
+                device.VvoData[item.Id] = ((VvoDataItemByteArray)item).Value;
+            }
+            else if (write && item.Id == "AuthenticationEvaluate.HashPinGui")
+            {
+                byte[] pinGui = SHA256.HashData(BitConverter.GetBytes(Convert.ToUInt32(device.VvoData["Pin"])).Concat((byte[])device.VvoData["AuthenticationInit.RandomNumberGui"]).ToArray());
+                bool ok = SHA256.HashData(pinGui.Concat((byte[])device.VvoData["AuthenticationGetRandomNumber.RandomNumberDevice"]).ToArray()).SequenceEqual(((VvoDataItemByteArray)item).Value);
+                device.VvoData["AuthenticationResult.AuthenticationResult"] = (int)(ok ? AuthenticationResult.Success : AuthenticationResult.WrongPin);
+                device.VvoData["AuthenticationResult.Reason"] = (int)(ok ? AuthenticationResultReason.Without : AuthenticationResultReason.WrongPin);
+            }
+            else if (write)
+                WriteItem(device, item);
+            else
+                ReadItem(device, item);
         }
 
         private void WriteItem(SimuVvoDevice device, VvoDataItem item)
