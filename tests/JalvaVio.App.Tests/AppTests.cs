@@ -11,6 +11,7 @@ using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
 using MenuItem = NormeBex.Contracts.MENU.Models.MenuItem;
+using MenuList = NormeBex.Contracts.MENU.Models.MenuList;
 
 namespace JalvaVio.App.Tests
 {
@@ -23,7 +24,7 @@ namespace JalvaVio.App.Tests
     public class AppTests
     {
         // Starts a new app on the idiom as the host does; every app builds its navigation around the one main menu page.
-        private static (App App, MainMenuPage Menu) Start(string idiom)
+        internal static (App App, MainMenuPage Menu) Start(string idiom)
         {
             // The tests' settings stay out of the host's data folder.
             Environment.SetEnvironmentVariable("JALVAVIO_DATA", Path.Combine(Path.GetTempPath(), "JalvaVio.App.Tests"));
@@ -39,7 +40,7 @@ namespace JalvaVio.App.Tests
             return (app, Ioc.Current.GetInstance<MainMenuPage>());
         }
 
-        private static void Select(MainMenuPage menu, NavigationType row)
+        internal static void Select(MainMenuPage menu, NavigationType row)
         {
             HeadlessForms.Run(() =>
             {
@@ -96,6 +97,13 @@ namespace JalvaVio.App.Tests
             Assert.Same(main.Navigation, menu.MainNavigation.RootNavigation);
             Assert.Same(menuStack.Navigation, menu.MainNavigation.MenuNavigation);
             Assert.Same(detail.Navigation, menu.MainNavigation.DetailNavigation);
+
+            // The shipped edition lists every row; the tablet leaves out the alignment help.
+            Assert.Equal(new[]
+            {
+                NavigationType.WelcomeGuest, NavigationType.Diagnostics, NavigationType.NfcSensorActivation,
+                NavigationType.Configurator, NavigationType.SerialNumber, NavigationType.Contact
+            }, HeadlessForms.Run(() => MenuList.Items).Where(i => i.DataTemplateType != DataTemplateType.Section).Select(i => i.TargetType));
 
             // A menu row's page becomes the detail's only page.
             Select(menu, NavigationType.Diagnostics);

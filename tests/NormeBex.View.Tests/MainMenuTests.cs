@@ -1,19 +1,26 @@
 using System;
+using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Threading;
 using JalvaVio.App.Host.Headless;
 using JalvaVio.App.Host.Start;
 using NormeBex.Contracts.MENU.Enums;
 using NormeBex.View.View.ALH;
 using NormeBex.View.View.MENU;
 using NormeBex.View.View.SET;
+using NormeBex.View.ViewModel.MENU;
 using Xamarin.Forms;
+using Xamarin.Forms.Internals;
 using Zalvaren.App.Configurator.View.View;
 using Zalvaren.App.Core.AuthenticationProvider;
 using Zalvaren.App.Core.Enums;
+using Zalvaren.App.Core.Helper;
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.Ioc;
 using Zalvaren.App.SerialNumberSearch.View.View;
+using Zalvaren.App.View.Core.ZalvarenControls;
 using Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell;
 using MenuItem = NormeBex.Contracts.MENU.Models.MenuItem;
 
@@ -25,18 +32,40 @@ namespace NormeBex.View.Tests
     }
 
     /// <summary>
-    /// The app as the host starts it (phone idiom), in the edition whose menu has every row.
+    /// The app as the host starts it (phone idiom), in the edition whose menu has every row, with the cloud service
+    /// replacement running in this process on a free port; the app's files and the service's data are the run's own.
     /// </summary>
     internal static class TestApp
     {
+        private static readonly List<AlertArguments> ShownAlerts = new List<AlertArguments>();
+
         private static readonly Lazy<MainMenuPage> Started = new Lazy<MainMenuPage>(() =>
         {
+            var folder = Path.Combine(Path.GetTempPath(), "NormeBex.View.Tests", Guid.NewGuid().ToString("N"));
+            Environment.SetEnvironmentVariable("JALVAVIO_DATA", Path.Combine(folder, "app"));
+            ServiceData = Path.Combine(folder, "service");
+            var service = JalvaVio.CloudService.Program.Create("http://127.0.0.1:0", ServiceData);
+            service.StartAsync().GetAwaiter().GetResult();
+            ServiceUrl = service.Urls.Single();
             HeadlessForms.Init();
+            // Dialogs are recorded and answered, as a user closes them.
+            MessagingCenter.Subscribe<Page, AlertArguments>(ShownAlerts, Page.AlertSignalName, (_, alert) =>
+            {
+                lock (ShownAlerts)
+                {
+                    ShownAlerts.Add(alert);
+                }
+
+                if (AnswerAlerts)
+                    alert.SetResult(alert.Accept != null);
+            });
             HeadlessForms.Run(() =>
             {
                 AppStart.Bootstrap();
                 var appConfiguration = Ioc.Current.GetInstance<IAppConfiguration>();
-                appConfiguration.CurrentBranchConfiguration.EnvironmentType = EnvironmentType.Coyote;
+                appConfiguration.CurrentBranchConfiguration.ServiceBaseUrl = ServiceUrl;
+                appConfiguration.CurrentBranchConfiguration.WebConfiguratorBaseUrl = ServiceUrl + "/configurator/";
+                appConfiguration.CurrentBranchConfiguration.OidcConfiguration.Authority = ServiceUrl + "/identity";
                 appConfiguration.AreTermsOfUseAccepted = true;
                 AppStart.Start();
             });
@@ -45,6 +74,75 @@ namespace NormeBex.View.Tests
         });
 
         public static MainMenuPage MainMenu => Started.Value;
+
+        public static string ServiceUrl { get; private set; }
+
+        /// <summary>
+        /// Whether dialogs are answered as a user closes them; a test that answers them itself turns this off.
+        /// </summary>
+        public static bool AnswerAlerts { get; set; } = true;
+
+        /// <summary>
+        /// The service's data folder: what the app sent it.
+        /// </summary>
+        public static string ServiceData { get; private set; }
+
+        public static int AlertCount
+        {
+            get
+            {
+                lock (ShownAlerts)
+                {
+                    return ShownAlerts.Count;
+                }
+            }
+        }
+
+        public static Page Top => HeadlessForms.TopPage;
+
+        /// <summary>
+        /// Opens the menu row's page.
+        /// </summary>
+        public static Page Open(NavigationType row)
+        {
+            var page = MainMenu;
+            var item = HeadlessForms.Run(() => Rows(page)).Single(r => r.TargetType == row);
+            HeadlessForms.Run(() => MenuList(page).SelectedItem = item);
+            HeadlessForms.Drain();
+            return Top;
+        }
+
+        /// <summary>
+        /// Waits, letting the main thread work, until the condition holds there.
+        /// </summary>
+        public static void Until(Func<bool> condition)
+        {
+            var end = DateTime.Now.AddSeconds(20);
+            while (!HeadlessForms.Run(condition))
+            {
+                Assert.True(DateTime.Now < end, "timed out");
+                Thread.Sleep(20);
+            }
+
+            HeadlessForms.Drain();
+        }
+
+        public static T Find<T>(Element root) => HeadlessForms.Run(() => All<T>(root).First());
+
+        public static IEnumerable<T> All<T>(Element root) =>
+            new[] { root }.OfType<T>().Concat(((IElementController)root).LogicalChildren.SelectMany(All<T>));
+
+        public static void Click(Button button)
+        {
+            HeadlessForms.Run(() => ((IButtonController)button).SendClicked());
+            HeadlessForms.Drain();
+        }
+
+        public static void TapRow(ListView list, int row)
+        {
+            HeadlessForms.Run(() => ((IListViewController)list).NotifyRowTapped(row, null));
+            HeadlessForms.Drain();
+        }
 
         public static INavigation Navigation => MainMenu.MainNavigation.DetailNavigation;
 
@@ -55,14 +153,48 @@ namespace NormeBex.View.Tests
             MenuList(page).ItemsSource.Cast<MenuItem>().Where(i => i.DataTemplateType != DataTemplateType.Section).ToArray();
 
         /// <summary>
-        /// Back to the main menu alone on the stack.
+        /// Back to the main menu alone on the stack, no page shown over it.
         /// </summary>
         public static void PopToMenu()
         {
-            HeadlessForms.Run(() =>
+            HeadlessForms.Run(async () =>
             {
                 MenuList(MainMenu).SelectedItem = null;
-                return Navigation.PopToRootAsync(false);
+                while (Navigation.ModalStack.Count > 0)
+                {
+                    await Navigation.PopModalAsync(false);
+                }
+
+                await Navigation.PopToRootAsync(false);
+            });
+            HeadlessForms.Drain();
+        }
+
+        /// <summary>
+        /// The PDF page on top shows the named file, a PDF; its close label takes it away.
+        /// </summary>
+        public static void ReadAndClosePdf(string fileName)
+        {
+            Until(() => (Application.Current.MainPage.Navigation.ModalStack.LastOrDefault() as NavigationPage)?.CurrentPage is PdfDisplayPage);
+            var pdf = HeadlessForms.Run(() => (PdfDisplayPage)((NavigationPage)Application.Current.MainPage.Navigation.ModalStack.Last()).CurrentPage);
+            var file = ((PdfDisplayViewModel)pdf.BindingContext).FileUri;
+            Assert.Equal(fileName, Path.GetFileName(file));
+            Assert.StartsWith("%PDF-", File.ReadAllText(file));
+
+            Tap(HeadlessForms.Run(() => pdf.FindByName<Xamarin.Forms.View>("CloseButton")));
+            Assert.DoesNotContain(pdf, HeadlessForms.ShownPages);
+        }
+
+        /// <summary>
+        /// Signs out as the account page does: both account stores cleared.
+        /// </summary>
+        public static void SignOut()
+        {
+            HeadlessForms.Run(() =>
+            {
+                var accountStore = Ioc.Current.GetInstance<IAccountStoreManager>();
+                accountStore.Clear();
+                accountStore.FireAccountChangedEvent();
             });
             HeadlessForms.Drain();
         }
@@ -86,12 +218,15 @@ namespace NormeBex.View.Tests
             var accountStore = Ioc.Current.GetInstance<IAccountStoreManager>();
 
             // The phone idiom (the host's default) shows the alignment help row too.
-            var guestRows = HeadlessForms.Run(() => TestApp.Rows(page)).Select(r => r.TargetType).ToArray();
+            var rows = HeadlessForms.Run(() => TestApp.Rows(page));
+            var guestRows = rows.Select(r => r.TargetType).ToArray();
             Assert.Equal(new[]
             {
                 NavigationType.WelcomeGuest, NavigationType.Diagnostics, NavigationType.AlignmentHelp, NavigationType.NfcSensorActivation,
                 NavigationType.Configurator, NavigationType.SerialNumber, NavigationType.Contact
             }, guestRows);
+            // The shipped text tables are empty: each text shows as its id.
+            Assert.Equal("?KopfL_sId_180410_112102?", rows.Single(r => r.TargetType == NavigationType.Diagnostics).Title);
 
             try
             {
@@ -116,6 +251,36 @@ namespace NormeBex.View.Tests
                     accountStore.FireAccountChangedEvent();
                 });
                 HeadlessForms.Drain();
+            }
+        }
+
+        [Fact]
+        public void In_the_soft_labeler_edition_the_contact_row_shows_the_selected_labelers_data()
+        {
+            var page = TestApp.MainMenu;
+            var branch = Ioc.Current.GetInstance<IAppConfiguration>().CurrentBranchConfiguration;
+            var contact = HeadlessForms.Run(() => TestApp.Rows(page)).Single(r => r.TargetType == NavigationType.Contact);
+            try
+            {
+                branch.EnvironmentType = EnvironmentType.SoftLabeler;
+                foreach (var code in new[] { "1", "2" })
+                {
+                    var labeler = new SoftLabelerData { IdentifierCode = code, ContactPhone = "+00 " + code, ContactEmail = code + "@labeler.example", WebSiteUrl = "https://" + code + ".labeler.example" };
+                    HeadlessForms.Run(() => branch.SelectedSoftLabeler = labeler);
+                    HeadlessForms.Run(() => TestApp.MenuList(page).SelectedItem = contact);
+                    HeadlessForms.Drain();
+
+                    var viewModel = (PrivateLabelerContactViewModel)HeadlessForms.Run(() => Assert.IsType<PrivateLabelerContactPage>(TestApp.Navigation.NavigationStack.Last()).BindingContext);
+                    TestApp.Until(() => viewModel.MenuItems.Count == 3);
+                    Assert.Equal(new[] { labeler.ContactPhone, labeler.ContactEmail, labeler.WebSiteUrl }, HeadlessForms.Run(() => viewModel.MenuItems.Select(i => i.Title).ToArray()));
+                    TestApp.PopToMenu();
+                }
+            }
+            finally
+            {
+                branch.EnvironmentType = EnvironmentType.Coyote;
+                HeadlessForms.Run(() => branch.SelectedSoftLabeler = null);
+                TestApp.PopToMenu();
             }
         }
 
@@ -153,5 +318,45 @@ namespace NormeBex.View.Tests
                 TestApp.PopToMenu();
             }
         }
+
+        [Fact]
+        public void Nfc_sensor_activation_shows_the_serial_number_and_device_name_of_the_tag_read_and_fails_on_a_tag_without_one()
+        {
+            // The tag that the host's reader stand-in reads: "<device name> <serial number>".
+            var activation = ReadTag("NORMEBEX 21 43210987");
+            var texts = HeadlessForms.Run(() => Shown(activation).OfType<Label>().Select(l => l.Text).ToArray());
+            Assert.True(((NfcSensorActivationViewModel)activation.BindingContext).IsSuccess);
+            Assert.Contains("43210987", texts);
+            Assert.Contains("NORMEBEX 21", texts);
+
+            var failed = (NfcSensorActivationViewModel)ReadTag("blank tag").BindingContext;
+            Assert.False(failed.IsSuccess);
+            Assert.Null(failed.DeviceName);
+        }
+
+        // Opens the NFC sensor activation row with the tag given to the host's reader, until the page shows its result, and back.
+        private static NfcSensorActivationPage ReadTag(string tag)
+        {
+            var page = TestApp.MainMenu;
+            var item = HeadlessForms.Run(() => TestApp.Rows(page)).Single(r => r.TargetType == NavigationType.NfcSensorActivation);
+            Environment.SetEnvironmentVariable("JALVAVIO_NFC_TAG", tag);
+            try
+            {
+                HeadlessForms.Run(() => TestApp.MenuList(page).SelectedItem = item);
+                var activation = HeadlessForms.Run(() => (NfcSensorActivationPage)TestApp.Navigation.NavigationStack.Last());
+                TestApp.Until(() => ((NfcSensorActivationViewModel)activation.BindingContext).ResultViewIsVisible);
+                return activation;
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("JALVAVIO_NFC_TAG", null);
+                TestApp.PopToMenu();
+            }
+        }
+
+        // The views of an element that are visible, with all the views around them.
+        private static System.Collections.Generic.IEnumerable<Element> Shown(Element element) =>
+            element is VisualElement visual && !visual.IsVisible ? Enumerable.Empty<Element>()
+                : new[] { element }.Concat(((IElementController)element).LogicalChildren.SelectMany(Shown));
     }
 }
