@@ -155,6 +155,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Assert.Equal("TANK-21", deviceData.Items.Single(i => i.Name == "DeviceTag").Value);
             Assert.Equal(simu.SerialNumber, deviceData.Items.Single(i => i.Name == "Serialnumber").Value);
             Assert.Contains(deviceData.ChildNavPages.SelectMany(p => p.Items), i => i.Name == "FirmwareVersionAscii");
+            // The documentation is written in the language of the text table the start loads ("EN").
+            Assert.Equal("en", dm.Dictionary.CurrentLanguage.ShortName);
         }
     }
 }

@@ -60,12 +60,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
 		}
 
         /// <summary>
-        /// Exact, case-sensitive match on ShortName; null if absent.
+        /// Match on ShortName whatever its case (the app asks for "EN", the list holds "en"); null
+        /// if absent.
         /// </summary>
         internal Language GetLanguage(string shortName)
         {
             for (int i = 0; i < this.list.Length; i++)
-                if (this.list[i].ShortName == shortName)
+                if (string.Equals(this.list[i].ShortName, shortName, StringComparison.OrdinalIgnoreCase))
                     return this.list[i];
 
             return null;
