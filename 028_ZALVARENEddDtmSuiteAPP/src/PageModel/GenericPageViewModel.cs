@@ -439,6 +439,8 @@ namespace ZALVAREN.EddDtmSuite.APP
                     return new RealTimeClockViewModel(dm, pageInfo);
                 case "Echokurve":
                     return new EchoCurvePageViewModel(dm, pageInfo);
+                case "ImpedanceCurve":
+                    return new ImpedanceCurvePageViewModel(dm, pageInfo);
                 case "LinearisierungTabelleFmcw":
                 case "LinearisierungTabelleBar80":
                 case "LinearisierungTabelleFlex80":

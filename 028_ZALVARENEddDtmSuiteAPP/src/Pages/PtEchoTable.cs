@@ -1,19 +1,20 @@
 using System.Collections.Generic;
+using ZALVAREN.EddDtmSuite.Runtime;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {
     /// <summary>
-    /// The stored false signal points, one row per point: number, distance and amplitude.
+    /// The false signals of the device, one row per signal: number, distance (its end) and amplitude.
     /// </summary>
     public class PtEchoTable : IGridTableDataServer
     {
-        public List<(double Distance, double Amplitude)> Points { get; } = new List<(double, double)>();
+        public List<FalseSignalDataElementP3> Signals { get; } = new List<FalseSignalDataElementP3>();
 
         public string[] GetDataRow(int rowNo)
         {
-            if (rowNo < 0 || rowNo >= Points.Count)
+            if (rowNo < 0 || rowNo >= Signals.Count)
                 return null;
-            return new[] { (rowNo + 1).ToString(), Points[rowNo].Distance.ToString("0.000"), Points[rowNo].Amplitude.ToString("0.0") };
+            return new[] { (rowNo + 1).ToString(), Signals[rowNo].End.ToString("0.000"), Signals[rowNo].Amplitude.ToString("0.0") };
         }
     }
 }

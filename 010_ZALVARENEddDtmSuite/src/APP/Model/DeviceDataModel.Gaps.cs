@@ -67,6 +67,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 Transactions transactions = LoadDescriptionFile<Transactions>(dtmId, "Transactions");
                 Pages pages = LoadDescriptionFile<Pages>(dtmId, "Pages");
                 Treenodes menu = LoadDescriptionFile<Treenodes>(dtmId, "Treenodes");
+                TypeInfo = LoadDescriptionFile<VvoDeviceTypeInfo>(dtmId, "DeviceTypeInfo");
                 if (context == null || parameters == null || transactions == null)
                     return false;
                 Context = context;

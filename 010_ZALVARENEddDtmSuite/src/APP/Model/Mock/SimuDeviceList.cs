@@ -1107,6 +1107,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "SW_VersionCustomer",                  (uint) 9         },
             { "ApplicationLocked",                   (byte) 0         },
             { "DeviceUnit",                          (byte) 45        },
+            { "FalseSignalFunctionSel",              (byte) 0         },
+            { "FalseSignalFunctionDistance",         0f               },
+            { "FalseSignal",                         "1;0;0;"         },
           }
         }
       });

@@ -4,6 +4,7 @@ using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using ZALVAREN.EddDtmSuite.Runtime;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
 
 namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
@@ -156,6 +157,42 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
                 }
             }
             device.VvoData[item.Id] = value;
+            if (item.Id == "FalseSignalFunctionSel" || item.Id == "FalseSignalFunctionDistance")
+                RunFalseSignalCommand(device);
+        }
+
+        /// <summary>
+        /// The false signal command with its distance, as the device runs it on its false signals:
+        /// create (2) makes one up to the distance, extend (4) adds one from the last end up to
+        /// it, delete (3) removes them all; other commands change nothing.
+        /// </summary>
+        private static void RunFalseSignalCommand(SimuVvoDevice device)
+        {
+            object command, distanceValue, table;
+            if (!device.VvoData.TryGetValue("FalseSignalFunctionSel", out command) || !device.VvoData.TryGetValue("FalseSignalFunctionDistance", out distanceValue))
+                return;
+            double distance = Convert.ToDouble(distanceValue, CultureInfo.InvariantCulture);
+            device.VvoData.TryGetValue("FalseSignal", out table);
+            var signals = (table as string == null ? null : FalseSignalsDataP3.DeSerialize((string)table))?.FalseSignalDataP3.Where(s => s != null).ToList()
+                ?? new List<FalseSignalDataElementP3>();
+            double end = signals.Select(s => s.End).DefaultIfEmpty(0).Max();
+            switch (Convert.ToInt32(command, CultureInfo.InvariantCulture))
+            {
+                case 2:
+                    signals.Clear();
+                    signals.Add(new FalseSignalDataElementP3 { IdNr = 1, Begin = 0, End = distance });
+                    break;
+                case 4:
+                    if (distance > end)
+                        signals.Add(new FalseSignalDataElementP3 { IdNr = signals.Count + 1, Begin = end, End = distance });
+                    break;
+                case 3:
+                    signals.Clear();
+                    break;
+                default:
+                    return;
+            }
+            device.VvoData["FalseSignal"] = new FalseSignalsDataP3 { Status = FalseSignalsDataP3.CurveStates.valid, FalseSignalsCount = signals.Count, FalseSignalDataP3 = signals.ToArray() }.Serialize();
         }
 
         /// <summary>
