@@ -102,6 +102,101 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
     
         [Fact]
+        public void ImpedanceCurvePageShowsTheDemoDevicesCurve()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out _, out _);
+            dm.InitializeScheduler();
+            var pageModel = GenericPageViewModel.CreatePageViewModel(dm, new NavigationItem(null) { Id = "ImpedanceCurve" });
+            var page = HeadlessForms.Run(() => new ImpedanceCurvePage(pageModel, null));
+            var curve = HeadlessForms.Run(() => DemoDevice.Descendants(page).Single(e => e.GetType().Name == "ImpedanceCurveControlView"));
+
+            HeadlessForms.Run(() => page.ReadDataFromDevice());
+            WaitFor(() => page.IsEnabled);
+            HeadlessForms.Run(() => page.Refresh());
+            Runtime.ImpedanceCurveShot shot = null;
+            WaitFor(() => (shot = (Runtime.ImpedanceCurveShot)ViewModelOf(curve).GetType().GetProperty("CurveData").GetValue(ViewModelOf(curve))) != null);
+            Assert.Equal(101, shot.GetPointCount());
+            Assert.IsType<Runtime.RequestImpedanceCurvesPoint>(dm.StoredImpedanceCurve);
+        }
+
+        private static object ViewModelOf(Element view) => view.GetType().GetProperty("vm").GetValue(view);
+
+        [Fact]
+        public void FalseSignalSuppressionIsCreatedEditedAndReadBackFromTheDemoDevice()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
+            HeadlessForms.Drain();
+            HeadlessForms.Run(() => page.SendAppearing());
+            List<NavigationItem> menu = null;
+            WaitFor(() => (menu = DemoDevice.Descendants(page).OfType<BindableObject>()
+                .Select(v => v.BindingContext).OfType<NavigationViewModelBase>().First().NavItems)?.Count > 0);
+            var suppression = menu.SelectMany(i => new[] { i }.Concat(i.Items ?? Enumerable.Empty<NavigationItem>())).First(i => i.Id == "StoersignalausblendungActionFmcw");
+            Func<string> deviceSignals = () => simu.VvoData["FalseSignal"] as string;
+
+            // Create: the command "create" up to 1.5 m, each input written as it is confirmed.
+            HeadlessForms.Run(() => page.ShowPage(suppression));
+            UiElementList command = null;
+            WaitFor(() => (command = Find<UiElementList>(page, "FalseSignalFunctionSel")) != null);
+            HeadlessForms.Run(() => command.TapCommand.Execute(null));
+            SelectionListViewModel selection = null;
+            WaitFor(() => (selection = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<SelectionListViewModel>().FirstOrDefault()) != null);
+            HeadlessForms.Run(() =>
+            {
+                selection.SelectedItem = selection.ListItems.First(i => i.Data == "2");
+                selection.OkCommand.Execute(null);
+            });
+            WaitFor(() => simu.VvoData["FalseSignalFunctionSel"].ToString() == "2");
+            var distance = Find<UiElementTextBox>(page, "FalseSignalFunctionDistance");
+            HeadlessForms.Run(() => distance.TapCommand.Execute(null));
+            AmTextInput input = null;
+            WaitFor(() => (input = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<AmTextInput>().FirstOrDefault()) != null);
+            HeadlessForms.Run(() =>
+            {
+                input.Value = "1.5";
+                input.OkCommand.Execute(null);
+            });
+            WaitFor(() => input.IsFinished && Runtime.FalseSignalsDataP3.DeSerialize(deviceSignals()).FalseSignalsCount == 1);
+
+            // Edit: the edition page shows it; its end is moved to 2.25 m and written.
+            var editionItem = new List<NavigationItem>();
+            NavigationViewModelBase.CreateNavNodes(dm, suppression.Node.Items, editionItem, string.Empty, string.Empty, 0);
+            HeadlessForms.Run(() => page.ShowSubPage(editionItem.Single(), null));
+            var edition = ShownEdition(page, null, "1.500");
+            var model = (FalseSignalEditionPageViewModel)edition.BindingContext;
+            HeadlessForms.Run(() =>
+            {
+                model.SelectedRowIndex = 0;
+                model.EditCommand.Execute(null);
+            });
+            WaitFor(() => model.InputValue == 1.5.ToString(System.Globalization.CultureInfo.CurrentCulture));
+            HeadlessForms.Run(() =>
+            {
+                model.InputValue = 2.25.ToString(System.Globalization.CultureInfo.CurrentCulture);
+                model.OkCommand.Execute(null);
+            });
+            WaitFor(() => Runtime.FalseSignalsDataP3.DeSerialize(deviceSignals()).FalseSignalDataP3.Single().End == 2.25);
+
+            // Read back: opened again, the page reads the signals from the device, not the app's copy.
+            dm.DevData.GetVariable("FalseSignal").ValueStr = "1;0;0;";
+            HeadlessForms.Run(() => page.ClosePage());
+            HeadlessForms.Run(() => page.ShowSubPage(editionItem.Single(), null));
+            ShownEdition(page, edition, "2.250");
+        }
+
+        private static T Find<T>(Element root, string id) where T : UiElement =>
+            HeadlessForms.Run(() => DemoDevice.Descendants(root).OfType<BindableObject>().Select(v => v.BindingContext).OfType<T>().FirstOrDefault(e => e.Id == id));
+
+        // The edition page shown after the given one, once its table shows a row with the distance.
+        private static FalseSignalEditionPage ShownEdition(Page page, FalseSignalEditionPage before, string distance)
+        {
+            FalseSignalEditionPage edition = null;
+            WaitFor(() => (edition = DemoDevice.Descendants(page).OfType<FalseSignalEditionPage>().LastOrDefault(p => p != before)) != null
+                && DemoDevice.Descendants(edition).OfType<Label>().Any(l => l.Text == distance));
+            return edition;
+        }
+
+        [Fact]
         public async System.Threading.Tasks.Task BackupIsMadeListedAndRestoredOnADemoDevice()
         {
             DeviceDataModel dm = DemoDevice.Connect(out _, out SimuVvoDevice simu);
