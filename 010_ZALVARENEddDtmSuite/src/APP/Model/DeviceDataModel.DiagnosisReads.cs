@@ -145,6 +145,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             bool ok = VvoCommunication.ReadEventStorage(Context, DevData, storage, TransactionList, Dictionary, ParameterList, ProgressCallback);
             if (!ok || cancel.IsCancellationRequested)
                 return ServiceResult.Fail;
+            _accumulatedEventListCache = storage.Items;
             _eventLogGeneration = storage.Generation;
             eventLog = storage.ToEventLog();
             return ServiceResult.Success;

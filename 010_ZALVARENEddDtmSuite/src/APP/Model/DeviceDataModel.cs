@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
     {
         private IEnumerable<MeasurementValueDescriptor> _measurementValuesListCache;
         private bool _measurementValuesListCacheNeedsUpdate;
-        private List<EventHistoryItem> _accumulatedEventListCache;
+        private List<EventHistoryItem> _accumulatedEventListCache = new List<EventHistoryItem>();
 
         /// <summary>
         /// DTM-Id of the current loaded device
