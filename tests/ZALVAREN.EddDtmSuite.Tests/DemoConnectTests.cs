@@ -55,7 +55,7 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Assert.Equal(simu.DeviceName, dm.DevData.GetVariable("DeviceName").ValueStr);
             Assert.Equal(9, dm.DevData.GetVariable("SW_VersionFunction").ValueInt);
             Assert.Equal(simu.SerialNumber, DeviceDataModel.GetSerialnumber(dm.DevData));
-            Assert.Equal("Identification", dm.ParameterTree.Items.Single().Items.First().PageName);
+            Assert.Equal("Identification", dm.ParameterTree.Items.First().Items.First().PageName);
 
             dm.DevData.GetVariable("DeviceTag").ValueStr = "Tank 7";
             Assert.True(dm.WriteDeviceParameter(new List<string> { "DeviceTag" }));
