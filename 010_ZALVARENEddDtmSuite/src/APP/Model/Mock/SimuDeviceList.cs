@@ -1107,6 +1107,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "SW_VersionCustomer",                  (uint) 9         },
             { "ApplicationLocked",                   (byte) 0         },
             { "DeviceUnit",                          (byte) 45        },
+            { "FalseSignalFunctionSel",              (byte) 0         },
+            { "FalseSignalFunctionDistance",         0f               },
+            { "FalseSignal",                         "1;0;0;"         },
             // Measured values with their state, sensor state, damping and the event memory
             // (time;kind;code;state;value;old value, kind P parameter change, S security, else status)
             { "Distance",                            2.346f           },
