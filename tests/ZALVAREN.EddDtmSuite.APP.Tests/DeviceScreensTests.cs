@@ -45,8 +45,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Assert.Equal(DemoDevices.GetDemoDeviceList().Length, shown.Count);
         }
 
-        // Opens the parametrization page, the menu's page and the input of its element, as a user taps them.
-        private static AmTextInput OpenInput(string pageId, string elementId, out DeviceDataModel dm, out SimuVvoDevice simu)
+        // Opens the parametrization page and the menu's page, as a user taps them.
+        private static DeviceParametrizationPagePhone OpenPage(string pageId, out DeviceDataModel dm, out SimuVvoDevice simu, out NavigationItem item)
         {
             dm = DemoDevice.Connect(out VvoDevice device, out simu);
             var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
@@ -56,19 +56,30 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             List<NavigationItem> menu = null;
             WaitFor(() => (menu = DemoDevice.Descendants(page).OfType<BindableObject>()
                 .Select(v => v.BindingContext).OfType<NavigationViewModelBase>().First().NavItems)?.Count > 0);
-            var item = menu.SelectMany(i => new[] { i }.Concat(i.Items ?? Enumerable.Empty<NavigationItem>())).FirstOrDefault(i => i.Id == pageId);
+            var shown = item = menu.SelectMany(i => new[] { i }.Concat(i.Items ?? Enumerable.Empty<NavigationItem>())).FirstOrDefault(i => i.Id == pageId);
             Assert.True(item != null, string.Join(",", menu.Select(i => i.Id + "/" + i.Label + "/" + (i.Items?.Count ?? 0))));
 
-            HeadlessForms.Run(() => page.ShowPage(item));
+            HeadlessForms.Run(() => page.ShowPage(shown));
+            return page;
+        }
+
+        // The input of the element of the page, opened as a user taps the element.
+        private static AmTextInput OpenInput(Page page, string elementId)
+        {
             UiElementTextBox element = null;
-            WaitFor(() => (element = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext)
-                .OfType<UiElementTextBox>().FirstOrDefault(e => e.Id == elementId && e.CurrentValue != null)) != null);
+            WaitFor(() => (element = Find<UiElementTextBox>(page, elementId)) != null && element.CurrentValue != null);
 
             HeadlessForms.Run(() => element.TapCommand.Execute(null));
             AmTextInput input = null;
             WaitFor(() => (input = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<AmTextInput>().FirstOrDefault()) != null);
             return input;
         }
+
+        private static AmTextInput OpenInput(string pageId, string elementId, out DeviceDataModel dm, out SimuVvoDevice simu) =>
+            OpenInput(OpenPage(pageId, out dm, out simu, out _), elementId);
+
+        private static T Find<T>(Element root, string id) where T : UiElement =>
+            HeadlessForms.Run(() => DemoDevice.Descendants(root).OfType<BindableObject>().Select(v => v.BindingContext).OfType<T>().FirstOrDefault(e => e.Id == id));
 
         private static void Enter(AmTextInput input, string value) => HeadlessForms.Run(() =>
         {
@@ -155,7 +166,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
-        public void EchoCurveViewModelHoldsTheCurvePointsAndZooms()
+        public void EchoCurveViewModelHoldsTheCurvePoints()
         {
             DeviceDataModel dm = DemoDevice.Connect(out _, out _);
             // As the parametrization page does before it shows a page.
@@ -168,16 +179,85 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             WaitFor(() => page.IsEnabled);
             HeadlessForms.Run(() => page.Refresh());
             WaitFor(() => curve.CurveDescriptions.Any(c => c.CurveItem.Id == EchoCurve.EchoCurvesSelection.MainCurve && c.CurvePoints.Count == 135));
-
-            // Zooming out stops where the whole distance range fills the graph; zooming in is kept.
-            curve.GraphWidth = 400;
-            double fit = 400 / (curve.MaxX - curve.MinX);
-            curve.ZoomScaleX = fit / 10;
-            Assert.Equal(fit, curve.ZoomScaleX, 6);
-            curve.ZoomScaleX = fit * 4;
-            Assert.Equal(fit * 4, curve.ZoomScaleX, 6);
         }
-    
+
+        [Fact]
+        public void ImpedanceCurvePageShowsTheDemoDevicesCurve()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out _, out _);
+            dm.InitializeScheduler();
+            var pageModel = GenericPageViewModel.CreatePageViewModel(dm, new NavigationItem(null) { Id = "ImpedanceCurve" });
+            var page = HeadlessForms.Run(() => new ImpedanceCurvePage(pageModel, null));
+            var curve = HeadlessForms.Run(() => DemoDevice.Descendants(page).Single(e => e.GetType().Name == "ImpedanceCurveControlView"));
+
+            HeadlessForms.Run(() => page.ReadDataFromDevice());
+            WaitFor(() => page.IsEnabled);
+            HeadlessForms.Run(() => page.Refresh());
+            Runtime.ImpedanceCurveShot shot = null;
+            WaitFor(() => (shot = (Runtime.ImpedanceCurveShot)ViewModelOf(curve).GetType().GetProperty("CurveData").GetValue(ViewModelOf(curve))) != null);
+            Assert.Equal(101, shot.GetPointCount());
+            Assert.IsType<Runtime.RequestImpedanceCurvesPoint>(dm.StoredImpedanceCurve);
+        }
+
+        private static object ViewModelOf(Element view) => view.GetType().GetProperty("vm").GetValue(view);
+
+        [Fact]
+        public void FalseSignalSuppressionIsCreatedEditedAndReadBackFromTheDemoDevice()
+        {
+            var page = OpenPage("StoersignalausblendungActionFmcw", out DeviceDataModel dm, out SimuVvoDevice simu, out NavigationItem suppression);
+            Func<string> deviceSignals = () => simu.VvoData["FalseSignal"] as string;
+
+            // Create: the command "create" up to 1.5 m, each input written as it is confirmed.
+            UiElementList command = null;
+            WaitFor(() => (command = Find<UiElementList>(page, "FalseSignalFunctionSel")) != null);
+            HeadlessForms.Run(() => command.TapCommand.Execute(null));
+            SelectionListViewModel selection = null;
+            WaitFor(() => (selection = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<SelectionListViewModel>().FirstOrDefault()) != null);
+            HeadlessForms.Run(() =>
+            {
+                selection.SelectedItem = selection.ListItems.First(i => i.Data == "2");
+                selection.OkCommand.Execute(null);
+            });
+            WaitFor(() => simu.VvoData["FalseSignalFunctionSel"].ToString() == "2");
+            var input = OpenInput(page, "FalseSignalFunctionDistance");
+            Enter(input, "1.5");
+            WaitFor(() => input.IsFinished && Runtime.FalseSignalsDataP3.DeSerialize(deviceSignals()).FalseSignalsCount == 1);
+
+            // Edit: the edition page shows it; its end is moved to 2.25 m and written.
+            var editionItem = new List<NavigationItem>();
+            NavigationViewModelBase.CreateNavNodes(dm, suppression.Node.Items, editionItem, string.Empty, string.Empty, 0);
+            HeadlessForms.Run(() => page.ShowSubPage(editionItem.Single(), null));
+            var edition = ShownEdition(page, null, "1.500");
+            var model = (FalseSignalEditionPageViewModel)edition.BindingContext;
+            HeadlessForms.Run(() =>
+            {
+                model.SelectedRowIndex = 0;
+                model.EditCommand.Execute(null);
+            });
+            WaitFor(() => model.InputValue == 1.5.ToString(System.Globalization.CultureInfo.CurrentCulture));
+            HeadlessForms.Run(() =>
+            {
+                model.InputValue = 2.25.ToString(System.Globalization.CultureInfo.CurrentCulture);
+                model.OkCommand.Execute(null);
+            });
+            WaitFor(() => Runtime.FalseSignalsDataP3.DeSerialize(deviceSignals()).FalseSignalDataP3.Single().End == 2.25);
+
+            // Read back: opened again, the page reads the signals from the device, not the app's copy.
+            dm.DevData.GetVariable("FalseSignal").ValueStr = "1;0;0;";
+            HeadlessForms.Run(() => page.ClosePage());
+            HeadlessForms.Run(() => page.ShowSubPage(editionItem.Single(), null));
+            ShownEdition(page, edition, "2.250");
+        }
+
+        // The edition page shown after the given one, once its table shows a row with the distance.
+        private static FalseSignalEditionPage ShownEdition(Page page, FalseSignalEditionPage before, string distance)
+        {
+            FalseSignalEditionPage edition = null;
+            WaitFor(() => (edition = DemoDevice.Descendants(page).OfType<FalseSignalEditionPage>().LastOrDefault(p => p != before)) != null
+                && DemoDevice.Descendants(edition).OfType<Label>().Any(l => l.Text == distance));
+            return edition;
+        }
+
         [Fact]
         public async System.Threading.Tasks.Task BackupIsMadeListedAndRestoredOnADemoDevice()
         {

@@ -68,6 +68,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 Pages pages = LoadDescriptionFile<Pages>(dtmId, "Pages");
                 Treenodes menu = LoadDescriptionFile<Treenodes>(dtmId, "Treenodes");
                 GenericWizards wizards = LoadDescriptionFile<GenericWizards>(dtmId, "Wizards");
+                TypeInfo = LoadDescriptionFile<VvoDeviceTypeInfo>(dtmId, "DeviceTypeInfo");
                 if (context == null || parameters == null || transactions == null)
                     return false;
                 Context = context;
