@@ -129,8 +129,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Assert.Contains("MetSensorSelectionV2", pages);
             var wizards = pages.Select(p => dm.Pages.getPageByName(p)).Where(p => p != null)
                 .SelectMany(p => p.PageElements).Where(e => e.Type == Runtime.DeviceDescription.PageElement.InputFieldType.Button).Select(e => e.ID).ToList();
-            Assert.Subset(new HashSet<string>(wizards), new HashSet<string> { "StartAdjustmentAssistent", "StartLinAssistent", "StartLockAssistent" });
-            Assert.All(wizards, w => Assert.IsType<AssistantManager>(ActionManager.Create(w, null, 0, string.Empty, null)));
+            var assistants = new HashSet<string> { "StartAdjustmentAssistent", "StartLinAssistent", "StartLockAssistent" };
+            Assert.Subset(new HashSet<string>(wizards), assistants);
+            Assert.All(assistants, w => Assert.IsType<AssistantManager>(ActionManager.Create(w, null, 0, string.Empty, null)));
 
             // The display areas page holds the range colours as colour elements, the range limits beside them.
             var areas = (LedColorPageViewModel)GenericPageViewModel.CreatePageViewModel(dm, new NavigationItem(null) { Id = "DisplayAreasSettings" });
