@@ -8,36 +8,18 @@ using System.Security.Cryptography;
 using System.Text.Json;
 using Microsoft.AspNetCore.Builder;
 using Microsoft.AspNetCore.Http;
+using Tools.Service.Contract.Account;
 
 namespace JalvaVio.CloudService
 {
     /// <summary>
-    /// An account as the app registers it; the same shape carries the app's email and password checks.
+    /// An account as the app registers it (the contract's register request), with what the service keeps of it; the same
+    /// shape carries the app's email and password checks.
     /// </summary>
-    public class Account
+    public class Account : AccountRegisterRequest
     {
-        public string Email { get; set; }
-        public string Password { get; set; }
         public string PasswordHash { get; set; }
         public string PasswordSalt { get; set; }
-        public int MandatorId { get; set; }
-        public int SalutationId { get; set; }
-        public string Title { get; set; }
-        public string Title2 { get; set; }
-        public string FirstName { get; set; }
-        public string LastName { get; set; }
-        public int LanguageId { get; set; }
-        public string PhoneNumber { get; set; }
-        public string Organization { get; set; }
-        public int AddressCountryId { get; set; }
-        public string Locality { get; set; }
-        public string PostalCode { get; set; }
-        public string Street { get; set; }
-        public string State { get; set; }
-        public string AddressAddition { get; set; }
-        public string TimeZoneId { get; set; }
-        public string DeviceIdentifier { get; set; }
-        public string DeviceName { get; set; }
         // The devices the account was used on: identifier and name.
         public Dictionary<string, string> Devices { get; set; } = new Dictionary<string, string>();
         public string PasswordResetKey { get; set; }
