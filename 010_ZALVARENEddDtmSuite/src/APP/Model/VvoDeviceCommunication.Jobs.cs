@@ -367,16 +367,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         }
 
         /// <summary>
-        /// Writes the work in progress of an assistant (its data block) to the device file given.
+        /// Writes the work in progress of an assistant (its data block) to the device file given;
+        /// its callers hold the communication token.
         /// </summary>
         private bool DownloadWorkInProgress(byte[] data, int fileNo)
         {
             VvoDataItemByteArray item = new VvoDataItemByteArray("WorkInProgress_" + fileNo) { Value = data };
-            using (new CommunicationToken(ref cancelActivity, waitForActivity, "DownloadWorkInProgress"))
-            {
-                var status = vvoStack.Write(new VvoDataItem[] { item }, Subaddress, cancelActivity.Token);
-                return status.Status == CommunicationActionStatus.StatusValue.Ok && item.VvoStatus == 0;
-            }
+            var status = vvoStack.Write(new VvoDataItem[] { item }, Subaddress, cancelActivity.Token);
+            return status.Status == CommunicationActionStatus.StatusValue.Ok && item.VvoStatus == 0;
         }
 
         /// <summary>
