@@ -267,10 +267,14 @@ namespace ZALVAREN.EddDtmSuite.APP
 
         /// <summary>
         /// Runs the device method a wizard page names under the property; true when it has none.
+        /// A function of the device communication gets the wizard's data in slot 1 of its data
+        /// container, slot 0 taking the id of its message.
         /// </summary>
         private bool RunPageAction(GenericWizardPage wizardPage, string propertyName)
         {
             var action = wizardPage.PropertyList.GetItemByName(propertyName);
+            if (action is ElementPropertyMethod method && dm.VvoCommunication.MethodExists(method.Function))
+                return dm.ExecuteCommunicationFunction(method.Function, new object[] { null, (_currentModel as IWizardPageViewModel)?.WizardData ?? _wizardData }, BlockIndex);
             return action == null || Convert.ToBoolean(DeviceDataModel.ResolveAttributeValue(action, true, dm.CreateDtmMethodArgument(BlockIndex)));
         }
     }

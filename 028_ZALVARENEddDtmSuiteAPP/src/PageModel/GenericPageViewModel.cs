@@ -613,12 +613,18 @@ namespace ZALVAREN.EddDtmSuite.APP
 
         /// <summary>
         /// Shows the input popup for an element, the IP address popup for an IP address, until
-        /// the input is written or cancelled.
+        /// the input is written or cancelled. On a locked device it offers the unlock instead.
         /// </summary>
         public static void ShowInputDialog(UiElement uie, IPageViewModel page, IMessageBox messageBox, ISplitViewController parent)
         {
             if (!(uie is UiElementTextBox textBox) || parent == null)
             {
+                return;
+            }
+
+            if (!DeviceDataModel.DeviceModel.Context.DeviceUnLocked)
+            {
+                GenericPageView.ShowUnlock(true, DeviceDataModel.DeviceModel, messageBox, parent, page.UpdateView);
                 return;
             }
 

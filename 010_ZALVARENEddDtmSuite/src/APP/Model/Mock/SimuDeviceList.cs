@@ -1106,6 +1106,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "SW_VersionError",                     (ushort) 9       },
             { "SW_VersionCustomer",                  (uint) 9         },
             { "ApplicationLocked",                   (byte) 0         },
+            // The PIN verification's lock reads the last lock's checksum and time, the change counter and date.
+            { "ParameterModificationChecksumLastLock_Crc32Value", "5A3C9E01" },
+            { "ParameterModificationChecksumLastLock_TimeStamp", (long) 1715938200 },
+            { "ParameterModificationInfo_GlobalChangeCounter", (long) 12 },
+            { "GlobalChangeYear", (ushort) 2024 }, { "GlobalChangeMonth", (byte) 5 }, { "GlobalChangeDay", (byte) 17 },
+            { "GlobalChangeHour", (byte) 9 }, { "GlobalChangeMinute", (byte) 30 }, { "GlobalChangeSecond", (byte) 0 },
+            { "DeviceStatusAscii_DeviceStatusAscii", "OK" },
+            // The parameterization state, action and PIN that the demo stack's SIL lock answers with.
+            { "ParameterizationState_State", 0 }, { "Action_Parameterization_Action", 0 }, { "Action_Parameterization_PIN", 0 },
             { "DeviceUnit",                          (byte) 45        },
             { "FalseSignalFunctionSel",              (byte) 0         },
             { "FalseSignalFunctionDistance",         0f               },
