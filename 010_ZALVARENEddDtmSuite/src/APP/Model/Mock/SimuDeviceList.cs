@@ -1282,6 +1282,22 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "DeviceIdentification.DTM_ID",         (ulong) 51180     },
             { "DeviceName",                          "VEGABAR 80"           },
             { "DeviceTag",                           "Sensor"          },
+            // Adjustment in m, scaling in l and the lin table (LinTabX/LinTabY in %, read and
+            // written in pairs) of the linearisation table and its assistant.
+            { "DeviceUnits_PhysicalValueUnit",       (byte) 45         },
+            { "AdjustmentData_MinPhysicalValue",     0.0f              },
+            { "AdjustmentData_MaxPhysicalValue",     5.0f              },
+            { "AdjustmentData_MinPercentValue",      0.0f              },
+            { "AdjustmentData_MaxPercentValue",      100.0f            },
+            { "UnitGroup_ScalingUnitGroup",          (byte) 2          },
+            { "Scaling_ScalingUnit",                 (byte) 41         },
+            { "Scaling_DecimalPlacesDisplay",        (byte) 1          },
+            { "Scaling_MinScaledValue",              0.0f              },
+            { "Scaling_MaxScaledValue",              2000.0f           },
+            { "LinarizationCurve_VesselHeight",      5.0f              },
+            { "LinarizationCurve_SensorZeroToVesselTopDistance", 0.0f  },
+            { "LinTabX[0]", 0f }, { "LinTabX[1]", 50f }, { "LinTabX[2]", 100f }, { "LinTabX[3]", 0f },
+            { "LinTabY[0]", 0f }, { "LinTabY[1]", 40f }, { "LinTabY[2]", 100f }, { "LinTabY[3]", 0f },
             { "SW_VersionSystem",                    (ushort) 1             },
             { "SW_VersionFunction",                  (uint) 9               },
             { "SW_VersionError",                     (ushort) 9             },
@@ -1316,6 +1332,30 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "SW_VersionFunction",                  (uint) 9               },
             { "SW_VersionError",                     (ushort) 9             },
             { "SW_VersionCustomer",                  (uint) 9               }
+          }
+        }
+      });
+
+      // Puls 2x
+      devices1.Add(new SimuBtDevice {
+        BluetoothDevice = new VvoBtDevice {
+          Address = new BtAddress("44"),
+          ShortName = "10000044"
+        },
+        FrontDevice = new SimuVvoDevice(
+          "VEGAPULS 31",
+          "10000044",
+          "Sensor",
+          "11120") {
+          VvoData = new Dictionary<string, object>() {
+            { "VVO1.93.0",                           (uint) 0xFFFF     },
+            { "DeviceName",                          "VEGAPULS 31"     },
+            { "DeviceTag",                           "Sensor"          },
+            { "SW_VersionFunction",                  (uint) 9          },
+            { "DeviceUnit",                          (byte) 45         },
+            { "FalseSignalFunctionSel",              (byte) 0          },
+            { "FalseSignalFunctionDistance",         0f                },
+            { "FalseSignal",                         "1;0;0;"          }
           }
         }
       });
@@ -1493,6 +1533,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             {"DeviceIdentification.DTM_ID",                 (ulong) 31180     },
             {"DeviceName",                                  "VEGAFLEX 80"     },
             {"DeviceTag",                                   "Sensor"          },
+            // Medium and probe type, the distance of the level and the false signal commands with
+            // their distance: of the probe (ProfileManualAction) and of the false signal memory.
+            {"DeviceUnit",                                  (byte) 45         },
+            {"MediumType",                                  (byte) 0          },
+            {"ProbeFlex_Type",                              (byte) 100        },
+            {"Level_PhysicalDistanceAndHeightValues_Value1", 1.85f            },
+            {"ProfileManualAction_Action",                  (byte) 1          },
+            {"ProfileManualAction_Distance",                0f                },
+            {"FalseSignalFunctionSel",                      (byte) 0          },
+            {"FalseSignalFunctionDistance",                 0f                },
             {"UpperERCalculationResult_Valid",              (byte) 1          },
             {"UpperERCalculationResult_UpperERValue",       (float) 1.2340    },
             {"UpperERCalculation_Distance",                 (float) 0.0000    },

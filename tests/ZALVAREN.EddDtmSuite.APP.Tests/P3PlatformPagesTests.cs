@@ -1,0 +1,134 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using System.Threading;
+using System.Windows.Input;
+using JalvaVio.App.Host.Headless;
+using Xamarin.Forms;
+using ZALVAREN.EddDtmSuite.APP.Model;
+using ZALVAREN.EddDtmSuite.APP.Model.Mock;
+using ZALVAREN.EddDtmSuite.APP.Pages;
+using static ZALVAREN.EddDtmSuite.APP.Tests.DeviceScreensTests;
+
+namespace ZALVAREN.EddDtmSuite.APP.Tests
+{
+    /// <summary>
+    /// The pages of the P3 platforms Bar80 (demo device 27320164, DTM 51180) and Flex80 (23649171,
+    /// DTM 31180), opened from the device's menu as a user taps them.
+    /// </summary>
+    [Collection("Application")]
+    public class P3PlatformPagesTests
+    {
+        // The demo device connected as the scan page's demo list connects it, its menu's page shown.
+        private static DeviceParametrizationPagePhone OpenPage(string serialNumber, string pageId, out SimuVvoDevice simu)
+        {
+            VvoDevice device = DemoDevice.Pick(serialNumber);
+            DeviceDataModel dm = DeviceDataModel.DeviceModel;
+            Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, CancellationToken.None, true));
+            Assert.True(dm.LoadParameterDefinitionsForDeviceType(device.DtmId, device));
+            Assert.True(dm.ReadInitialDeviceParameter(false, true));
+            dm.InitializeScheduler();
+            simu = ((VvoStackMock)dm.VvoCommunication.VvoStack).GetAddressedDevice(device.VvoSubaddress);
+            var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
+            HeadlessForms.Run(() => page.SendAppearing());
+            List<NavigationItem> menu = null;
+            WaitFor(() => (menu = Models(page).OfType<NavigationViewModelBase>().First().NavItems)?.Count > 0);
+            HeadlessForms.Run(() => page.ShowPage(menu.Single(i => i.Id == pageId)));
+            return page;
+        }
+
+        private static IEnumerable<object> Models(Element root) => DemoDevice.Descendants(root).OfType<BindableObject>().Select(v => v.BindingContext);
+
+        private static List<string> Texts(Element root) => HeadlessForms.Run(() => DemoDevice.Descendants(root).OfType<Label>().Select(l => l.Text).ToList());
+
+        [Fact]
+        public void Bar80LinearisationTableShowsTheDevicesTableInItsAdjustmentAndScaling()
+        {
+            var page = OpenPage("27320164", "LinearisierungTabelleBar80", out _);
+
+            // Height in m, level and lin level in %, volume in l: the device's 50 % point holds 40 %.
+            WaitFor(() => DemoDevice.Descendants(page).OfType<LintabPage>().Any(p => Texts(p).Contains("800.0")));
+            var rows = Texts(DemoDevice.Descendants(page).OfType<LintabPage>().Single());
+            Assert.Equal(new[] { "[m]", "[%]", "[%]", "[l]", "0.000", "0.000", "0.000", "0.0", "2.500", "50.000", "40.000", "800.0", "5.000", "100.000", "100.000", "2000.0" },
+                rows.Where(t => t != null && !t.StartsWith("?")));
+        }
+
+        [Fact]
+        public void Bar80AssistantRefusesATankTableOfOnePointAndWritesTheGaugeTable()
+        {
+            var page = OpenPage("27320164", "LinearisationAssistant", out SimuVvoDevice simu);
+            UIElementButton button = null;
+            WaitFor(() => (button = Models(page).OfType<UIElementButton>().FirstOrDefault(b => b.Function == "StartLinAssistent")) != null);
+            HeadlessForms.Run(() => button.TapCommand.Execute(null));
+            AssistantManager assistant = null;
+            WaitFor(() => (assistant = Models(page).OfType<AssistantManager>().FirstOrDefault()) != null && !assistant.IsPageCommunicationRunning);
+            IPageViewModel Shown() => (IPageViewModel)typeof(AssistantManager).GetField("_currentModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(assistant);
+            void Next(string pageId)
+            {
+                HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
+                WaitFor(() => Shown().PageId == pageId && !assistant.IsPageCommunicationRunning);
+            }
+            // A point as the table's add popup takes it: height in m, volume in l.
+            void Add(string height, string volume)
+            {
+                var table = Shown();
+                HeadlessForms.Run(() => ((ICommand)table.GetType().GetProperty("AddCommand").GetValue(table)).Execute(null));
+                HeadlessForms.Drain();
+                HeadlessForms.Run(() =>
+                {
+                    table.GetType().GetProperty("InputValueH").SetValue(table, height);
+                    table.GetType().GetProperty("InputValueV").SetValue(table, volume);
+                    ((ICommand)table.GetType().GetProperty("OkCommand").GetValue(table)).Execute(null);
+                });
+                HeadlessForms.Drain();
+            }
+
+            Next("LinAssistentTankTableBar80");
+            Add("1", "100");
+            Next("LinAssistentTankTableBar80");
+            Add("4", "900");
+            Next("LinAssist_Gauge_TableBar80");
+            Assert.Equal("1;100;4;900", DeviceDataModel.DeviceModel.DevData.GetVariable("LinAssist_TabVolume_01").ValueStr);
+
+            // The gauge table holds the device's table (0, 2.5 and 5 m); 4 m holding 1500 l goes in as 80 % holding 75 %.
+            Add("4", "1500");
+            HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
+            WaitFor(() => 75f.Equals(simu.VvoData["LinTabY[2]"]));
+            Assert.Equal(80f, simu.VvoData["LinTabX[2]"]);
+            Assert.Equal(100f, simu.VvoData["LinTabX[3]"]);
+            Assert.Equal(2000f, simu.VvoData["Scaling_MaxScaledValue"]);
+        }
+
+        [Fact]
+        public void Flex80FalseSignalSuppressionRefusesADistanceBeyondItsRangeAndWritesTheCommand()
+        {
+            var page = OpenPage("23649171", "StoersignalausblendungActionFlexP3", out SimuVvoDevice simu);
+            WaitFor(() => Texts(page).Contains("1.850 m"));
+
+            UiElementList command = null;
+            WaitFor(() => (command = Models(page).OfType<UiElementList>().FirstOrDefault(e => e.Id == "ProfileManualAction_Action")) != null);
+            HeadlessForms.Run(() => command.TapCommand.Execute(null));
+            SelectionListViewModel selection = null;
+            WaitFor(() => (selection = Models(page).OfType<SelectionListViewModel>().FirstOrDefault()) != null);
+            Assert.Equal(new[] { "1", "2", "3", "4", "9", "10" }, selection.ListItems.Select(i => i.Data));
+            HeadlessForms.Run(() =>
+            {
+                selection.SelectedItem = selection.ListItems.First(i => i.Data == "3");
+                selection.OkCommand.Execute(null);
+            });
+            WaitFor(() => simu.VvoData["ProfileManualAction_Action"].ToString() == "3");
+
+            UiElementTextBox distance = null;
+            WaitFor(() => (distance = Models(page).OfType<UiElementTextBox>().FirstOrDefault(e => e.Id == "ProfileManualAction_Distance")) != null);
+            HeadlessForms.Run(() => distance.TapCommand.Execute(null));
+            AmTextInput input = null;
+            WaitFor(() => (input = Models(page).OfType<AmTextInput>().FirstOrDefault()) != null);
+            HeadlessForms.Run(() => { input.Value = "9"; input.OkCommand.Execute(null); });
+            WaitFor(() => input.ErrorIsVisible);
+            Assert.Equal(0f, simu.VvoData["ProfileManualAction_Distance"]);
+            HeadlessForms.Run(() => { input.Value = "1.5"; input.OkCommand.Execute(null); });
+            WaitFor(() => input.IsFinished && 1.5f.Equals(simu.VvoData["ProfileManualAction_Distance"]));
+        }
+    }
+}
