@@ -22,11 +22,10 @@ namespace Zalvaren.App.Core.Helper
     public class AppConfiguration : IAppConfiguration
     {
         /// <summary>
-        /// These keys address values already saved on devices, so renaming them makes stored
-        /// choices read as unset.
+        /// This key addresses a value already saved on devices, so renaming it makes the stored
+        /// choice read as unset.
         /// </summary>
         private const string TermsOfUseAcceptedKey = "com.zalvaren.tools.terms.of.use.accepted";
-        private const string SynchroniseDeviceDataKey = "com.zalvaren.tools.synchronise.device.data";
 
         private readonly IKeyValueStore _keyValueStore;
 
@@ -86,10 +85,13 @@ namespace Zalvaren.App.Core.Helper
             set => _keyValueStore.Save(TermsOfUseAcceptedKey, value);
         }
 
+        /// <summary>
+        /// The cloud synchronisation page's device data switch, kept by the key ring (on until switched off).
+        /// </summary>
         public bool SynchroniseDeviceData
         {
-            get => _keyValueStore.Load<bool>(SynchroniseDeviceDataKey);
-            set => _keyValueStore.Save(SynchroniseDeviceDataKey, value);
+            get => Ioc.Ioc.Current.GetInstance<IKeySyncManager>().ReadIsDeviceDataSyncActive();
+            set => Ioc.Ioc.Current.GetInstance<IKeySyncManager>().StoreIsDeviceDataSyncActive(value);
         }
 
         /// <summary>
