@@ -22,6 +22,7 @@ namespace BackupStorage
 		private readonly IAppEventLogger _logger;
 		private Configuration _config;
 		private ParameterBackup _parameterBackup;
+		private readonly object _loadLock = new object();
 
 		public BackupServer()
 		{
@@ -46,7 +47,12 @@ namespace BackupStorage
 				Language = languageCode,
 				Policies = policies
 			};
-			_parameterBackup = new ParameterBackup(_config);
+			// Account changes can reload on two threads at once; the backup database is opened, and
+			// copied aside, by one at a time.
+			lock (_loadLock)
+			{
+				_parameterBackup = new ParameterBackup(_config);
+			}
 		}
 
 		public List<Dtos.ExtendedBackupInfo> GetLocalBackupList()

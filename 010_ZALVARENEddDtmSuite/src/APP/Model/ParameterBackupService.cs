@@ -24,12 +24,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model {
         public ParameterBackupService() {
             _accountStoreManager = Ioc.Current.GetInstance<IAccountStoreManager>();
             _accountPermissionManager = Ioc.Current.GetInstance<IAccountPermissionManager>();
+            // Made before the account handler below, which may run at once on another thread.
+            _backupServer = new BackupServer();
 
             // Reloads the server configuration whenever the account changes, so the permitted
             // policies follow the current user.
             _accountStoreManager.AccountChanged += async () => await LoadDataSystemConfigurationAsync();
-
-            _backupServer = new BackupServer();
 
             // Blocks the constructor until the first configuration load has finished; Task.Run
             // moves the await off the calling context so the Wait cannot deadlock on it.
