@@ -117,7 +117,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.BackupAndRestore
                 }
                 else
                 {
-                    backups = await service.GetBackupListAsync(int.Parse(_dm.Context.DeviceTypeId), null, FilterText);
+                    // Backups keep the device's name as their device type (DeviceDataModel.StoreBackupAsync).
+                    backups = await service.GetBackupListAsync(int.Parse(_dm.Context.DeviceTypeId), _dm.DevData.GetVariable("DeviceName").ValueStr, FilterText);
                 }
 
                 BackupItems = backups?.OrderByDescending(b => b.ExportTime).ToList();
