@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using NormeBex.Contracts.SET.Models;
 using Tools.Service.Contract.KeySync.Dtos;
+using Tools.Service.Contract.KeySync.Helper;
 using Xamarin.Forms;
 using Zalvaren.App.Core.Helper.Interfaces;
 using Zalvaren.App.Core.ViewModelBase;
@@ -36,7 +37,7 @@ namespace NormeBex.View.ViewModel.SET
                     KeyItems.Add(new KeySyncSerialNumberContainer
                     {
                         SerialNumber = keyItem.SerialNumber,
-                        LastChangeDate = keyItem.MostRecentLastChangeDateUtc.ToLocalTime().ToString("g"),
+                        LastChangeDate = KeySyncHelper.GetMostRecentLastChangeDateUtc(keyItem).ToLocalTime().ToString("g"),
                         KeyItem = keyItem
                     });
                 }

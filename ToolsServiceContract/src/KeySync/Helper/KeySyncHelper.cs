@@ -93,7 +93,10 @@ namespace Tools.Service.Contract.KeySync.Helper
             return merged;
         }
 
-        private static DateTime GetMostRecentLastChangeDateUtc(KeyItemDto keyItem)
+        /// <summary>
+        /// The latest change date of the item and of each of its parts and users.
+        /// </summary>
+        public static DateTime GetMostRecentLastChangeDateUtc(KeyItemDto keyItem)
         {
             var dates = new List<DateTime> { keyItem.LastChangeDateUtc };
             if (keyItem.TcpIpInfo != null) dates.Add(keyItem.TcpIpInfo.LastChangeDateUtc);
