@@ -23,7 +23,7 @@ namespace NormeBex.View.Tests
     public class AccountJobsTests
     {
         // A new account on the service, as registered from the app.
-        private static string Register()
+        internal static string Register()
         {
             var email = $"kim-{Guid.NewGuid():N}@example.com";
             var registered = new HttpClient().PostAsJsonAsync(TestApp.ServiceUrl + "/Account/RegisterAccount", new
@@ -37,7 +37,7 @@ namespace NormeBex.View.Tests
         }
 
         // Signs in on the login page that the menu's guest row opens, back to the menu.
-        private static void SignIn(string email)
+        internal static void SignIn(string email)
         {
             var login = (LoginView)TestApp.Open(NavigationType.WelcomeGuest);
             HeadlessForms.Run(() =>
