@@ -103,9 +103,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return SubDeviceId(arg).FamilyName.StartsWith("PLICSMOBILE");
         }
 
+        /// <summary>
+        /// The code of the PLICSMOBILE2G1 family (ZalvarenSubDeviceId.FamilyName), compared as it
+        /// is: ZalvarenSubDeviceId's constructor asks this of every six-digit code.
+        /// </summary>
         public static bool IsPlicsMobile2(string subDeviceType)
         {
-            return new ZalvarenSubDeviceId(subDeviceType).FamilyName == "PLICSMOBILE2G1";
+            return subDeviceType?.Trim() == "160763";
         }
 
         #endregion
