@@ -61,9 +61,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             return DeviceDataModel.VvoDeviceList.First(d => d.SerialNumber == serialNumber);
         }
 
-        public static DeviceDataModel Connect(out VvoDevice device, out SimuVvoDevice simu)
+        public static DeviceDataModel Connect(out VvoDevice device, out SimuVvoDevice simu, string serialNumber = "32210464")
         {
-            device = Pick("32210464");
+            device = Pick(serialNumber);
             DeviceDataModel dm = DeviceDataModel.DeviceModel;
             Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, CancellationToken.None, true));
             Assert.True(dm.AuthenticateReadWaitTime(out _, out _, CancellationToken.None, out _));

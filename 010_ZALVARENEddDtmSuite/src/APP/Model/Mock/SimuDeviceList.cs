@@ -398,7 +398,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             {"VVO2.159.2.0.0", (uint) 0xCB},
             {"VVO2.29.0", 0xCB},
             {"DeviceName", "MINITRAC 31"},
-            {"DeviceTag", "Sensor"}
+            {"DeviceTag", "Sensor"},
+            // The level application (1) with the output range of its adjustment; its lin table
+            // is the ProtracLinSimulator's.
+            {"ApplicationTypeSel", (byte) 1},
+            {"LevelAdjustUnit", (byte) 57},
+            {"LevelAdjustOutMin", 0f},
+            {"LevelAdjustOutMax", 100f}
           }
         }
       });
@@ -1861,6 +1867,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "Serialnumber",                        (uint) 20140001   },
             { "DeviceName",                          "PLICSMOBILE T81" },
             { "FbSensorCommunicationStatistics",     "10/20/30"        },
+            // The first measuring point: its tag and the HART address of its sensor.
+            { "FbTag",                               "Tank 1"          },
+            { "FbSensorAddress",                     (byte) 1          },
             { "DeviceTag",                           "Sensor"          },
             { "VVO2.10.2.0",                         (byte) 0x01       },
             { "VVO2.10.2.1",                         (byte) 0x01       },
