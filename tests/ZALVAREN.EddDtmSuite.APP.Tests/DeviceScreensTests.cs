@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         // Opens the parametrization page and the menu's page, as a user taps them.
-        private static DeviceParametrizationPagePhone OpenPage(string pageId, out DeviceDataModel dm, out SimuVvoDevice simu, out NavigationItem item)
+        internal static DeviceParametrizationPagePhone OpenPage(string pageId, out DeviceDataModel dm, out SimuVvoDevice simu, out NavigationItem item)
         {
             dm = DemoDevice.Connect(out VvoDevice device, out simu);
             var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
@@ -64,7 +64,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         // The input of the element of the page, opened as a user taps the element.
-        private static AmTextInput OpenInput(Page page, string elementId)
+        internal static AmTextInput OpenInput(Page page, string elementId)
         {
             UiElementTextBox element = null;
             WaitFor(() => (element = Find<UiElementTextBox>(page, elementId)) != null && element.CurrentValue != null);
@@ -78,10 +78,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         private static AmTextInput OpenInput(string pageId, string elementId, out DeviceDataModel dm, out SimuVvoDevice simu) =>
             OpenInput(OpenPage(pageId, out dm, out simu, out _), elementId);
 
-        private static T Find<T>(Element root, string id) where T : UiElement =>
+        internal static T Find<T>(Element root, string id) where T : UiElement =>
             HeadlessForms.Run(() => DemoDevice.Descendants(root).OfType<BindableObject>().Select(v => v.BindingContext).OfType<T>().FirstOrDefault(e => e.Id == id));
 
-        private static void Enter(AmTextInput input, string value) => HeadlessForms.Run(() =>
+        internal static void Enter(AmTextInput input, string value) => HeadlessForms.Run(() =>
         {
             input.Value = value;
             input.OkCommand.Execute(null);

@@ -142,9 +142,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                     return;
                 }
 
-                // Reads only while the columns are still marked invalid. Once they are valid,
-                // later calls reuse the stored values without reading again.
-                if (iVarACols.Status != InstanceVariables.InstanceDataStatusTypes.InvalidData)
+                // Reads until the columns are marked valid. Once they are valid, later calls
+                // reuse the stored values without reading again.
+                if (iVarACols.Status == InstanceVariables.InstanceDataStatusTypes.ValidData)
                 {
                     return;
                 }
@@ -186,13 +186,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             InstanceVariableArray iVarBCols = dm.DevData.GetVariable("DeviceDetailsColB") as InstanceVariableArray;
             if (iVarACols != null && iVarBCols != null)
             {
-                // Shows at most twenty rows. It stops at the first missing or non-valid pair, so
+                // Shows at most twenty rows. It stops at the first missing or unread pair, so
                 // later pairs after a gap never show.
                 for (int i = 0; i < 20; i++)
                 {
                     InstanceVariable iVarA = iVarACols.Variables.GetItemByID($"DeviceDetailsColA{i}");
                     InstanceVariable iVarB = iVarBCols.Variables.GetItemByID($"DeviceDetailsColB{i}");
-                    if (iVarA != null && iVarB != null && iVarB.Status == InstanceVariables.InstanceDataStatusTypes.ValidData)
+                    if (iVarA != null && iVarB != null && iVarB.Status == InstanceVariables.InstanceDataStatusTypes.allDataLoaded)
                     {
                         UiElementDynamicValue element = new UiElementDynamicValue
                         {

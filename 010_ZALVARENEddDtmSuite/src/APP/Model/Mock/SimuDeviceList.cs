@@ -1124,6 +1124,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "EventMemory_Counter",                 (long) 4         },
             { "EventMemory_Count",                   (byte) 4         },
             { "EventMemory_Entry", new[] { "2025-01-14T07:30:00;E;0;0", "2025-02-03T11:05:00;E;13;4", "2025-02-03T11:20:00;E;0;0", "2025-03-10T09:00:00;P;;;1.0;2.0" } },
+            // The register table: the float format the registers are read with, the address and register set 3.
+            { "FloatingPointFormat_FloatingPointFormatCode", (byte) 0 },
+            { "ModbusCommSettings_Address",          (byte) 246       },
+            { "ModbusRegisterSet3_Status",           (byte) 0         },
+            { "ModbusRegisterSet3_Pv",               2.346f           },
             // The clock, display areas and assistants (linearisation, adjustment, tank table).
             { "Time_Year",                           (ushort) 2024    },
             { "Time_Month",                          (byte) 5         },

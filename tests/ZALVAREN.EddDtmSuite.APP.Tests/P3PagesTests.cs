@@ -1,0 +1,77 @@
+using System.Collections.Generic;
+using System.Linq;
+using JalvaVio.App.Host.Headless;
+using Xamarin.Forms;
+using ZALVAREN.APP.ServiceInterface;
+using ZALVAREN.EddDtmSuite.APP.Model;
+using ZALVAREN.EddDtmSuite.APP.Model.Mock;
+using ZALVAREN.EddDtmSuite.APP.Pages;
+using static ZALVAREN.EddDtmSuite.APP.Tests.DeviceScreensTests;
+
+namespace ZALVAREN.EddDtmSuite.APP.Tests
+{
+    /// <summary>
+    /// The pages of the demo device's description on its own platform (P3), opened from its menu.
+    /// </summary>
+    [Collection("Application")]
+    public class P3PagesTests
+    {
+        private static IEnumerable<T> Shown<T>(Element page) =>
+            DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<T>();
+
+        private static void WaitForValue(Element page, string id, string value) =>
+            WaitFor(() => Shown<UiElementDynamicValue>(page).Any(e => e.Id == id && e.CurrentValue == value));
+
+        [Fact]
+        public void EchoCurvePageOpensFromTheDiagnosisMenuWithTheDevicesCurve()
+        {
+            var page = OpenPage("Echokurve", out _, out _, out _);
+            var curve = HeadlessForms.Run(() => DemoDevice.Descendants(page).OfType<EchoCurveControlView>().Single()).vm;
+            WaitFor(() => curve.CurveDescriptions.Any(c => c.CurveItem.Id == EchoCurve.EchoCurvesSelection.MainCurve && c.CurvePoints.Count == 135));
+        }
+
+        [Fact]
+        public void EventListShowsTheDevicesEventMemory()
+        {
+            var page = OpenPage("EventList", out _, out _, out _);
+            WaitForValue(page, "EventMemory_Count", "4");
+        }
+
+        [Fact]
+        public void DeviceDetailsListTheOrderTextsTheDeviceHolds()
+        {
+            var page = OpenPage("DeviceDetails", out _, out _, out _);
+            // The demo stack's last order text and its value.
+            WaitFor(() => Shown<UiElementDynamicValue>(page).Any(e => e.Label == "name2" && e.CurrentValue == "value2"));
+        }
+
+        [Fact]
+        public void StatusListLeadsToTheStatusDetailOfTheDevice()
+        {
+            var page = OpenPage("DiagnoseStatusList", out DeviceDataModel dm, out SimuVvoDevice simu, out NavigationItem list);
+            WaitForValue(page, "NamurState", "0");
+
+            simu.VvoData["DetailedState"] = "F013";
+            var detail = new List<NavigationItem>();
+            NavigationViewModelBase.CreateNavNodes(dm, list.Node.Items, detail, string.Empty, string.Empty, 0);
+            HeadlessForms.Run(() => page.ShowSubPage(detail.Single(), null));
+            WaitForValue(page, "DetailedState", "F013");
+        }
+
+        [Fact]
+        public void RegisterTableReadsTheRegistersAndWritesTheFloatFormatInItsRange()
+        {
+            var page = OpenPage("DiagnoseSensorP3_Group_RegisterTable", out _, out SimuVvoDevice simu, out _);
+            var table = HeadlessForms.Run(() => Shown<ModbusRegisterDiagnoseViewModel>(page).First());
+            simu.VvoData["ModbusRegisterSet3_Pv"] = 7.5f;
+            HeadlessForms.Run(() => table.ReadCommand.Execute(null));
+            WaitFor(() => table.GetDataRow(2)?[1] == "7.500");
+
+            var input = OpenInput(page, "FloatingPointFormat_FloatingPointFormatCode");
+            Enter(input, "4");
+            WaitFor(() => input.ErrorIsVisible);
+            Enter(input, "3");
+            WaitFor(() => input.IsFinished && simu.VvoData["FloatingPointFormat_FloatingPointFormatCode"].Equals((byte)3));
+        }
+    }
+}
