@@ -19,13 +19,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
     [Collection("Application")]
     public class AssistantTests
     {
-        private static IPageViewModel CurrentModel(AssistantManager assistant) =>
+        internal static IPageViewModel CurrentModel(AssistantManager assistant) =>
             (IPageViewModel)typeof(AssistantManager).GetField("_currentModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(assistant);
 
         // A member of a page model the test reaches as the page's view does.
         private static object Member(object model, string name) => model.GetType().GetProperty(name).GetValue(model);
 
-        private static DeviceParametrizationPagePhone OpenMenu(VvoDevice device, out List<NavigationItem> menu)
+        internal static DeviceParametrizationPagePhone OpenMenu(VvoDevice device, out List<NavigationItem> menu)
         {
             var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
             HeadlessForms.Run(() => page.SendAppearing());
@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         /// <summary>Opens the menu page and taps its button that starts the assistant.</summary>
-        private static AssistantManager StartAssistant(DeviceParametrizationPagePhone page, List<NavigationItem> menu, string pageId, string wizardId)
+        internal static AssistantManager StartAssistant(DeviceParametrizationPagePhone page, List<NavigationItem> menu, string pageId, string wizardId)
         {
             HeadlessForms.Run(() => page.ShowPage(menu.Single(i => i.Id == pageId)));
             UIElementButton button = null;
@@ -50,7 +50,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             return assistant;
         }
 
-        private static void Next(AssistantManager assistant, Func<bool> done)
+        internal static void Next(AssistantManager assistant, Func<bool> done)
         {
             HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
             WaitFor(() => done() && !assistant.IsPageCommunicationRunning);

@@ -6,6 +6,7 @@ using ZALVAREN.APP.ServiceInterface;
 using ZALVAREN.EddDtmSuite.APP.Model;
 using ZALVAREN.EddDtmSuite.APP.Model.Mock;
 using ZALVAREN.EddDtmSuite.APP.Pages;
+using static ZALVAREN.EddDtmSuite.APP.Tests.AssistantTests;
 using static ZALVAREN.EddDtmSuite.APP.Tests.DeviceScreensTests;
 
 namespace ZALVAREN.EddDtmSuite.APP.Tests
@@ -72,6 +73,33 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             WaitFor(() => input.ErrorIsVisible);
             Enter(input, "3");
             WaitFor(() => input.IsFinished && simu.VvoData["FloatingPointFormat_FloatingPointFormatCode"].Equals((byte)3));
+        }
+
+        [Fact]
+        public void ApplicationAssistantWritesEachPagesInputInItsRangeAndSumsThemUp()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            simu.VvoData["Application_ApplicationTypeLiquids"] = (byte)5;
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "ApplicationAssistant", "StartApplicationAssistent");
+            WaitFor(() => ((CurrentModel(assistant) as ApplicationAssiApplicationViewModel)?.UieApp as UiElementTextBox)?.CurrentValue == "5");
+
+            // Taken on the page, written when the page is left forward.
+            var input = OpenInput(page, "Application_ApplicationTypeLiquids");
+            Enter(input, "13");
+            WaitFor(() => input.ErrorIsVisible);
+            Enter(input, "3");
+            WaitFor(() => input.IsFinished);
+            Assert.Equal((byte)5, simu.VvoData["Application_ApplicationTypeLiquids"]);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "ApplicationAssiApplication2");
+            Assert.Equal((byte)3, simu.VvoData["Application_ApplicationTypeLiquids"]);
+
+            input = OpenInput(page, "Application_VesselHeight_MeasureEnd");
+            Enter(input, "12.5");
+            WaitFor(() => input.IsFinished);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "ApplicationAssiFinal");
+            Assert.Equal(12.5f, simu.VvoData["Application_VesselHeight_MeasureEnd"]);
+            WaitForValue(page, "Application_VesselHeight_MeasureEnd", "12.500");
         }
     }
 }

@@ -15,6 +15,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             CreateViewForUiElements += () => SendPropertyChanged(nameof(AppInfoList));
         }
 
+        /// <summary>Reads the page's values and shows them, in the application element and the list below it.</summary>
+        public new void ReadDataFromDevice(bool readInitialParameters = false)
+        {
+            base.ReadDataFromDevice(readInitialParameters);
+            UpdateUiElements(true, true);
+        }
+
+        protected override void UpdateAdditionalUiElements() => SendPropertyChanged(nameof(AppInfoList));
+
         /// <summary>The application element, the first element of the page.</summary>
         public UiElement UieApp => PageItems.FirstOrDefault();
 
