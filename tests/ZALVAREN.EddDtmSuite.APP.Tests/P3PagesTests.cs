@@ -23,6 +23,17 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         private static void WaitForValue(Element page, string id, string value) =>
             WaitFor(() => Shown<UiElementDynamicValue>(page).Any(e => e.Id == id && e.CurrentValue == value));
 
+        // The input of an assistant's page, opened as a user taps it (the menu page below may show the value too).
+        private static AmTextInput AssistantInput(Page page, string id)
+        {
+            UiElementTextBox element = null;
+            WaitFor(() => (element = Shown<UiElementTextBox>(page).LastOrDefault(e => e.Id == id && !(e is UiElementDynamicValue))) != null);
+            HeadlessForms.Run(() => element.TapCommand.Execute(null));
+            AmTextInput input = null;
+            WaitFor(() => (input = Shown<AmTextInput>(page).FirstOrDefault()) != null);
+            return input;
+        }
+
         [Fact]
         public void EchoCurvePageOpensFromTheDiagnosisMenuWithTheDevicesCurve()
         {
@@ -100,6 +111,61 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Next(assistant, () => CurrentModel(assistant)?.PageId == "ApplicationAssiFinal");
             Assert.Equal(12.5f, simu.VvoData["Application_VesselHeight_MeasureEnd"]);
             WaitForValue(page, "Application_VesselHeight_MeasureEnd", "12.500");
+        }
+
+        [Fact]
+        public void LinearisationCalculationTakesTheVesselAndWritesTheSensorDistanceOfItsEmptyDistance()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinCalcAssistent");
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Calc_VesselType");
+
+            var input = AssistantInput(page, "LinAssist_VesselType");
+            Enter(input, "4");
+            WaitFor(() => input.ErrorIsVisible);
+            Enter(input, "1");
+            WaitFor(() => input.IsFinished);
+            foreach (var next in new[] { "LinAssist_Calc_VesselSize", "LinAssist_Calc_UpperEnd", "LinAssist_Calc_LowerEnd", "LinAssist_FadingOut" })
+                Next(assistant, () => CurrentModel(assistant)?.PageId == next);
+            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+
+            // The vessel of 2 m by 8 m with flat ends, below the sensor's 1 m.
+            Assert.Equal(9.0, dm.DevData.GetVariable("LinAssist_EmptyDistance").ValueDbl, 3);
+            input = AssistantInput(page, "LinAssist_EmptyDistance");
+            Enter(input, "11");
+            WaitFor(() => input.IsFinished);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "SummaryAssist");
+            Assert.Equal(2f, simu.VvoData["LinarizationCurve_SensorZeroToVesselTopDistance"]);
+            WaitForValue(page, "LinarizationCurve_SensorZeroToVesselTopDistance", "2.0");
+        }
+
+        [Fact]
+        public void BearingTableOfTheFlowLinearisationIsKeptInTheAssistant()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinFlowAssistent");
+            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Bearing_Table");
+
+            // Two points, as the table's add popup takes them.
+            var table = CurrentModel(assistant);
+            foreach (var (h, v) in new[] { ("3", "1500"), ("6", "3000") })
+            {
+                HeadlessForms.Run(() => ((System.Windows.Input.ICommand)table.GetType().GetProperty("AddCommand").GetValue(table)).Execute(null));
+                HeadlessForms.Drain();
+                HeadlessForms.Run(() =>
+                {
+                    table.GetType().GetProperty("InputValueH").SetValue(table, h);
+                    table.GetType().GetProperty("InputValueV").SetValue(table, v);
+                    ((System.Windows.Input.ICommand)table.GetType().GetProperty("OkCommand").GetValue(table)).Execute(null);
+                });
+                HeadlessForms.Drain();
+            }
+            HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
+            WaitFor(() => dm.DevData.GetVariable("LinAssist_TabVolume_01").ValueStr == "3;1500;6;3000");
+            Assert.Equal(100f, simu.VvoData["LinarizationPoints3And4_FirstVolumeValue"]);
         }
     }
 }
