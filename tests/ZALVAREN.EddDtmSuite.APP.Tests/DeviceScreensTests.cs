@@ -78,7 +78,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         private static AmTextInput OpenInput(string pageId, string elementId, out DeviceDataModel dm, out SimuVvoDevice simu) =>
             OpenInput(OpenPage(pageId, out dm, out simu, out _), elementId);
 
-        internal static T Find<T>(Element root, string id) where T : UiElement =>
+        private static T Find<T>(Element root, string id) where T : UiElement =>
             HeadlessForms.Run(() => DemoDevice.Descendants(root).OfType<BindableObject>().Select(v => v.BindingContext).OfType<T>().FirstOrDefault(e => e.Id == id));
 
         internal static void Enter(AmTextInput input, string value) => HeadlessForms.Run(() =>

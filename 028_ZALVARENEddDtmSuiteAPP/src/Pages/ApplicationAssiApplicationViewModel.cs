@@ -12,7 +12,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
     {
         public ApplicationAssiApplicationViewModel(DeviceDataModel deviceDataModel, IPageInfo navigationItem) : base(deviceDataModel, navigationItem)
         {
-            CreateViewForUiElements += () => SendPropertyChanged(nameof(AppInfoList));
         }
 
         /// <summary>Reads the page's values and shows them, in the application element and the list below it.</summary>
