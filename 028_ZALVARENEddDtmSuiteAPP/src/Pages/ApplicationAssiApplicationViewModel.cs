@@ -12,8 +12,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
     {
         public ApplicationAssiApplicationViewModel(DeviceDataModel deviceDataModel, IPageInfo navigationItem) : base(deviceDataModel, navigationItem)
         {
-            CreateViewForUiElements += () => SendPropertyChanged(nameof(AppInfoList));
         }
+
+        /// <summary>Reads the page's values and shows them, in the application element and the list below it.</summary>
+        public new void ReadDataFromDevice(bool readInitialParameters = false)
+        {
+            base.ReadDataFromDevice(readInitialParameters);
+            UpdateUiElements(true, true);
+        }
+
+        protected override void UpdateAdditionalUiElements() => SendPropertyChanged(nameof(AppInfoList));
 
         /// <summary>The application element, the first element of the page.</summary>
         public UiElement UieApp => PageItems.FirstOrDefault();

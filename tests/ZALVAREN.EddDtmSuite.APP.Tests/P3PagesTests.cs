@@ -1,0 +1,171 @@
+using System.Collections.Generic;
+using System.Linq;
+using JalvaVio.App.Host.Headless;
+using Xamarin.Forms;
+using ZALVAREN.APP.ServiceInterface;
+using ZALVAREN.EddDtmSuite.APP.Model;
+using ZALVAREN.EddDtmSuite.APP.Model.Mock;
+using ZALVAREN.EddDtmSuite.APP.Pages;
+using static ZALVAREN.EddDtmSuite.APP.Tests.AssistantTests;
+using static ZALVAREN.EddDtmSuite.APP.Tests.DeviceScreensTests;
+
+namespace ZALVAREN.EddDtmSuite.APP.Tests
+{
+    /// <summary>
+    /// The pages of the demo device's description on its own platform (P3), opened from its menu.
+    /// </summary>
+    [Collection("Application")]
+    public class P3PagesTests
+    {
+        private static IEnumerable<T> Shown<T>(Element page) =>
+            DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<T>();
+
+        private static void WaitForValue(Element page, string id, string value) =>
+            WaitFor(() => Shown<UiElementDynamicValue>(page).Any(e => e.Id == id && e.CurrentValue == value));
+
+        // The input of an assistant's page, opened as a user taps it (the menu page below may show the value too).
+        private static AmTextInput AssistantInput(Page page, string id)
+        {
+            UiElementTextBox element = null;
+            WaitFor(() => (element = Shown<UiElementTextBox>(page).LastOrDefault(e => e.Id == id && !(e is UiElementDynamicValue))) != null);
+            HeadlessForms.Run(() => element.TapCommand.Execute(null));
+            AmTextInput input = null;
+            WaitFor(() => (input = Shown<AmTextInput>(page).FirstOrDefault()) != null);
+            return input;
+        }
+
+        [Fact]
+        public void EchoCurvePageOpensFromTheDiagnosisMenuWithTheDevicesCurve()
+        {
+            var page = OpenPage("Echokurve", out _, out _, out _);
+            var curve = HeadlessForms.Run(() => DemoDevice.Descendants(page).OfType<EchoCurveControlView>().Single()).vm;
+            WaitFor(() => curve.CurveDescriptions.Any(c => c.CurveItem.Id == EchoCurve.EchoCurvesSelection.MainCurve && c.CurvePoints.Count == 135));
+        }
+
+        [Fact]
+        public void EventListShowsTheDevicesEventMemory()
+        {
+            var page = OpenPage("EventList", out _, out _, out _);
+            WaitForValue(page, "EventMemory_Count", "4");
+        }
+
+        [Fact]
+        public void DeviceDetailsListTheOrderTextsTheDeviceHolds()
+        {
+            var page = OpenPage("DeviceDetails", out _, out _, out _);
+            // The demo stack's last order text and its value.
+            WaitFor(() => Shown<UiElementDynamicValue>(page).Any(e => e.Label == "name2" && e.CurrentValue == "value2"));
+        }
+
+        [Fact]
+        public void StatusListLeadsToTheStatusDetailOfTheDevice()
+        {
+            var page = OpenPage("DiagnoseStatusList", out DeviceDataModel dm, out SimuVvoDevice simu, out NavigationItem list);
+            WaitForValue(page, "NamurState", "0");
+
+            simu.VvoData["DetailedState"] = "F013";
+            var detail = new List<NavigationItem>();
+            NavigationViewModelBase.CreateNavNodes(dm, list.Node.Items, detail, string.Empty, string.Empty, 0);
+            HeadlessForms.Run(() => page.ShowSubPage(detail.Single(), null));
+            WaitForValue(page, "DetailedState", "F013");
+        }
+
+        [Fact]
+        public void RegisterTableReadsTheRegistersAndWritesTheFloatFormatInItsRange()
+        {
+            var page = OpenPage("DiagnoseSensorP3_Group_RegisterTable", out _, out SimuVvoDevice simu, out _);
+            var table = HeadlessForms.Run(() => Shown<ModbusRegisterDiagnoseViewModel>(page).First());
+            simu.VvoData["ModbusRegisterSet3_Pv"] = 7.5f;
+            HeadlessForms.Run(() => table.ReadCommand.Execute(null));
+            WaitFor(() => table.GetDataRow(2)?[1] == "7.500");
+
+            var input = OpenInput(page, "FloatingPointFormat_FloatingPointFormatCode");
+            Enter(input, "4");
+            WaitFor(() => input.ErrorIsVisible);
+            Enter(input, "3");
+            WaitFor(() => input.IsFinished && simu.VvoData["FloatingPointFormat_FloatingPointFormatCode"].Equals((byte)3));
+        }
+
+        [Fact]
+        public void ApplicationAssistantWritesEachPagesInputInItsRangeAndSumsThemUp()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            simu.VvoData["Application_ApplicationTypeLiquids"] = (byte)5;
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "ApplicationAssistant", "StartApplicationAssistent");
+            WaitFor(() => ((CurrentModel(assistant) as ApplicationAssiApplicationViewModel)?.UieApp as UiElementTextBox)?.CurrentValue == "5");
+
+            // Taken on the page, written when the page is left forward.
+            var input = OpenInput(page, "Application_ApplicationTypeLiquids");
+            Enter(input, "13");
+            WaitFor(() => input.ErrorIsVisible);
+            Enter(input, "3");
+            WaitFor(() => input.IsFinished);
+            Assert.Equal((byte)5, simu.VvoData["Application_ApplicationTypeLiquids"]);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "ApplicationAssiApplication2");
+            Assert.Equal((byte)3, simu.VvoData["Application_ApplicationTypeLiquids"]);
+
+            input = OpenInput(page, "Application_VesselHeight_MeasureEnd");
+            Enter(input, "12.5");
+            WaitFor(() => input.IsFinished);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "ApplicationAssiFinal");
+            Assert.Equal(12.5f, simu.VvoData["Application_VesselHeight_MeasureEnd"]);
+            WaitForValue(page, "Application_VesselHeight_MeasureEnd", "12.500");
+        }
+
+        [Fact]
+        public void LinearisationCalculationTakesTheVesselAndWritesTheSensorDistanceOfItsEmptyDistance()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinCalcAssistent");
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Calc_VesselType");
+
+            var input = AssistantInput(page, "LinAssist_VesselType");
+            Enter(input, "4");
+            WaitFor(() => input.ErrorIsVisible);
+            Enter(input, "1");
+            WaitFor(() => input.IsFinished);
+            foreach (var next in new[] { "LinAssist_Calc_VesselSize", "LinAssist_Calc_UpperEnd", "LinAssist_Calc_LowerEnd", "LinAssist_FadingOut" })
+                Next(assistant, () => CurrentModel(assistant)?.PageId == next);
+            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+
+            // The vessel of 2 m by 8 m with flat ends, below the sensor's 1 m.
+            Assert.Equal(9.0, dm.DevData.GetVariable("LinAssist_EmptyDistance").ValueDbl, 3);
+            input = AssistantInput(page, "LinAssist_EmptyDistance");
+            Enter(input, "11");
+            WaitFor(() => input.IsFinished);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "SummaryAssist");
+            Assert.Equal(2f, simu.VvoData["LinarizationCurve_SensorZeroToVesselTopDistance"]);
+            WaitForValue(page, "LinarizationCurve_SensorZeroToVesselTopDistance", "2.0");
+        }
+
+        [Fact]
+        public void BearingTableOfTheFlowLinearisationIsKeptInTheAssistant()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinFlowAssistent");
+            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Bearing_Table");
+
+            // Two points, as the table's add popup takes them.
+            var table = CurrentModel(assistant);
+            foreach (var (h, v) in new[] { ("3", "1500"), ("6", "3000") })
+            {
+                HeadlessForms.Run(() => ((System.Windows.Input.ICommand)table.GetType().GetProperty("AddCommand").GetValue(table)).Execute(null));
+                HeadlessForms.Drain();
+                HeadlessForms.Run(() =>
+                {
+                    table.GetType().GetProperty("InputValueH").SetValue(table, h);
+                    table.GetType().GetProperty("InputValueV").SetValue(table, v);
+                    ((System.Windows.Input.ICommand)table.GetType().GetProperty("OkCommand").GetValue(table)).Execute(null);
+                });
+                HeadlessForms.Drain();
+            }
+            HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
+            WaitFor(() => dm.DevData.GetVariable("LinAssist_TabVolume_01").ValueStr == "3;1500;6;3000");
+            Assert.Equal(100f, simu.VvoData["LinarizationPoints3And4_FirstVolumeValue"]);
+        }
+    }
+}
