@@ -103,9 +103,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return SubDeviceId(arg).FamilyName.StartsWith("PLICSMOBILE");
         }
 
+        /// <summary>
+        /// The type code of the second generation (family PLICSMOBILE2G1); compared as text, since
+        /// the type code's own constructor asks this for a six-digit code.
+        /// </summary>
         public static bool IsPlicsMobile2(string subDeviceType)
         {
-            return new ZalvarenSubDeviceId(subDeviceType).FamilyName == "PLICSMOBILE2G1";
+            return subDeviceType?.Trim() == "160763";
         }
 
         #endregion
