@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.APP.NavigationVisualization
                     HorizontalOptions = LayoutOptions.StartAndExpand
                 };
                 label.SetBinding(Label.TextProperty, nameof(NavigationItem.Label), BindingMode.TwoWay);
-                label.SetBinding(Label.TextColorProperty, nameof(NavigationItem.IsSelected), BindingMode.TwoWay, converter: _selectedTextColorConverter);
+                label.SetBinding(Label.TextColorProperty, nameof(NavigationItem.IsSelected), BindingMode.OneWay, converter: _selectedTextColorConverter);
 
                 // ContentLayout
                 var contentLayout = new StackLayout
@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.APP.NavigationVisualization
                 // colour reflects IsSelected.
                 if (_showSelection)
                 {
-                    layout.SetBinding(VisualElement.BackgroundColorProperty, nameof(NavigationItem.IsSelected), BindingMode.TwoWay, converter: _selectedBackColorConverter);
+                    layout.SetBinding(VisualElement.BackgroundColorProperty, nameof(NavigationItem.IsSelected), BindingMode.OneWay, converter: _selectedBackColorConverter);
                 }
 
                 var tapGestureRecognizer = new TapGestureRecognizer();
