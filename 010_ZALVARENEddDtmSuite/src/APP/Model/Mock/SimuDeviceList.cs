@@ -1905,6 +1905,64 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
         }
       });
 
+      // MET-V2 controller with device memory
+      devices1.Add(new SimuBtDevice {
+        BluetoothDevice = new VvoBtDevice {
+          Address = new BtAddress("10"),
+          ShortName = "10000046"
+        },
+        FrontDevice = new SimuVvoDevice(
+          "MET-V2 862",
+          "20140001",
+          "Sensor",
+          "162860") {
+          WithPlicscom3 = false,
+          VvoData = new Dictionary<string, object> {
+            { "DeviceTag",                           "Sensor"          },
+            { "SoftwareVersion",                     "1.10.0"          },
+            { "FirmwareVersion",                     (uint) 1100000    },
+            { "DeviceType",                          (uint) 0xB2E      },
+            { "DeviceState",                         (byte) 0          },
+            { "ParameterizationState_State",         0                 },
+            // The clock (24-hour format), relay output 1 with its thresholds in percent, the
+            // display's four coloured ranges, the device memory and the function block of the
+            // tank table assistant (distance sensor in m, scaled in l).
+            { "RTC_Year",                            (ushort) 2024     },
+            { "RTC_Month",                           (byte) 5          },
+            { "RTC_Day",                             (byte) 17         },
+            { "RTC_Hour",                            (byte) 9          },
+            { "RTC_Minute",                          (byte) 30         },
+            { "RTC_Second",                          (byte) 0          },
+            { "TimeFormat",                          (byte) 0          },
+            { "AbType",                              (byte) 1          },
+            { "AbLowerThreshold",                    20.0f             },
+            { "AbUpperThreshold",                    80.0f             },
+            { "ColourSelectionRangeCount",           (byte) 3          },
+            { "ColourSelectionUpperValueRange1",     25.0f             },
+            { "ColourSelectionUpperValueRange2",     50.0f             },
+            { "ColourSelectionUpperValueRange3",     75.0f             },
+            { "ColourSelectionRange1",               (byte) 1          },
+            { "ColourSelectionRange2",               (byte) 2          },
+            { "ColourSelectionRange3",               (byte) 8          },
+            { "ColourSelectionRangeEnd",             (byte) 3          },
+            { "TrendActive",                         (byte) 1          },
+            { "TrendSamplerateSel",                  (uint) 60         },
+            { "TrendTriggerDifference",              1.0f              },
+            { "TrendCount",                          (uint) 1250       },
+            { "TrendMaxMemory",                      (uint) 100000     },
+            { "TrendStopConditionEnabled",           (byte) 0          },
+            { "TrendStopConditionThreshold",         100.0f            },
+            { "TrendStopConditionBreak",             (byte) 0          },
+            { "FbSensorType",                        (byte) 0          },
+            { "FbUnitSel",                           (byte) 45         },
+            { "FbScalingUnitSel",                    (byte) 41         },
+            { "FbScalingUnitGroupSel",               (byte) 0          },
+            { "FbAdjustFormat",                      (byte) 2          },
+            { "FbScalingFormat",                     (byte) 0          }
+          }
+        }
+      });
+
       // Display HART IO&Dev
       devices1.Add(new SimuBtDevice {
         BluetoothDevice = new VvoBtDevice {
