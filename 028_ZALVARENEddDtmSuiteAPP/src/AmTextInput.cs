@@ -490,13 +490,21 @@ namespace ZALVAREN.EddDtmSuite.APP
 				{
 					// Only Double and Float formats are range-checked, and each bound is applied
 					// only when present. An empty value always fails for these formats.
-					double value = Runtime.DtmLibrary.DtmMethodsBase.DoubleParse(newValue);
+					try
+					{
+						double value = Runtime.DtmLibrary.DtmMethodsBase.DoubleParse(newValue);
 
-					if (_maxValue.HasValue)
-						isValid = (value <= _maxValue);
+						if (_maxValue.HasValue)
+							isValid = (value <= _maxValue);
 
-					if (_minValue.HasValue)
-						isValid = isValid && (value >= _minValue);
+						if (_minValue.HasValue)
+							isValid = isValid && (value >= _minValue);
+					}
+					catch (FormatException)
+					{
+						// Text that is no number fails too.
+						isValid = false;
+					}
 				}
 			}
 			else

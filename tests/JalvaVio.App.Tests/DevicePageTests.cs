@@ -25,7 +25,7 @@ namespace JalvaVio.App.Tests
     [Collection("Application")]
     public class DevicePageTests
     {
-        private static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             var watch = Stopwatch.StartNew();
             while (!HeadlessForms.Run(condition))
@@ -37,9 +37,9 @@ namespace JalvaVio.App.Tests
         }
 
         // Main menu, diagnostics, demo, demo device 11164: its dashboard once it has read the device.
-        private static DashBoardViewModel OpenDemoDevice()
+        internal static DashBoardViewModel OpenDemoDevice(string idiom = "Phone")
         {
-            var (_, menu) = AppTests.Start("Phone");
+            var (_, menu) = AppTests.Start(idiom);
             AppTests.Select(menu, NavigationType.Diagnostics);
             var scan = HeadlessForms.TopPage;
             // The scan page is the menu's one page: it may still show the demo devices from an earlier test.
@@ -58,7 +58,7 @@ namespace JalvaVio.App.Tests
         }
 
         // Back, page by page, until the device is left and disconnected.
-        private static void LeaveDevice()
+        internal static void LeaveDevice()
         {
             var navigation = Ioc.Current.GetInstance<IMainNavigation>().RootNavigation;
             while (HeadlessForms.Run(() => navigation.NavigationStack.Any(p => p is DashBoardBase)))
@@ -68,7 +68,7 @@ namespace JalvaVio.App.Tests
             }
         }
 
-        private static System.Collections.Generic.IEnumerable<Element> Descendants(Element root) =>
+        internal static System.Collections.Generic.IEnumerable<Element> Descendants(Element root) =>
             new[] { root }.Concat(((IElementController)root).LogicalChildren.SelectMany(Descendants));
 
         [Fact]

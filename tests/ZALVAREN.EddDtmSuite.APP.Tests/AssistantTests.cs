@@ -136,7 +136,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             // The display areas page holds the range colours as colour elements, the range limits beside them.
             var areas = (LedColorPageViewModel)GenericPageViewModel.CreatePageViewModel(dm, new NavigationItem(null) { Id = "DisplayAreasSettings" });
             areas.InitializeUiElements();
-            Assert.Equal("LedRangeColourRange1_ColourSelection", areas.Colour(0).Id);
+            Assert.Equal("LedRangeColourRange1_ColourRgbValue", areas.Colour(0).Id);
             Assert.Equal("LedRangeColourRange4_UpperValue", areas.RangeValue(3).Id);
         }
 

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Linq;
+using JalvaVio.App.View.Core;
 using Zalvaren.App.View.Core.Helpers;
 using ZALVAREN.EddDtmSuite.APP.Model;
 
@@ -45,6 +46,21 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         public string ScanInfoText { get; private set; }
 
         public VvoDevice SelectedDevice { get; private set; }
+
+        /// <summary>
+        /// Reads the page's values, then shows them: the input's element and the option of the
+        /// kind of input the device holds.
+        /// </summary>
+        public new void ReadDataFromDevice(bool readInitialParameters = false)
+        {
+            base.ReadDataFromDevice(readInitialParameters);
+            ThreadHelper.BeginInvokeOnMainThread(() =>
+            {
+                UpdateUiElements(false, true);
+                Options.Select(Options.Options.FirstOrDefault(o => o.IsEnabled && o.Id == _inputKind?.SelectedItem?.Data));
+                SendPropertyChanged(nameof(IsHartInput));
+            });
+        }
 
         private void OnOptionSelected(OptionData option)
         {
