@@ -359,8 +359,9 @@ namespace ZALVAREN.EddDtmSuite.APP
                 case UiElementTextBox textBox:
                     textBox.SetValueFromDataSource(DocumentationUtil.FormattedVariableValue(variable, dm.Context, dm.DevData, parameter, dm.Dictionary, element.BlockIndex, element.BlockType));
                     textBox.Unit = parameter == null ? null : dm.GetUnit(parameter, arg, element.BlockType);
-                    // A colour element shows the colour of its RGB value (0xRRGGBB).
-                    if (textBox is UiElementColor colour)
+                    // A colour element shows the colour of its RGB value (0xRRGGBB); a colour selection
+                    // (MET-V2's ColourSelectionRange<n>) holds the number of a preset colour instead.
+                    if (textBox is UiElementColor colour && element.Id.Contains("RgbValue"))
                     {
                         colour.SelectedColor = Color.FromUint(0xFF000000u | ((uint)variable.ValueLong & 0xFFFFFFu));
                     }
