@@ -1937,6 +1937,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             // The first measuring point: its tag and the HART address of its sensor.
             { "FbTag",                               "Tank 1"          },
             { "FbSensorAddress",                     (byte) 1          },
+            // The VIS message's measured value trigger: the measuring point's threshold (%) and the
+            // minimum sending interval (s); the battery's capacity and its message threshold (%).
+            { "CbThreshold",                         80.0f             },
+            { "MbMinTimeIntervall",                  (uint) 300        },
+            { "MaxBatteryCapacity",                  (uint) 2500       },
+            { "MbThreshold",                         (byte) 20         },
             { "DeviceTag",                           "Sensor"          },
             { "VVO2.10.2.0",                         (byte) 0x01       },
             { "VVO2.10.2.1",                         (byte) 0x01       },
