@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
-using System.Threading;
 using System.Windows.Input;
 using JalvaVio.App.Host.Headless;
 using Xamarin.Forms;
@@ -24,13 +22,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         // The parametrization page of the demo device with the menu's page shown, as a user taps it.
         private DeviceParametrizationPagePhone Open(string pageId)
         {
-            VvoDevice device = DemoDevice.Pick("10000046");
-            DeviceDataModel dm = DeviceDataModel.DeviceModel;
-            Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, CancellationToken.None, true));
-            Assert.True(dm.AuthenticateReadWaitTime(out _, out _, CancellationToken.None, out _));
-            Assert.True(dm.LoadParameterDefinitionsForDeviceType(device.DtmId, device));
-            Assert.True(dm.ReadInitialDeviceParameter(false, true));
-            simu = ((VvoStackMock)dm.VvoCommunication.VvoStack).GetAddressedDevice(device.VvoSubaddress);
+            DemoDevice.Connect(out VvoDevice device, out simu, "10000046");
 
             var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
             HeadlessForms.Run(() => page.SendAppearing());
@@ -151,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             HeadlessForms.Run(() => start.TapCommand.Execute(null));
             AssistantManager assistant = null;
             WaitFor(() => (assistant = Models<AssistantManager>(page).FirstOrDefault()) != null && !assistant.IsPageCommunicationRunning);
-            var table = (IPageViewModel)typeof(AssistantManager).GetField("_currentModel", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(assistant);
+            var table = AssistantTests.CurrentModel(assistant);
             Assert.Equal("LinAssistentTankTableViewModelMetV2", table.GetType().Name);
             Assert.Equal(new[] { "?78?[m]", "?2610?[l]" }, (string[])table.GetType().GetProperty("TableHeaders").GetValue(table));
 
