@@ -27,7 +27,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
 
         internal static DeviceParametrizationPagePhone OpenMenu(VvoDevice device, out List<NavigationItem> menu)
         {
-            var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
+            var page = DemoDevice.Opened = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
             HeadlessForms.Run(() => page.SendAppearing());
             List<NavigationItem> items = null;
             WaitFor(() => (items = DemoDevice.Descendants(page).OfType<BindableObject>()

@@ -30,6 +30,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
     {
         public const string DtmId = "11164";
 
+        /// <summary>The parametrization page a test opened last.</summary>
+        internal static DeviceParametrizationPagePhone Opened;
+
         public static void Init()
         {
             HeadlessForms.Init();
@@ -56,6 +59,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         public static VvoDevice Pick(string serialNumber)
         {
             Init();
+            // The pages an earlier test left open are closed first, as a user leaves a device.
+            var left = Opened;
+            Opened = null;
+            for (int i = 0; left != null && i < 10 && HeadlessForms.Run(() => Descendants(left).OfType<ParameterColumnView>().Any()); i++)
+            {
+                HeadlessForms.Run(() => left.ClosePage());
+                HeadlessForms.Drain();
+            }
             DeviceDataModel.InitSimuDevices();
             DeviceDataModel.PrepareForDemo(null, null, null);
             return DeviceDataModel.VvoDeviceList.First(d => d.SerialNumber == serialNumber);

@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         internal static DeviceParametrizationPagePhone OpenPage(string pageId, out DeviceDataModel dm, out SimuVvoDevice simu, out NavigationItem item)
         {
             dm = DemoDevice.Connect(out VvoDevice device, out simu);
-            var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
+            var page = DemoDevice.Opened = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
             HeadlessForms.Drain();
 
             HeadlessForms.Run(() => page.SendAppearing());
@@ -218,7 +218,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
                 selection.SelectedItem = selection.ListItems.First(i => i.Data == "2");
                 selection.OkCommand.Execute(null);
             });
-            WaitFor(() => simu.VvoData["FalseSignalFunctionSel"].ToString() == "2");
+            // The command's write ends, as a user's next tap comes after it, before the distance is entered.
+            WaitFor(() => simu.VvoData["FalseSignalFunctionSel"].ToString() == "2" && dm.DevData.GetVariable("FalseSignalFunctionSel").Modified == 0);
             var input = OpenInput(page, "FalseSignalFunctionDistance");
             Enter(input, "1.5");
             WaitFor(() => input.IsFinished && Runtime.FalseSignalsDataP3.DeSerialize(deviceSignals()).FalseSignalsCount == 1);

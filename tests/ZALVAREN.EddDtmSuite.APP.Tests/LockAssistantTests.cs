@@ -20,7 +20,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         public void LockAssistantRunsTheVerifyPagesLocksTheDeviceAndAnEditThenOffersTheUnlock()
         {
             DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
-            dm.InitializeScheduler();
             var page = OpenMenu(device, out var menu);
             var assistant = StartAssistant(page, menu, "LockAssistant", "StartLockAssistent");
             var shown = new List<string>();

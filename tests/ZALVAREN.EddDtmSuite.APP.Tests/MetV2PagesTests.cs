@@ -23,11 +23,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         private DeviceParametrizationPagePhone Open(string pageId)
         {
             DemoDevice.Connect(out VvoDevice device, out simu, "10000046");
-
-            var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
-            HeadlessForms.Run(() => page.SendAppearing());
-            List<NavigationItem> menu = null;
-            WaitFor(() => (menu = Models<NavigationViewModelBase>(page).First().NavItems)?.Count > 0);
+            var page = AssistantTests.OpenMenu(device, out var menu);
             HeadlessForms.Run(() => page.ShowPage(menu.SelectMany(i => i.Items).Single(i => i.Id == pageId)));
             return page;
         }

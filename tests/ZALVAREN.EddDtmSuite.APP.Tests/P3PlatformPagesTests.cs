@@ -23,17 +23,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         // The demo device connected as the scan page's demo list connects it, its menu's page shown.
         private static DeviceParametrizationPagePhone OpenPage(string serialNumber, string pageId, out SimuVvoDevice simu)
         {
-            VvoDevice device = DemoDevice.Pick(serialNumber);
-            DeviceDataModel dm = DeviceDataModel.DeviceModel;
-            Assert.True(dm.ConnectToDeviceWithVvoCheck(device.BluetoothAddress, device.VvoSubaddress, CancellationToken.None, true));
-            Assert.True(dm.LoadParameterDefinitionsForDeviceType(device.DtmId, device));
-            Assert.True(dm.ReadInitialDeviceParameter(false, true));
-            dm.InitializeScheduler();
-            simu = ((VvoStackMock)dm.VvoCommunication.VvoStack).GetAddressedDevice(device.VvoSubaddress);
-            var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
-            HeadlessForms.Run(() => page.SendAppearing());
-            List<NavigationItem> menu = null;
-            WaitFor(() => (menu = Models(page).OfType<NavigationViewModelBase>().First().NavItems)?.Count > 0);
+            DemoDevice.Connect(out VvoDevice device, out simu, serialNumber);
+            var page = AssistantTests.OpenMenu(device, out var menu);
             HeadlessForms.Run(() => page.ShowPage(menu.Single(i => i.Id == pageId)));
             return page;
         }

@@ -20,11 +20,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         private static Page OpenPage<T>(string serialNumber, string pageId, out SimuVvoDevice simu) where T : View
         {
             DemoDevice.Connect(out VvoDevice device, out simu, serialNumber);
-            var page = HeadlessForms.Run(() => new DeviceParametrizationPagePhone(device));
-            HeadlessForms.Run(() => page.SendAppearing());
-            List<NavigationItem> menu = null;
-            WaitFor(() => (menu = DemoDevice.Descendants(page).OfType<BindableObject>()
-                .Select(v => v.BindingContext).OfType<NavigationViewModelBase>().First().NavItems)?.Count > 0);
+            var page = AssistantTests.OpenMenu(device, out var menu);
             HeadlessForms.Run(() => page.ShowPage(menu.SelectMany(i => i.Items).Single(i => i.Id == pageId)));
             WaitFor(() => DemoDevice.Descendants(page).OfType<T>().Any());
             return page;
