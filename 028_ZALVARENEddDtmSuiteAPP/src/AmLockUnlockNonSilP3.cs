@@ -108,7 +108,10 @@ namespace ZALVAREN.EddDtmSuite.APP
 
                 EntryIsVisible = false;
                 ProgressIsVisible = true;
-                var unlocked = dm.ExecuteCommunicationFunction(ActionId, Pin ?? string.Empty, BlockIndex);
+                // The device functions take the PIN as a whole number, so other text is a wrong PIN.
+                // A function tells whether the device answered; whether it took the PIN shows in the
+                // lock state that it leaves.
+                var unlocked = int.TryParse(Pin, out _) && dm.ExecuteCommunicationFunction(ActionId, Pin, BlockIndex) && dm.Context.DeviceUnLocked;
                 ProgressIsVisible = false;
 
                 if (unlocked)
@@ -117,7 +120,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                 }
                 else
                 {
-                    Pin = string.Empty;
+                    // The PIN stays in its field: emptying it would count as typing, which hides the error.
                     ErrorIsVisible = true;
                 }
             });

@@ -17,7 +17,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
     public class LockAssistantTests
     {
         [Fact]
-        public void LockAssistantRunsTheVerifyPagesLocksTheDeviceAndAnEditThenOffersTheUnlock()
+        public void LockAssistantRunsTheVerifyPagesLocksTheDeviceAndAnEditThenOffersTheUnlockWhichRefusesAWrongPin()
         {
             DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
             var page = OpenMenu(device, out var menu);
@@ -44,7 +44,20 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             WaitFor(() => (tag = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<UiElementTextBox>()
                 .FirstOrDefault(e => e.Id == "DeviceTag")) != null && tag.CurrentValue != null);
             HeadlessForms.Run(() => tag.TapCommand.Execute(null));
-            WaitFor(() => DemoDevice.Descendants(page).OfType<BindableObject>().Any(v => v.BindingContext is AmLockUnlockNonSilP3));
+            AmLockUnlockNonSilP3 unlock = null;
+            WaitFor(() => (unlock = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<AmLockUnlockNonSilP3>().FirstOrDefault()) != null);
+
+            // The PIN unlock leaves the SIL lock in place: each PIN, and text that is no PIN, is refused and asked for again.
+            foreach (var pin in new[] { "1111", "" })
+            {
+                HeadlessForms.Run(() => { unlock.Pin = pin; unlock.OkCommand.Execute(null); });
+                WaitFor(() => unlock.ErrorIsVisible);
+                Assert.False(unlock.IsFinished);
+                Assert.False(dm.Context.DeviceUnLocked);
+            }
+            Assert.Equal((int)DtmContext.DeviceLockStates.SIL, simu.VvoData["ParameterizationState_State"]);
+            HeadlessForms.Run(() => unlock.CancelCommand.Execute(null));
+            WaitFor(() => unlock.IsFinished);
         }
     }
 }
