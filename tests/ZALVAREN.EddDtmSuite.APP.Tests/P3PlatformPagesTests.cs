@@ -121,5 +121,31 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             HeadlessForms.Run(() => { input.Value = "1.5"; input.OkCommand.Execute(null); });
             WaitFor(() => input.IsFinished && 1.5f.Equals(simu.VvoData["ProfileManualAction_Distance"]));
         }
+
+        [Fact]
+        public void Flex80FalseSignalExtendedToTheEndTheDeviceHoldsAddsNothing()
+        {
+            var page = OpenPage("23649171", "StoersignalausblendungActionP3", out SimuVvoDevice simu);
+            var dm = DeviceDataModel.DeviceModel;
+            void Run(string command, string distance)
+            {
+                UiElementList list = null;
+                WaitFor(() => (list = Models(page).OfType<UiElementList>().FirstOrDefault(e => e.Id == "FalseSignalFunctionSel")) != null);
+                HeadlessForms.Run(() => list.TapCommand.Execute(null));
+                SelectionListViewModel selection = null;
+                WaitFor(() => (selection = Models(page).OfType<SelectionListViewModel>().FirstOrDefault()) != null);
+                HeadlessForms.Run(() => { selection.SelectedItem = selection.ListItems.First(i => i.Data == command); selection.OkCommand.Execute(null); });
+                WaitFor(() => simu.VvoData["FalseSignalFunctionSel"].ToString() == command && dm.DevData.GetVariable("FalseSignalFunctionSel").Modified == 0);
+                var input = OpenInput(page, "FalseSignalFunctionDistance");
+                Enter(input, distance);
+                WaitFor(() => input.IsFinished && Convert.ToString(simu.VvoData["FalseSignalFunctionDistance"], System.Globalization.CultureInfo.InvariantCulture) == distance);
+            }
+            IEnumerable<(double, double)> Signals() => Runtime.FalseSignalsDataP3.DeSerialize((string)simu.VvoData["FalseSignal"]).FalseSignalDataP3.Select(s => (s.Begin, s.End));
+
+            // Create up to 1.2 m (not exact in float), then extend, which first runs with the 1.2 m held.
+            Run("2", "1.2");
+            Run("4", "2.5");
+            Assert.Equal(new[] { (0, 1.2), (1.2, 2.5) }, Signals());
+        }
     }
 }

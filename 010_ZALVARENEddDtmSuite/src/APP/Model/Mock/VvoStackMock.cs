@@ -210,7 +210,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
             object command, distanceValue, table;
             if (!device.VvoData.TryGetValue("FalseSignalFunctionSel", out command) || !device.VvoData.TryGetValue("FalseSignalFunctionDistance", out distanceValue))
                 return;
-            double distance = Convert.ToDouble(distanceValue, CultureInfo.InvariantCulture);
+            // Taken with the three decimals the device keeps its false signals in, so that an extend
+            // to the end it already holds adds none.
+            double distance = Math.Round(Convert.ToDouble(distanceValue, CultureInfo.InvariantCulture), 3, MidpointRounding.AwayFromZero);
             device.VvoData.TryGetValue("FalseSignal", out table);
             var signals = (table as string == null ? null : FalseSignalsDataP3.DeSerialize((string)table))?.FalseSignalDataP3.Where(s => s != null).ToList()
                 ?? new List<FalseSignalDataElementP3>();
