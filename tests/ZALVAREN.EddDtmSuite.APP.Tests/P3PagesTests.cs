@@ -149,23 +149,50 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
             Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Bearing_Table");
 
-            // Two points, as the table's add popup takes them.
+            // Two points.
             var table = CurrentModel(assistant);
-            foreach (var (h, v) in new[] { ("3", "1500"), ("6", "3000") })
-            {
-                HeadlessForms.Run(() => ((System.Windows.Input.ICommand)table.GetType().GetProperty("AddCommand").GetValue(table)).Execute(null));
-                HeadlessForms.Drain();
-                HeadlessForms.Run(() =>
-                {
-                    table.GetType().GetProperty("InputValueH").SetValue(table, h);
-                    table.GetType().GetProperty("InputValueV").SetValue(table, v);
-                    ((System.Windows.Input.ICommand)table.GetType().GetProperty("OkCommand").GetValue(table)).Execute(null);
-                });
-                HeadlessForms.Drain();
-            }
+            AddPoint(table, "3", "1500");
+            AddPoint(table, "6", "3000");
             HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
             WaitFor(() => dm.DevData.GetVariable("LinAssist_TabVolume_01").ValueStr == "3;1500;6;3000");
             Assert.Equal(100f, simu.VvoData["LinarizationPoints3And4_FirstVolumeValue"]);
+        }
+
+        [Fact]
+        public void BearingTablePointWithItsVolumeLeftEmptyIsAddedWithoutVolume()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out _);
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinFlowAssistent");
+            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Bearing_Table");
+
+            // Two points of no volume: refused, the assistant stays on the table; a third with a volume is taken.
+            var table = CurrentModel(assistant);
+            string kept = dm.DevData.GetVariable("LinAssist_TabVolume_01").ValueStr;
+            AddPoint(table, "3", "");
+            AddPoint(table, "6", "");
+            HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
+            HeadlessForms.Drain();
+            Assert.Same(table, CurrentModel(assistant));
+            Assert.Equal(kept, dm.DevData.GetVariable("LinAssist_TabVolume_01").ValueStr);
+            AddPoint(table, "9", "3000");
+            HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
+            WaitFor(() => dm.DevData.GetVariable("LinAssist_TabVolume_01").ValueStr == "3;0;6;0;9;3000");
+        }
+
+        // A point as the table's add popup takes it: height and volume as typed.
+        private static void AddPoint(IPageViewModel table, string height, string volume)
+        {
+            HeadlessForms.Run(() => ((System.Windows.Input.ICommand)table.GetType().GetProperty("AddCommand").GetValue(table)).Execute(null));
+            HeadlessForms.Drain();
+            HeadlessForms.Run(() =>
+            {
+                table.GetType().GetProperty("InputValueH").SetValue(table, height);
+                table.GetType().GetProperty("InputValueV").SetValue(table, volume);
+                ((System.Windows.Input.ICommand)table.GetType().GetProperty("OkCommand").GetValue(table)).Execute(null);
+            });
+            HeadlessForms.Drain();
         }
     }
 }

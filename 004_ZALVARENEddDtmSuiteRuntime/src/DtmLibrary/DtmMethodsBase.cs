@@ -29,10 +29,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         /// <summary>
         /// Parses a real value written with a decimal point or comma, independent of the culture.
-        /// Throws FormatException when the text is no number.
+        /// An empty text is 0; any other text that is no number throws FormatException.
         /// </summary>
         public static double DoubleParse(string value)
         {
+            if (string.IsNullOrWhiteSpace(value))
+            {
+                return 0.0;
+            }
             return double.Parse(value.Trim().Replace(',', '.'), NumberStyles.Float, CultureInfo.InvariantCulture);
         }
 
