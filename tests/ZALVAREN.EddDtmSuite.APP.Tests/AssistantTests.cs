@@ -101,6 +101,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
 
             // A point added at 6 m holding 3000, as the table's add popup takes it.
             var table = CurrentModel(assistant);
+            // The volume in the device's scaling unit (41, litres).
+            Assert.Equal("?2610?[l]", ((string[])Member(table, "TableHeaders"))[1]);
             HeadlessForms.Run(() => ((ICommand)Member(table, "AddCommand")).Execute(null));
             HeadlessForms.Drain();
             HeadlessForms.Run(() =>
