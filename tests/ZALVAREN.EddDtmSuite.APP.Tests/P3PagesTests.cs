@@ -141,6 +141,33 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
+        public void LyingVesselsEmptyDistanceStaysAsTypedAndMovesTheDevicesAdjustmentWhenLeft()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinCalcHorizontalAssistent");
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Calc_VesselType");
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Calc_VesselSize");
+            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+
+            // A socket of 1.5 m above the 9 m vessel: 10.5 m to its bottom, 0.5 m less than entered.
+            var input = AssistantInput(page, "LinAssist_SocketLength");
+            Enter(input, "1.5");
+            WaitFor(() => input.IsFinished);
+            input = AssistantInput(page, "LinAssist_EmptyDistance");
+            Enter(input, "11");
+            WaitFor(() => input.IsFinished);
+            HeadlessForms.Run(() => CurrentModel(assistant).UpdateView());
+            HeadlessForms.Drain();
+            Assert.Equal(11.0, dm.DevData.GetVariable("LinAssist_EmptyDistance").ValueDbl, 3);
+
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "SummaryAssist");
+            Assert.Equal(9.5f, simu.VvoData["Level_AdjustmentData_MinPhysicalValue"]);
+            Assert.Equal(0.5f, simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"]);
+            WaitForValue(page, "Level_AdjustmentData_MinPhysicalValue", "9.5");
+        }
+
+        [Fact]
         public void BearingTableOfTheFlowLinearisationIsKeptInTheAssistant()
         {
             DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);

@@ -47,7 +47,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
         [XmlAttribute]
         public string BlockType { get; set; } = "";
 
-        /// <summary>1 after an offline change until ResetModified, else 0.</summary>
+        /// <summary>
+        /// 1 after an offline change until ResetModified, else 0. A value set as a number (ValueInt,
+        /// ValueDbl, ...) is such a change; ValueStr, the value as it is stored, leaves the flag.
+        /// </summary>
         [XmlAttribute]
         public int Modified { get; set; }
 
@@ -66,7 +69,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
         public int ValueInt
         {
             get { return (int) this.ValueLong; }
-            set { this.valueStr = value.ToString(CultureInfo.InvariantCulture); }
+            set { this.valueStr = value.ToString(CultureInfo.InvariantCulture); this.Modified = 1; }
         }
 
         [XmlIgnore]
@@ -82,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
                 double d = this.ValueDbl;
                 return double.IsNaN(d) ? 0 : (long) d;
             }
-            set { this.valueStr = value.ToString(CultureInfo.InvariantCulture); }
+            set { this.valueStr = value.ToString(CultureInfo.InvariantCulture); this.Modified = 1; }
         }
 
         /// <summary>Real value; accepts a decimal point or comma, text that is no number gives 0.</summary>
@@ -103,14 +106,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Variables
                 }
                 return 0.0;
             }
-            set { this.valueStr = value.ToString("R", CultureInfo.InvariantCulture); }
+            set { this.valueStr = value.ToString("R", CultureInfo.InvariantCulture); this.Modified = 1; }
         }
 
         [XmlIgnore]
         public float ValueFloat
         {
             get { return (float) this.ValueDbl; }
-            set { this.valueStr = value.ToString("R", CultureInfo.InvariantCulture); }
+            set { this.valueStr = value.ToString("R", CultureInfo.InvariantCulture); this.Modified = 1; }
         }
 
         [XmlIgnore]

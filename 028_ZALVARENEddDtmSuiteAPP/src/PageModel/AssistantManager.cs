@@ -112,11 +112,12 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>
-        /// Enables the forward button when the shown page's values are valid.
+        /// Enables the forward button when the shown page's inputs hold values; the page's
+        /// ValidatePage, which takes its values over, runs only as the page is left forward.
         /// </summary>
         public void CheckCanGoForward()
         {
-            _rightIsActive = !(_currentModel is IWizardPageViewModel wizardPage) || wizardPage.ValidatePage();
+            _rightIsActive = !(_currentModel is GenericPageViewModel page) || page.InputsHoldValues();
             SendPropertyChanged(nameof(RightIsActive));
         }
 

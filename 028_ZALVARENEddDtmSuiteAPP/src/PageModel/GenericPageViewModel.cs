@@ -183,7 +183,7 @@ namespace ZALVAREN.EddDtmSuite.APP
 
             UpdateAdditionalUiElements();
             ParameterUpdateCallback?.Invoke();
-            SetNextIsEnabled?.Invoke(ValidatePage());
+            SetNextIsEnabled?.Invoke(InputsHoldValues());
         }
 
         public void FinalizeUiElements(bool updateDynamicValues, bool updateVisibility)
@@ -237,9 +237,19 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>
-        /// A page is valid when every shown input holds a value.
+        /// A page is valid when every shown input holds a value. A derived page takes its values
+        /// over here, as the page is left forward.
         /// </summary>
         public virtual bool ValidatePage()
+        {
+            return InputsHoldValues();
+        }
+
+        /// <summary>
+        /// Every shown input holds a value. Unlike ValidatePage it changes nothing, so it is asked
+        /// at each update of the elements.
+        /// </summary>
+        public bool InputsHoldValues()
         {
             return PageItems.OfType<UiElementTextBox>().Where(e => e.Visible && e.Enabled).All(e => e.CurrentValue != null);
         }
