@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
-        public void LinearisationCalculationTakesTheVesselAndWritesTheSensorDistanceOfItsEmptyDistance()
+        public void LinearisationCalculationTakesTheVesselAndWritesItsCalculatedTableAndTheSensorDistanceOfItsEmptyDistance()
         {
             DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
             var page = OpenMenu(device, out var menu);
@@ -124,19 +124,25 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             var input = AssistantInput(page, "LinAssist_VesselType");
             Enter(input, "4");
             WaitFor(() => input.ErrorIsVisible);
-            Enter(input, "1");
+            Enter(input, "2");
             WaitFor(() => input.IsFinished);
             foreach (var next in new[] { "LinAssist_Calc_VesselSize", "LinAssist_Calc_UpperEnd", "LinAssist_Calc_LowerEnd", "LinAssist_FadingOut" })
                 Next(assistant, () => CurrentModel(assistant)?.PageId == next);
             Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
 
-            // The vessel of 2 m by 8 m with flat ends, below the sensor's 1 m.
-            Assert.Equal(9.0, dm.DevData.GetVariable("LinAssist_EmptyDistance").ValueDbl, 3);
+            // The lying vessel of 2 m across, below the sensor's 1 m.
+            Assert.Equal(3.0, dm.DevData.GetVariable("LinAssist_EmptyDistance").ValueDbl, 3);
             input = AssistantInput(page, "LinAssist_EmptyDistance");
             Enter(input, "11");
             WaitFor(() => input.IsFinished);
-            Next(assistant, () => CurrentModel(assistant)?.PageId == "SummaryAssist");
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Calc_Table");
             Assert.Equal(2f, simu.VvoData["LinarizationCurve_SensorZeroToVesselTopDistance"]);
+            // Its calculated points, in % of level and volume: a quarter of its height holds a fifth of its volume.
+            var cells = HeadlessForms.Run(() => DemoDevice.Descendants(page).OfType<TableText>().Select(t => t.Text).ToList());
+            Assert.Equal(2 + 33 * 2, cells.Count);
+            Assert.Equal(new[] { "25.000", "19.550" }, cells.Skip(2 + 8 * 2).Take(2));
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "SummaryAssist");
+            Assert.Equal(19.55f, (float)simu.VvoData["LinarizationPoints9And10_FirstVolumeValue"], 2);
             WaitForValue(page, "LinarizationCurve_SensorZeroToVesselTopDistance", "2.0");
         }
 

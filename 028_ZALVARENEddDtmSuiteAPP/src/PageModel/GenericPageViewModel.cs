@@ -500,6 +500,8 @@ namespace ZALVAREN.EddDtmSuite.APP
                 case "LinAssist_Calc_HorizontalTankLevel":
                 case "LinAssist_EmptyDistanceFlowQh":
                     return new LinAssistantEmptyDistancePageViewModel(dm, pageInfo);
+                case "LinAssist_Calc_Table":
+                    return new LinAssistCalcTableViewModel(dm, pageInfo);
                 case "LinAssist_Calc_VesselSize":
                 case "LinAssist_Calc_UpperEnd":
                 case "LinAssist_Calc_LowerEnd":

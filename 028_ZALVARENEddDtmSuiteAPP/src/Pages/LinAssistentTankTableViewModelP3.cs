@@ -150,7 +150,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         /// Puts the percent table into LinTabX and LinTabY, 33 points, the ones past the table at
         /// 100 %, and marks both changed.
         /// </summary>
-        private static void WriteLinTabToInstanceData(DtmMethodArgument arg, LinTabManagerPlicsLightBase ltm)
+        internal static void WriteLinTabToInstanceData(DtmMethodArgument arg, LinTabManagerPlicsLightBase ltm)
         {
             var baseArrayX = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX");
             var baseArrayY = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY");

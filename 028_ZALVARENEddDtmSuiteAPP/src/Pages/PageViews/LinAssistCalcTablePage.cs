@@ -1,9 +1,10 @@
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {
     /// <summary>
-    /// Shows the table page of the linearisation assistant in its plainest form: the elements of its page, as the generic page shows them.
+    /// Shows the calculated table of the vessel calculation as the tank tables are shown: its
+    /// points, their curve and the buttons that edit them.
     /// </summary>
-    public class LinAssistCalcTablePage : GenericPageView
+    public class LinAssistCalcTablePage : LinAssistentTankTablePage
     {
         public LinAssistCalcTablePage(IPageViewModel model, ISplitViewController parametrizationViewController)
             : base(model, parametrizationViewController)
