@@ -17,12 +17,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
     [Collection("Application")]
     public class DeviceScreensTests
     {
-        internal static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition, double seconds = 20)
         {
             var watch = Stopwatch.StartNew();
             while (!HeadlessForms.Run(condition))
             {
-                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(20), "timed out");
+                Assert.True(watch.Elapsed < TimeSpan.FromSeconds(seconds), "timed out");
                 System.Threading.Thread.Sleep(20);
             }
             HeadlessForms.Drain();

@@ -52,15 +52,61 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             WaitFor(() => input.IsFinished && System.Convert.ToString(simu.VvoData[id], System.Globalization.CultureInfo.InvariantCulture) == taken);
         }
 
-        [Fact]
-        public void ProtracLinearisationPageShowsTheLinTableAndTakesAnOutputValueInItsRange()
-        {
-            var view = OpenPage<ProtracLinTabView>("26216080", "AdjLinearization", out SimuVvoDevice simu);
+        // The cells of the page's table, row by row below its two header rows.
+        private static List<string[]> Rows(Page view, int columns) =>
+            DemoDevice.Descendants(view).OfType<TableText>().Select(t => t.Text).Skip(2 * columns).Chunk(columns).ToList();
 
-            // The points of the level lin table that the device holds, and the adjustment's output range.
-            Assert.Equal("5", Element(view, "LevelCalibrationPoints").CurrentValue);
-            Assert.Equal("100.0", Element(view, "LevelAdjustOutMax").CurrentValue);
-            EnterRefusedThenTaken(view, "LevelAdjustOutMax", "150", "80", simu);
+        private static T Shown<T>(Page view) =>
+            DemoDevice.Descendants(view).OfType<BindableObject>().Select(v => v.BindingContext).OfType<T>().FirstOrDefault();
+
+        [Fact]
+        public void ProtracLinearisationPageListsDrawsAndAddsAPointWithItsCollectedCountRate()
+        {
+            var view = OpenPage<ProtracLinTabView>("26216080", "AdjLinearization", out _);
+            var vm = HeadlessForms.Run(() => Shown<ProtracLintabViewModel>(view));
+
+            // The demo device's level table: five points, the fourth inactive; the curve draws the active ones.
+            WaitFor(() => Rows(view, 4).Count == 5);
+            var rows = HeadlessForms.Run(() => Rows(view, 4));
+            Assert.Equal(new[] { "1000", "1603", "4860", "7860", "10200" }, rows.Select(r => r[1]));
+            Assert.Equal(new[] { "✓", "✓", "✓", "", "✓" }, rows.Select(r => r[0]));
+            Assert.Equal(new System.DateTime(2016, 2, 12, 12, 55, 11).ToString("g"), rows[0][3]);
+            Assert.Equal(new[] { 1000d, 1603, 4860, 10200 }, vm.CurveModel.LinearizationPoints.Select(p => p.X));
+
+            // The new point's count rate is collected on the device (its run of about 20 s), then its process value is taken.
+            HeadlessForms.Run(() => vm.AddCommand.Execute(null));
+            WaitFor(() => Shown<AmGetCountRate>(view) != null);
+            WaitFor(() => DemoDevice.Descendants(view).OfType<CustomRenderer.VvoEntry>().Any(e => e.BindingContext == vm), 40);
+            HeadlessForms.Run(() => { vm.InputValue = "ten"; vm.OkCommand.Execute(null); });
+            WaitFor(() => vm.HelpText == "?Roland_sId_151222_132627?");
+            Assert.Equal(5, HeadlessForms.Run(() => Rows(view, 4).Count));
+
+            HeadlessForms.Run(() => { vm.InputValue = (42.5).ToString(); vm.OkCommand.Execute(null); });
+            WaitFor(() => Rows(view, 4).Count == 6);
+            Assert.Equal(new[] { "✓", "1676", (42.5).ToString("0.00") }, HeadlessForms.Run(() => Rows(view, 4))[5].Take(3));
+            Assert.Equal(new[] { 1676d, 42.5 }, new[] { vm.CurveModel.LinearizationPoints.Last().X, vm.CurveModel.LinearizationPoints.Last().Y });
+        }
+
+        [Fact]
+        public void StandardisationCountRateIsCollectedOnTheDeviceAndNotStoredWhenCancelled()
+        {
+            DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu, "26216080");
+            var page = AssistantTests.OpenMenu(device, out var menu);
+            HeadlessForms.Run(() => page.ShowPage(menu.SelectMany(i => i.Items).Single(i => i.Id == "Standardization")));
+            UIElementButton button = null;
+            WaitFor(() => (button = Shown<UIElementButton>(page)) != null);
+
+            // Cancelled while the device collects: the run ends and nothing is stored.
+            HeadlessForms.Run(() => button.TapCommand.Execute(null));
+            AmGetCountRate collection = null;
+            WaitFor(() => (collection = Shown<AmGetCountRate>(page)) != null);
+            HeadlessForms.Run(() => collection.CancelCommand.Execute(null));
+            WaitFor(() => collection.IsFinished && Shown<AmGetCountRate>(page) == null);
+            Assert.Equal(0f, simu.VvoData["StandardizationPulseRate"]);
+
+            // Run to its end: the rate the device collected is written.
+            HeadlessForms.Run(() => button.TapCommand.Execute(null));
+            WaitFor(() => Equals(simu.VvoData["StandardizationPulseRate"], 1676f), 40);
         }
 
         [Fact]

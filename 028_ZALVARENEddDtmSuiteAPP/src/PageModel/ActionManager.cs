@@ -84,6 +84,11 @@ namespace ZALVAREN.EddDtmSuite.APP
             {
                 manager = new AmLockUnlockNonSilP3();
             }
+            else if (actionId == "DataCollectCountRateStandardization")
+            {
+                // The standardisation's count rate, collected on a ProTrac.
+                manager = new AmDataCollectCountRateStandardization();
+            }
             else if (dataModel?.WizardList != null && dataModel.GetGenericWizzard(actionId) != null)
             {
                 manager = new AssistantManager(dataModel.GetGenericWizzard(actionId));

@@ -463,6 +463,8 @@ namespace ZALVAREN.EddDtmSuite.APP
                 case "RealtimeClock":
                 case "RealtimeClockMet":
                     return new RealTimeClockViewModel(dm, pageInfo);
+                case "AdjLinearization":
+                    return new ProtracLintabViewModel(dm, pageInfo);
                 case "Echokurve":
                     return new EchoCurvePageViewModel(dm, pageInfo);
                 case "ImpedanceCurve":

@@ -338,11 +338,43 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         }
 
         /// <summary>
-        /// Reads every element of an array parameter of a ProTrac (values or input addresses).
+        /// Reads every element of an array parameter of a ProTrac (values or input addresses), each
+        /// by its item number.
         /// </summary>
         public bool ProtracReadArray(string name, bool isValue, DtmContext context, InstanceVariables devData, ProTracFunctions functions)
         {
-            return ReadNamed(context, devData, Existing(devData, name));
+            if (!(devData?.GetVariable(name) is InstanceVariableArray array) || array.Variables == null)
+                return false;
+            List<VvoDataItem> items = ArrayElementItems(context, devData, array, array.Variables.Count, isValue).ToList();
+            using (new CommunicationToken(ref cancelActivity, waitForActivity, "ProtracReadArray"))
+            {
+                var status = vvoStack.Read(items, Subaddress, cancelActivity.Token);
+                StoreReadValues(items, devData, null);
+                return status.Status == CommunicationActionStatus.StatusValue.Ok && items.All(i => i.VvoStatus == 0);
+            }
+        }
+
+        /// <summary>
+        /// The items of the first count elements of an array parameter, each by its item number and
+        /// holding the element's value: of the type the description's transaction gives the
+        /// parameter, else a float for a value and an integer for an address.
+        /// </summary>
+        private static IEnumerable<VvoDataItem> ArrayElementItems(DtmContext context, InstanceVariables devData, InstanceVariableArray array, int count, bool isValue)
+        {
+            VvoDataItem typed = ItemsOf(context, devData, new[] { array.ID }).FirstOrDefault();
+            return array.Variables.Cast<InstanceVariable>().Take(count).Select((element, index) =>
+            {
+                VvoDataItem item;
+                if (typed is VvoDataItemByteArray)
+                    item = new VvoDataItemByteArray(array.ID) { Value = ByteArray.HexToBytes(element.ValueStr) };
+                else if (typed is VvoDataItemFloat || (typed == null && isValue))
+                    item = new VvoDataItemFloat(array.ID) { Value = element.ValueFloat };
+                else
+                    item = new VvoDataItemInt(array.ID) { Value = element.ValueInt };
+                item.ItemNo = (byte)index;
+                item.Variable = element;
+                return item;
+            });
         }
 
         public bool ProtracReadAdjLinCurve(DtmContext context, InstanceVariables devData, bool weighColumn, bool yCompensation, Action<int> progressCallback)
@@ -361,9 +393,25 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             return ProtracReadAdjLinCurve(context, devData, true, false, progressCallback);
         }
 
+        /// <summary>
+        /// Writes a lin table of a ProTrac (tableName "Level", "Density" or "Weigh"): its point count
+        /// (&lt;tableName&gt;CalibrationPoints) and, for each point, its elements of the point arrays
+        /// (&lt;tableName&gt;CalibrationPoint...) that the device data holds.
+        /// </summary>
         public bool WriteProtracLinTable(DtmContext context, InstanceVariables devData, string tableName)
         {
-            return WriteProtracTable(context, devData, tableName);
+            string countName = tableName + "CalibrationPoints";
+            int count = devData.GetVariable(countName)?.ValueInt ?? 0;
+            List<VvoDataItem> items = ItemsOf(context, devData, new[] { countName });
+            foreach (InstanceVariableArray array in devData.Variables.OfType<InstanceVariableArray>().Where(v => v.ID.StartsWith(tableName + "CalibrationPoint") && v.Variables != null))
+                items.AddRange(ArrayElementItems(context, devData, array, count, true));
+            if (items.Count == 0)
+                return false;
+            using (new CommunicationToken(ref cancelActivity, waitForActivity, "WriteProtracLinTable"))
+            {
+                var status = vvoStack.Write(items, Subaddress, cancelActivity.Token, OnProgress);
+                return status.Status == CommunicationActionStatus.StatusValue.Ok && items.All(i => i.VvoStatus == 0);
+            }
         }
 
         /// <summary>

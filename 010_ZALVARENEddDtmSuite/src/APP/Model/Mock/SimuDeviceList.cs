@@ -399,12 +399,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             {"VVO2.29.0", 0xCB},
             {"DeviceName", "MINITRAC 31"},
             {"DeviceTag", "Sensor"},
-            // The level application (1) with the output range of its adjustment; its lin table
-            // is the ProtracLinSimulator's.
+            // The level application (1) with the unit of its lin table, which is the
+            // ProtracLinSimulator's, as is the data collection: a run of a fixed time, so its
+            // count rates are collected manually (DataCollectMode 0; the count-rate steps take 1
+            // as automatic), and the standardisation keeps the rate last collected.
             {"ApplicationTypeSel", (byte) 1},
             {"LevelAdjustUnit", (byte) 57},
-            {"LevelAdjustOutMin", 0f},
-            {"LevelAdjustOutMax", 100f}
+            {"DataCollectMode", (byte) 0},
+            {"StandardizationPulseRate", 0f}
           }
         }
       });
