@@ -131,6 +131,17 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
+        public void LinearisationTableOpensOnTheFunctionBlockAndShowsItsTable()
+        {
+            var page = Open("LinearisierungTabelleMetV2");
+
+            // The table of function block 1, lin table block 128: level and lin level in %.
+            WaitFor(() => DemoDevice.Descendants(page).OfType<LintabPage>().Any(p => HeadlessForms.Run(() => DemoDevice.Descendants(p).OfType<Label>().Any(l => l.Text == "30.000"))));
+            var rows = HeadlessForms.Run(() => DemoDevice.Descendants(DemoDevice.Descendants(page).OfType<LintabPage>().Single()).OfType<Label>().Select(l => l.Text).ToList());
+            Assert.Equal(new[] { "[%]", "[%]", "0.000", "0.000", "50.000", "30.000", "100.000", "100.000" }, rows.Where(t => t != null && !t.StartsWith("?")));
+        }
+
+        [Fact]
         public void TankTableRefusesASinglePointAndKeepsTheTableForTheFunctionBlock()
         {
             var page = Open("LinearisationAssistant");

@@ -187,6 +187,12 @@ namespace ZALVAREN.EddDtmSuite.APP
         private static NavigationItem CreateNavItem(DeviceDataModel dm, Treenode node, string blockType, string blockPhysType, int blockIndex, bool isRootLevel, Action<NavigationItem> onClicked)
         {
             var pageName = string.IsNullOrEmpty(node.PageName) ? node.Name : node.PageName;
+            // A node that names its block (NodeBlockNo, as a page element does) opens its page on that block.
+            var nodeBlockNo = node.PropertyList?.GetItemByName("NodeBlockNo");
+            if (nodeBlockNo != null)
+            {
+                blockIndex = (int)nodeBlockNo.GetValue(dm.Context, dm.DevData, dm.Dictionary, blockType, blockIndex, dm.ParameterList);
+            }
             return new NavigationItem(onClicked)
             {
                 Id = pageName,

@@ -85,10 +85,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     SpecialP3ParameterPatchesForApp(transactions, parameters, Pages);
                     AddSpecialP3Transactions();
                 }
+                // MET-V2 reads its lin tables (blocks 128-130) by the table number the lin curve parameter holds.
+                if (IsMetV2(context.DeviceTypeId))
+                    AddP2LinCurveParameter(transactions, parameters);
                 AddCustomerServiceMenu(ParameterTree, context);
                 InstanceVariables devData = null;
                 VariableHandling.LoadDevData(parameters, true, context, ref devData, Dictionary);
                 AddDescriptionBlocks(parameters, context, devData);
+                if (IsMetV2(context.DeviceTypeId))
+                    new MetV2Functions().CreateLtBlocks(new DtmMethodArgument(devData, context, Dictionary, 0, parameters));
                 DevData = devData;
                 return true;
             }

@@ -2042,7 +2042,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "FbScalingUnitSel",                    (byte) 41         },
             { "FbScalingUnitGroupSel",               (byte) 0          },
             { "FbAdjustFormat",                      (byte) 2          },
-            { "FbScalingFormat",                     (byte) 0          }
+            { "FbScalingFormat",                     (byte) 0          },
+            // The lin table of the function block (level and lin level in %), read point by point.
+            { "LinTabX",                             new[] { "0", "50", "100" } },
+            { "LinTabY",                             new[] { "0", "30", "100" } }
           }
         }
       });
