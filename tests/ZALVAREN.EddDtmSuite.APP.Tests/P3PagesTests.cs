@@ -141,6 +141,32 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
+        public void FadingOutRangeOfTheLinearisationCalculationBecomesTheAdjustment()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
+            // Adjusted at 9.5 m (0 %) and 2 m (100 %) distance, below the socket of 1 m in the 9 m vessel.
+            simu.VvoData["Level_AdjustmentData_MinPhysicalValue"] = 9.5f;
+            simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"] = 2f;
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinCalcAssistent");
+            foreach (var next in new[] { "LinAssist_Calc_VesselType", "LinAssist_Calc_VesselSize", "LinAssist_Calc_UpperEnd", "LinAssist_Calc_LowerEnd", "LinAssist_FadingOut" })
+                Next(assistant, () => CurrentModel(assistant)?.PageId == next);
+
+            // The page takes the ranges of the adjustment: 1 m faded out at the top, 0.5 m at the bottom.
+            WaitFor(() => dm.DevData.GetVariable("LinAssist_FadingOutH1").ValueDbl == 1 && dm.DevData.GetVariable("LinAssist_FadingOutH2").ValueDbl == 0.5);
+            var input = AssistantInput(page, "LinAssist_FadingOutH2");
+            Enter(input, "-1");
+            WaitFor(() => input.ErrorIsVisible);
+            Enter(input, "2");
+            WaitFor(() => input.IsFinished);
+            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+
+            // 0 % is now 2 m above the bottom, 8 m below the sensor; 100 % stays 2 m below it.
+            Assert.Equal(8f, simu.VvoData["Level_AdjustmentData_MinPhysicalValue"]);
+            Assert.Equal(2f, simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"]);
+        }
+
+        [Fact]
         public void BearingTableOfTheFlowLinearisationIsKeptInTheAssistant()
         {
             DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);

@@ -46,6 +46,19 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
+        public void Flex80LinearisationTableShowsTheDevicesTableInItsAdjustmentAndScaling()
+        {
+            var page = OpenPage("23649171", "LinearisierungTabelleFlex80", out _);
+
+            // Adjusted at 6 m (0 %) and 0.5 m (100 %) distance, below a socket of 0.5 m the vessel is
+            // 5.5 m high: the device's 50 % point holds 40 %, 1200 of the 3000 l.
+            WaitFor(() => DemoDevice.Descendants(page).OfType<LintabPage>().Any(p => Texts(p).Contains("1200")));
+            var rows = Texts(DemoDevice.Descendants(page).OfType<LintabPage>().Single());
+            Assert.Equal(new[] { "[m]", "[%]", "[%]", "[l]", "0.000", "0.000", "0.000", "0", "2.750", "50.000", "40.000", "1200", "5.500", "100.000", "100.000", "3000" },
+                rows.Where(t => t != null && !t.StartsWith("?")));
+        }
+
+        [Fact]
         public void Bar80AssistantRefusesATankTableOfOnePointAndWritesTheGaugeTable()
         {
             var page = OpenPage("27320164", "LinearisationAssistant", out SimuVvoDevice simu);

@@ -254,7 +254,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <param name="arg"></param>
         /// <returns></returns>
         [DtmFunction("Die Ausblendbereiche aus den aktuellen Abgleichwerten übernehmen")]
-        [UsedVariables("LinAssistentFadeOutRangeH1,LinAssistentFadeOutRangeH2")]
+        [UsedVariables("LinAssist_FadingOutH1,LinAssist_FadingOutH2")]
         [UsedFunctions("GetLinAssistentFadingOutVol")]
         public bool PrePageFadingOutRange(DtmMethodArgument arg)
         {
@@ -262,8 +262,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             InitLinTabManager(arg, LinTabMng);
             // H1 is the distance from the 100 % adjustment height up to the vessel height, and H2
             // is the 0 % adjustment height. Example: VesselH 10 and Adj100Height 8 give H1 2.
-            arg.Variables.GetVariable("LinAssistentFadeOutRangeH1").ValueDbl = LinTabMng.VesselH - LinTabMng.Adj100Height;
-            arg.Variables.GetVariable("LinAssistentFadeOutRangeH2").ValueDbl = LinTabMng.Adj0Height;
+            arg.Variables.GetVariable("LinAssist_FadingOutH1").ValueDbl = LinTabMng.VesselH - LinTabMng.Adj100Height;
+            arg.Variables.GetVariable("LinAssist_FadingOutH2").ValueDbl = LinTabMng.Adj0Height;
             GetLinAssistentFadingOutVol(arg, LinTabMng, LinTabMng.Adj0Height);
             return true;
         }
@@ -273,7 +273,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         /// <param name="arg"></param>
         /// <returns></returns>
         [DtmFunction("Die Leerdistanz in die Abgleichwerte übernehmen")]
-        [UsedVariables("LinAssistentMode,LinAssistentFadeOutRangeH1,LinAssistentFadeOutRangeH2")]
+        [UsedVariables("LinAssistentMode,LinAssist_FadingOutH1,LinAssist_FadingOutH2")]
         [UsedFunctions("InitLinTabManager,SaveLinTabManager")]
         public bool PostPageFadingOutRange(DtmMethodArgument arg)
         {
@@ -283,8 +283,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (LinAssistentMode)
             {
                 case 1: // Linearization.Distance
-                    float h1 = (float)arg.Variables.GetVariable("LinAssistentFadeOutRangeH1").ValueDbl;
-                    float h2 = (float)arg.Variables.GetVariable("LinAssistentFadeOutRangeH2").ValueDbl;
+                    float h1 = (float)arg.Variables.GetVariable("LinAssist_FadingOutH1").ValueDbl;
+                    float h2 = (float)arg.Variables.GetVariable("LinAssist_FadingOutH2").ValueDbl;
                     // This reverses the conversion on page entry: H1 turns back into a height from
                     // the vessel top, and H2 is passed as is. Example: VesselH 10 and H1 2 give 8
                     // again.

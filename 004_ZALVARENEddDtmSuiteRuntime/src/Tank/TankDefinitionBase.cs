@@ -187,8 +187,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
             }
             if (withFadingOut)
             {
-                tank.AbglHe_0 = Value(variables, "LinAssist_FadingOutH1");
-                tank.AbglHe_100 = Value(variables, "LinAssist_FadingOutH2");
+                // H1 is the range faded out at the top (above 100 %), H2 the one at the bottom.
+                tank.AbglHe_100 = Value(variables, "LinAssist_FadingOutH1");
+                tank.AbglHe_0 = Value(variables, "LinAssist_FadingOutH2");
             }
             InstanceVariable unitVariable = variables.GetVariable("LinAssist_VesselTypeUnit");
             if (unitVariable != null)

@@ -153,7 +153,8 @@ namespace ZALVAREN.EddDtmSuite.APP
 
             if (forward && !stay)
             {
-                stay = !RunPageAction(_currentPage, "PostPageAction");
+                // What the page's action changes (e.g. the adjustment of a fading-out range) is written too.
+                stay = !RunPageAction(_currentPage, "PostPageAction") || !dm.WriteChangedDeviceParameter(false);
             }
 
             if (!stay)

@@ -1175,6 +1175,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "Level_AdjustmentData_MaxPhysicalValue", 1.0f           },
             { "Level_AdjustmentData_MinPercentValue", 0.0f            },
             { "Level_AdjustmentData_MaxPercentValue", 100.0f          },
+            { "Interface_Scaling_MinScaledValue",    0.0f             },
             { "Interface_Scaling_MaxScaledValue",    5000.0f          },
             { "Interface_Scaling_ScalingUnit",       (ushort) 41      },
             { "Interface_Scaling_DecimalPlacesDisplay", (byte) 1      },
@@ -1588,7 +1589,21 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             {"SW_VersionCustomer",                          (uint) 9          },
             {"ApplicationLocked",                           (byte) 0          },
             {"ApplicationTypeLiquids",                      (byte) 0          },
-            {"ApplicationTypeSolids",                       (byte) 0          }
+            {"ApplicationTypeSolids",                       (byte) 0          },
+            // Adjustment (distances of 0 % and 100 %), level scaling in l, the vessel below its
+            // socket and the lin table (LinTabX/LinTabY in % of the vessel, read in pairs).
+            {"Level_AdjustmentData_MinPhysicalValue",       6.0f              },
+            {"Level_AdjustmentData_MaxPhysicalValue",       0.5f              },
+            {"Level_AdjustmentData_MinPercentValue",        0.0f              },
+            {"Level_AdjustmentData_MaxPercentValue",        100.0f            },
+            {"Level_Scaling_MinScaledValue",                0.0f              },
+            {"Level_Scaling_MaxScaledValue",                3000.0f           },
+            {"Level_Scaling_ScalingUnit",                   (byte) 41         },
+            {"Level_Scaling_DecimalPlacesDisplay",          (byte) 0          },
+            {"LinarizationCurve_VesselHeight",              5.5f              },
+            {"LinarizationCurve_SensorZeroToVesselTopDistance", 0.5f          },
+            {"LinTabX[0]", 0f }, {"LinTabX[1]", 50f }, {"LinTabX[2]", 100f }, {"LinTabX[3]", 0f },
+            {"LinTabY[0]", 0f }, {"LinTabY[1]", 40f }, {"LinTabY[2]", 100f }, {"LinTabY[3]", 0f }
           }
         }
       });
