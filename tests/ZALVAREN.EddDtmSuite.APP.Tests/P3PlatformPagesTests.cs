@@ -21,9 +21,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
     public class P3PlatformPagesTests
     {
         // The demo device connected as the scan page's demo list connects it, its menu's page shown.
-        private static DeviceParametrizationPagePhone OpenPage(string serialNumber, string pageId, out SimuVvoDevice simu)
+        private static DeviceParametrizationPagePhone OpenPage(string serialNumber, string pageId, out SimuVvoDevice simu, Action<SimuVvoDevice> setUp = null)
         {
             DemoDevice.Connect(out VvoDevice device, out simu, serialNumber);
+            setUp?.Invoke(simu);
             var page = AssistantTests.OpenMenu(device, out var menu);
             HeadlessForms.Run(() => page.ShowPage(menu.Single(i => i.Id == pageId)));
             return page;
@@ -59,9 +60,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
-        public void Bar80AssistantRefusesATankTableOfOnePointAndWritesTheGaugeTable()
+        public void Bar80AssistantRefusesATankTableOfOnePointAndTheLinearisationTableShowsTheGaugeTableAsEntered()
         {
-            var page = OpenPage("27320164", "LinearisationAssistant", out SimuVvoDevice simu);
+            // Adjusted at 1 m (0 %) and 4 m (100 %) in the 5 m vessel.
+            var page = OpenPage("27320164", "LinearisationAssistant", out SimuVvoDevice simu, device =>
+            {
+                device.VvoData["AdjustmentData_MinPhysicalValue"] = 1f;
+                device.VvoData["AdjustmentData_MaxPhysicalValue"] = 4f;
+            });
             UIElementButton button = null;
             WaitFor(() => (button = Models(page).OfType<UIElementButton>().FirstOrDefault(b => b.Function == "StartLinAssistent")) != null);
             HeadlessForms.Run(() => button.TapCommand.Execute(null));
@@ -95,13 +101,18 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Next("LinAssist_Gauge_TableBar80");
             Assert.Equal("1;100;4;900", DeviceDataModel.DeviceModel.DevData.GetVariable("LinAssist_TabVolume_01").ValueStr);
 
-            // The gauge table holds the device's table (0, 2.5 and 5 m); 4 m holding 1500 l goes in as 80 % holding 75 %.
-            Add("4", "1500");
+            // The gauge table holds the device's table (0, 2.5 and 5 m); 6 m holding 2400 l, above the
+            // 5 m vessel, is its new top: the device's lin table, in percent of the vessel, shows
+            // each point as it was entered.
+            Add("6", "2400");
             HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
-            WaitFor(() => 75f.Equals(simu.VvoData["LinTabY[2]"]));
-            Assert.Equal(80f, simu.VvoData["LinTabX[2]"]);
-            Assert.Equal(100f, simu.VvoData["LinTabX[3]"]);
-            Assert.Equal(2000f, simu.VvoData["Scaling_MaxScaledValue"]);
+            WaitFor(() => 2400f.Equals(simu.VvoData["Scaling_MaxScaledValue"]));
+            Assert.Equal(6f, simu.VvoData["LinarizationCurve_VesselHeight"]);
+            var menu = HeadlessForms.Run(() => DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<NavigationViewModelBase>().First().NavItems);
+            HeadlessForms.Run(() => page.ShowPage(menu.First(i => i.Id == "LinearisierungTabelleBar80")));
+            WaitFor(() => DemoDevice.Descendants(page).OfType<LintabPage>().Any(p => Texts(p).Contains("2400.0")));
+            Assert.Equal(new[] { "0.000", "0.000", "0.000", "0.0", "2.500", "41.667", "33.333", "800.0", "5.000", "83.333", "83.333", "2000.0", "6.000", "100.000", "100.000", "2400.0" },
+                Texts(DemoDevice.Descendants(page).OfType<LintabPage>().Single()).Where(t => t != null && !t.StartsWith("?") && !t.StartsWith("[")));
         }
 
         [Fact]

@@ -103,6 +103,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             adjustMax = (float) phys100;
             ltm = NewLinTabManagerPlicsLight(arg, pressure, ref emptyDistOrHeight, adjustMin, adjustMax, scaleMax, scalingUnit, scalingFormat,
                 variables.GetVariable("LinTabX") as InstanceVariableArray, variables.GetVariable("LinTabY") as InstanceVariableArray);
+            if (pressure)
+            {
+                // A pressure sensor's lin table is in percent of the vessel height, from the vessel's
+                // bottom, as its lin table page (LinTabManagerBar) shows it.
+                float vesselHeight = (float) (variables.GetVariable("LinarizationCurve_VesselHeight")?.ValueDbl ?? 0d);
+                for (int i = 0; i < ltm.ScaledTable.Pts.Count; i++)
+                {
+                    ltm.ScaledTable.Pts[i].X = ltm.PercentTable.Pts[i].X / 100f * vesselHeight;
+                }
+            }
         }
 
         /// <summary>

@@ -98,9 +98,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
         /// <summary>
         /// Takes the table over when the page is left: a gauge table goes into the device's lin
-        /// table (LinTabX, LinTabY), its largest value into the scaling and its heights into the
-        /// adjustment (0 % and 100 %). A table of fewer than two points, or of two whose second has
-        /// no volume, is refused.
+        /// table (LinTabX, LinTabY), its largest value into the scaling, its heights into the
+        /// adjustment (0 % and 100 %) and, on a pressure sensor, its top into the vessel height. A
+        /// table of fewer than two points, or of two whose second has no volume, is refused.
         /// </summary>
         protected override bool OnValidatePage()
         {
@@ -114,12 +114,20 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
             if (this.isGaugeTable)
             {
-                WriteLinTabToInstanceData(arg, ltm);
+                // A pressure sensor's lin table is in percent of the vessel height (from its bottom),
+                // as its lin table page shows it; the table's top point is the vessel's top.
+                var pressure = ltm as LinTabManagerPlicsLightForPressureMeasurement;
+                float vesselHeight = pressure != null ? ltm.ScaledTable.Pts.Max(p => p.X) : 0f;
+                if (pressure != null)
+                {
+                    SetChanged(arg, "LinarizationCurve_VesselHeight", vesselHeight);
+                }
+                WriteLinTabToInstanceData(arg, ltm, vesselHeight);
                 SetChanged(arg, p3.GetParNameMaxScale(arg), ltm.Scale100);
                 SetChanged(arg, p3.GetParNameScalingUnit(arg), scalingUnit);
                 var distance = ltm as LinTabManagerPlicsLightForDistanceMeasurement;
-                SetChanged(arg, p3.GetParNameMaxPhysicalValue(), distance != null ? distance.AdjDist100 : ((LinTabManagerPlicsLightForPressureMeasurement)ltm).AdjHeight100);
-                SetChanged(arg, p3.GetParNameMinPhysicalValue(), distance != null ? distance.AdjDist0 : ((LinTabManagerPlicsLightForPressureMeasurement)ltm).AdjHeight0);
+                SetChanged(arg, p3.GetParNameMaxPhysicalValue(), distance != null ? distance.AdjDist100 : pressure.AdjHeight100);
+                SetChanged(arg, p3.GetParNameMinPhysicalValue(), distance != null ? distance.AdjDist0 : pressure.AdjHeight0);
                 // The adjustment now stands for 0 % and 100 %.
                 SetChanged(arg, p3.GetParNameMaxPercentValue(), 100);
                 SetChanged(arg, p3.GetParNameMinPercentValue(), 0);
@@ -148,16 +156,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
         /// <summary>
         /// Puts the percent table into LinTabX and LinTabY, 33 points, the ones past the table at
-        /// 100 %, and marks both changed.
+        /// 100 %, and marks both changed. With a vessel height, LinTabX is the height in percent of it.
         /// </summary>
-        private static void WriteLinTabToInstanceData(DtmMethodArgument arg, LinTabManagerPlicsLightBase ltm)
+        private static void WriteLinTabToInstanceData(DtmMethodArgument arg, LinTabManagerPlicsLightBase ltm, float vesselHeight)
         {
             var baseArrayX = (InstanceVariableArray)arg.Variables.GetVariable("LinTabX");
             var baseArrayY = (InstanceVariableArray)arg.Variables.GetVariable("LinTabY");
             for (int i = 0; i <= 32; i++)
             {
                 bool inTable = i < ltm.PercentTable.Pts.Count;
-                baseArrayX.Variables[i].ValueDbl = inTable ? ltm.PercentTable.Pts[i].X : 100;
+                baseArrayX.Variables[i].ValueDbl = !inTable ? 100 : vesselHeight > 0 ? ltm.ScaledTable.Pts[i].X / vesselHeight * 100 : ltm.PercentTable.Pts[i].X;
                 baseArrayY.Variables[i].ValueDbl = inTable ? ltm.PercentTable.Pts[i].Y : 100;
             }
             baseArrayX.SetOfflineChanged();
