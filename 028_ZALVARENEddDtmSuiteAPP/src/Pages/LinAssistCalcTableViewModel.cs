@@ -61,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             {
                 return false;
             }
-            LinAssistentTankTableViewModelP3.WriteLinTabToInstanceData(dm.CreateDtmMethodArgument(navigationItem.BlockNo), ltm);
+            LinAssistentTankTableViewModelP3.WriteLinTabToInstanceData(dm.CreateDtmMethodArgument(navigationItem.BlockNo), ltm, 0f);
             return true;
         }
     }
