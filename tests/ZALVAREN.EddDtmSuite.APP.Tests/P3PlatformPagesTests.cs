@@ -14,19 +14,20 @@ using static ZALVAREN.EddDtmSuite.APP.Tests.DeviceScreensTests;
 namespace ZALVAREN.EddDtmSuite.APP.Tests
 {
     /// <summary>
-    /// The pages of the P3 platforms Bar80 (demo device 27320164, DTM 51180) and Flex80 (23649171,
-    /// DTM 31180), opened from the device's menu as a user taps them.
+    /// The pages of the P3 platforms Bar80 (demo device 27320164, DTM 51180), Flex80 (23649171,
+    /// DTM 31180) and Puls2x (10000044, DTM 11120), opened from the device's menu as a user taps them.
     /// </summary>
     [Collection("Application")]
     public class P3PlatformPagesTests
     {
-        // The demo device connected as the scan page's demo list connects it, its menu's page shown.
+        // The demo device connected as the scan page's demo list connects it, its menu's page shown
+        // (in a drop-down menu, a page below its root entry).
         private static DeviceParametrizationPagePhone OpenPage(string serialNumber, string pageId, out SimuVvoDevice simu, Action<SimuVvoDevice> setUp = null)
         {
             DemoDevice.Connect(out VvoDevice device, out simu, serialNumber);
             setUp?.Invoke(simu);
             var page = AssistantTests.OpenMenu(device, out var menu);
-            HeadlessForms.Run(() => page.ShowPage(menu.Single(i => i.Id == pageId)));
+            HeadlessForms.Run(() => page.ShowPage(menu.FirstOrDefault(i => i.Id == pageId) ?? menu.SelectMany(i => i.Items).Single(i => i.Id == pageId)));
             return page;
         }
 
@@ -57,6 +58,17 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             var rows = Texts(DemoDevice.Descendants(page).OfType<LintabPage>().Single());
             Assert.Equal(new[] { "[m]", "[%]", "[%]", "[l]", "0.000", "0.000", "0.000", "0", "2.750", "50.000", "40.000", "1200", "5.500", "100.000", "100.000", "3000" },
                 rows.Where(t => t != null && !t.StartsWith("?")));
+        }
+
+        [Fact]
+        public void Puls2xLinearisationTableShowsTheDevicesTableInPercent()
+        {
+            var page = OpenPage("10000044", "LinearisierungTabellePuls2x", out _);
+
+            // A PULS 2x (family Fmcw-v2G3) shows level and lin level in %: its 50 % point holds 40 %.
+            WaitFor(() => DemoDevice.Descendants(page).OfType<LintabPage>().Any(p => Texts(p).Contains("40.000")));
+            Assert.Equal(new[] { "[%]", "[%]", "0.000", "0.000", "50.000", "40.000", "100.000", "100.000" },
+                Texts(DemoDevice.Descendants(page).OfType<LintabPage>().Single()).Where(t => t != null && !t.StartsWith("?")));
         }
 
         [Fact]

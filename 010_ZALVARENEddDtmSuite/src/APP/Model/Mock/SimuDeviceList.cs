@@ -1383,7 +1383,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "DeviceUnit",                          (byte) 45         },
             { "FalseSignalFunctionSel",              (byte) 0          },
             { "FalseSignalFunctionDistance",         0f                },
-            { "FalseSignal",                         "1;0;0;"          }
+            { "FalseSignal",                         "1;0;0;"          },
+            // The lin table in %, read as the FMCW sensors' point pairs (level, volume).
+            { "LinarizationPoints1And2_FirstLevelValue", 0f }, { "LinarizationPoints1And2_FirstVolumeValue", 0f },
+            { "LinarizationPoints1And2_SecondLevelValue", 50f }, { "LinarizationPoints1And2_SecondVolumeValue", 40f },
+            { "LinarizationPoints3And4_FirstLevelValue", 100f }, { "LinarizationPoints3And4_FirstVolumeValue", 100f },
+            { "LinarizationPoints3And4_SecondLevelValue", 0f }, { "LinarizationPoints3And4_SecondVolumeValue", 0f }
           }
         }
       });
