@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using JalvaVio.App.Host.Headless;
@@ -70,6 +71,80 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
 
             Assert.Equal("Tank 1", Element(view, "FbTag").CurrentValue);
             EnterRefusedThenTaken(view, "FbTag", "A tag far too long for it", "Tank 2", simu);
+        }
+
+        [Fact]
+        public void Pm2ProviderListShowsTheProvidersTheScanFindsAndAFailedScanAsInfo()
+        {
+            var view = OpenPage<ProviderListSelectionPM2Page>("20140008", "ProviderListSelectionPM2", out SimuVvoDevice simu);
+            var list = HeadlessForms.Run(() => DemoDevice.Descendants(view).OfType<ListView>().Single(l => l.BindingContext is ProviderListSelectionPM2ViewModel));
+            var model = (ProviderListSelectionPM2ViewModel)list.BindingContext;
+            var messages = new List<string>();
+            var show = model.InfoMessage;
+            model.InfoMessage = (title, message) => { messages.Add(message); show(title, message); };
+            object Member(object item, string name) => item.GetType().GetProperty(name).GetValue(item);
+            List<object> Providers() => list.ItemsSource?.Cast<object>().ToList() ?? new List<object>();
+
+            // The providers in reach, as the scan on opening found them; the second one tapped.
+            WaitFor(() => Providers().Count == 3);
+            Assert.Equal(new object[] { "NORD-NET", "SUEDFUNK", "MITTE MOBIL" }, Providers().Select(p => Member(p, "Label")));
+            HeadlessForms.Run(() => ((IListViewController)list).NotifyRowTapped(0, 1, null));
+            Assert.Equal(new object[] { false, true, false }, Providers().Select(p => Member(p, "IsSelected")));
+
+            // Without a SIM card the device's scan ends in an error, which the page tells.
+            simu.VvoData["SimCardAvailable"] = (byte)0;
+            HeadlessForms.Run(() => list.RefreshCommand.Execute(null));
+            WaitFor(() => messages.Count == 1 && Providers().Count == 0 && !list.IsRefreshing);
+        }
+
+        [Fact]
+        public void Pm2AuthorizationLockAndUnlockTakeTheCodeAsAWholeNumber()
+        {
+            DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu, "20140008");
+            var page = AssistantTests.OpenMenu(device, out var menu);
+            bool finished = false;
+            AssistantManager Start(string wizardId)
+            {
+                var assistant = AssistantTests.StartAssistant(page, menu.SelectMany(i => i.Items).ToList(), "Authorization", wizardId);
+                var close = assistant.OnFinish;
+                finished = false;
+                assistant.OnFinish = update => { finished = true; close(update); };
+                return assistant;
+            }
+            void EnterCode(string code)
+            {
+                UiElementTextBox element = null;
+                WaitFor(() => (element = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<UiElementTextBox>().FirstOrDefault(e => e.Id == "AuthorizationCode")) != null);
+                HeadlessForms.Run(() => element.TapCommand.Execute(null));
+                AmTextInput input = null;
+                WaitFor(() => (input = DemoDevice.Descendants(page).OfType<BindableObject>().Select(v => v.BindingContext).OfType<AmTextInput>().FirstOrDefault()) != null);
+                Enter(input, code);
+                WaitFor(() => input.IsFinished && element.CurrentValue == code);
+            }
+
+            // No code and text that is no number are refused on the page; the device sees none of them.
+            var locking = Start("StartAuthorizationLockPM2Assistent");
+            foreach (var refused in new[] { null, "12a4" })
+            {
+                if (refused != null)
+                    EnterCode(refused);
+                WaitFor(() => !locking.RightIsActive);
+                HeadlessForms.Run(() => locking.RightCommand.Execute(null));
+                HeadlessForms.Drain();
+                Assert.Equal("AuthorizationPinPM2Assistant", AssistantTests.CurrentModel(locking).PageId);
+            }
+            Assert.False(simu.VvoData.ContainsKey("AuthorizationCode"));
+
+            // The code locks the device with it (state 0), and unlocks it again (2).
+            EnterCode("4711");
+            AssistantTests.Next(locking, () => finished);
+            Assert.Equal(4711L, simu.VvoData["AuthorizationCode"]);
+            Assert.Equal(0, Convert.ToInt32(simu.VvoData["AuthorizationState"]));
+            var unlocking = Start("StartAuthorizationUnlockPM2Assistent");
+            EnterCode("4711");
+            AssistantTests.Next(unlocking, () => finished);
+            Assert.Equal(2, Convert.ToInt32(simu.VvoData["AuthorizationState"]));
+            Assert.Equal(2, DeviceDataModel.DeviceModel.DevData.GetVariable("AuthorizationState").ValueInt);
         }
 
         [Fact]

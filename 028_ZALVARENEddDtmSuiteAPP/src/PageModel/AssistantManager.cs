@@ -267,14 +267,16 @@ namespace ZALVAREN.EddDtmSuite.APP
 
         /// <summary>
         /// Runs the device method a wizard page names under the property; true when it has none.
-        /// A function of the device communication gets the wizard's data in slot 1 of its data
-        /// container, slot 0 taking the id of its message.
+        /// A function of the device communication gets the wizard's data: a code the page took as
+        /// text as it is (the lock functions parse it), other data in slot 1 of its data container,
+        /// slot 0 taking the id of its message.
         /// </summary>
         private bool RunPageAction(GenericWizardPage wizardPage, string propertyName)
         {
             var action = wizardPage.PropertyList.GetItemByName(propertyName);
+            var data = (_currentModel as IWizardPageViewModel)?.WizardData ?? _wizardData;
             if (action is ElementPropertyMethod method && dm.VvoCommunication.MethodExists(method.Function))
-                return dm.ExecuteCommunicationFunction(method.Function, new object[] { null, (_currentModel as IWizardPageViewModel)?.WizardData ?? _wizardData }, BlockIndex);
+                return dm.ExecuteCommunicationFunction(method.Function, data is string ? data : new object[] { null, data }, BlockIndex);
             return action == null || Convert.ToBoolean(DeviceDataModel.ResolveAttributeValue(action, true, dm.CreateDtmMethodArgument(BlockIndex)));
         }
     }

@@ -96,7 +96,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         }
 
         /// <summary>A generic page keeps its values in the device data and hands no data of its own on.</summary>
-        public object WizardData => null;
+        public virtual object WizardData => null;
 
         public void Initialize(object wizardData)
         {
@@ -520,6 +520,8 @@ namespace ZALVAREN.EddDtmSuite.APP
                     return new LedColorPageViewModel(dm, pageInfo);
                 case "ProviderListSelectionPM2":
                     return new ProviderListSelectionPM2ViewModel(dm, pageInfo);
+                case "AuthorizationPinPM2Assistant":
+                    return new PM2AuthorizationAssistantParameterPinViewModel(dm, pageInfo);
                 default:
                     return new GenericPageViewModel(dm, pageInfo);
             }

@@ -1,20 +1,24 @@
 using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using JalvaVio.App.View.Core;
 using Xamarin.Forms;
 using ZALVAREN.EddDtmSuite.APP.Model;
 
 namespace ZALVAREN.EddDtmSuite.APP.Pages
 {
     /// <summary>
-    /// The mobile network provider selection: the page's selection element holds the providers;
-    /// tapping one selects it and writes it to the device.
+    /// The mobile network providers that the device's modem finds: a provider scan of the device
+    /// (ReadPlicsmobileProviderList) when the page opens and on each refresh, one row per provider
+    /// found, numbered in the order the device lists them; a failed scan shows the page's info
+    /// message. The provider tapped last is the selected one.
     /// </summary>
     public class ProviderListSelectionPM2ViewModel : GenericPageViewModel
     {
-        private UiElementList _providers;
+        private readonly ObservableCollection<ProviderListItem> _items = new ObservableCollection<ProviderListItem>();
 
         public ProviderListSelectionPM2ViewModel(DeviceDataModel deviceDataModel, IPageInfo navigationItem) : base(deviceDataModel, navigationItem)
         {
@@ -32,39 +36,35 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
         public Action RefreshFinished { get; set; }
 
-        internal ObservableCollection<ProviderListItem> Items { get; } = new ObservableCollection<ProviderListItem>();
+        /// <summary>The providers (<see cref="ProviderListItem"/>) the last scan found.</summary>
+        public IEnumerable Items => _items;
 
         public new void ReadDataFromDevice(bool readInitialParameters = false)
         {
-            base.ReadDataFromDevice(readInitialParameters);
-            if (PageItems.Count == 0)
-                InitializeUiElements();
-            UpdateUiElements(true, false);
-            _providers = PageItems.OfType<UiElementList>().FirstOrDefault();
-            Device.BeginInvokeOnMainThread(() =>
+            List<string> providers;
+            if (!dm.VvoCommunication.ReadPlicsmobileProviderList(dm.Context, dm.DevData, out providers) && !IsCancelled)
             {
-                Items.Clear();
-                foreach (var p in _providers?.Items ?? Enumerable.Empty<UiSelectionListItem>())
+                InfoMessage?.Invoke(PageName, dm.Dictionary.Text("usere_sId_248"));
+            }
+
+            ThreadHelper.BeginInvokeOnMainThread(() =>
+            {
+                _items.Clear();
+                for (int i = 0; i < providers.Count; i++)
                 {
-                    long.TryParse(p.Data, out long id);
-                    Items.Add(new ProviderListItem { Label = p.Label, Id = id, IdStr = p.Data, IsSelected = p.IsSelected });
+                    _items.Add(new ProviderListItem { Label = providers[i], Id = i + 1 });
                 }
             });
         }
 
         internal void OnProviderSelected(ProviderListItem item)
         {
-            var selected = _providers?.Items.FirstOrDefault(p => p.Data == item?.IdStr);
-            if (selected == null)
+            if (item == null)
                 return;
-            // The new selection goes into the device data and is written to the device.
-            _providers.SelectedItem = selected;
-            _providers.ValueChanged?.Invoke(_providers, selected.Data);
-            Task.Run(() => dm.WriteChangedDeviceParameter(_providers.Id, true));
-            foreach (var i in Items)
+            foreach (var provider in _items)
             {
-                i.IsSelected = i == item;
-                i.SendPropertyChanged(nameof(ProviderListItem.IsSelected));
+                provider.IsSelected = provider == item;
+                provider.SendPropertyChanged(nameof(ProviderListItem.IsSelected));
             }
         }
 

@@ -101,26 +101,32 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
         /// <summary>
         /// The parameters of a block type (their BlockType property), which the device data leave
-        /// out, make up block 0 of that type, each with its default.
+        /// out, make up the blocks of that type that their Blocks property lists (e.g. "0,1"), by
+        /// default block 0, each with its default.
         /// </summary>
         private void AddDescriptionBlocks(Parameters parameters, DtmContext context, InstanceVariables devData)
         {
             foreach (Parameter parameter in parameters.Items)
             {
                 string blockType = (string)parameter.GetPropertyValue("BlockType", context, devData, Dictionary, "", 0, "none");
-                if (blockType == "none" || devData.GetVariable(parameter.Name, blockType, 0) != null)
+                if (blockType == "none")
                     continue;
-                Group group = devData.Groups[blockType];
-                if (group == null)
-                    devData.Groups.Add(group = new Group { Name = blockType });
-                Block block = group.Blocks.GetItemByName("0");
-                if (block == null)
-                    group.Blocks.Add(block = new Block { Name = "0" });
-                block.Variables.Add(new InstanceVariable(parameter.Name, parameter.DtmDataType)
+                foreach (string blockNo in ((string)parameter.GetPropertyValue("Blocks", context, devData, Dictionary, blockType, 0, "0")).Split(','))
                 {
-                    ValueStr = (string)parameter.GetPropertyValue("Default", context, devData, Dictionary, blockType, 0, ""),
-                    BlockType = blockType
-                });
+                    if (devData.GetVariable(parameter.Name, blockType, int.Parse(blockNo)) != null)
+                        continue;
+                    Group group = devData.Groups[blockType];
+                    if (group == null)
+                        devData.Groups.Add(group = new Group { Name = blockType });
+                    Block block = group.Blocks.GetItemByName(blockNo);
+                    if (block == null)
+                        group.Blocks.Add(block = new Block { Name = blockNo });
+                    block.Variables.Add(new InstanceVariable(parameter.Name, parameter.DtmDataType)
+                    {
+                        ValueStr = (string)parameter.GetPropertyValue("Default", context, devData, Dictionary, blockType, int.Parse(blockNo), ""),
+                        BlockType = blockType
+                    });
+                }
             }
         }
 

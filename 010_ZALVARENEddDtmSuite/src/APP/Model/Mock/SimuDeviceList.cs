@@ -1945,6 +1945,24 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock {
             { "MbMinTimeIntervall",                  (uint) 300        },
             { "MaxBatteryCapacity",                  (uint) 2500       },
             { "MbThreshold",                         (byte) 20         },
+            // The trends (TB 0 to 3) and the measuring points they record ("id@n" holds block n's
+            // value where it differs): trend 0 measuring point 1, trend 1 measuring point 2 ("Tank 2"),
+            // trend 2 measuring point 3, which is not active, and trend 3 is off. The message sends
+            // trend 0 (bit 0 of its measuring point assignment).
+            { "MaxTbCount",                          (byte) 4          },
+            { "TrendActive",                         (byte) 1          },
+            { "TrendActive@3",                       (byte) 0          },
+            { "TrendSourceBlock",                    (byte) 1          },
+            { "TrendSourceBlock@1",                  (byte) 2          },
+            { "TrendSourceBlock@2",                  (byte) 3          },
+            { "TrendSourceBlock@3",                  (byte) 2          },
+            { "FbTag@2",                             "Tank 2"          },
+            { "MbPbAssignment",                      new byte[] {1,0}  },
+            // The modem's SIM card and the providers in reach, which a provider scan finds; the
+            // authorization: unlocked (2), no code set.
+            { "SimCardAvailable",                    (byte) 1          },
+            { "ProviderScanData",                    new[] { "NORD-NET", "SUEDFUNK", "MITTE MOBIL" } },
+            { "AuthorizationState",                  (byte) 2          },
             { "DeviceTag",                           "Sensor"          },
             { "VVO2.10.2.0",                         (byte) 0x01       },
             { "VVO2.10.2.1",                         (byte) 0x01       },

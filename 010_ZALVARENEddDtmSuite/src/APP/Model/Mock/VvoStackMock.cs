@@ -13,7 +13,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
     /// <summary>
     /// The stack of demo mode: the demo device addressed through the mock adapter answers each
     /// item from its VVO data, and writes change that data. Curve transfers, the SIL lock, order
-    /// texts and the proTrac data collection are answered by their simulators.
+    /// texts, the proTrac data collection and a PLICSMOBILE's provider scan and authorization are
+    /// answered by their simulators.
     /// </summary>
     public class VvoStackMock : VvoStack
     {
@@ -37,6 +38,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
         private readonly Dictionary<SimuVvoDevice, IEchoCurveSimulator> _echoSimulators = new Dictionary<SimuVvoDevice, IEchoCurveSimulator>();
         private readonly Dictionary<SimuVvoDevice, ImpedanceCurveSimulator> _impedanceSimulators = new Dictionary<SimuVvoDevice, ImpedanceCurveSimulator>();
         private readonly OrderTextMock _orderTextMock = new OrderTextMock();
+        private readonly Plicsmobile2Simulator _plicsmobile2Simulator = new Plicsmobile2Simulator();
         private ProtracLinSimulator _protracSimulatorInstance;
 
         /// <summary>
@@ -129,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
 
             object value;
             // A list in the data is an array parameter, read entry by entry by item number.
-            if (device.VvoData.TryGetValue(item.Id, out value) && value is string[] entries)
+            if (device.VvoData.TryGetValue(Key(device, item), out value) && value is string[] entries)
                 value = item.ItemNo < entries.Length ? entries[item.ItemNo] : null;
             if (value == null || !SetItemValue(item, value))
                 item.VvoStatus = StatusUnknownParameter;
@@ -182,7 +184,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
 
             object value = GetItemValue(item);
             object existing;
-            if (device.VvoData.TryGetValue(item.Id, out existing) && existing != null && !(existing is byte[]) && !(value is byte[]))
+            string key = Key(device, item);
+            if (device.VvoData.TryGetValue(key, out existing) && existing != null && !(existing is byte[]) && !(value is byte[]))
             {
                 // The stored type stays, since the simulators read the data back with it.
                 try
@@ -195,7 +198,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
                     return;
                 }
             }
-            device.VvoData[item.Id] = value;
+            device.VvoData[key] = value;
             if (item.Id == "FalseSignalFunctionSel" || item.Id == "FalseSignalFunctionDistance")
                 RunFalseSignalCommand(device);
         }
@@ -235,10 +238,23 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
         }
 
         /// <summary>
-        /// Curve transfers: echo curves by the platform of the device model, then impedance curves.
+        /// The key of an item's value: "id@n" holds the value of block n where the device's blocks
+        /// differ, the id itself the value of every other block.
+        /// </summary>
+        private static string Key(SimuVvoDevice device, VvoDataItem item)
+        {
+            string blockKey = item.Id + "@" + item.BlockNo;
+            return item.BlockNo > 0 && device.VvoData.ContainsKey(blockKey) ? blockKey : item.Id;
+        }
+
+        /// <summary>
+        /// Curve transfers: echo curves by the platform of the device model, then impedance curves;
+        /// a PLICSMOBILE's provider scan and authorization.
         /// </summary>
         private bool Simulate(SimuVvoDevice device, bool write, VvoDataItem item)
         {
+            if (_plicsmobile2Simulator.Communicate(device, write, item))
+                return true;
             IEchoCurveSimulator echo;
             // The platform is known once the description is loaded, after the first reads.
             bool p3 = DeviceModel?.Context?.Plattform == "P3";
