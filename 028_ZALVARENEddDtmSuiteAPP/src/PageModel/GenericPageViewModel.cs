@@ -249,7 +249,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         /// Every shown input holds a value. Unlike ValidatePage it changes nothing, so it is asked
         /// at each update of the elements.
         /// </summary>
-        public bool InputsHoldValues()
+        public virtual bool InputsHoldValues()
         {
             return PageItems.OfType<UiElementTextBox>().Where(e => e.Visible && e.Enabled).All(e => e.CurrentValue != null);
         }

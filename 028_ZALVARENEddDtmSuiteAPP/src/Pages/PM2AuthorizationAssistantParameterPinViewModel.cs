@@ -19,7 +19,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
         public override object WizardData => Code;
 
-        public override bool ValidatePage()
+        public override bool InputsHoldValues()
         {
             return long.TryParse(Code, NumberStyles.None, CultureInfo.InvariantCulture, out _);
         }
