@@ -87,13 +87,20 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         {
             DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
             dm.InitializeScheduler();
+            // Adjusted at 9.5 m (0 %) and 1.5 m (100 %) distance, inside the 9 m vessel below the socket of 1 m.
+            simu.VvoData["Level_AdjustmentData_MinPhysicalValue"] = 9.5f;
+            simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"] = 1.5f;
             var page = OpenMenu(device, out var menu);
-            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinAssistent");
-
-            // The gauge table: the third choice of the P3 mode selection.
-            var option = ((IEnumerable<object>)Member(Member(CurrentModel(assistant), "Options"), "Options")).ElementAt(2);
-            HeadlessForms.Run(() => ((ICommand)Member(option, "SelectCommand")).Execute(null));
-            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+            AssistantManager StartGaugeTable()
+            {
+                var started = StartAssistant(page, menu, "LinearisationAssistant", "StartLinAssistent");
+                // The gauge table: the third choice of the P3 mode selection.
+                var option = ((IEnumerable<object>)Member(Member(CurrentModel(started), "Options"), "Options")).ElementAt(2);
+                HeadlessForms.Run(() => ((ICommand)Member(option, "SelectCommand")).Execute(null));
+                Next(started, () => CurrentModel(started) is LinAssistantEmptyDistancePageViewModel);
+                return started;
+            }
+            var assistant = StartGaugeTable();
             Assert.Equal(2, dm.DevData.GetVariable("LinAssistentMode").ValueInt);
 
             dm.DevData.GetVariable("LinAssist_EmptyDistance").SetOfflineValue("12");
@@ -114,8 +121,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             HeadlessForms.Drain();
             HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
 
-            // The device's lin table in percent of the adjustment, which now stands for 0 and 100 %.
+            // The device's lin table in percent of the vessel (6 m of 9 m), as its lin table page reads it;
+            // the adjustment now stands for the table's 0 and 9 m as 0 and 100 %.
             WaitFor(() => Math.Abs(Convert.ToSingle(simu.VvoData["LinarizationPoints3And4_FirstVolumeValue"]) - 60f) < 0.01f);
+            Assert.Equal(66.667f, Convert.ToSingle(simu.VvoData["LinarizationPoints3And4_FirstLevelValue"]), 3);
+            Assert.Equal(12f, simu.VvoData["Level_AdjustmentData_MinPhysicalValue"]);
+            Assert.Equal(3f, simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"]);
             Assert.Equal(0f, Convert.ToSingle(simu.VvoData["Level_AdjustmentData_MinPercentValue"]));
             Assert.Equal(100f, Convert.ToSingle(simu.VvoData["Level_AdjustmentData_MaxPercentValue"]));
             Assert.Equal(5000f, Convert.ToSingle(simu.VvoData["Interface_Scaling_MaxScaledValue"]));

@@ -103,10 +103,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             adjustMax = (float) phys100;
             ltm = NewLinTabManagerPlicsLight(arg, pressure, ref emptyDistOrHeight, adjustMin, adjustMax, scaleMax, scalingUnit, scalingFormat,
                 variables.GetVariable("LinTabX") as InstanceVariableArray, variables.GetVariable("LinTabY") as InstanceVariableArray);
-            if (pressure)
+            if (!P3Functions.IsPulsP3(arg.Context.DeviceTypeId))
             {
-                // A pressure sensor's lin table is in percent of the vessel height, from the vessel's
-                // bottom, as its lin table page (LinTabManagerBar) shows it.
+                // The lin table is in percent of the vessel height, from the vessel's bottom (for a
+                // distance sensor the empty distance), as its lin table page (LinTabManagerBar,
+                // LinTabManager) shows it; a PULS's is in percent of the adjustment.
                 float vesselHeight = (float) (variables.GetVariable("LinarizationCurve_VesselHeight")?.ValueDbl ?? 0d);
                 for (int i = 0; i < ltm.ScaledTable.Pts.Count; i++)
                 {

@@ -114,10 +114,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
             if (this.isGaugeTable)
             {
-                // A pressure sensor's lin table is in percent of the vessel height (from its bottom),
-                // as its lin table page shows it; the table's top point is the vessel's top.
+                // The lin table is in percent of the vessel height (from its bottom), as its lin table
+                // page shows it, a PULS's in percent of the adjustment; a pressure sensor's table's top
+                // point is the vessel's top.
                 var pressure = ltm as LinTabManagerPlicsLightForPressureMeasurement;
-                float vesselHeight = pressure != null ? ltm.ScaledTable.Pts.Max(p => p.X) : 0f;
+                float vesselHeight = pressure != null ? ltm.ScaledTable.Pts.Max(p => p.X)
+                    : P3Functions.IsPulsP3(arg.Context.DeviceTypeId) ? 0f : (float)arg.Variables.GetVariable("LinarizationCurve_VesselHeight").ValueDbl;
                 if (pressure != null)
                 {
                     SetChanged(arg, "LinarizationCurve_VesselHeight", vesselHeight);
