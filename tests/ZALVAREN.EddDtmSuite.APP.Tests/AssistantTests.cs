@@ -130,6 +130,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Assert.Equal(0f, Convert.ToSingle(simu.VvoData["Level_AdjustmentData_MinPercentValue"]));
             Assert.Equal(100f, Convert.ToSingle(simu.VvoData["Level_AdjustmentData_MaxPercentValue"]));
             Assert.Equal(5000f, Convert.ToSingle(simu.VvoData["Interface_Scaling_MaxScaledValue"]));
+
+            // A second run that leaves the empty distance as the page shows it (the vessel's bottom) moves nothing.
+            WaitFor(() => !DemoDevice.Descendants(page).OfType<BindableObject>().Any(v => v.BindingContext == assistant));
+            assistant = StartGaugeTable();
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Gauge_TableP3");
+            Assert.Equal(12f, simu.VvoData["Level_AdjustmentData_MinPhysicalValue"]);
+            Assert.Equal(3f, simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"]);
+            Assert.Equal(3f, simu.VvoData["LinarizationCurve_SensorZeroToVesselTopDistance"]);
         }
 
         [Fact]
