@@ -91,17 +91,18 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             simu.VvoData["Level_AdjustmentData_MinPhysicalValue"] = 9.5f;
             simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"] = 1.5f;
             var page = OpenMenu(device, out var menu);
-            AssistantManager StartGaugeTable()
+            AssistantManager StartGaugeTable(bool select)
             {
                 var started = StartAssistant(page, menu, "LinearisationAssistant", "StartLinAssistent");
-                // The gauge table: the third choice of the P3 mode selection.
+                // The gauge table: the third choice of the P3 mode selection, which shows it again once chosen.
                 var option = ((IEnumerable<object>)Member(Member(CurrentModel(started), "Options"), "Options")).ElementAt(2);
-                HeadlessForms.Run(() => ((ICommand)Member(option, "SelectCommand")).Execute(null));
+                if (select)
+                    HeadlessForms.Run(() => ((ICommand)Member(option, "SelectCommand")).Execute(null));
                 Next(started, () => CurrentModel(started) is LinAssistantEmptyDistancePageViewModel);
+                Assert.Equal(2, dm.DevData.GetVariable("LinAssistentMode").ValueInt);
                 return started;
             }
-            var assistant = StartGaugeTable();
-            Assert.Equal(2, dm.DevData.GetVariable("LinAssistentMode").ValueInt);
+            var assistant = StartGaugeTable(true);
 
             dm.DevData.GetVariable("LinAssist_EmptyDistance").SetOfflineValue("12");
             Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Gauge_TableP3");
@@ -131,9 +132,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Assert.Equal(100f, Convert.ToSingle(simu.VvoData["Level_AdjustmentData_MaxPercentValue"]));
             Assert.Equal(5000f, Convert.ToSingle(simu.VvoData["Interface_Scaling_MaxScaledValue"]));
 
-            // A second run that leaves the empty distance as the page shows it (the vessel's bottom) moves nothing.
+            // A second run that leaves the mode and the empty distance as the pages show them (the vessel's bottom) moves nothing.
             WaitFor(() => !DemoDevice.Descendants(page).OfType<BindableObject>().Any(v => v.BindingContext == assistant));
-            assistant = StartGaugeTable();
+            assistant = StartGaugeTable(false);
             Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Gauge_TableP3");
             Assert.Equal(12f, simu.VvoData["Level_AdjustmentData_MinPhysicalValue"]);
             Assert.Equal(3f, simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"]);

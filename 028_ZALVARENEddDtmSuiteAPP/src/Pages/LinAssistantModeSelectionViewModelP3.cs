@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages {
           break;
 
         case 2:
-          option = options[1];
+          option = options[2];
           // Mode 2 also turns on gauge mode for the assistant.
           this.dm.DevData.GetVariable("LinAssist_Gauge_Mode").ValueInt = 1;
           break;
