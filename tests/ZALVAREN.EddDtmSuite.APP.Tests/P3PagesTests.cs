@@ -174,7 +174,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
-        public void FadingOutRangeOfTheLinearisationCalculationBecomesTheAdjustment()
+        public void FadingOutRangeOfTheLinearisationCalculationBecomesTheAdjustmentThatItsCalculatedTableSpans()
         {
             DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out SimuVvoDevice simu);
             // Adjusted at 9.5 m (0 %) and 2 m (100 %) distance, below the socket of 1 m in the 9 m vessel.
@@ -197,6 +197,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             // 0 % is now 2 m above the bottom, 8 m below the sensor; 100 % stays 2 m below it.
             Assert.Equal(8f, simu.VvoData["Level_AdjustmentData_MinPhysicalValue"]);
             Assert.Equal(2f, simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"]);
+
+            // The calculated table spans them: in % of the 9 m vessel, its quarter (point 9) at 3.5 m.
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Calc_Table");
+            Next(assistant, () => CurrentModel(assistant)?.PageId == "SummaryAssist");
+            Assert.Equal(38.889f, (float)simu.VvoData["LinarizationPoints9And10_FirstLevelValue"], 3);
         }
 
         [Fact]

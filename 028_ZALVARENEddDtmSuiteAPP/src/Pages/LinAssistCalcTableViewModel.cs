@@ -11,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
     /// vessel the assistant's pages describe, with its fading-out heights, as the vessel calculates
     /// them (level in percent of the adjustment, volume in percent of the volume between the
     /// fading-out heights). They are edited as a tank table's points and, when the page is left
-    /// forward, written as the device's lin table (LinTabX, LinTabY).
+    /// forward, written as the device's lin table (LinTabX, LinTabY), as the gauge tables write it.
     /// </summary>
     class LinAssistCalcTableViewModel : LinAssistentTankTableViewModelBase
     {
@@ -61,7 +61,17 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             {
                 return false;
             }
-            LinAssistentTankTableViewModelP3.WriteLinTabToInstanceData(dm.CreateDtmMethodArgument(navigationItem.BlockNo), ltm, 0f);
+            DtmMethodArgument arg = dm.CreateDtmMethodArgument(navigationItem.BlockNo);
+            // The calculation's 0 % and 100 % are the adjustment's (the fading-out page moved it onto
+            // the fading-out heights). The lin table is in percent of the vessel height from its
+            // bottom, as its lin table page reads it against the device's adjustment (a PULS's in
+            // percent of the adjustment): the points become heights between the adjustment's.
+            var device = new LinTabManager();
+            DtmMethodsBase.GetFunctionsByNamespace(dm.Context.FunctionNameSpace).InitLinTabManager(arg, device);
+            var heights = new LinTabManagerPlicsLightForDistanceMeasurement { Adj0Height = device.Adj0Height, Adj100Height = device.Adj100Height };
+            heights.PercentTable.Pts.AddRange(ltm.PercentTable.Pts);
+            heights.CalculateToScaledTable();
+            LinAssistentTankTableViewModelP3.WriteLinTabToInstanceData(arg, heights, P3Functions.IsPulsP3(dm.Context.DeviceTypeId) ? 0f : device.VesselH);
             return true;
         }
     }
