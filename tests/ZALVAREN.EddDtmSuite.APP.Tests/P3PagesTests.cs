@@ -198,10 +198,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Assert.Equal(8f, simu.VvoData["Level_AdjustmentData_MinPhysicalValue"]);
             Assert.Equal(2f, simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"]);
 
-            // The calculated table spans them: in % of the 9 m vessel, its quarter (point 9) at 3.5 m.
+            // The calculated table spans them: in % of the 9 m vessel, its quarter (point 9) at 3.5 m, its last (the 33rd) at 8 m.
             Next(assistant, () => CurrentModel(assistant)?.PageId == "LinAssist_Calc_Table");
             Next(assistant, () => CurrentModel(assistant)?.PageId == "SummaryAssist");
             Assert.Equal(38.889f, (float)simu.VvoData["LinarizationPoints9And10_FirstLevelValue"], 3);
+            Assert.Equal(88.889f, (float)simu.VvoData["LinarizationPoints33_FirstLevelValue"], 3);
         }
 
         [Fact]

@@ -4,7 +4,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 {
     /// <summary>
     /// The FMCW writer names points from 1 instead of 0, so pair index n is written under the names
-    /// n+1 and n+2.
+    /// n+1 and n+2; the 33rd point (index 32) stands alone, as LintabLoaderP3Fmcw reads it.
     /// </summary>
     class LintabWriterP3Fmcw : LintabWriterP3
     {
@@ -26,7 +26,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
         protected override VvoDataItemFloat CreatePointX(int no, int subno)
         {
-            if (no == 33)
+            if (no == 32)
                 // last point
                 return new VvoDataItemFloat(string.Format("{2}{0}_{1}", (no + 1), subno == 0 ? FirstInputPostfix : SecondInputPostfix, NamePrefix));
             else
@@ -35,7 +35,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
         protected override VvoDataItemFloat CreatePointY(int no, int subno)
         {
-            if (no == 33)
+            if (no == 32)
                 // last point
                 return new VvoDataItemFloat(string.Format("{2}{0}_{1}", (no + 1), subno == 0 ? FirstOutPostfix : SecondOutPostfix, NamePrefix));
             else
@@ -45,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
         {
             // The validity item for a pair uses the same 1-based numbering, for example
             // "LinarizationPoints1And2_PointValidity" for index 0.
-            if (no == 33)
+            if (no == 32)
                 // last point
                 return new VvoDataItemInt(string.Format("{1}{0}_PointValidity", (no + 1), NamePrefix)) { Value = validity };
             else
