@@ -185,8 +185,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             foreach (var next in new[] { "LinAssist_Calc_VesselType", "LinAssist_Calc_VesselSize", "LinAssist_Calc_UpperEnd", "LinAssist_Calc_LowerEnd", "LinAssist_FadingOut" })
                 Next(assistant, () => CurrentModel(assistant)?.PageId == next);
 
-            // The page takes the ranges of the adjustment: 1 m faded out at the top, 0.5 m at the bottom.
-            WaitFor(() => dm.DevData.GetVariable("LinAssist_FadingOutH1").ValueDbl == 1 && dm.DevData.GetVariable("LinAssist_FadingOutH2").ValueDbl == 0.5);
+            // The page shows the ranges of the adjustment: 1 m faded out at the top, 0.5 m at the bottom.
+            WaitFor(() => Shown<UiElementTextBox>(page).Any(e => e.Id == "LinAssist_FadingOutH1" && e.CurrentValue == "1.0")
+                && Shown<UiElementTextBox>(page).Any(e => e.Id == "LinAssist_FadingOutH2" && e.CurrentValue == "0.5"));
             var input = AssistantInput(page, "LinAssist_FadingOutH2");
             Enter(input, "-1");
             WaitFor(() => input.ErrorIsVisible);

@@ -264,6 +264,11 @@ namespace ZALVAREN.EddDtmSuite.APP
                     SendPropertyChanged(nameof(RightIsActive));
                     OnMessage?.Invoke(Title, dm.Dictionary.Text("usere_sId_248"));
                 }
+                else if (wizardPage.PropertyList.GetItemByName("PrePageAction") != null)
+                {
+                    // The page shows what its preparation set, after the values it read.
+                    _currentModel.UpdateView();
+                }
             });
         }
 
