@@ -61,6 +61,36 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
+        public void Flex80LinearisationTableIsEmptyOnlyWithoutAVolumeInItsSecondPoint()
+        {
+            // Adjusted inside the vessel (0 % at 1 m, 100 % at 5 m height), the table's second point
+            // at 0.55 m lies below the adjustment's 0 %.
+            void Table(SimuVvoDevice simu, float[] x, float[] y)
+            {
+                simu.VvoData["Level_AdjustmentData_MinPhysicalValue"] = 5f;
+                simu.VvoData["Level_AdjustmentData_MaxPhysicalValue"] = 1f;
+                for (int i = 0; i < 6; i++)
+                {
+                    simu.VvoData[$"LinTabX[{i}]"] = i < x.Length ? x[i] : 0f;
+                    simu.VvoData[$"LinTabY[{i}]"] = i < y.Length ? y[i] : 0f;
+                }
+            }
+            List<string> Shown(float[] x, float[] y, string text)
+            {
+                var page = OpenPage("23649171", "LinearisierungTabelleFlex80", out _, simu => Table(simu, x, y));
+                WaitFor(() => DemoDevice.Descendants(page).OfType<LintabPage>().Any(p => Texts(p).Contains(text)));
+                return Texts(DemoDevice.Descendants(page).OfType<LintabPage>().Single());
+            }
+
+            // Height and level in % of each row: the points below 0 % and above 100 %, and the inserted 0 % and 100 % rows.
+            var rows = Shown(new[] { 0f, 10f, 40f, 80f, 100f }, new[] { 0f, 5f, 30f, 75f, 100f }, "0.550").Where(t => t != null && !t.StartsWith("?")).ToList();
+            Assert.Equal(new[] { "0.000", "-25.000", "0.550", "-11.250", "1.000", "0.000", "2.200", "30.000", "4.400", "85.000", "5.000", "100.000", "5.500", "112.500" },
+                rows.Skip(4).Where((t, i) => i % 4 < 2));
+
+            Shown(new[] { 0f, 10f, 100f }, new[] { 0f, 0f, 100f }, "?UserA_sId_180116_114642?");
+        }
+
+        [Fact]
         public void Puls2xLinearisationTableShowsTheDevicesTableInPercent()
         {
             var page = OpenPage("10000044", "LinearisierungTabellePuls2x", out _);

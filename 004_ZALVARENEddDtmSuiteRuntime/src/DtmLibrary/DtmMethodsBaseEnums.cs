@@ -375,8 +375,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
         public enum DataCollectModeValue
         {
-            auto = 0,
-            manual = 1
+            manual = 0,
+            auto = 1
         }
 
         public enum PlicsComId

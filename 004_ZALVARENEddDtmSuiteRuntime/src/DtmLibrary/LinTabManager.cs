@@ -34,7 +34,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
     /// <summary>
     /// The linearisation assistant's view of a vessel: its height, the socket above it, the levels
     /// of the 0 % and 100 % adjustment and the scaling. The percent table holds level and volume
-    /// in percent of the vessel; the scaled table the same points as height and scaled volume.
+    /// in percent of the vessel; the scaled table the same points as height and the vessel's volume.
     /// </summary>
     public class LinTabManager
     {
@@ -117,13 +117,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             this.PercentTable.Pts[i].Y = y;
         }
 
-        /// <summary>The percent table as heights and scaled volumes.</summary>
+        /// <summary>The percent table as heights and the vessel's volumes (percent of VesselVol).</summary>
         public void CalculateToScaledTank()
         {
             this.ScaledTable.Pts.Clear();
             foreach (LinPoint point in this.PercentTable.Pts)
             {
-                this.ScaledTable.Pts.Add(new LinPoint(this.GetDisplayedHeight(point.X), this.GetDisplayedScaled(point.X)));
+                this.ScaledTable.Pts.Add(new LinPoint(this.GetDisplayedHeight(point.X), point.Y / 100f * this.VesselVol));
             }
         }
 
