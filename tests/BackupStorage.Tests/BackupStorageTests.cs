@@ -5,6 +5,7 @@ using System.Reflection;
 using System.Threading.Tasks;
 using BackupStorage.Enums;
 using DataSystemWebConnector.Helper;
+using Framework.Http.Contract;
 using Zalvaren.App.Core.AuthenticationProvider;
 using Zalvaren.App.Core.CrossPlatformPlugins;
 using Zalvaren.App.Core.Helper;
@@ -93,6 +94,18 @@ namespace BackupStorage.Tests
             Assert.Empty(Directory.GetFiles(Path.Combine(DataFolder, "files", "DataSystemWebConnector", "ImportExport")));
         }
 
+        [Fact]
+        public async Task DocumentRefusedByTheServerEndsTheUploadAsFatal()
+        {
+            var documentation = new DocumentationServer();
+            documentation.LoadConfiguration(new List<WebPolicy> { WebPolicy.VDSWeb });
+
+            // Run apart, so an upload that never ends fails the test instead of holding it.
+            var send = Task.Run(() => documentation.SendDocumentToServerAsync("refused.csv", new MemoryStream(new byte[] { 1, 2, 3 })));
+            Assert.Same(send, await Task.WhenAny(send, Task.Delay(TimeSpan.FromSeconds(30))));
+            Assert.Equal(InsertState.Fatal, await send);
+        }
+
         static T Nothing<T>() where T : class => DispatchProxy.Create<T, NothingProxy>();
 
         // Answers every call with the default value of its return type.
@@ -100,6 +113,13 @@ namespace BackupStorage.Tests
         {
             protected override object Invoke(MethodInfo method, object[] args) =>
                 method.ReturnType.IsValueType && method.ReturnType != typeof(void) ? Activator.CreateInstance(method.ReturnType) : null;
+        }
+
+        // Answers with status 500.
+        public class RefusalProxy : NothingProxy
+        {
+            protected override object Invoke(MethodInfo method, object[] args) =>
+                method.Name == "get_StatusCode" ? 500 : base.Invoke(method, args);
         }
 
         // Takes an import in parts, as the data system does, asking for the next part until all bytes are in.
@@ -114,6 +134,8 @@ namespace BackupStorage.Tests
 
             public Task<InsertInfoResponse> ImportDataPartAsync(string hash, int part, string filename, long size, byte[] body)
             {
+                if (filename == "refused.csv")
+                    return Task.FromException<InsertInfoResponse>(new HttpUnsuccessfulResponseException(DispatchProxy.Create<IHttpResponse, RefusalProxy>()));
                 Assert.Equal(Parts, part);
                 Parts++;
                 FileName = filename;

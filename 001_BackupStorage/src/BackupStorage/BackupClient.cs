@@ -423,8 +423,8 @@ namespace BackupStorage
                             }
                             catch (HttpUnsuccessfulResponseException e)
                             {
-                                // A non-401 HTTP error is neither retried nor ends the loop, so
-                                // the same part is sent again.
+                                // A non-401 HTTP error is not retried and ends the loop as
+                                // Unexpected.
                                 if (e.StatusCode == 401)
                                 {
                                     if (loginCounter > 0)
@@ -438,6 +438,12 @@ namespace BackupStorage
                                         endOfTransfer = true;
                                     }
                                     loginCounter--;
+                                }
+                                else
+                                {
+                                    _logger.Error($"DataSystemClient - BackupClient - ImportDataPartAsync() - Unerwarteter Status! Status: {e.StatusCode}");
+                                    transferState = TransferState.Unexpected;
+                                    endOfTransfer = true;
                                 }
                             }
                         }
