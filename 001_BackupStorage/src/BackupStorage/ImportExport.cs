@@ -69,7 +69,7 @@ namespace BackupStorage
                 foreach (var filename in Directory.EnumerateFiles(sourceFolder))
                 {
                                     // Copy the file, overwriting if it already exists.
-                                    using (FileStream sourceStream = File.Open(filename, FileMode.Open))
+                                    using (FileStream sourceStream = File.Open(filename, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
                                     {
                                         // File.Create truncates an existing file of the same name,
                                         // so a fetched file replaces any held copy still waiting
@@ -124,7 +124,11 @@ namespace BackupStorage
                             syncState = await this.SendFileToServerAsync(fi.Name, fs);
                         }
 
-                        if (syncState == InsertState.Success)
+                        // Final server answers will not change on retry, so the file is not kept.
+                        if (syncState == InsertState.Success ||
+                            syncState == InsertState.SessionAlreadyExists ||
+                            syncState == InsertState.PolicyLimitExceeded ||
+                            syncState == InsertState.InsertLimitExceeded)
                         {
                             fi.Delete();
                         }
