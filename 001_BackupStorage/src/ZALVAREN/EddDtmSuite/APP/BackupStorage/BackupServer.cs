@@ -24,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.APP.BackupStorage
 
                     // The login pair is set only here, so MyLoginData stays unset until Config is
                     // first read.
-                    MyLoginData = ("backup-service@example.com", "<password>");
+                    MyLoginData = (Environment.GetEnvironmentVariable("VDS_BACKUP_USERNAME") ?? "backup-service@example.com", Environment.GetEnvironmentVariable("VDS_BACKUP_PASSWORD") ?? "<password>");
 
                     config = new Configuration()
                     {
