@@ -62,7 +62,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         // Detail status is appended only when the main status is
                                         // non-zero and a detail value exists. An OK status never
                                         // carries a detail line.
-                                        if (dynVal3.GetAttribute("valueStr") != "" && dynVal.GetAttribute("valueStr") != "0")
+                                        if (dynVal3 != null && dynVal3.GetAttribute("valueStr") != "" && dynVal.GetAttribute("valueStr") != "0")
                                         {
                                             valueStr = valueStr + "\nDetailstatus: " + dynVal3.GetAttribute("valueStr");
                                         }
