@@ -706,10 +706,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         // get volumn from the definition volumn in percent
                         xPar = new SXmlElement("Parameter");
                         AddAttribute("Name", "LinTableLinPercent_" + i.ToString(), xPar);
-                        // Each volume cell is built as (Vol_100 * Yp[i] / 100 + Vol_0) *
+                        // Each volume cell is built as ((Vol_100 - Vol_0) * Yp[i] / 100) *
                         // dVolFactor, formatted with sVolFormat. For example, Vol_100 = 1000,
-                        // Vol_0 = 50, Yp = 25 and factor 1 give 1000 * 0.25 + 50 = 300.
-                        AddAttribute("Value", ((tank.Vol_100 * ((LinCurveDefinition)tank).Yp[i] / 100d + tank.Vol_0) * dVolFactor).ToString(sVolFormat), xPar);
+                        // Vol_0 = 50, Yp = 25 and factor 1 give 950 * 0.25 = 237.5.
+                        AddAttribute("Value", (((tank.Vol_100 - tank.Vol_0) * ((LinCurveDefinition)tank).Yp[i] / 100d) * dVolFactor).ToString(sVolFormat), xPar);
 
                         xData13.AddElement(xPar);
                     }
