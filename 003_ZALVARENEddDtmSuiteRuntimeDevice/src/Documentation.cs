@@ -109,7 +109,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                         else
                                                             strValue = dtmMethodArgument.Variables.GetVariable(pageElement.ID).ValueStr;
                                                         sXmlParameter = new SXmlElement("Parameter");
-                                                        AddAttribute("Name", parameter.Name, sXmlParameter);
+                                                        AddAttribute("Name", parameter != null ? parameter.Name : pageElement.ID, sXmlParameter);
                                                         AddAttribute("Text", dictionary.Text(sLabel), sXmlParameter);
                                                         AddAttribute("Value", strValue, sXmlParameter);
                                                         sXmlValues.AddElement(sXmlParameter);
@@ -119,13 +119,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         }
                                     }
                                 }
+                                // This runs only for a child of MesswertGruppe that passed the user
+                                // level and visibility checks.
+                                sXMLRoot.AddElement(sXmlValues);
                             }
                         }
                     }
-                    // This runs once per child of MesswertGruppe, whether or not that child passed
-                    // the user level and visibility checks. When a child is skipped, sXmlValues
-                    // still refers to the last page built.
-                    sXMLRoot.AddElement(sXmlValues);
                 }
 
                 FdtXmlDocument xmlDocument = new FdtXmlDocument(sXMLRoot.XML);
