@@ -317,6 +317,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
 
                         linTabSkaled.AddElement(BarTabN2);
                         linTabSkaled.AddElement(BarTabX2);
+                        linTabSkaled.AddElement(BarTabH2);
                         linTabSkaled.AddElement(BarTabY2);
                         linTabSkaled.AddElement(BarTabYL2);
                         linTabSkaled.AddElement(BarTabZ2);
