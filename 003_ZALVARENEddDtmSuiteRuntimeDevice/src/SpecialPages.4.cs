@@ -197,6 +197,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         unit = DtmMethodsBase.UnitString(met.GetUnitForOutValue(VariablesAccess.GetIntValue("MbValueSel", index), row, devData), "VVO2");
                                         nSourceBlock = met.ItemNoFromBlockNo(row, "FB", context.DeviceTypeId);
 
+                                        sValue = "";
                                         // The send criterion text is built only when the source
                                         // block has an FbTag instance.
                                         if (VariablesAccess.GetInstanceVariable("FbTag", row) != null)
@@ -239,9 +240,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     sValue = met.GetMbZeitText(index, devData, dictionary, true);
                                     AddParameter("VersandZ", dictionary.Text("welsalio_sId_744"), sValue, xml);
 
-                                    // The bit array is replaced with this message's
+                                    // A separate bit array holds this message's
                                     // measurement-point assignment. Bit i-1 stands for point i.
-                                    byMbCBAssignment = new ByteArray(devData.GetVariable("MbCbAssignment", "MB", index).ValueStr);
+                                    ByteArray byCbAssignment = new ByteArray(devData.GetVariable("MbCbAssignment", "MB", index).ValueStr);
                                     bool first = true;
                                     UnitList list = new UnitList(2);
                                     // Bit i-1 of this message's assignment selects measurement
@@ -249,7 +250,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     // skipped.
                                     for (int i = 1; i <= VariablesAccess.GetIntValue("MaxMstCount"); i++)
                                     {
-                                        if (byMbCBAssignment.GetBit(i - 1))
+                                        if (byCbAssignment.GetBit(i - 1))
                                         {
                                             sValue = arg.Dictionary.Text("welsalio_sId_757") + " / " + devData.GetVariable("CbThreshold", "CB", i).ValueStr;
 
