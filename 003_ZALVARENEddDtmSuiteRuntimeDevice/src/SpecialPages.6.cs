@@ -144,9 +144,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     AddParameter("ColorAssignmentStates_DeviceState", parentElement, BlockNo, Indent.Standard);
                     if (ma.Variables.GetVariable("ColorAssignmentStates_DeviceState").ValueInt == 0)
                     {
-                        string sRgb = ma.Variables.GetVariable("LedColourAdjustmentState__Red").ValueStr;
-                        sRgb += ":" + ma.Variables.GetVariable("LedColourAdjustmentState__Green").ValueStr;
-                        sRgb += ":" + ma.Variables.GetVariable("LedColourAdjustmentState__Blue").ValueStr;
+                        string sRgb = ma.Variables.GetVariable("LedColourAdjustmentState_Red").ValueStr;
+                        sRgb += ":" + ma.Variables.GetVariable("LedColourAdjustmentState_Green").ValueStr;
+                        sRgb += ":" + ma.Variables.GetVariable("LedColourAdjustmentState_Blue").ValueStr;
                         AddParameter("LedColourAdjustmentStat_RGB", ma.Dictionary.Text("MillerK_sId_180515_084638"), sRgb, parentElement);
                     }
                     AddParameter("LedDeviceStateBlink_Blink", parentElement, BlockNo, Indent.Right);
