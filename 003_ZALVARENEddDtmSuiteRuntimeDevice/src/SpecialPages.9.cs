@@ -285,8 +285,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
         {
             //---------------------------------------
             // Upper Value
-            AddParameter(BuildKey("LedRangeColourRange1", idx, "_UpperValue"), dictionary.Text("LenaK_sId_200707_090234"), 
-                value, VariablesAccess.IsSyncronized(BuildKey("LedRangeColourRange1", idx, "_UpperValue"), parameter.blockNo), true, sxeSelPage);
+            AddParameter(BuildKey("LedRangeColourRange", idx, "_UpperValue"), dictionary.Text("LenaK_sId_200707_090234"), 
+                value, VariablesAccess.IsSyncronized(BuildKey("LedRangeColourRange", idx, "_UpperValue"), parameter.blockNo), true, sxeSelPage);
 
             //---------------------------------------
             // ColourSelection
