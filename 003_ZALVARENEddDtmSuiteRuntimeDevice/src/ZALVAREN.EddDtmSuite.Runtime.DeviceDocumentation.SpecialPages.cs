@@ -143,10 +143,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 devData.GetVariable("ElectronicsVariantPulsRadar").ValueInt == 3 ? "150" : "130";
             else sensorInfo.Max_dB = "150";
 
-            // The fallback only replaces an end of zero, so a range end taken from the curve
-            // header always wins over the largest end found among the curve items above; the cast
-            // assumes the item data for this slot is a double.
-            if ((int)(double)echoShot.GetItemData(EchoShot.EchoShotItems.MessBereichsendeAbschaltKeep) == 0)
+            // The fallback only replaces an end that is zero or missing, so a range end taken from
+            // the curve header always wins over the largest end found among the curve items above;
+            // the cast assumes the item data for this slot is a double.
+            if (echoShot.GetItemData(EchoShot.EchoShotItems.MessBereichsendeAbschaltKeep) == null ||
+                (int)(double)echoShot.GetItemData(EchoShot.EchoShotItems.MessBereichsendeAbschaltKeep) == 0)
             {
                 echoShot.Items[(int)EchoShot.EchoShotItems.MessBereichsendeAbschaltKeep] = new EchoShotItem(
                     EchoShot.EchoShotItems.MessBereichsendeAbschaltKeep, maxRange.ToString());
