@@ -522,7 +522,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
         /// </summary>
         public bool CompareTo(GenericWizardPage obj)
         {
-            if (this.name != obj.Name)
+            if (this.Name != obj.Name)
             {
                 return false;
             }
