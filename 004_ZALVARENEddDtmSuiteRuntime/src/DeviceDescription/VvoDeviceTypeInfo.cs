@@ -757,6 +757,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             retVal.subDeviceType = subDeviceType;
             retVal.deviceDescriptionPostfix = deviceDescriptionPostfix;
             retVal.typeDescriptorTextId = typeDescriptorTextId;
+            retVal.infoTypeDescriptorText = infoTypeDescriptorText;
             retVal.fdtClassificationId = fdtClassificationId;
             retVal.yGsdFile = yGsdFile;
             retVal.gsdFile = gsdFile;
@@ -790,6 +791,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             retVal.approvalWHG = approvalWHG;
             retVal.approvalSIL = approvalSIL;
             retVal.dd_Code_PagesPrefix = dd_Code_PagesPrefix;
+            retVal.gsd_BitmapDevice = gsd_BitmapDevice;
+            retVal.gsd_BitmapDiag = gsd_BitmapDiag;
+            retVal.gsd_BitmapSF = gsd_BitmapSF;
             retVal.note = note;
             retVal.supportedInApp = supportedInApp;
             retVal.supportedDTM = supportedDTM;
@@ -802,6 +806,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             retVal.pdm_Class = pdm_Class;
             retVal.pdm_Subclass = pdm_Subclass;
             retVal.pdm_Subclass2 = pdm_Subclass2;
+            retVal.pdm_ObjectType_Second = pdm_ObjectType_Second;
+            retVal.pdm_Class_Second = pdm_Class_Second;
+            retVal.pdm_Subclass_Second = pdm_Subclass_Second;
+            retVal.pdm_Subclass2_Second = pdm_Subclass2_Second;
             retVal.swNumberPDM = swNumberPDM;
             retVal.swNumberAMS = swNumberAMS;
             retVal.swNumberFCx75 = swNumberFCx75;
