@@ -88,13 +88,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 // Erstellen der Relaisabbilder, Index 1...5 (Prozessausgang Relais2...6)
                 builder.CreateBlock(9, new BlockDefAbStandardRelais("0"));
-                // Without SIL, relay blocks 9 to 12 are passed "0".
+                // Without SIL, relay blocks 9 to 13 are passed "0".
                 builder.CreateBlock(10, new BlockDefAbStandardRelais("0"));
                 builder.CreateBlock(11, new BlockDefAbStandardRelais("0"));
                 builder.CreateBlock(12, new BlockDefAbStandardRelais("0"));
-                // Without SIL, number 13 gets a second failure-signal block instead of a sixth
-                // relay, so in this branch the relay blocks are 8 to 12 only.
-                builder.CreateBlock(13, new BlockDefFailureSignalAB());
+                // Without SIL, number 13 is the sixth relay, so in this branch the relay blocks
+                // are 8 to 13.
+                builder.CreateBlock(13, new BlockDefAbStandardRelais("0"));
             }
 
             // Erstellen des Stromausgangsabbilder, Index 0 (Analogausgang 1)
