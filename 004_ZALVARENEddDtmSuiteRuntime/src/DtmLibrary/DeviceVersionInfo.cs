@@ -61,6 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
       }
       public DeviceVersionInfo(string v, bool p3Format, bool showRevision)
       {
+         this.p3Format = p3Format;
          if (v == "*")
          {
             this.Composite = 0;
