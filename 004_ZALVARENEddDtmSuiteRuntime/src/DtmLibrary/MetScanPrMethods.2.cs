@@ -806,7 +806,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                 {
                                     if (arg.Context.DeviceTypeId == "160391" || arg.Context.DeviceTypeId == "161391") //bestimmte Geräte
                                     {
-                                        int modeAB = arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).ValueInt;
+                                        int modeAB = newAbMode;
                                         int relaisOperation = arg.Variables.GetVariable("AbRelaisOperationMode", "AB", arg.BlockNo).ValueInt;
                                         int maxRelaisPumpCtrl = 3;
                                         if (arg.Context.DeviceTypeId == "160391" || arg.Context.DeviceTypeId == "161391") //bestimmte Geräte
