@@ -60,5 +60,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
             Assert.Equal("0...10", text);
             Assert.Equal(InstanceVariables.InstanceDataStatusTypes.invalidModified, devData.GetVariable("AdjustMinPhysical").Status);
         }
+
+        /// <summary>
+        /// A relay's lower threshold refused for equalling the upper one is checked again against
+        /// the upper one once that is moved away, and taken.
+        /// </summary>
+        [Fact]
+        public void RefusedRelayThresholdIsTakenOnceTheOtherOneMovesAway()
+        {
+            InstanceVariables devData = new InstanceVariables();
+            new BlockBuilder(devData, null).CreateBlock(8, new BlockDefAbStandardRelais("1"));
+            devData.GetVariable("AbLowerThreshold", "AB", 8).ValueDbl = 80;
+            devData.GetVariable("AbLowerThreshold", "AB", 8).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+            devData.GetVariable("AbUpperThreshold", "AB", 8).ValueDbl = 90;
+
+            new MetScanPrMethods().PostEditAbUpperThreshold(new DtmMethodArgument(devData, new DtmContext(), TestData.Dictionary(), 8));
+
+            Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, devData.GetVariable("AbLowerThreshold", "AB", 8).Status);
+        }
     }
 }

@@ -752,7 +752,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             if (var.Status == InstanceVariables.InstanceDataStatusTypes.invalidModified) // ungültig machen
             {
                 arg.ValueToCheck = var.ValueStr;
-                if (abThresholdValidation(arg, var)) // Grenzwert ok?
+                InstanceVariable upper = arg.Variables.GetVariable("AbUpperThreshold", "AB", arg.BlockNo);
+                InstanceVariable edited = var == upper ? arg.Variables.GetVariable("AbLowerThreshold", "AB", arg.BlockNo) : upper;
+                if (abThresholdValidation(arg, edited)) // Grenzwert ok?
                     var.SetOfflineChanged();
             }
         }
