@@ -843,11 +843,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         // either pair of sources above 15 that differ makes the check fail.
                         if ((fbDel[1] != fbAct[1]) || (fbDel[2] != fbAct[2]))
                         {
-                            if ((int.Parse(fbDel[1]) > 15) && (int.Parse(fbAct[1]) > 15))
+                            if ((fbDel[1] != fbAct[1]) && (int.Parse(fbDel[1]) > 15) && (int.Parse(fbAct[1]) > 15))
                             {
                                 chkFbSrc = false;
                             }
-                            if ((int.Parse(fbDel[2]) > 15) && (int.Parse(fbAct[2]) > 15))
+                            if ((fbDel[2] != fbAct[2]) && (int.Parse(fbDel[2]) > 15) && (int.Parse(fbAct[2]) > 15))
                             {
                                 chkFbSrc = false;
                             }
