@@ -154,8 +154,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             function.Items.Add(new SelctionListItem("8", arg.Dictionary.Text("11")));
             function.Items.Add(new SelctionListItem("2097152", arg.Dictionary.Text("mira_sId_130522_134418")));
             function.Items.Add(new SelctionListItem("1024", arg.Dictionary.Text("kai_sId_205")));
-            // 524288 = 1 << 19, but the text key here differs from the one that value 19 uses in
-            // TrendTriggeredValueEventList.
+            // 524288 = 1 << 19 pairs with value 19 in TrendTriggeredValueEventList, and both use
+            // the same text key.
             function.Items.Add(new SelctionListItem("524288", arg.Dictionary.Text("mira_sId_111021_162327")));
             return function.FilterVisibleItems(arg.GenerateMaxEnumList);
         }
@@ -181,7 +181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             function.Items.Add(new SelctionListItem("3", arg.Dictionary.Text("11")));
             function.Items.Add(new SelctionListItem("21", arg.Dictionary.Text("mira_sId_130522_134418")));
             function.Items.Add(new SelctionListItem("10", arg.Dictionary.Text("kai_sId_205")));
-            function.Items.Add(new SelctionListItem("19", arg.Dictionary.Text("3502")));
+            function.Items.Add(new SelctionListItem("19", arg.Dictionary.Text("mira_sId_111021_162327")));
             return function;
         }
 
