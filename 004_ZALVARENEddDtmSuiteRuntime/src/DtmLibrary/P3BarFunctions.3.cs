@@ -553,7 +553,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // get uintcode to handle global unit table
             units = UnitList.GetUnitCodeFromHartList(units, arg.Context);
             // SiL extension
-            list = CheckSiLimited(list, arg);
+            units = CheckListSiLimited(units, arg);
 
             return units;
         }
