@@ -696,9 +696,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             Application application = (Application)arg.Variables.GetVariable("ApplicationConfigPressure_ActiveApplication").ValueInt;
             // The checks follow the same order as GetParNameMWPhysicalValue, so each unit here
-            // belongs to the value chosen there; keep the two in step when changing either. Both
-            // the default and the density case on buses other than pb or ff point to
-            // DeviceUnits_PhysicalValueUnit.
+            // belongs to the value chosen there; keep the two in step when changing either. The
+            // default points to DeviceUnits_PhysicalValueUnit, and the density case on buses
+            // other than pb or ff points to DeviceUnits_DensityUnit.
             string value = "DeviceUnits_PhysicalValueUnit";
 
             if (HeightValueVisible(arg))
@@ -725,7 +725,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
                 else
                 {
-                    value = "DeviceUnits_PhysicalValueUnit";
+                    value = "DeviceUnits_DensityUnit";
                 }
             }
             if ((application == Application.DiffPressure) ||
