@@ -274,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
             if (checkIfTriggerValueInRecordedValues(19, recordedValuesMask))
             {
-                list.Items.Add(new SelctionListItem("19", arg.Dictionary.Text("3502"/*Ausgangsstrom*/)));
+                list.Items.Add(new SelctionListItem("19", arg.Dictionary.Text("editorA_sId_111021_162327"/*Ausgangsstrom 2*/)));
             }
             return list;
         }
