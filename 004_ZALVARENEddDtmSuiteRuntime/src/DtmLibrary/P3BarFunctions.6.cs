@@ -195,13 +195,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("UnitList.GetHartUnit,FormatInfo")]
         public int FormatInfoStaticPressureValueUnit(DtmMethodArgument arg)
         {
-            int iUnit = arg.Variables.GetVariable("DeviceUnits_PressureUnit").ValueInt;
+            int iUnit = arg.Variables.GetVariable("SensorStaticPressureValue_Unit").ValueInt;
 
             ZalvarenSubDeviceId.BusTypes b = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId).BusType;
             if (b == ZalvarenSubDeviceId.BusTypes.ff || b == ZalvarenSubDeviceId.BusTypes.pb)
             {
                 UnitList UnitListObj = new UnitList(UnitList.Table.PB_FF);
-                iUnit = UnitListObj.GetHartUnit(arg.Variables.GetVariable("DeviceUnits_PressureUnit").ValueInt);
+                iUnit = UnitListObj.GetHartUnit(arg.Variables.GetVariable("SensorStaticPressureValue_Unit").ValueInt);
             }
 
             int def = 3;
