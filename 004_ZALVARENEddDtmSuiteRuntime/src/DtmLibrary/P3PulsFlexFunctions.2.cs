@@ -78,6 +78,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                                                  Vvo3IndexNo(Vvo3Struct.SimulationPercent, arg.Context.DeviceTypeId),
                                                  Vvo3IndexNo(Vvo3Struct.SimulationPercentLimits,
                                                              arg.Context.DeviceTypeId)));
+                        v.Add(new SimulationItem(busType == ZalvarenSubDeviceId.BusTypes.pb
+                                                     ? "PA_TB1_PrimaryValue_Value"
+                                                     : "FF_TB1_PrimaryValue_Value", "48",
+                                                 Vvo3IndexNo(Vvo3Struct.SimulationLinPercent, arg.Context.DeviceTypeId),
+                                                 Vvo3IndexNo(Vvo3Struct.SimulationLinPercentLimits,
+                                                             arg.Context.DeviceTypeId)));
                         if (busType == ZalvarenSubDeviceId.BusTypes.pb)
                         {
                             // Function block outputs take their limits from
