@@ -413,9 +413,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         tmpList.Items.Add(new SelctionListItem("7", arg.Dictionary.Text("bernd_sId_205")));
 
-                        // Code 6 is added only when neither max enum generation nor an interface
-                        // app applies.
-                        if (!SkipItems)
+                        // Code 6 is added outside an interface app or when the max enum list is
+                        // generated.
+                        if (!SkipItems || arg.GenerateMaxEnumList)
                         {
                             tmpList.Items.Add(new SelctionListItem("6", arg.Dictionary.Text("anton_sId_120105_160052")));
                         }
