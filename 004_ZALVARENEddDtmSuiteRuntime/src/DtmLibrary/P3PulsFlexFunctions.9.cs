@@ -787,10 +787,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     unit = 28;
 
                     if (IsHart(arg))
+                    {
                         arg.Variables.GetVariable("ScalingUnitSel").ValueInt = unit;
+                        arg.Variables.GetVariable("ScalingUnitSel").SetOfflineChanged();
+                    }
                     else
+                    {
                         arg.Variables.GetVariable("PA_FB1_OutScale_UnitCode").ValueInt =
                             UnitList.GetUnitCodeFromHart(unit, arg.Context);
+                        arg.Variables.GetVariable("PA_FB1_OutScale_UnitCode").SetOfflineChanged();
+                    }
                 }
             }
         }
