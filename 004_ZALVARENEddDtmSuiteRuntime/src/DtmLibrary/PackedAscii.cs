@@ -108,6 +108,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             char[] asciiarray = new char[ascii.Length];
             ascii.CopyTo(0, asciiarray, 0, ascii.Length);
+            if (asciiarray.Length == 0)
+            {
+                return new byte[0];
+            }
 
             ArrayList asciiByteAl = new ArrayList();
 
