@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     // Any nonzero value below 2, negative ones included, gets 2/3 written out as a
                     // double string.
-                    valueText = Convert.ToString(2.0 / 3.0);
+                    valueText = Convert.ToString(2.0 / 3.0, System.Globalization.CultureInfo.InvariantCulture);
                 }
 
             }
