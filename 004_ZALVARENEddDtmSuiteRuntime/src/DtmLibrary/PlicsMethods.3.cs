@@ -437,7 +437,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             }
 
             [DtmFunction("")]
-            [UsedVariables("AppllicationTypeSel")]
+            [UsedVariables("ApplicationTypeSel")]
             [UsedFunctions("")]
             public virtual SelectionList AnwendungBehForm(DtmMethodArgument arg)
             {
