@@ -767,7 +767,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // alle Warnungen
             int[] warningList = new int[] { 7, 11, 13, 14, 15, 16, 17, 21, 22, 26, 30, 44,
-				52, 53, 62, 86, 100, 104, 110, 111, 112, 113, 116, 125 };
+				52, 53, 62, 86, 100, 104, 110, 111, 112, 116, 125 };
 
             // alle Fehler
             int[] failureList = new int[] { 8, 12, 34, 35, 36, 37, 40, 41, 42, 43, 80, 113, 115 };
