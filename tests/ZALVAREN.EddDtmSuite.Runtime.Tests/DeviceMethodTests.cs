@@ -45,6 +45,32 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
         }
     
         /// <summary>
+        /// Choosing WHG on a pressure device (41064, range -1...1 bar) whose zero is not below its
+        /// span sets the span to the range maximum and the zero to 0, which the check then takes.
+        /// </summary>
+        [Fact]
+        public void WhgChosenOnAPressureDeviceCorrectsZeroAndSpanToValuesTheCheckTakes()
+        {
+            InstanceVariables devData = new InstanceVariables();
+            foreach (var (name, value) in new[] { ("ApprovalWhg", "1"), ("SubDeviceType", "41064"), ("MeasRangeMin", "-1"), ("MeasRangeMax", "1"),
+                                                  ("AdjustZeroPhysical", "0.5"), ("AdjustSpanPhysical", "0.2"), ("AdjustMinPhysical", "0"), ("AdjustMaxPhysical", "1"),
+                                                  ("AdjustMinPercent", "0"), ("AdjustMaxPercent", "100"), ("LinearisationType", "0"), ("CurrentModeSel", "33"), ("CurrentFailureModeSel", "1") })
+            {
+                InstanceVariable variable = new InstanceVariable(name, InstanceVariables.InstanceDataTypes.Ascii);
+                variable.SetOnlineValue(value);
+                devData.Add(variable);
+            }
+            DtmMethodArgument arg = new DtmMethodArgument(devData, new DtmContext(), TestData.Dictionary());
+            PlicsMethods methods = new PlicsMethods();
+
+            methods.PostEditChangeWhg(arg);
+
+            Assert.Equal(1.0, devData.GetVariable("AdjustSpanPhysical").ValueDbl);
+            Assert.Equal(0.0, devData.GetVariable("AdjustZeroPhysical").ValueDbl);
+            Assert.True(methods.CheckWhgParameter(arg, false));
+        }
+    
+        /// <summary>
         /// A ValidationFunction named in the description is called by name on the method class of
         /// the context's FunctionNameSpace ("Plics": PlicsMethods), and its text becomes the range text.
         /// </summary>

@@ -1000,7 +1000,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         retVal = false;
                         if (changeParameters)
                         {
-                            arg.Variables.GetVariable("AdjustSpanPhysical").ValueDbl = arg.Variables.GetVariable("MeasRangeMin").ValueDbl;
+                            arg.Variables.GetVariable("AdjustSpanPhysical").ValueDbl = arg.Variables.GetVariable("MeasRangeMax").ValueDbl;
                             arg.Variables.GetVariable("AdjustSpanPhysical").SetOfflineChanged();
 
                             arg.Variables.GetVariable("AdjustZeroPhysical").ValueDbl = 0;
