@@ -311,7 +311,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         // - Die Blockadresse 1 des Messwertspeichers wird die Listenadresse 16 - 
         int measuredStorage = 16;
         // - prüft die Intervallzeit mit MbMinIntervallTime -
-        if (CheckStorageIntervallVisible(arg))
+        if (GetMinIntervallTime(arg, arg.BlockNo) > arg.Variables.GetVariable("MbMeasuredInterval").ValueInt)
         {
           arg.OutParameter = arg.Dictionary.Text("Editor_sId_160803_084111");
           return false;
