@@ -919,7 +919,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         adUnitCode = arg.Variables.GetVariable("WeighAdjustUnit").ValueInt;
                     }
-                    adUnitCode = arg.Variables.GetVariable("WeighAdjustUnit").ValueInt;
                     break;
                 default:
                     adUnitCode = arg.Variables.GetVariable("LevelAdjustUnit").ValueInt;
