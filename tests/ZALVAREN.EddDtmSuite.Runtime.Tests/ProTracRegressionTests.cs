@@ -26,6 +26,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
             Assert.Equal(0.678112, atFive.Y, 6);
         }
 
+        /// <summary>
+        /// A weigh point at count rate 0 can't be fitted (ln 0), so with no null rate one point is
+        /// left, which fits no line: no curve is drawn.
+        /// </summary>
+        [Fact]
+        public void WeighFitWithOnePointLeftBesideAZeroCountRateDrawsNoCurve()
+        {
+            var formula = new ProTracLinRegressionFormularWeightrac(0.0);
+            LinearizationPoint[] points = { new LinearizationPoint(0.0, 0.0), new LinearizationPoint(1000.0, 50.0) };
+
+            Assert.Empty(formula.GetRegressionCurve(points));
+        }
+
         [Fact]
         public void HeavyBaumeConvertsBothWays()
         {

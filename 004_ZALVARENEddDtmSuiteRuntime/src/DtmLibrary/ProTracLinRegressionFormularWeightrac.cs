@@ -108,8 +108,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					}
 				}
 				// A fit needs two points, or one point plus the null rate. The count is taken
-				// before zero-x points are skipped.
-				if (xs.Length >= 2 || (xs.Length >= 1 && hasNullRate))
+				// after zero-x points are skipped.
+				if (n >= 2.0)
 				{
 					double covariance = sumLogXY - 1.0 / n * sumLogX * sumY;
 					double slope;
