@@ -323,11 +323,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             double valOut = valIn;
             if (unitFrom == 33)
             {
-                valOut = valIn * 1.8;
+                valOut = valIn / 1.8;
             }
             if (unitTo == 33)
             {
-                 valOut = valOut / 1.8;
+                 valOut = valOut * 1.8;
             }
             return valOut;
         }
