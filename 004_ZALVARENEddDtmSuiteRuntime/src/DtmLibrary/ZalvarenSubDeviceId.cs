@@ -245,8 +245,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     this.busType = BusTypes.undefined;
                 }
                 // Example: "160624" gives "624". "161391" gives "1391", whose four digits make
-                // SubId choose prefix "16". "240000" gives an empty string.
+                // SubId choose prefix "16". "240000" gives "0".
                 this.deviceTypeNo = subDeviceType.Substring(2).TrimStart(new Char[] { '0' });
+                if (this.deviceTypeNo == "")
+                {
+                    this.deviceTypeNo = "0";
+                }
             }
             //Generic Point
             if (subDeviceType.Length == 7 && subDeviceType.StartsWith("1000"))
