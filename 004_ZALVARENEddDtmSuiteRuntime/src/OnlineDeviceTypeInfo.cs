@@ -243,7 +243,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                hash = hash * 31 + (int)typeCheckState;
+                hash = hash * 31 + (fieldbusDeviceId == null ? 0 : fieldbusDeviceId.GetHashCode());
+                hash = hash * 31 + (fieldbusMfrId == null ? 0 : fieldbusMfrId.GetHashCode());
+                hash = hash * 31 + (subDeviceType == null ? 0 : subDeviceType.GetHashCode());
+                hash = hash * 31 + (deviceName == null ? 0 : deviceName.GetHashCode());
+                hash = hash * 31 + firmwareVersion;
+                hash = hash * 31 + vvo3ParameterVersion;
+                hash = hash * 31 + firmwareVersionBoot;
+                return hash;
+            }
         }
     }
 
