@@ -59,6 +59,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 			{
 				if (authRequired)
 				{
+					_hashTemp = hashGuiTemp;
 					ok = DoAuthenticationP3(cancel, out result, out reason, randomNumber, (r) => Hash(hashGuiTemp, r), "AuthenticationEvaluate.HashPinGui");
 				}
 				else
