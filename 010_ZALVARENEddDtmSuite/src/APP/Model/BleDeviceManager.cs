@@ -318,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             if (null == e.Device)
                 return;
 
-            if (e.Device.Name != Name)
+            if (GetBleDeviceName(e.Device) != Name)
                 return;
 
             logger.Log("DeviceConnected " + e.Device.Name + " " + e.Device.Identifier);
@@ -367,7 +367,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             if (null == e.Device)
                 return;
 
-            if (e.Device.Name != Name)
+            if (GetBleDeviceName(e.Device) != Name)
                 return;
 
             logger.Log($"DeviceDisconnected {Name} current state:{btConnectionState}");
