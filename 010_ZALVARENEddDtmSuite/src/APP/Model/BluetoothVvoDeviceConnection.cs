@@ -291,7 +291,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     vvoService = service;
                 }
                 // Standard Bluetooth Device Information Service (0x180A); may stay null, and
-                // ReadDeviceInformation then fails with a null reference.
+                // ReadDeviceInformation then treats the optional data as missing.
                 if (service.ID.ToString().ToLowerInvariant() == "0000180a-0000-1000-8000-00805f9b34fb")
                 {
                     deviceInformationService = service;
@@ -380,6 +380,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         {
             if (cancel.IsCancellationRequested)
                 return false;
+            if (deviceInformationService == null)
+                return true;
             deviceInformationService.CharacteristicsDiscovered += deviceInfoService_CharacteristicsDiscovered;
             waitHandle.Reset();
             deviceInformationService.DiscoverCharacteristics();
@@ -555,8 +557,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 {
                     listen = true; // vor der Anforderung, da sonst die Reihenfolge in unserem BT-Receivebuffer nicht stimmen kann und da die Antwort sofort da sein kann
                     waitHandle.Reset();
-                    // An exception from Write is only logged and errorOccured stays false, so the
-                    // method returns Ok with the bytes received so far, often none.
+                    // An exception from Write is logged and sets errorOccured, so the method
+                    // returns NoOrIncompleteResponse.
                     WriteCharacteristic.Write(requestBytes);
                     if (errorOccured) // bei notify schon im write errorOccured gesetzt falls disconnected
                         waitHandle.Set();
@@ -565,6 +567,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 catch (Exception ex)
                 {
                     logger.Log("WriteCharacteristic failed", nameof(BluetoothVvoDeviceConnection), ex);
+                    errorOccured = true;
                 }
             }
             finally
@@ -644,6 +647,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 catch (Exception ex)
                 {
                     logger.Log("WriteCharacteristicNotEncrypted failed", nameof(BluetoothVvoDeviceConnection), ex);
+                    errorOccured = true;
                 }
             }
             finally
@@ -730,6 +734,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 catch (Exception ex)
                 {
                     logger.Log("WriteCharacteristicZalvarenEncrypted failed", nameof(BluetoothVvoDeviceConnection), ex);
+                    errorOccured = true;
                 }
             }
             finally
