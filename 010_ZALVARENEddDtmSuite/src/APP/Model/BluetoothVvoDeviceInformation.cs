@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     // taken.
                     if (pos > 1)
                     {
-                        deviceName = s.Substring(0, pos - 1);
+                        deviceName = s.Substring(0, pos).TrimEnd();
                     }
                     deviceTag = s.Substring(pos);
                     if (deviceTag.StartsWith("(") && deviceTag.EndsWith(")"))
