@@ -215,6 +215,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                         sekTrueFalse.RequestedType = EchoCurve.EchoCurvesSelection.EchoCurveBlp;
 
 
+                        _stoerechospeicherEnd = base.DevData.GetVariable("FalseSignalMemoryEnd").ValueDbl;
                         if (!UploadFalseSignalCurveSonPuls(sekTrueFalse, echoData, cancelActivity, ecrq.LoadFalseSignalStorage) || cancelActivity.IsCancellationRequested)
                         {
                             SendProgress(-1, false);
