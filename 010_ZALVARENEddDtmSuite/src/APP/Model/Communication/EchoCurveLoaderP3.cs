@@ -295,10 +295,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             // Determine the number of datasets
             VvoDataItemInt readPacketCount = new VvoDataItemInt(pn["PacketCount"]);
             CommunicationActionStatus commStatusCount = VvoStack.Read(new List<VvoDataItem>() { readPacketCount }, Subaddress, cancelActivity.Token);
-            // Only CommunicationError aborts here. Other non-Ok statuses continue with whatever
-            // value readPacketCount holds.
-            if (commStatusCount.Status== CommunicationActionStatus.StatusValue.CommunicationError) return false;
-            if (cancelActivity.IsCancellationRequested)
+            // A communication error aborts here; a count the device did not give ends the request.
+            if (commStatusCount.Status != CommunicationActionStatus.StatusValue.Ok) return false;
+            if (cancelActivity.IsCancellationRequested || readPacketCount.VvoStatus != 0 || readPacketCount.Value <= 0)
             {
                 TerminateRequest(guiId);
                 SendProgress(-1, false);
@@ -370,6 +369,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             // succeeded or not, so the device resources become free again.
             TerminateRequest(guiId);
             SendProgress(-1, false);
+            if (!transactionSucessful) return false;
 
             // Convert the curve data to a diagram
             double lengthFactor = 1.0;
