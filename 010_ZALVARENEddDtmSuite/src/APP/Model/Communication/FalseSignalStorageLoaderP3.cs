@@ -166,14 +166,20 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
                 VvoDataItemInt vvoPackCount = new VvoDataItemInt("FalseSignalDataPacketCount_PacketCount");
 
-                // Only a communication error stops here. A read that fails in any other way leaves
-                // the count at its initial value.
+                // A communication error stops here. A count that was not read finishes the session
+                // and stops.
                 status = this.VvoStack.Read(vvoPackCount, this.Subaddress, cancelActivity.Token);
                 if (status.Status == CommunicationActionStatus.StatusValue.CommunicationError)
                 {
                     return false;
                 }
                 else if (cancelActivity.IsCancellationRequested)
+                {
+                    TerminateRequest(guiId);
+                    SendProgress(-1, false);
+                    return false;
+                }
+                else if (vvoPackCount.VvoStatus != VvoDataItem.VvoStatusValues.Ok || vvoPackCount.Value <= 0)
                 {
                     TerminateRequest(guiId);
                     SendProgress(-1, false);
@@ -263,15 +269,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 byte[] dataCompressed = ByteArray.HexToBytes(DevData.GetVariable("FalseEchoCurveBlob").ValueStr);
                 byte[] data2Blocks;
                 int count = 0;
-                // This always adds one packet, so a length that is an exact multiple of 100 sends
-                // one all-zero packet at the end. Each packet is zero-padded to 100 bytes.
-                int packets = (dataCompressed.Length / packetLen) + 1;
+                // This always adds one packet, so a length that is an exact multiple of the data
+                // field size sends one all-zero packet at the end. Each packet's data is
+                // zero-padded to packetLen - 2 bytes.
+                int packets = (dataCompressed.Length / (packetLen - 2)) + 1;
                 List<byte[]> list = new List<byte[]>();
                 int datPtr;
                 for (int i = 0; i < packets; i++)
                 {
-                    data2Blocks = new byte[packetLen];
-                    for (int j = 0; j < packetLen; j++)
+                    data2Blocks = new byte[packetLen - 2];
+                    for (int j = 0; j < packetLen - 2; j++)
                     {
                         if (count < dataCompressed.Length)
                         {
