@@ -295,8 +295,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 checkReady = false;
 
                 // Sends the packets in order and moves on only after an OK. A failed write is
-                // repeated until 60 seconds pass without any success, and each success restarts
-                // that 60-second window.
+                // repeated a second later until 60 seconds pass without any success, and each
+                // success restarts that 60-second window; a cancel stops it.
                 datPtr = 0;
                 do
                 {
@@ -321,6 +321,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                             checkReady = true;
                             halt = false;
                         }
+                    else if (!cancelActivity.IsCancellationRequested)
+                    {
+                        Task.Delay(1000).Wait();
+                    }
+
+                    if (cancelActivity.IsCancellationRequested)
+                    {
+                        checkReady = true;
+                        halt = false;
+                    }
                 } while (!checkReady);
             }
 

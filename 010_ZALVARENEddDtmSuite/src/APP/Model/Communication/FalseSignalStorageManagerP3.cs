@@ -183,6 +183,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
           return false;
         }
 
+        if ((cas.Status != CommunicationActionStatus.StatusValue.Ok) || (VvoItem1.Value <= 0))
+        {
+          TerminateRequest(guiId);
+          SendProgress(-1, false);
+          return false;
+        }
+
         if (cancelActivity.IsCancellationRequested)
         {
           TerminateRequest(guiId);
@@ -311,6 +318,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
               vvoOut1 = true;
               commError = false;
             }
+            else if (!cancelActivity.IsCancellationRequested)
+            {
+              System.Threading.Tasks.Task.Delay(1000).Wait();
+            }
+          }
+
+          if (cancelActivity.IsCancellationRequested)
+          {
+            vvoOut1 = true;
+            commError = false;
           }
         } while (!vvoOut1);
       }
