@@ -169,6 +169,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
         return false;
       }
 
+      if (VvoItem1.VvoStatus != (int)Zalvaren.App.VvoProtocol.Constants.CommunicationError.OK || VvoItem1.Value <= 0)
+      {
+        TerminateRequest(guiId);
+        SendProgress(-1, false);
+        return false;
+      }
+
       if (cancelActivity.IsCancellationRequested)
       {
         TerminateRequest(guiId);
@@ -230,11 +237,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
         }
       } while (!vvoOut1);
 
-      // Always ends the session, then decodes even a partial buffer; only cancellation turns the
-      // result into false.
+      // Always ends the session, then decodes the buffer only when all packets arrived; otherwise
+      // the result is false.
       TerminateRequest(guiId);
       SendProgress(-1, false);
 
+      if (!commError) return false;
       EvalResultData(ResultDataL, request);
       return !cancelActivity.IsCancellationRequested;
     }
