@@ -267,14 +267,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             {
                 #region Anzahl der Paktete holen
                 VvoDataItemInt packetCountItem = new VvoDataItemInt("PersistentStorageDTMPartitionPacketCount_PacketCount");
-                // Only a communication error aborts; any other non-Ok status lets the loop go on
-                // with whatever packet count the item holds.
-                if (VvoStack.Read(packetCountItem, Subaddress, cancelActivity.Token).Status == CommunicationActionStatus.StatusValue.CommunicationError)
+                // A communication error aborts the read; a count the device did not give ends the
+                // request.
+                if (VvoStack.Read(packetCountItem, Subaddress, cancelActivity.Token).Status != CommunicationActionStatus.StatusValue.Ok)
                 {
                     return false;
                 }
 
-                if (cancelActivity.IsCancellationRequested)
+                if (cancelActivity.IsCancellationRequested || packetCountItem.VvoStatus != 0 || packetCountItem.Value <= 0)
                 {
                     TerminateRequest(guiId);
                     SendProgress(-1, false);
@@ -410,10 +410,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                         actionOk = true;
                     }
 
-                    // Reaching the last packet sets only actionOk; the result depends only on
-                    // whether a cancel was requested.
-                    if (packetNoToTransfer >= sendDataPackets.Count)
+                    // Reaching the last packet without an earlier error or cancel marks the write
+                    // as done.
+                    if (!actionOk && packetNoToTransfer >= sendDataPackets.Count)
                     {
+                        actionDone = true;
                         actionOk = true;
                     }
 
@@ -426,7 +427,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             // progress display.
             TerminateRequest(guiId);
             SendProgress(-1, false);
-            return !cancelActivity.IsCancellationRequested;
+            return actionDone && !cancelActivity.IsCancellationRequested;
         }
 
         /// <summary>
