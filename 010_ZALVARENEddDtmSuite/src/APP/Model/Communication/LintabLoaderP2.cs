@@ -54,9 +54,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             points.Add(new float[] { vItem1.Value, rItem1.Value });
 
             int index = 2;
-            // The loop body runs at least once, so point 2 is always read even when point 1 has
-            // already reached MaxValue.
+            // Point 2 and later are read only when point 1 has not yet reached MaxValue.
             bool loop = vItem1.Value < MaxValue;
+            if (!loop) return true;
             do
             {
                 list = new List<VvoDataItem>();
