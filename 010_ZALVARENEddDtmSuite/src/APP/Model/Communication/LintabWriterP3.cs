@@ -44,14 +44,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             list.AddRange(new VvoDataItem[] { vPointItem, vXItem, vXItem1, vYItem, vYItem1 });
 
             int index = 2;
-            bool loop;
+            bool loop = index < points.Count;
 
-            do
+            while (loop)
             {
                 vXItem = CreatePointX(index, 0);
                 vYItem = CreatePointY(index, 0);
-                // The loop starts at index 2, so a list with exactly two points throws on this
-                // access.
+                // The loop starts at index 2 and runs only while a point exists at that index.
                 vXItem.Value = points[index][0];
                 vYItem.Value = points[index][1];
 
@@ -84,7 +83,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 // padded.
                 loop = index <= 32 && vXItem.Value < 100.0f && index < points.Count;
 
-            } while (loop);
+            }
 
             var cs = VvoStack.Write(list, Subaddress, cancelActivity.Token, ProgressCallback);
 
