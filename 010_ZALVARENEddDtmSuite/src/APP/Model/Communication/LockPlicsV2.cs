@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
             CommunicationActionStatus writeStatus2;
             writeStatus2 = VvoStack.Write(new VvoDataItem[] { tempLock1, tempLock2 }, Subaddress, cancelActivity.Token, default);
-            if (writeStatus2.Status != 0) return false;
+            if (writeStatus2.Status != 0 || writeStatus2.CummulativeVvoStatus != 0) return false;
 
             // After a temporary lock the active mode is read back and published to the device
             // data.
