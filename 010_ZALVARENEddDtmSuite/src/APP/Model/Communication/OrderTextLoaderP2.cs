@@ -79,11 +79,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 if (res.Status != CommunicationActionStatus.StatusValue.Ok)
                 {
                     exit = true;
+                    break;
                 }
-                // The loop ends after this pass, but vvoText.Value is still evaluated below.
+                // The loop ends here and vvoText.Value is not evaluated.
                 if (vvoText.VvoStatus != 0)
                 {
                     exit = true;
+                    break;
                 }
 
                 // A part shorter than 16 characters ends its row; an empty first part or the last
