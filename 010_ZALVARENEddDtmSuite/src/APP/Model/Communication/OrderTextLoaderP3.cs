@@ -155,6 +155,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                             else
                             {
                                 noTextReadTrys++;
+                                text = null;
                                 lastTextPointer = 0;
                                 list.Clear();
                                 vvoTextPointerValue = new VvoDataItemInt(nameTextPointer) { Value = lastTextPointer };
@@ -173,6 +174,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                     else
                     {
                         noTextReadTrys++;
+                        text = null;
                         lastTextPointer = 0;
                         list.Clear();
                         vvoTextPointerValue = new VvoDataItemInt(nameTextPointer) { Value = lastTextPointer };
