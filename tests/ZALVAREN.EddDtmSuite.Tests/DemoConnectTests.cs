@@ -106,5 +106,26 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Assert.Equal(simu.DeviceTag, simu.VvoData["DeviceTag"]);
             File.Delete(file);
         }
+
+        [Fact]
+        public void StatusBarKeepsReadingAfterTheEchoCurvesAutomaticRefreshIsSwitchedOff()
+        {
+            DeviceDataModel dm = ConnectDemoDevice(out _);
+            dm.InitializeScheduler();
+            int reads = 0;
+            // Queued while the echo curve page reads its data: the status bar, a service recording's
+            // echo reader and the page's automatic refresh, which the user then switches off.
+            dm.Scheduler.Pause();
+            dm.RegisterStatusReader((status, value, invalid) => Interlocked.Increment(ref reads));
+            dm.Scheduler.RegisterServiceRecordingEchoReader(new CommunicationJob { ExecuteJob = c => { } });
+            dm.Scheduler.RegisterDynValReader(new CommunicationJob { ExecuteJob = c => { }, Id = "EchoCurve" });
+            dm.Scheduler.UnRegisterDynValReader(false);
+            dm.Scheduler.Resume();
+
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (Volatile.Read(ref reads) < 2 && watch.Elapsed.TotalSeconds < 10) Thread.Sleep(50);
+            dm.Scheduler.Terminate();
+            Assert.True(reads >= 2);
+        }
     }
 }

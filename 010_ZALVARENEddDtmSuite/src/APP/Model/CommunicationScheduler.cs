@@ -406,6 +406,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     }                    
                 }
 
+                // Entries left for readers that are no longer registered are dropped so the queue
+                // can be refilled.
+                if (job == null)
+                {
+                    lock (_lockObject)
+                    {
+                        _nextActions.Clear();
+                    }
+                }
+
                 //execute the job
                 if (IsConnected)
                 {
