@@ -752,7 +752,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         if (var.ValueStr.StartsWith("E"))
                         {
                             int vs;
-                            if (int.TryParse(var.ValueStr, out vs))
+                            if (int.TryParse(var.ValueStr.Substring(1), out vs))
                             {
                                 switch (vs)
                                 {
@@ -857,7 +857,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         if (var.ValueStr.StartsWith("E"))
                         {
                             int vs;
-                            if (int.TryParse(var.ValueStr, out vs))
+                            if (int.TryParse(var.ValueStr.Substring(1), out vs))
                             {
                                 switch (vs)
                                 {
