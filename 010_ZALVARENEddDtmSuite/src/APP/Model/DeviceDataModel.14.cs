@@ -427,6 +427,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 				UpdateParameterChangeCounters();
 				if (!success)
 				{
+					ProgressCallback = progressCallbackBackup;
 					return false;
 				}
 			}
@@ -437,6 +438,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 				success = await Task.Run(() => ServiceRecordingReadEventLog(ServiceRecordingManager.FileNamePattern + "." + func.ServiceRecordingGetFileExtension(arg, ServiceRecordingElement.EventLog), progressCallback, cancel));
 				if (!success)
 				{
+					ProgressCallback = progressCallbackBackup;
 					return false;
 				}
 			}
@@ -449,6 +451,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 				success = ServiceRecordingReadPeakIndicators(ServiceRecordingManager.FileNamePattern + "-1." + func.ServiceRecordingGetFileExtension(arg, ServiceRecordingElement.PeakIndicators));
 				if (!success)
 				{
+					ProgressCallback = progressCallbackBackup;
 					return false;
 				}
 			}
@@ -465,6 +468,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 				success = ServiceRecordingCreateTrend(ServiceRecordingManager.FileNamePattern + "." + func.ServiceRecordingGetFileExtension(arg, ServiceRecordingElement.Trend), peakIndicatorsFileName, cancel);
 				if (!success)
 				{
+					ProgressCallback = progressCallbackBackup;
 					return false;
 				}
 			}
@@ -482,6 +486,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 				success = ServiceRecordingCreateEcho(ServiceRecordingManager.FileNamePattern + "." + func.ServiceRecordingGetFileExtension(arg, ServiceRecordingElement.Echo), cancel);
 				if (!success)
 				{
+					ProgressCallback = progressCallbackBackup;
 					return false;
 				}
 			}
@@ -493,6 +498,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 				success = ServiceRecordingReadImpedanceCurve(ServiceRecordingManager.FileNamePattern + "." + func.ServiceRecordingGetFileExtension(arg, ServiceRecordingElement.ImpedanceCurve), cancel);
 				if (!success)
 				{
+					ProgressCallback = progressCallbackBackup;
 					return false;
 				}
 			}
