@@ -33,12 +33,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
         private bool ServiceRecordingReadEventLog(string fileName, Action<string, int> progressCallback, CancellationToken cancel)
         {
             bool success = false;
+            bool paused = false;
             try
             {
                 ServiceResult result = ServiceResult.Success;
                 // The scheduler is paused so the log read does not interleave with scheduled jobs.
-                // An exception or the early return on a failed check skips Resume below.
+                // It is resumed on every path, including an early return or an exception.
                 Scheduler.Pause();
+                paused = true;
                 bool readRequired;
                 // An empty cache always forces a full read; otherwise the device is asked whether
                 // new events exist.
@@ -48,6 +50,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 }
                 else if (CheckForNewEventData(out readRequired) == ServiceResult.Error)
                 {
+                    Scheduler.Resume();
                     return false;
                 }
                 if (readRequired)
@@ -59,6 +62,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     }, cancel);
                 }
                 Scheduler.Resume();
+                paused = false;
                 // Checked after Resume so a cancelled read never produces a file.
                 if (cancel.IsCancellationRequested)
                 {
@@ -95,6 +99,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             }
             catch (Exception)
             {
+                if (paused)
+                {
+                    Scheduler.Resume();
+                }
             }
             return success;
         }
