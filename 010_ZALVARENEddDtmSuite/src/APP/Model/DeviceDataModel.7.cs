@@ -615,6 +615,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 }
             }
             List<VariableDefinition> fileparameterlist = new List<VariableDefinition>();
+            bool fileWritten = true;
             List<VvoDataItem> itemList = new List<VvoDataItem>();
             foreach (VariableDefinition variable in parameterList)
             {
@@ -635,7 +636,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // Write Fileparameter
             if (fileparameterlist.Count > 0)
             {
-                WriteFileParameter(fileparameterlist, p =>
+                fileWritten = WriteFileParameter(fileparameterlist, p =>
                 {
                     OnProgress(new ProgressInformation()
                     {
@@ -688,7 +689,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
 
             if (itemList.Count == 0)
-                return true;
+                return fileWritten;
 
             // The download order follows the comparison defined by VvoDataItem.
             itemList.Sort();
