@@ -37,7 +37,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             bool result = false;
             DtmMethodsBase deviceTypeFunc = DtmMethodsBase.GetFunctionsByNamespace(Context.FunctionNameSpace);
             DtmMethodArgument arg = CreateDtmMethodArgument();
-            bool attachStorageManagerChared = false;
+            bool attachStorageManagerChared = false, mbListCleared = false;
 
             if (deviceTypeFunc.IsMet8xx(arg))
             {
@@ -62,6 +62,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         Value = ByteArray.HexToBytes(data.StringValue)
                     };
                     VvoCommunication.DownladParameter(new List<VvoDataItem>() { item }, this, progress => { });
+                    mbListCleared = true;
 
                     // "MbList" is taken out of the list so the main download cannot write the
                     // stored value while the cleared one is in place.
@@ -72,6 +73,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     }
                 }
 
+                try
+                {
                 // This uses the platform string, not the check at line 50. The two conditions can
                 // therefore differ for one device.
                 bool isPlicsMobile2 = Context.Plattform == "P2";
@@ -422,6 +425,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         Value = ByteArray.HexToBytes(DevData.GetVariable("MbList").ValueStr)
                     };
                     VvoCommunication.DownladParameter(new List<VvoDataItem>() { mb }, this);
+                    mbListCleared = false;
 
                     if (parameterList.Any(p => p.Id == "HartMasterMode"))
                     {
@@ -487,6 +491,18 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 }
 
                 result = true;
+                }
+                finally
+                {
+                    if (mbListCleared)
+                    {
+                        VvoDataItemByteArray mbRestore = new VvoDataItemByteArray("MbList")
+                        {
+                            Value = ByteArray.HexToBytes(DevData.GetVariable("MbList").ValueStr)
+                        };
+                        VvoCommunication.DownladParameter(new List<VvoDataItem>() { mbRestore }, this);
+                    }
+                }
 
             }
 
