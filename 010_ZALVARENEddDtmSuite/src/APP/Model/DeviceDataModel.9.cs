@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
             paramList = dataItemList.Where(i => configParameterList.Contains(i.Id)).ToList();
             paramList.Sort();
-            result = VvoCommunication.DownladParameter(paramList, this, (p) =>
+            result &= VvoCommunication.DownladParameter(paramList, this, (p) =>
             {
                 OnProgress(new ProgressInformation { Percent = p.Percent / 2 + 15 });
             });
@@ -186,7 +186,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
             paramList = dataItemList.Where(i => configParameterList.Contains(i.Id)).ToList();
             paramList.Sort();
-            result = VvoCommunication.DownladParameter(paramList, this, (p) =>
+            result &= VvoCommunication.DownladParameter(paramList, this, (p) =>
             {
                 OnProgress(new ProgressInformation { Percent = p.Percent / 2 + 15 });
             });
@@ -202,7 +202,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
             paramList = dataItemList.Where(i => configParameterList.Contains(i.Id)).ToList();
             paramList.Sort();
-            result = VvoCommunication.DownladParameter(paramList, this, (p) =>
+            result &= VvoCommunication.DownladParameter(paramList, this, (p) =>
             {
                 OnProgress(new ProgressInformation { Percent = p.Percent / 2 + 20 });
             });
@@ -350,13 +350,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
                 if (trendVariablesList.Count > 0)
                 {
-                    VvoCommunication.DownladParameter(trendVariablesList, this, null);
+                    result &= VvoCommunication.DownladParameter(trendVariablesList, this, null);
                 }
             }
             
-            // Returns true even when the backup/restore, relay, lintab or trend downloads failed.
-            // Only a failed download of the remaining parameters returns false.
-            return true;
+            // Returns false when any of the config, backup/restore, relay, lintab or trend
+            // downloads failed.
+            return result;
         }
 
         /// <summary>
@@ -385,6 +385,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             return Task.Run(() =>
             {
                 List<VariableDefinition> paramList = GetDownloadParameterList();
+                bool preResult = true;
 
                 // IMPORTANT for mex4
                 if (P3Functions.IsPuls4x(Context.DeviceTypeId))
@@ -413,7 +414,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     if (preDownloadParameterList.Count > 0)
                     {
                         // write configuration parameter
-                        WriteRestoreDeviceParameter(preDownloadParameterList, resetStateOfAllParameters, cancel);
+                        preResult = WriteRestoreDeviceParameter(preDownloadParameterList, resetStateOfAllParameters, cancel);
                     }
 
                     // wait for device to complete internal calculation
@@ -422,13 +423,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
                 if (paramList != null && paramList.Count > 0)
                 {
-                    bool res = WriteRestoreDeviceParameter(paramList, resetStateOfAllParameters, cancel);
+                    bool res = WriteRestoreDeviceParameter(paramList, resetStateOfAllParameters, cancel) && preResult;
                     // Modified flags are cleared only after a successful write, so failed
                     // parameters stay in the download list.
                     if (res) DevData.ResetModified();
                     return res;
                 }
-                else return true;
+                else return preResult;
             });
         }
 
