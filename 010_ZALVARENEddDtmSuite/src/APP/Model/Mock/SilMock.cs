@@ -200,9 +200,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
                     }
                     if (item.ToString() == "8")
                     {
-                        // Action 8 only records 8 under the PIN key. The unlock itself is decided
+                        // Action 8 only records 8 under the action key. The unlock itself is decided
                         // on the next action read.
-                        addressedDevice.VvoData[apName] = 8;
+                        addressedDevice.VvoData[acName] = 8;
                     }
                     if (item.ToString() == "7")
                     {
