@@ -127,5 +127,30 @@ namespace ZALVAREN.EddDtmSuite.Tests
             dm.Scheduler.Terminate();
             Assert.True(reads >= 2);
         }
+
+        [Fact]
+        public void AfterTheAppSleptALostDevicesReconnectWaitsForThePinItAsksFor()
+        {
+            Ioc.Current.RegisterSingle(Answer<IAppConfiguration>(new BranchConfiguration()));
+            var adapter = new BluetoothAdapterMock();
+            adapter.InitializeTestData();
+            var reconnect = new ReconnectManager
+            {
+                BluetoothAdapter = adapter,
+                ActiveBtDeviceAddress = adapter.SimuDevices.First(d => d.FrontDevice.DtmId == "11164").BluetoothDevice.Address,
+                // The device takes only its PIN, 4711, which the user types a moment after being asked.
+                DoDeviceCheckAndAuthentication = (cancel, pin) => (pin == "4711" ? ReconnectManager.DeviceCheckResult.ok : ReconnectManager.DeviceCheckResult.failedAuthentication, 0L),
+                NewBlePinUiRequest = (answer, waitTime) =>
+                {
+                    System.Threading.Tasks.Task.Delay(200).ContinueWith(_ => answer("4711"));
+                    return true;
+                }
+            };
+            reconnect.OnSleep();
+            reconnect.OnResume();
+
+            Assert.Equal(ReconnectManager.ReconnectResult.ok, reconnect.Reconnect());
+            Assert.True(adapter.IsConnected());
+        }
     }
 }

@@ -82,6 +82,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model {
                     ReconnectRunning = true;
                     cancel = new CancellationTokenSource();
                     waitForDevice.Reset();
+                    waitForPin.Reset();
                 }
             }
 
