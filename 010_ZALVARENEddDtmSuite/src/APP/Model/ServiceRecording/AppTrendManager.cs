@@ -328,6 +328,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.ServiceRecording
                                 dtmTrendData.alValueUnitStrings.Add(adpUnitText);
                                 dtmTrendData.alName.Add(block.Name + ((MvItemInfoList)block.Items[0]).Name);
                                 dtmTrendData.alFormat.Add(3);
+                                dtmTrendData.alUserVisibility.Add(userVisibility);
                                 dtmTrendData.ColEntry.alId.Add(y1.ToString());
                                 dtmTrendData.ColEntry.alColType.Add("skal");
                                 dtmTrendData.ColEntry.alFbNr.Add(mstNr.ToString());
