@@ -243,11 +243,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model {
 
             // Only the top level is cleaned; sub-device lists of nested gateways are not touched
             // here.
+            lock (this.vvoDeviceList) {
             var noFound = vvoDeviceList.Where(d => d.ScanFlag == false).ToList();
 
             foreach ( var dev in noFound)
             {
                 vvoDeviceList.Remove(dev);
+            }
             }
         }
     }
