@@ -62,8 +62,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     }
                 }
             }
-            // This always returns false, even after a successful read.
-            return false;
+            // Reaching this point means the read and the model update succeeded.
+            return true;
         }
 
 
@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     {
                         // Local time is used here, unlike the UTC used in the Dis82 methods; after
                         // more than 10 seconds the method returns without updating the lock state.
-                        if (DateTime.Now.Subtract(nextTimeout).TotalSeconds > 10) return true;
+                        if (DateTime.Now.Subtract(nextTimeout).TotalSeconds > 10) return false;
                     }
                 }
                 while (ok == false);
