@@ -339,10 +339,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 p3func is PulsP4Functions p4func)
             {
                 // Berechnung von Zeitdifferenz und Offset findet in der Methode SetPageRealTimeClockApl, VPC3+f Gateway, statt!
-                Boolean uploadStatus = ReadDateTime(context, instanceVariables, out deviceRTC);
+                Boolean uploadStatus = ReadUtcDateTime(context, instanceVariables, out deviceRTC);
                 if (uploadStatus)
                 {
-                    // Converts the device's local time to whole seconds since 1970-01-01, with the
+                    // Converts the device's universal time to whole seconds since 1970-01-01, with the
                     // fraction cut off. For example, 1970-01-02 00:00:30 gives 86430.
                     Int64 TimeInSeconds = (Int64)deviceRTC.Subtract(new DateTime(1970, 1, 1)).TotalSeconds;
                     p4func.SetPageRealTimeClockApl(DeviceDataModel.DeviceModel.CreateDtmMethodArgument(), TimeInSeconds.ToString());
