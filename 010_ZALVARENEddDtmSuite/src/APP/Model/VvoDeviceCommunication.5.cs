@@ -285,7 +285,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                         for (int i = 1; i <= instanceVariables.GetVariable("MaxMbCount").ValueInt + 1; i++)
                         {
                             var iVar = instanceVariables.GetVariable("MbType", "MB", i);
-                            iVar.Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+                            if (iVar != null)
+                            {
+                                iVar.Status = InstanceVariables.InstanceDataStatusTypes.Modified;
+                            }
                         }
 
                         // 64 hex characters give a 32-byte list that is all zero.
@@ -543,11 +546,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     }
                     while ((tryCount > 0) && !this.cancelActivity.IsCancellationRequested);
 
-                    // Each variable has two items, so its final status comes from the last of its
-                    // items in the list.
+                    // Each variable has two items, so it counts as written only when none of its
+                    // items in the list failed.
+                    var failedVariables = new HashSet<InstanceVariable>(writeList.Where(d => d.VvoStatus != 0).Select(d => d.Variable));
                     foreach (var writeVvoDataItem in writeList)
                     {
-                        if (writeVvoDataItem.VvoStatus == 0)
+                        if (writeVvoDataItem.VvoStatus == 0 && !failedVariables.Contains(writeVvoDataItem.Variable))
                         {
                             // data written without error
                             writeVvoDataItem.Variable.Status = InstanceVariables.InstanceDataStatusTypes.Modified;
