@@ -521,8 +521,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 result = DownloadWorkInProgress(byteData, 3);
 
                 // set local state to ok
-                instanceVariables.GetVariable("SetupAssist_Data").Status = InstanceVariables.InstanceDataStatusTypes.DownloadOk;
-                instanceVariables.GetVariable("SetupAssist_Data").Modified = 0;
+                if (result)
+                {
+                    instanceVariables.GetVariable("SetupAssist_Data").Status = InstanceVariables.InstanceDataStatusTypes.DownloadOk;
+                    instanceVariables.GetVariable("SetupAssist_Data").Modified = 0;
+                }
             }
 
             return result;
@@ -738,8 +741,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     result = DownloadWorkInProgress(byteDataArray, 5);
 
                     // set local state to ok
-                    instanceVariables.GetVariable("ProofAssist_Data").Status = InstanceVariables.InstanceDataStatusTypes.DownloadOk;
-                    instanceVariables.GetVariable("ProofAssist_Data").Modified = 0;
+                    if (result)
+                    {
+                        instanceVariables.GetVariable("ProofAssist_Data").Status = InstanceVariables.InstanceDataStatusTypes.DownloadOk;
+                        instanceVariables.GetVariable("ProofAssist_Data").Modified = 0;
+                    }
                 }
             }
 
