@@ -567,21 +567,22 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     #endregion
                 }
 
-                // This overwrites any earlier lock result, so the method's return value reflects
-                // only the verify read. Even after a failed lock, the verify data is still read.
-                bResult = ReadVerifyParameterP3P4(context, silData, language, instanceVariables);
+                // The method's return value reflects both the lock result and the verify read.
+                // Even after a failed lock, the verify data is still read.
+                bResult = ReadVerifyParameterP3P4(context, silData, language, instanceVariables) && bResult;
 
 
                 // update documentation data with hmo.
                 instanceVariables.GetVariable("SetupAssist_StringDevice").SetOnlineValue(silData.FontCheckText);
 
-                // The locking result is always marked as successful and built from silData,
-                // whatever bResult is. If the verify read failed early, the parameter arrays may
-                // be unset from before.
+                // The locking result takes its success from bResult and is built from silData.
+                // If the verify read failed early, unset parameter arrays are treated as empty.
                 var csr = new Runtime.DtmLibrary.LockingResult();
+                silData.NonSilRelevantParameter = silData.NonSilRelevantParameter ?? new SilLockAndVerifyData.VerifyParameter[] { };
+                silData.SilRelevantParameter = silData.SilRelevantParameter ?? new SilLockAndVerifyData.VerifyParameter[] { };
 
                 csr.DeviceSnr = silData.Serialnumber;
-                csr.Success = true;
+                csr.Success = bResult;
                 // Non-SIL parameters fill the NoneSil arrays, and SIL parameters fill the Verify
                 // arrays, index by index.
                 csr.NoneSilName = new string[silData.NonSilRelevantParameter.Length];
