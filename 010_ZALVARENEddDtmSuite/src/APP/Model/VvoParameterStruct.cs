@@ -286,13 +286,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             byte parameterStatus;
 
             // A response that is missing or too short is marked with status 0x87 on every item.
-            // This path assumes every item has Data.
+            // Items with no Data are skipped.
             if (resp == null || resp.Length < 2)
             {
                 parameterStatus = 0x87;
                 foreach (var c in Items)
                 {
-                    c.Data.VvoStatus = parameterStatus;
+                    if (c.Data != null)
+                        c.Data.VvoStatus = parameterStatus;
                 }
                 VvoStatus = parameterStatus;
                 return;
@@ -378,7 +379,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     result.Add(u.Byte3);
                     break;
                 case VVO3DataTypes.VS32:
-                    u.CompositeS32 = (data as VvoDataItemInt).Value;
+                    if (data is VvoDataItemLong)
+                        u.CompositeS32 = (int)(data as VvoDataItemLong).Value;
+                    else
+                        u.CompositeS32 = (data as VvoDataItemInt).Value;
                     result.Add(u.Byte0);
                     result.Add(u.Byte1);
                     result.Add(u.Byte2);
