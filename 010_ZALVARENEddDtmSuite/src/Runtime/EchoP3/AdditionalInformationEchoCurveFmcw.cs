@@ -15,9 +15,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
         public override bool Read(byte[] data, ref int idx)
         {
-            // The fixed fields take 25 bytes starting at idx. The check needs idx + 24 to be a
+            // The fixed fields take 30 bytes starting at idx. The check needs idx + 29 to be a
             // valid index, so anything shorter is rejected before any byte is read.
-            if (idx + 23 >= data.Length)
+            if (idx + 29 >= data.Length)
             {
                 return false;
             }
