@@ -26,9 +26,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
         public override bool Read(byte[] data, ref int idx)
         {
-            // The fixed fields take 25 bytes starting at idx, so idx + 24 must be a valid index
+            // The fixed fields take 30 bytes starting at idx, so idx + 29 must be a valid index
             // before anything is read.
-            if (idx + 23 >= data.Length)
+            if (idx + 29 >= data.Length)
             {
                 return false;
             }
