@@ -25,11 +25,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 		}
 		/// <summary>
 		/// Block layout: version, header length, four scale floats, compressed count, uncompressed
-		/// count and change counter (22 bytes from idx), then the compressed samples.
+		/// count and change counter (24 bytes from idx), then the compressed samples.
 		/// </summary>
 		public override bool Read(byte[] data, ref int idx)
 		{
-			if (idx + 22 >= data.Length)
+			if (idx + 24 > data.Length)
 			{
 				return false;
 			}
