@@ -15,7 +15,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 		/// </summary>
 		public override bool Read(byte[] data, ref int idx)
 		{
-			if (idx + 22 >= data.Length)
+			if (idx + 26 > data.Length)
 			{
 				return false;
 			}
@@ -50,6 +50,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
 			if (Version >= 2)
 			{
+				if (idx + 6 > data.Length)
+				{
+					return false;
+				}
+
 				ChangeCounter = (ushort)ByteArray.BytesToLongVVO3(data, idx, 2, false);
 				idx += 2;
 				ReferenzechoPositionMax = ByteArray.BytesToFloatVVO3(data, idx);
