@@ -65,6 +65,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 				ChangeCounter = 0;
 			}
 
+			if (CompressedBytesCount < 2)
+			{
+				return false;
+			}
+
 			CompressedBytes = new byte[CompressedBytesCount];
 			for (int i = 0; i < CompressedBytesCount; i++)
 			{

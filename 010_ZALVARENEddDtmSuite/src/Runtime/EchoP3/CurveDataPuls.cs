@@ -29,9 +29,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
         public override bool Read(byte[] data, ref int idx)
         {
-            // 23 bytes must lie beyond idx: the version and length bytes plus the 22-byte header
+            // 26 bytes must lie from idx on: the version and length bytes plus the 24-byte header
             // of version 1.
-            if (idx + 22 >= data.Length)
+            if (idx + 25 >= data.Length)
             {
                 return false;
             }
@@ -59,6 +59,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             // reference position. Below version 2 the max position keeps its previous value.
             if (Version >= 2)
             {
+                if (idx + 5 >= data.Length)
+                {
+                    return false;
+                }
                 ChangeCounter = (ushort)ByteArray.BytesToLongVVO3(data, idx, 2, false);
                 idx = idx + 2;
                 ReferenzechoPositionMax = ByteArray.BytesToFloatVVO3(data, idx); // ReferenzechoPosition max (Float)
@@ -68,8 +72,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             {
                 ChangeCounter = 0;
             }
-            // An empty payload, or one that runs past the buffer, is caught by this copy loop,
-            // which returns false before decoding.
+            // A payload shorter than the 2-byte start value, or one that runs past the buffer,
+            // returns false before decoding.
+            if (CompressedBytesCount < 2)
+            {
+                return false;
+            }
             CompressedBytes = new byte[CompressedBytesCount];
             for (int i = 0; i < CompressedBytesCount; i++)
             {

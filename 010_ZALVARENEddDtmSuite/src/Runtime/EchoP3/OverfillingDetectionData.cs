@@ -56,6 +56,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             idx = idx + 2;
             UncompressedBytesCount = (ushort)ByteArray.BytesToLongVVO3(data, idx, 2, false); // Uncompressed bytes count (U16)
             idx = idx + 2;
+            if (CompressedBytesCount < 2)
+            {
+                return false;
+            }
             CompressedBytes = new byte[CompressedBytesCount];
             for (int i = 0; i < CompressedBytesCount; i++)
             {

@@ -52,6 +52,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 			UncompressedBytesCount = (ushort)ByteArray.BytesToLongVVO3(data, idx, 2, false);
 			idx += 2;
 
+			if (CompressedBytesCount < 2)
+			{
+				return false;
+			}
+
 			CompressedBytes = new byte[CompressedBytesCount];
 			for (int i = 0; i < CompressedBytesCount; i++)
 			{
