@@ -36,9 +36,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 			for (int i = 0; i < Items.Length; i++)
 			{
 				EchoFlex ec = new EchoFlex();
-				// The result of each record read is not checked. A short buffer leaves the
-				// remaining records at their defaults.
-				ec.Read(data, ref idx, Version);
+				// A short buffer stops parsing and the read fails.
+				if (!ec.Read(data, ref idx, Version))
+				{
+					return false;
+				}
 				Items[i] = ec;
 			}
 			return true;
@@ -59,7 +61,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 
 			internal bool Read(byte[] data, ref int idx, int version)
 			{
-				if (idx + 18 >= data.Length)
+				if (idx + (version >= 2 ? 34 : 30) > data.Length)
 				{
 					return false;
 				}
