@@ -24,7 +24,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 			for (int i = 0; i < Items.Length; i++)
 			{
 				Echo ec = new Echo();
-				ec.Read(data, ref idx);
+				if (!ec.Read(data, ref idx))
+					return false;
 				Items[i] = ec;
 			}
 			return true;
