@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                 if (ItemNr != (int)EchoShotItems.AufzeichnungsRaster)
                 {
                     object o = GetItemData((int)EchoShotItems.AufzeichnungsRaster);
-                    if (o != null)
+                    if (o != null && Items[(int)EchoShotItems.AufzeichnungsRaster] != null && !String.IsNullOrEmpty(Items[(int)EchoShotItems.AufzeichnungsRaster].SerializedData))
                     {
                         // The raster is stored as a double and truncated to int, so "2.7" gives 2.
                         usAppl = (int)(double)o;
@@ -499,6 +499,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
                     case EchoShot.EchoShotItems.RawCurveP3:
                     case EchoShot.EchoShotItems.FalseSignalCurveP3:
                     case EchoShot.EchoShotItems.EchoCurveComparisonP3:
+                    case EchoShot.EchoShotItems.RawCurveP3Volt:
+                    case EchoShot.EchoShotItems.BaselineCurveP3Volt:
+                    case EchoShot.EchoShotItems.DifferenceBaselineCurveP3Volt:
                         serializedData = (value as CurveDataP3).Serialize();
                         break;
                     case EchoShot.EchoShotItems.OverfillingDetectionDataP3:
