@@ -520,11 +520,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			{
 				if (this.edTyp == EchodatenTypen.EtEchos)
 				{
-					if (i < this.echoDatenEK.Length) serializedData += this.echoDatenEK[i].Serialize();
+					if (i < this.echoDatenEK.Length && this.echoDatenEK[i] != null) serializedData += this.echoDatenEK[i].Serialize();
 				}
 				if (this.edTyp == EchodatenTypen.EtStoerechos)
 				{
-					if (i < this.EchoDatenSE.Length) serializedData += this.echoDatenSE[i].Serialize();
+					if (i < this.EchoDatenSE.Length && this.echoDatenSE[i] != null) serializedData += this.echoDatenSE[i].Serialize();
 				}
 			}
 			return serializedData;
@@ -756,7 +756,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 			serializedData += ((int)this.status).ToString() + ";";
 			for (int i = 0; i < anzahlEchos; i++)
 			{
-				if (i < this.echoDatenP3.Length) serializedData += this.echoDatenP3[i].Serialize();
+				if (i < this.echoDatenP3.Length && this.echoDatenP3[i] != null) serializedData += this.echoDatenP3[i].Serialize();
 			}
 			return serializedData;
 		}
