@@ -89,7 +89,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
             // the written count may not match the entries written.
             for ( int i = 0; i < this.iFalseSignalsCount; i++ )
                 {
-                if ( i < this.falseSignalDataP3.Length )
+                if ( i < this.falseSignalDataP3.Length && this.falseSignalDataP3[i] != null )
                     szData += this.falseSignalDataP3[i].Serialize ();
                 }
             return szData;
