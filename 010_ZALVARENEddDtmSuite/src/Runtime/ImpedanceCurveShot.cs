@@ -243,9 +243,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 		
 		public string SerializeXml()
 		{
-			// The writer always emits version 2. The reader also accepts versions 1 and 3, and for
+			// The writer always emits version 3. The reader also accepts versions 1 and 2, and for
 			// version 3 it expects an OutputMode2 field.
-			int version = 2;
+			int version = 3;
 
 			StringWriter sw = new StringWriter();
 			
@@ -258,8 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 
 			sw.Write(((byte)((int)Application.Application)).ToString(CultureInfo.InvariantCulture));sw.Write(';');
 			sw.Write(((byte)Application.OutputMode1).ToString(CultureInfo.InvariantCulture));sw.Write(';');
-			// OutputMode2 is written even though the version is 2. The version-2 reader reads only
-			// OutputMode1, so this extra field shifts every field after it by one position.
+			// OutputMode2 follows OutputMode1, as the version-3 reader expects.
 			sw.Write(((byte)Application.OutputMode2).ToString(CultureInfo.InvariantCulture));sw.Write(';');
 
 			// Values are stored as hundredths, and adding 0.5 rounds positive values to the
