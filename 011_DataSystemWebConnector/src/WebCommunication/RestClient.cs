@@ -15,9 +15,10 @@ namespace DataSystemWebConnector.WebCommunication
     {
         /// <summary>
         /// Shared by all instances; a new instance with a different base address replaces it for
-        /// every other instance too.
+        /// instances created later, while each instance keeps the client it was created with.
         /// </summary>
         private static HttpClient Client { get; set; } = null;
+        private HttpClient MyClient { get; set; } = null;
         /// <summary>
         /// Shared across instances; stays at its default until the first successful login.
         /// </summary>
@@ -47,6 +48,7 @@ namespace DataSystemWebConnector.WebCommunication
                 Client.Timeout = new TimeSpan(0, 0, 15);
                 Client.DefaultRequestHeaders.Accept.Add(new MediaTypeWithQualityHeaderValue("application/json"));
             }
+            MyClient = Client;
         }
 
         public async Task<(T, TransferState)> GetAsync<T>(string path, NameValueCollection parameters)
@@ -77,7 +79,7 @@ namespace DataSystemWebConnector.WebCommunication
         {
             await mySemaphore.WaitAsync();
             mySemaphore.Release();
-            return Client;
+            return MyClient;
         }
 
         /// <summary>
@@ -280,11 +282,11 @@ namespace DataSystemWebConnector.WebCommunication
                 {
                     try
                     {
-                        if (Client != null)
+                        if (MyClient != null)
                         {
                             StringContent myContent = new StringContent(JsonConvert.SerializeObject(LoginRequest));
                             myContent.Headers.ContentType = new MediaTypeWithQualityHeaderValue("application/json");
-                            HttpResponseMessage response = await Client.PostAsync("api/account/login", myContent);
+                            HttpResponseMessage response = await MyClient.PostAsync("api/account/login", myContent);
                             switch (response.StatusCode)
                             {
                                 case System.Net.HttpStatusCode.OK:
