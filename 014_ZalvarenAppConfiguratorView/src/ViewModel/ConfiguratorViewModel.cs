@@ -232,6 +232,7 @@ namespace Zalvaren.App.Configurator.View.ViewModel
 
                                                         ConfiguratorUrl = _appConfig
                                                                                   .ConfiguratorBaseUrlWithLanguageCountryCode;
+                                                        IsLoading = false;
                                                     });
                 }
             }
