@@ -27,8 +27,9 @@ namespace DtmXmlFiles
             catch (Exception exc)
             {
                 var res= exc.Message;
+                return false;
             }
-            // Always returns true, even when decompression throws.
+            // Returns true only when decompression completes without throwing.
             return true;
         }
     }
