@@ -102,9 +102,8 @@ namespace JalvaVio.App.Droid.Plugins
 		public void RemoveFile(string fileName)
 		{
 			Uri path = GetPathByFileName(fileName);
-			// When permission is missing, GetPathByFileName returns null, and FileExists then
-			// throws on null.AbsolutePath.
-			if (FileExists(path))
+			// When permission is missing, GetPathByFileName returns null and nothing is removed.
+			if (path != null && FileExists(path))
             {
 				string rootPath = GetRootPath();
 				if (rootPath != null)
