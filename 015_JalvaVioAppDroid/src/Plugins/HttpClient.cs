@@ -107,11 +107,11 @@ namespace JalvaVio.App.Droid.Plugins
                 {
                     case HttpStatusCode.Unauthorized:
 
-                        // A retry follows only a successful re-login. If the server keeps
-                        // answering 401 after each successful login, the recursion never ends.
+                        // A retry follows only a successful re-login. The request is retried
+                        // once, and its answer is used as is.
                         if (DoAuthentication(response.Content))
                         {
-                            return Get<T>(url, parameter);
+                            response = client.Execute(request);
                         }
 
                         break;
@@ -204,7 +204,7 @@ namespace JalvaVio.App.Droid.Plugins
 
                     if (DoAuthentication(response.Content))
                     {
-                        return Post<T>(url, parameter, postBodyObject);
+                        response = client.Execute(request);
                     }
 
                     break;
@@ -256,6 +256,11 @@ namespace JalvaVio.App.Droid.Plugins
                             DeviceIdentifier = accountStoreManager.GetDeviceIdentifier().ToString()
                         });
 
+                    if (validateResponse == null)
+                    {
+                        return false;
+                    }
+
                     // If the stored credentials are rejected, they are marked invalid so later
                     // 401s skip straight to guest login. Subscribers are notified before the guest
                     // fallback.
@@ -301,7 +306,7 @@ namespace JalvaVio.App.Droid.Plugins
             // JSON body, not as request parameters.
             var response = Post<AccountValidateResponse>(url, null, new Dictionary<string, string>() { { "languageCode", langCode }, { "countryCode", countryCode } });
 
-            return response.Success;
+            return response != null && response.Success;
         }
 
         #endregion
