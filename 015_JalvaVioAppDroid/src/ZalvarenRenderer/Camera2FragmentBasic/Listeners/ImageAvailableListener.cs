@@ -19,6 +19,7 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer.Camera2FragmentBasic.Listeners
         private readonly Camera2BasicFragment _owner;
         private readonly BarcodeReader _reader = new BarcodeReader();
         private readonly BarcodeReader _invertedReader = new BarcodeReader();
+        private volatile Android.OS.Handler _busyHandler;
 
 
         public ImageAvailableListener(Camera2BasicFragment fragment)
@@ -31,7 +32,19 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer.Camera2FragmentBasic.Listeners
         {
             // The image is acquired here but closed by ImageSaver only after decoding, so it
             // counts against the ImageReader's limit until then.
-            _owner.mBackgroundHandler.Post(new ImageSaver(_owner, _reader, _invertedReader, reader.AcquireNextImage()));
+            // Frames arriving while a decode is pending on the same handler are dropped.
+            var handler = _owner.mBackgroundHandler;
+            if (_busyHandler != null && _busyHandler == handler)
+            {
+                reader.AcquireNextImage()?.Close();
+                return;
+            }
+            _busyHandler = handler;
+            var saver = new ImageSaver(_owner, _reader, _invertedReader, reader.AcquireNextImage());
+            if (!handler.Post(() => { try { saver.Run(); } finally { _busyHandler = null; } }))
+            {
+                _busyHandler = null;
+            }
         }
 
         private void InitBarcodeReader()
