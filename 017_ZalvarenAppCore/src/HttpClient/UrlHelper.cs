@@ -15,7 +15,7 @@ namespace Zalvaren.App.Core.HttpClient
             var uriBuilder = new UriBuilder(url);
             foreach (KeyValuePair<string, string> p in parameter)
             {
-                var parameterString = string.Format("{0}={1}", p.Key, p.Value);
+                var parameterString = string.Format("{0}={1}", Uri.EscapeDataString(p.Key), Uri.EscapeDataString(p.Value ?? string.Empty));
                 // A bare "?" from the getter counts as an empty query.
                 if (uriBuilder.Query != null && uriBuilder.Query.Length > 1)
                 {
