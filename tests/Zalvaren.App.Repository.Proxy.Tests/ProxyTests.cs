@@ -61,7 +61,7 @@ namespace Zalvaren.App.Repository.Proxy.Tests
         [Fact]
         public async Task AnonymousServiceRequest_PostsFieldsAndAttachmentsAsOneForm()
         {
-            _service.Answer((200, ""));
+            _service.Answer((200, ""), (500, ""));
             var repository = new ServiceRequestRepository(_loggerFactory.GetLogger<ServiceRequestRepository>(), _service.CreateProxyFactory());
 
             await repository.CreateServiceRequestUnauthorizedAsync(
@@ -74,6 +74,10 @@ namespace Zalvaren.App.Repository.Proxy.Tests
             Assert.Contains("name=Message\r\n\r\nLevel reads 0", request.Body);
             Assert.Contains("name=Attachments; filename=log.txt", request.Body);
             Assert.DoesNotContain("name=SerialNumber", request.Body);
+
+            // A refused request reaches the caller, which then keeps the form open.
+            await Assert.ThrowsAsync<System.Net.Http.HttpRequestException>(() => repository.CreateServiceRequestUnauthorizedAsync(
+                new ServiceRequestRequest { Message = "Level reads 0" }, new List<Attachment>()));
         }
     }
 }

@@ -41,7 +41,7 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.ServiceRequestProxy
         /// </summary>
         /// <param name="request">file with service request information</param>
         /// <param name="attachments">Optional attached documents</param>
-        public Task CreateServiceRequestAuthorizedAsync(ServiceRequestRequest request, List<Attachment> attachments)
+        public async Task CreateServiceRequestAuthorizedAsync(ServiceRequestRequest request, List<Attachment> attachments)
         {
             var url = _urlProvider
                 .Create("api/ServiceRequests/authorized")
@@ -62,9 +62,11 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.ServiceRequestProxy
             request.ConvertToMultipartFormDataStringContent(multipartFormDataContent);
            
 
-            // Returns the raw post task. The response status is not checked here, so a failing
-            // status only fails the task if the client itself throws.
-            return _httpClient.PostAsync(url,multipartFormDataContent);
+            // Posts the form. A response with an unsuccessful status fails the task.
+            using (var response = await _httpClient.PostAsync(url,multipartFormDataContent))
+            {
+                response.EnsureSuccessStatusCode();
+            }
         }
 
         /// <summary>
@@ -72,7 +74,7 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.ServiceRequestProxy
         /// </summary>
         /// <param name="request">file with service request information</param>
         /// <param name="attachments">Optional attached documents</param>
-        public Task CreateServiceRequestUnauthorizedAsync(ServiceRequestRequest request, List<Attachment> attachments)
+        public async Task CreateServiceRequestUnauthorizedAsync(ServiceRequestRequest request, List<Attachment> attachments)
         {
             var url = _urlProvider
                 .Create("api/ServiceRequests/anonymous")
@@ -89,8 +91,11 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.ServiceRequestProxy
             request.ConvertToMultipartFormDataStringContent(multipartFormDataContent);
            
 
-            // As with the authorized call, the response is neither inspected nor disposed.
-            return _httpClient.PostAsync(url, multipartFormDataContent);
+            // As with the authorized call, the response status is checked and the response disposed.
+            using (var response = await _httpClient.PostAsync(url, multipartFormDataContent))
+            {
+                response.EnsureSuccessStatusCode();
+            }
         }
     }
 }
