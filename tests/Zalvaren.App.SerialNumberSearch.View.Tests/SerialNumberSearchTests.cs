@@ -1,8 +1,17 @@
+using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using JalvaVio.App.Host.Headless;
 using Xamarin.Forms;
 using Xamarin.Forms.Internals;
+using Zalvaren.App.SerialNumberSearch.Contracts.DataObjects;
+using Zalvaren.App.SerialNumberSearch.Contracts.Interfaces;
+using Zalvaren.App.SerialNumberSearch.Contracts.Models;
 using Zalvaren.App.SerialNumberSearch.View.View;
+using Zalvaren.App.SerialNumberSearch.View.ViewModel;
 
 namespace Zalvaren.App.SerialNumberSearch.View.Tests
 {
@@ -68,6 +77,35 @@ namespace Zalvaren.App.SerialNumberSearch.View.Tests
             Assert.Equal("Manual", HeadlessForms.Run(() => content.FindByName<ListView>("DocumentsList").ItemsSource.Cast<Contracts.Models.FlatDocument>().Single().DocumentName));
             // The SIL feature of this SWING makes the proof test assistant available.
             Assert.True(HeadlessForms.Run(() => content.FindByName<StackLayout>("ProofTestEntry").IsVisible));
+        }
+
+        [Fact]
+        public async Task Cancel_stops_the_newer_of_two_overlapping_downloads()
+        {
+            var downloads = new Downloads();
+            var viewModel = new SerialNumberDetailViewModel(downloads) { IsDownloading = true };
+            string first = "", second = "";
+            var a = viewModel.DownloadDocumentAsync("BA", "Manual", "1", "12345678", 7, path => first = path);
+            var b = viewModel.DownloadDocumentAsync("BA", "Manual", "2", "12345678", 7, path => second = path);
+            Assert.True(SpinWait.SpinUntil(() => downloads.Files.Count == 2, 5000));
+
+            downloads.Files["1"].SetResult(new Uri("file:///data/1.pdf"));
+            await a;
+            viewModel.DownloadCancelCommand.Execute(null);
+            await b;
+
+            Assert.Equal(("/data/1.pdf", null), (first, second));
+        }
+
+        private class Downloads : ISerialNumberSearchManager
+        {
+            public ConcurrentDictionary<string, TaskCompletionSource<Uri>> Files { get; } = new ConcurrentDictionary<string, TaskCompletionSource<Uri>>();
+            public Task<Uri> DownloadDocumentAsync(string documentType, string documentName, string documentId, string serialNumber, int? productId) =>
+                Files.GetOrAdd(documentId, _ => new TaskCompletionSource<Uri>()).Task;
+            public Task<Uri> DownloadCertificateAsync(Tools.Service.Contract.SerialNumber.ToolsSerialNumberCertificate certificateItem, string serialNumber) => throw new NotSupportedException();
+            public Task<SerialNumberSearchResult> SearchSerialNumberAsync(string serialNumber) => throw new NotSupportedException();
+            public Task<List<SerialNumberFeatureInformation>> GetSerialNumberFeatureInformationAsync(string serialNumber) => throw new NotSupportedException();
+            public List<HistoryModel> GetHistoryItems() => throw new NotSupportedException();
         }
     }
 }

@@ -119,7 +119,7 @@ namespace Zalvaren.App.SerialNumberSearch.View.ViewModel
             try
             {
                 // Any earlier source is replaced here without being cancelled.
-                _tokenSrc = new CancellationTokenSource();
+                var tokenSrc = _tokenSrc = new CancellationTokenSource();
                 var cancelToken = _tokenSrc.Token;
 
                 await Task.Run(async () =>
@@ -139,7 +139,7 @@ namespace Zalvaren.App.SerialNumberSearch.View.ViewModel
                                                                 // The token was already passed to ContinueWith, so
                                                                 // disposing the source here does not affect the
                                                                 // running continuation.
-                                                                _tokenSrc.Dispose();
+                                                                tokenSrc.Dispose();
                                                                 // Reading x.Result rethrows a failed download as an
                                                                 // AggregateException, which ends in the catch.
                                                                 filePath(x.Result?.AbsolutePath);
@@ -162,7 +162,7 @@ namespace Zalvaren.App.SerialNumberSearch.View.ViewModel
         {
             try
             {
-                _tokenSrc = new CancellationTokenSource();
+                var tokenSrc = _tokenSrc = new CancellationTokenSource();
                 var canelToken = _tokenSrc.Token;
 
                 await Task.Run(async () =>
@@ -175,7 +175,7 @@ namespace Zalvaren.App.SerialNumberSearch.View.ViewModel
                                                                    canelToken.ThrowIfCancellationRequested();
                                                                }
 
-                                                               _tokenSrc.Dispose();
+                                                               tokenSrc.Dispose();
                                                                if (x.Result == null)
                                                                {
                                                                    filePath(string.Empty);
