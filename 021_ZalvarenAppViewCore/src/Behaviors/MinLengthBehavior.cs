@@ -34,7 +34,7 @@ namespace Zalvaren.App.View.Core.Behaviors
         {
             // Reads the new text from the event rather than from a stored entry, so it works for
             // any entry it is attached to.
-            IsValid = e.NewTextValue.Length >= MinLength;
+            IsValid = (e.NewTextValue ?? string.Empty).Length >= MinLength;
             ((Entry)sender).TextColor = IsValid ? ZalvarenColors.DefaultColor : ZalvarenColors.ErrorColor;
         }
 
