@@ -153,16 +153,28 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
                             {
                                 ThreadHelper.BeginInvokeOnMainThread(() => { _progressHud.Show(_localizer.GetRessource("Kopf_sId_171018_259") + " ..."); IsLoading = true; });
 
-                                // An exception here is not caught by this method, because the
-                                // callback runs after LoginAsync has already returned.
-                                await _knownDeviceRepository.SendKnownDeviceConfirmationAsync(_accountStoreManager.GetDeviceIdentifier().ToString()).ConfigureAwait(false);
-
-                                ThreadHelper.BeginInvokeOnMainThread(() =>
+                                // An exception here is not caught by the handlers of LoginAsync, because
+                                // the callback runs after LoginAsync has already returned.
+                                try
                                 {
-                                    IsLoading = false;
-                                    _progressHud.Dismiss();
-                                    this.DialogService.ShowMessage("Bestätigen Sie nun dieses Gerät mit der erhaltenen E-Mail und versuchen Sie sich dann erneut anzumelden.", _localizer.GetRessource("Kopf_sId_171018_20"));
-                                });
+                                    await _knownDeviceRepository.SendKnownDeviceConfirmationAsync(_accountStoreManager.GetDeviceIdentifier().ToString()).ConfigureAwait(false);
+
+                                    ThreadHelper.BeginInvokeOnMainThread(() =>
+                                    {
+                                        IsLoading = false;
+                                        _progressHud.Dismiss();
+                                        this.DialogService.ShowMessage("Bestätigen Sie nun dieses Gerät mit der erhaltenen E-Mail und versuchen Sie sich dann erneut anzumelden.", _localizer.GetRessource("Kopf_sId_171018_20"));
+                                    });
+                                }
+                                catch (Exception confirmEx)
+                                {
+                                    Ioc.Current.GetInstance<IAppEventLogger>().Log($"myZALVAREN device confirmation failed: {confirmEx.Message}", "ValidateAccountViewModel", confirmEx);
+                                    ThreadHelper.BeginInvokeOnMainThread(() =>
+                                    {
+                                        IsLoading = false;
+                                        _progressHud.Dismiss();
+                                    });
+                                }
                             }
                         });
                 });
@@ -179,11 +191,14 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
             }
             finally
             {
-                // Runs for every outcome. It runs off the main thread when the awaits above
-                // resumed without context, and it can hide the progress HUD that the confirmation
+                // Runs for every outcome. It posts to the main thread because the awaits above may
+                // resume without context, and it can hide the progress HUD that the confirmation
                 // branch has just shown, before the user answers the dialog.
-                IsLoading = false;
-                _progressHud.Dismiss();
+                ThreadHelper.BeginInvokeOnMainThread(() =>
+                {
+                    IsLoading = false;
+                    _progressHud.Dismiss();
+                });
             }
         }
     }

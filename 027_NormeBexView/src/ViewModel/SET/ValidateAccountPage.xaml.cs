@@ -141,10 +141,14 @@ namespace NormeBex.View.ViewModel.SET
                             }));
                         }
                     }
-                    // Reset here so both the success and failure paths clear the loading state. An
-                    // exception skips these lines and is handled in the catch.
-                    IsLoading = false;
-                    _progressHud.Dismiss();
+                    // Reset here so both the success and failure paths clear the loading state, on
+                    // the main thread as the dialogs. An exception skips these lines and is handled
+                    // in the catch.
+                    Device.BeginInvokeOnMainThread(new Action(delegate
+                    {
+                        IsLoading = false;
+                        _progressHud.Dismiss();
+                    }));
                 }, _cancelToken.Token);
             }
             catch (Exception)
