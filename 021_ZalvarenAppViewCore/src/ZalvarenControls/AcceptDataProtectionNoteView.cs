@@ -37,9 +37,9 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
         public AcceptDataProtectionNoteView()
         {
             var dataProtectionCheckBox = new CheckBox();
-            // No Source is set, so the path resolves against the inherited BindingContext, not
-            // against this view's own DataProtectionNoteAccepted property.
-            dataProtectionCheckBox.SetBinding(CheckBox.IsCheckedProperty, nameof(DataProtectionNoteAccepted), BindingMode.TwoWay);
+            // The source is this view, so the path resolves against this view's own
+            // DataProtectionNoteAccepted property, not against the inherited BindingContext.
+            dataProtectionCheckBox.SetBinding(CheckBox.IsCheckedProperty, new Binding(nameof(DataProtectionNoteAccepted), BindingMode.TwoWay, source: this));
 
             var label = new Label
             {
@@ -85,9 +85,9 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
                     TextDecorations = TextDecorations.Underline,
                 };
                 var tapGestureRecognizer = new TapGestureRecognizer();
-                // No Source is set here either, so the command is looked up by this name on the
-                // binding context.
-                tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, nameof(ShowDataProtectionNotesCommand));
+                // The source is this view here too, so the command is looked up by this name on
+                // this view.
+                tapGestureRecognizer.SetBinding(TapGestureRecognizer.CommandProperty, new Binding(nameof(ShowDataProtectionNotesCommand), source: this));
                 span.GestureRecognizers.Add(tapGestureRecognizer);
 
                 var spanAfter = new Span
