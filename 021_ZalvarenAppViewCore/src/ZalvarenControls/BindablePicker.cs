@@ -20,7 +20,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
         BindableProperty.Create("ItemsSource", typeof(IEnumerable), typeof(BindablePicker), null, BindingMode.OneWay, null, OnItemsSourceChanged);
 
         private static readonly BindableProperty SelectedItemProperty =
-            BindableProperty.Create("SelectedItem", typeof(object), typeof(BindablePicker), null, BindingMode.OneWay, null, OnSelectedItemChanged);
+            BindableProperty.Create("SelectedItem", typeof(object), typeof(BindablePicker), null, BindingMode.TwoWay, null, OnSelectedItemChanged);
 
         public IEnumerable ItemsSource
         {
