@@ -170,7 +170,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.Form
         /// </summary>
         private void CheckIsValid()
         {
-            IsValid = EmailValidatorBehavior.IsValid && IsEqualBehavior.IsValid && (!IsRequired || EntryField.Text.Length > 0);
+            IsValid = EmailValidatorBehavior.IsValid && IsEqualBehavior.IsValid && (!IsRequired || !string.IsNullOrEmpty(EntryField.Text));
         }
 
         /// <summary>

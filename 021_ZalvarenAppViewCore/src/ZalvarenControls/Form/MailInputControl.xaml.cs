@@ -130,7 +130,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.Form
         /// </summary>
         private void CheckIsValid()
         {
-            IsValid = EmailValidatorBehavior.IsValid && (!IsRequired || EntryField.Text.Length > 0);
+            IsValid = EmailValidatorBehavior.IsValid && (!IsRequired || !string.IsNullOrEmpty(EntryField.Text));
         }
 
         public InputView Control => EntryField;

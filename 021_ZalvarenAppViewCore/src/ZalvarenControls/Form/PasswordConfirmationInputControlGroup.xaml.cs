@@ -150,7 +150,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.Form
         {
             // Both behaviors must report valid; when IsRequired is false, an empty first entry
             // does not fail this check on its own.
-            IsValid = IsEqualBehavior.IsValid && MyZalvarenPasswordValidatorBehavior.IsValid && (!IsRequired || EntryField.Text.Length > 0);
+            IsValid = IsEqualBehavior.IsValid && MyZalvarenPasswordValidatorBehavior.IsValid && (!IsRequired || !string.IsNullOrEmpty(EntryField.Text));
         }
         public string TitleText
         {
