@@ -268,6 +268,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.Form
 
         protected override void OnPropertyChanged([CallerMemberName] string propertyName = null)
         {
+            base.OnPropertyChanged(propertyName);
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
         }
     }
