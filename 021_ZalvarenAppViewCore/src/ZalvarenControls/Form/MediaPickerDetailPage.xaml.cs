@@ -31,6 +31,19 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.Form
             }
         }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            Files.CollectionChanged -= FilesOnCollectionChanged;
+            Files.CollectionChanged += FilesOnCollectionChanged;
+        }
+
+        protected override void OnDisappearing()
+        {
+            Files.CollectionChanged -= FilesOnCollectionChanged;
+            base.OnDisappearing();
+        }
+
         public ObservableCollection<MediaPickerResult> Files { get; internal set; }
 
         private void Delete_Tapped(object sender, EventArgs e)
@@ -40,8 +53,8 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.Form
             // Children[1] is the name label only while the XAML keeps the image, name and trash
             // labels in that order.
             var nameLabel = (Label) grid.Children[1];
-            // Single throws unless exactly one file has this name.
-            var item = Files.Single(x => x.FileName == nameLabel.Text);
+            // Prefer the tapped row's own item; otherwise take the first file with this name.
+            var item = label.BindingContext as MediaPickerResult ?? Files.First(x => x.FileName == nameLabel.Text);
             Files.Remove(item);
         }
     }
