@@ -153,6 +153,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.Form
         /// <param name="propertyName">the changed property</param>
         protected override void OnPropertyChanged([CallerMemberName] String propertyName = null)
         {
+            base.OnPropertyChanged(propertyName);
             // The delegate is copied once so the null check and the call use the same handler.
             var handler = PropertyChanged;
             handler?.Invoke(this, new PropertyChangedEventArgs(propertyName));
