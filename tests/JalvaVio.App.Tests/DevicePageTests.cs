@@ -185,6 +185,13 @@ namespace JalvaVio.App.Tests
             }
             // The trend's header lines, then a sample of the device's measured values a second.
             WaitFor(() => Lines(".trd").Split('\n').Count(l => l.Contains(";2.346;64.3")) >= 2);
+            // The recording page's own bar shows the recording marker too; it has no stop action, and a tap does nothing.
+            var marker = HeadlessForms.Run(() => Descendants(Descendants(page).OfType<ParameterColumnView>().First()).OfType<Label>()
+                .Single(l => l.Text == Zalvaren.App.View.Core.Styles.JalvaVioIcon.ServiceRecordingActive));
+            Assert.True(HeadlessForms.Run(() => marker.IsVisible));
+            HeadlessForms.Run(() => marker.GestureRecognizers.OfType<TapGestureRecognizer>().Single().Command.Execute(null));
+            HeadlessForms.Drain();
+            Assert.True(ServiceRecordingManager.IsActive);
             HeadlessForms.Run(() => Button("ServiceRecordingStop").TapCommand.Execute(null));
             WaitFor(() => !ServiceRecordingManager.IsActive);
             var folder = ServiceRecordingManager.FolderName;

@@ -263,7 +263,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
             // IsBackNavEnabled, so taps on the arrow or back text always go back.
             var backIconTapGestureRecognizer = new TapGestureRecognizer()
             {
-                Command = new Command(backAction)
+                Command = new Command(() => backAction?.Invoke())
             };
 
             _backIcon.GestureRecognizers.Add(backIconTapGestureRecognizer);
@@ -321,7 +321,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
 
             _serviceRecordingIndicator.GestureRecognizers.Add(new TapGestureRecognizer()
             {
-                Command = new Command(async () => await _serviceRecordingAction?.Invoke())
+                Command = new Command(async () => await (_serviceRecordingAction?.Invoke() ?? Task.CompletedTask))
             });
 
             var animation = new Animation();
