@@ -12,7 +12,15 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
     /// </summary>
     public class ZalvarenCommentField : Frame
     {
-        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(ZalvarenCommentField), null, defaultBindingMode: BindingMode.TwoWay);
+        public static readonly BindableProperty TextProperty = BindableProperty.Create(nameof(Text), typeof(string), typeof(ZalvarenCommentField), null, defaultBindingMode: BindingMode.TwoWay,
+            propertyChanged: (bindable, oldValue, newValue) =>
+            {
+                var field = (ZalvarenCommentField)bindable;
+                if (field._commentField.Text != (string)newValue)
+                {
+                    field._commentField.Text = (string)newValue;
+                }
+            });
 
         private ILocalizationManager _localizer;
         private Editor _commentField;
