@@ -11,10 +11,10 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell
 		public ImageTitleSubTitleCell (string imageSource, string titleSource, string colorSource, string colorSourceBackground, string subTitleSource)
         {
             StackLayout main = new StackLayout { Orientation = StackOrientation.Horizontal };
-            // Vertical orientation puts the icon above the title block, not beside it.
+            // Horizontal orientation puts the icon beside the title block.
             StackLayout cellWrapper = new StackLayout
             {
-                Orientation = StackOrientation.Vertical,
+                Orientation = StackOrientation.Horizontal,
                 Padding = new Thickness(10, 10, 10, 10)
             };
 

@@ -12,10 +12,10 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell
 		public ImageTitleSubTitleInfoTitleCell (string imageSource, string titleSource, string colorSource, string colorSourceBackground, string subTitleSource, string infoTitleSource)
         {
             StackLayout main = new StackLayout { Orientation = StackOrientation.Horizontal };
-            // Because this stack is vertical, the icon sits above the three text lines.
+            // Because this stack is horizontal, the icon sits beside the three text lines.
             StackLayout cellWrapper = new StackLayout
             {
-                Orientation = StackOrientation.Vertical,
+                Orientation = StackOrientation.Horizontal,
                 Padding = new Thickness(10, 10, 10, 10)
             };
 

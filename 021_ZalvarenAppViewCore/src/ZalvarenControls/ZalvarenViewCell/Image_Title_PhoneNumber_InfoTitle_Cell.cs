@@ -14,7 +14,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls.ZalvarenViewCell
             StackLayout main = new StackLayout { Orientation = StackOrientation.Horizontal };
             StackLayout cellWrapper = new StackLayout
             {
-                Orientation = StackOrientation.Vertical,
+                Orientation = StackOrientation.Horizontal,
                 Padding = new Thickness(10, 10, 10, 10)
             };
 
