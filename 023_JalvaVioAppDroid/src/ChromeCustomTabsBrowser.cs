@@ -43,18 +43,47 @@ namespace JalvaVio.App.Droid
             customTabsIntent.Intent.AddFlags(ActivityFlags.NoHistory);
 
             Action<string> callback = null;
+            EventHandler<ActivityEventArgs> activityStateChanged = null;
+            var tabShown = false;
+            CancellationTokenRegistration registration = default;
             // The handler removes itself before setting the result, so each invocation completes
             // its task exactly once.
             callback = url =>
             {
                 OidcCallbackActivity.Callbacks -= callback;
-                browserTask.SetResult(new BrowserResult { Response = url });
+                CrossCurrentActivity.Current.ActivityStateChanged -= activityStateChanged;
+                registration.Dispose();
+                browserTask.TrySetResult(new BrowserResult { Response = url });
+            };
+
+            // The redirect reaches OidcCallbackActivity before this activity resumes, so resuming
+            // without it means the user closed the tab.
+            activityStateChanged = (_, e) =>
+            {
+                if (e.Activity != _context)
+                    return;
+                if (e.Event == ActivityEvent.Paused)
+                    tabShown = true;
+                else if (e.Event == ActivityEvent.Resumed && tabShown)
+                {
+                    OidcCallbackActivity.Callbacks -= callback;
+                    CrossCurrentActivity.Current.ActivityStateChanged -= activityStateChanged;
+                    registration.Dispose();
+                    browserTask.TrySetResult(new BrowserResult { ResultType = BrowserResultType.UserCancel });
+                }
             };
 
             OidcCallbackActivity.Callbacks += callback;
+            CrossCurrentActivity.Current.ActivityStateChanged += activityStateChanged;
 
-            // If the user closes the tab without a redirect, nothing ever completes the returned
-            // task.
+            registration = cancellationToken.Register(() =>
+            {
+                OidcCallbackActivity.Callbacks -= callback;
+                CrossCurrentActivity.Current.ActivityStateChanged -= activityStateChanged;
+                browserTask.TrySetCanceled(cancellationToken);
+            });
+
+            // If the user closes the tab without a redirect, the task ends as cancelled by the user.
             customTabsIntent.LaunchUrl(_context, Android.Net.Uri.Parse(options.StartUrl));
 
             // the system invokes our callback when the redirect URL is called
