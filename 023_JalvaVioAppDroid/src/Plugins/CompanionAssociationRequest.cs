@@ -36,6 +36,8 @@ namespace JalvaVio.App.Droid.Plugins
 
 		private string _errorMessage;
 
+		private BondStatusBroadcastReceiver _receiver;
+
 		public event EventHandler<AssociationProgressChangedEventArgs> AssociationProgress;
 		public static readonly int SELECT_DEVICE_REQUEST_CODE;
 
@@ -58,8 +60,13 @@ namespace JalvaVio.App.Droid.Plugins
 					Device = device.NativeDevice as BluetoothDevice;
 					if (Device != null)
 					{
-						// Each call registers another receiver for bond-state broadcasts.
+						// Each call replaces the receiver for bond-state broadcasts registered by the previous call.
 						var receiver = new BondStatusBroadcastReceiver(Device);
+						if (_receiver != null)
+						{
+							Application.Context.UnregisterReceiver(_receiver);
+						}
+						_receiver = receiver;
 						Application.Context.RegisterReceiver(receiver, new IntentFilter(BluetoothDevice.ActionBondStateChanged));
 						receiver.BondStateChanged += (_, args) =>
 						{
@@ -79,9 +86,9 @@ namespace JalvaVio.App.Droid.Plugins
 							AssociationProgress?.Invoke(this, new AssociationProgressChangedEventArgs { State = args.State, ErrorMessage = _errorMessage });
 						};
 						_companionDeviceManager = (CompanionDeviceManager)_context.GetSystemService(Context.CompanionDeviceService);
-						// The filter matches by name only. Device.Name is compiled as a regular
-						// expression, so regex characters in a name are not taken literally.
-						_filter = new BluetoothDeviceFilter.Builder().SetNamePattern(Pattern.Compile(Device.Name)).Build();
+						// The filter matches by address and, when the device has a name, by that
+						// name taken literally.
+						_filter = new BluetoothDeviceFilter.Builder().SetAddress(Device.Address).SetNamePattern(Device.Name == null ? null : Pattern.Compile(Pattern.Quote(Device.Name))).Build();
 						// SetSingleDevice(true) asks the system to confirm one matching device
 						// instead of showing a list.
 						_request = new AssociationRequest.Builder().AddDeviceFilter(_filter).SetSingleDevice(true).Build();
