@@ -90,7 +90,7 @@ namespace JalvaVio.App.Droid.Plugins
         {
             if (isPortrait)
             {
-                if (orientation >= 45 || orientation < 225)
+                if (orientation >= 45 && orientation < 225)
                 {
                     return OrientationEnum.Landscape1;
                 }
