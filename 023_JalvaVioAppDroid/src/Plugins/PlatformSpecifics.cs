@@ -164,12 +164,12 @@ namespace JalvaVio.App.Droid.Plugins
                 throw new FeatureNotSupportedException();
             }
 
-            var cleaned = string.Empty;
+            var cleaned = number;
 
             if (HasApiLevelN)
             {
                 // Formats for the device's format-locale country. If FormatNumber returns null,
-                // cleaned stays empty and the dialer opens with no number.
+                // cleaned keeps the number as given.
                 cleaned = PhoneNumberUtils.FormatNumber(number, Locale.GetDefault(Locale.Category.Format).Country) ?? cleaned;
             }
             else if (HasApiLevel(BuildVersionCodes.L)) // 21
@@ -205,8 +205,18 @@ namespace JalvaVio.App.Droid.Plugins
             var bounds = new Rect();
 
             var textView = new TextView(Android.App.Application.Context);
-            // Measured with a default TextView paint. Dividing by ScaledDensity gives scaled
-            // pixels, e.g. 90 px at density 3 gives 30.
+            if (fontName != null || isBold)
+            {
+                textView.Typeface = Typeface.Create(fontName, isBold ? TypefaceStyle.Bold : TypefaceStyle.Normal);
+            }
+
+            if (!float.IsNaN(fontSize))
+            {
+                textView.SetTextSize(Android.Util.ComplexUnitType.Sp, fontSize);
+            }
+
+            // Measured with the TextView paint, using the given font, size and bold flag when set.
+            // Dividing by ScaledDensity gives scaled pixels, e.g. 90 px at density 3 gives 30.
             textView.Paint.GetTextBounds(text, 0, text.Length, bounds);
             int height = bounds.Width();
 
