@@ -82,7 +82,7 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
         {
             // The session is closed before the base detach. If setup did not run,
             // _camera2BasicFragment is null here.
-            _camera2BasicFragment.CloseSession();
+            _camera2BasicFragment?.CloseSession();
             base.OnDetachedFromWindow();
         }
 
@@ -130,6 +130,11 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
         {
             base.OnLayout(changed, l, t, r, b);
 
+            if (_view == null)
+            {
+                return;
+            }
+
             // The inflated view is given exactly the page's size. For example, l=0 and r=1080
             // measure it at 1080 px wide.
             var msw = MeasureSpec.MakeMeasureSpec(r - l, MeasureSpecMode.Exactly);
@@ -138,7 +143,10 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
             _view.Measure(msw, msh);
             _view.Layout(0, 0, r - l, b - t);
  
-            UpdateFlashButton();
+            if (_camera2BasicFragment != null && _flashButton != null)
+            {
+                UpdateFlashButton();
+            }
         }
     }
 }
