@@ -74,9 +74,18 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
             else if (e.PropertyName == Zalvaren.App.View.Core.ZalvarenControls.CameraView.CameraOnProperty.PropertyName)
             {
                 var cameraView = (Zalvaren.App.View.Core.ZalvarenControls.CameraView)Element;
-                if (cameraView != null)
+                if (cameraView != null && cameraView.CameraOn)
                 {
                     LoadCamera(cameraView.FaceFront ? LensFacing.Front : LensFacing.Back);
+                }
+                else if (cameraView != null && _camera2BasicFragment != null)
+                {
+                    var activity = Plugin.CurrentActivity.CrossCurrentActivity.Current.Activity;
+                    if (activity != null)
+                    {
+                        activity.FragmentManager.BeginTransaction().Remove(_camera2BasicFragment).Commit();
+                        _camera2BasicFragment = null;
+                    }
                 }
             }
         }
