@@ -49,7 +49,7 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
         {
             if (handler != null && IsDeviceHost(error?.Url))
             {
-                handler.Proceed();
+                handler.Cancel();
                 return;
             }
             base.OnReceivedSslError(view, handler, error);
