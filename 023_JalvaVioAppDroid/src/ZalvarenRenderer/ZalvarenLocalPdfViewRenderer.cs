@@ -63,8 +63,8 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
                         Directory.Delete(dir, true);
                 }
 
-                // The folder is created before extraction. If extraction fails, the empty folder
-                // stops later attempts until it is removed.
+                // The folder is created before extraction. If extraction fails, the folder is
+                // removed so a later attempt extracts again.
                 if (!Directory.Exists(dir))
                 {
                     Directory.CreateDirectory(dir);
@@ -84,9 +84,11 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
                             Ioc.Current.GetInstance<ICompression>().Extract(stream, dir);
                         }
                     }
-                    catch (Exception)
+                    catch (Exception ex)
                     {
-                        
+                        System.Diagnostics.Debug.WriteLine(ex);
+                        if (Directory.Exists(dir))
+                            Directory.Delete(dir, true);
                     }
                 }
                 
