@@ -31,9 +31,11 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
         protected override void OnElementChanged(ElementChangedEventArgs<Xamarin.Forms.WebView> e)
         {
             base.OnElementChanged(e);
-            // Web content debugging is turned on for all WebViews in the process, every time an
-            // element changes.
+            // In debug builds, web content debugging is turned on for all WebViews in the process,
+            // every time an element changes.
+#if DEBUG
             WebView.SetWebContentsDebuggingEnabled(true);
+#endif
             
             if (e.NewElement != null)
             {
