@@ -32,6 +32,7 @@ namespace NormeBex.Business.SET
 		private CancellationToken _cancelToken;
 		private KeyItemSyncState _currentState;
 		private bool _isDirty;
+		private bool _isSyncTimerRunning;
         private int _startSyncTimer;
         private readonly IDeviceKeyRepository _deviceKeyRepository;
         private readonly ILogger<KeySyncManager> _logger;
@@ -56,10 +57,11 @@ namespace NormeBex.Business.SET
                 // Every set, including setting false, resets the countdown to 10 seconds, so
                 // further changes push the sync back.
                 _startSyncTimer = 10;
-                // A timer is started only on a false-to-true change, so repeated changes never
-                // stack timers.
-                if (!_isDirty && value)
+                // A timer is started only when the flag is set and no timer is running, so
+                // repeated changes never stack timers.
+                if (value && !_isSyncTimerRunning)
                 {
+                    _isSyncTimerRunning = true;
                     Device.StartTimer(TimeSpan.FromSeconds(1), () =>
                     {
                         // With one tick per second, the sync starts about 10 seconds after the
@@ -77,6 +79,7 @@ namespace NormeBex.Business.SET
                             return true;
                         }
 
+                        _isSyncTimerRunning = false;
                         return false;
                     });
                 }
