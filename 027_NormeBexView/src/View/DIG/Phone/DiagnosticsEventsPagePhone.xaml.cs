@@ -72,6 +72,12 @@ namespace NormeBex.View.View.DIG.Phone
 
         public DiagnosticsViewModel ViewModel { get; set; }
 
+        protected override void OnAppearing()
+        {
+            base.OnAppearing();
+            this.ViewModel.ShowEvents = true;
+        }
+
         protected override void OnDisappearing()
         {
             base.OnDisappearing();

@@ -26,7 +26,8 @@ namespace NormeBex.View.View.DIG.Phone
       var localizer = Ioc.Current.GetInstance<ILocalizationManager>();
 
       ViewModel = diagnosticsViewModel;
-      // Set here and cleared in OnDisappearing, so the flag is true only while this page is shown.
+      // Set here and in OnAppearing, cleared in OnDisappearing, so the flag is true only while
+      // this page is shown.
       ViewModel.ShowSerialSearch = true;
 
       BindingContext = ViewModel;
@@ -72,6 +73,12 @@ namespace NormeBex.View.View.DIG.Phone
 
     public SerialNumberResultListView SerialNumberSearchResults { get; set; }
 
+
+    protected override void OnAppearing()
+    {
+      base.OnAppearing();
+      ViewModel.ShowSerialSearch = true;
+    }
 
     protected override void OnDisappearing()
     {
