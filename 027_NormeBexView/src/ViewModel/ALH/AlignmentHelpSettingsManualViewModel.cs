@@ -197,6 +197,7 @@ namespace NormeBex.View.ViewModel.ALH
                 // Replacing the label lists can leave pickers at index -1. RecalculateAngle maps
                 // that back to 0.
                 RefreshUnits();
+                RecalculateAngle();
             }
         }
 
