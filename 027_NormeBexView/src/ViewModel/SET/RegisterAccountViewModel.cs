@@ -305,7 +305,7 @@ namespace NormeBex.View.ViewModel.SET
                     }
                     var app = Zalvaren.App.Core.Ioc.Ioc.Current.GetInstance<IInfoService>();
                     // Every selected index must point to a valid entry here; a -1 index throws and
-                    // the catch below only hides the HUD.
+                    // the catch below hides the HUD and shows the generic error text.
                     var resp = _settingsManager.RegisterAccount(Email,
                         Title,
                         Title2,
@@ -367,6 +367,11 @@ namespace NormeBex.View.ViewModel.SET
             {
                 IsLoading = false;
                 _progressHud.Dismiss();
+                Device.BeginInvokeOnMainThread(() =>
+                {
+                    _dialogService.ShowError(_localizer.GetRessource("Kopf_sId_171018_41"),
+                        _localizer.GetRessource("Kopf_sId_171018_22"), _localizer.GetRessource("5"));
+                });
             }
 		}
 
@@ -470,7 +475,7 @@ namespace NormeBex.View.ViewModel.SET
                         {
                             _dialogService.ShowError(_localizer.GetRessource("Kopf_sId_171018_42"),
                                 _localizer.GetRessource("Kopf_sId_171018_22"), _localizer.GetRessource("5"),
-                                () => { _onRegisterAccountCommonDataLoaded(false); });
+                                () => { _onRegisterAccountCommonDataLoaded?.Invoke(false); });
                         });
                     }
                     IsLoading = false;
