@@ -51,11 +51,15 @@ namespace ZALVAREN.EddDtmSuite.APP
             return Task.Run(() =>
             {
                 // DataCollectMode must be read from the device before the format is chosen. If
-                // that read fails, the step ends without setting IsFinished.
+                // that read fails, the step ends at once.
                 if (dm.DevData.GetVariable("DataCollectMode").Status !=
                     InstanceVariables.InstanceDataStatusTypes.Edited) //If the variables are not yet read
                 {
-                    if (!dm.ReadDeviceParameter(new List<string> { "DataCollectMode" })) return;
+                    if (!dm.ReadDeviceParameter(new List<string> { "DataCollectMode" }))
+                    {
+                        IsFinished = true;
+                        return;
+                    }
                 }
 
                 var _functions = new ProTracFunctions();
