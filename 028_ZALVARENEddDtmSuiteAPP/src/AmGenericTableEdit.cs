@@ -74,9 +74,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                         return PopupViewFactory.PopupViewType.textInput;
                     }
 
-                    // _selectionListViewModel is only rebuilt for list elements that have a device
-                    // variable, so otherwise this can still hold the model from an earlier
-                    // element.
+                    // _selectionListViewModel is rebuilt in GetUiElement for every list element.
                     PopupViewModel = _selectionListViewModel;
                     return PopupViewFactory.PopupViewType.selectionList;
                 default:
@@ -136,7 +134,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                         };
                         groupElement = uiList;
                         // A list element only gets items here when the parameter defines a
-                        // ListFunction. First() throws if that function returns an empty list.
+                        // ListFunction. No item is selected if that function returns an empty list.
                         var listFunction = parameter.PropertyList.GetItemByName("ListFunction") as ElementPropertyMethod;
                         if (listFunction != null)
                         {
@@ -145,7 +143,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                                 selectionList.Items.ToArray().Select(i =>
                                     new UiSelectionListItem
                                     { Data = i.NumValue.ToString(), Label = i.Label }).ToList();
-                            uiList.SelectedItem = uiList.Items.First();
+                            uiList.SelectedItem = uiList.Items.FirstOrDefault();
                         }
 
                         break;
@@ -227,6 +225,17 @@ namespace ZALVAREN.EddDtmSuite.APP
                                 }
                             };
                         }
+                    }
+                    else if (groupElement is UiElementList listElement)
+                    {
+                        _selectionListViewModel = new SelectionListViewModel(listElement, dm)
+                        {
+                            CloseMe = () =>
+                            {
+                                isCanceled = !_selectionListViewModel.IsOk;
+                                waitForOk.Set();
+                            }
+                        };
                     }
 
                     switch (pageElement.Type)
@@ -351,7 +360,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         {
             return Task.Run(() =>
             {
-                if (_state == ActionState.Input)
+                if (_state == ActionState.Input && _currentElement != null)
                 {
                     waitForOk.WaitOne();
 
