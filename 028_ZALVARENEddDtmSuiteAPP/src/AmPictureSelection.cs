@@ -129,9 +129,8 @@ namespace ZALVAREN.EddDtmSuite.APP
 			using (var rotatedImage = SKImage.FromBitmap(pictureBitmap))
 			using (var pictureData = rotatedImage.Encode(SKEncodedImageFormat.Jpeg, 100))
 			{
-				// OpenWrite does not truncate. If the new JPEG is shorter than the old file, the
-				// old trailing bytes stay in it.
-				using (var destinationStream = File.OpenWrite(pictureFileName))
+				// Create truncates the file, so no old trailing bytes stay after the new JPEG.
+				using (var destinationStream = File.Create(pictureFileName))
 				{
 					await pictureData.AsStream(true).CopyToAsync(destinationStream);
 					rotatedPictureData = pictureData.ToArray();
@@ -237,6 +236,8 @@ namespace ZALVAREN.EddDtmSuite.APP
 							success = false;
 						}
 
+						try
+						{
 						if (success && photoFileResult != null)
 						{
 							string pictureFullPath = string.Empty;
@@ -273,7 +274,7 @@ namespace ZALVAREN.EddDtmSuite.APP
 									using (var scaledImage = SKImage.FromBitmap(pictureBitmap))
 									using (var pictureData = scaledImage.Encode(SKEncodedImageFormat.Jpeg, 92))
 									{
-										using (var destinationStream = File.OpenWrite(pictureFullPath))
+										using (var destinationStream = File.Create(pictureFullPath))
                                         {
 											await pictureData.AsStream(true).CopyToAsync(destinationStream);
 										}
@@ -282,6 +283,11 @@ namespace ZALVAREN.EddDtmSuite.APP
 							}
 
 							dm.DevData.GetVariable(ParameterName).SetOnlineValue(pictureFullPath);
+						}
+						}
+						catch
+						{
+							// A picture that cannot be copied, decoded or written is not stored.
 						}
 
 						// This must run on every path, otherwise the worker thread waits forever.
