@@ -176,8 +176,8 @@ namespace ZALVAREN.EddDtmSuite.APP
 
             Task.Run(() => {
                 bool inAlarm = false;
-                // The read's result is stored in success but not used below; the backup is saved
-                // whenever the page is still open.
+                // The backup is saved only when the read succeeded, was not cancelled and the page
+                // is still open.
                 success = dm.ReadAllDeviceParameter(cancel.Token);
                 dm.ProgressCallback = progressCallback;
 
@@ -185,18 +185,22 @@ namespace ZALVAREN.EddDtmSuite.APP
                 // stays set.
                 if(!isClosing)
                 {
-                    // ExportTime is stamped before serialising so the saved data carries its own
-                    // export time.
-                    this.dm.DevData.GetVariable("ExportTime")?.SetOnlineValue(OsSpecificMethods.ToOADate(System.DateTime.UtcNow));
+                    ParameterBackupTransferState state = ParameterBackupTransferState.Success;
+                    if (success && !cancel.IsCancellationRequested)
+                    {
+                        // ExportTime is stamped before serialising so the saved data carries its own
+                        // export time.
+                        this.dm.DevData.GetVariable("ExportTime")?.SetOnlineValue(OsSpecificMethods.ToOADate(System.DateTime.UtcNow));
 
-                    var backupStore = DependencyService.Get<IParameterBackupService>();
+                        var backupStore = DependencyService.Get<IParameterBackupService>();
 
-                    var state = backupStore.InsertBackup(thisSerialnumber, dm.DevData.Serialize(), System.DateTime.UtcNow, 0,
-                                        dm.DevData.GetVariable("DeviceName").ValueStr,
-                                        int.Parse(dm.Context.DeviceTypeId),
-                                        dm.DevData.GetVariable("DeviceTag").ValueStr
-                                        );
-                    UpdateBackupList();
+                        state = backupStore.InsertBackup(thisSerialnumber, dm.DevData.Serialize(), System.DateTime.UtcNow, 0,
+                                            dm.DevData.GetVariable("DeviceName").ValueStr,
+                                            int.Parse(dm.Context.DeviceTypeId),
+                                            dm.DevData.GetVariable("DeviceTag").ValueStr
+                                            );
+                        UpdateBackupList();
+                    }
 
                     Device.BeginInvokeOnMainThread(() => {
                         ParentPage?.EnableSleepMode(true);
