@@ -14,9 +14,9 @@ namespace ZALVAREN.EddDtmSuite.APP
         public double Progress
         {
             get { return progress; }
-            // Setting this directly skips clamping and the bar width; only the bindable property
-            // path resizes the bar.
-            set { this.progress = value; }
+            // The setter goes through the bindable property, which clamps the value and resizes
+            // the bar.
+            set { SetValue(ProgressProperty, value); }
         }
 
         private static void OnProgressChanged(BindableObject bindable, object oldvalue, object newvalue)
