@@ -117,7 +117,9 @@ namespace ZALVAREN.EddDtmSuite.APP
         {
             base.OnAppearing();
 
+            _deviceModel.OnAppSleep -= AppOnSleep;
             _deviceModel.OnAppSleep += AppOnSleep;
+            _deviceModel.OnAppResume -= AppOnResume;
             _deviceModel.OnAppResume += AppOnResume;
 
             _isClosed = false;
@@ -153,8 +155,9 @@ namespace ZALVAREN.EddDtmSuite.APP
             }
             else
             {
-                // Subscribed on every appearance but removed only when the page is popped, so each
-                // reappearance adds another subscription.
+                // Subscribed on every appearance but removed only when the page is popped; any
+                // earlier subscription is removed first so only one stays active.
+                this._deviceModel.ConnectionStateChanged -= OnConnectionStateChanged;
                 this._deviceModel.ConnectionStateChanged += OnConnectionStateChanged;
 
                 _deviceModel.AuthenticationFailedCallback = () =>
