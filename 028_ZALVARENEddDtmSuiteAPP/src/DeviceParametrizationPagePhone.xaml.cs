@@ -187,6 +187,7 @@ namespace ZALVAREN.EddDtmSuite.APP
             base.OnAppearing();
 
             _leftNavigationBar.IsBackNavEnabled = true;
+            _deviceModel.ConnectionStateChanged -= OnConnectionStateChanged;
             _deviceModel.ConnectionStateChanged += OnConnectionStateChanged;
             // Replaced on every appearance; the running action is cancelled first so it cannot
             // keep talking to the device while the page pops.
