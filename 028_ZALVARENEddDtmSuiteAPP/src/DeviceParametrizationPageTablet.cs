@@ -221,6 +221,7 @@ namespace ZALVAREN.EddDtmSuite.APP {
             _leftNavigationBar.IsBackNavEnabled = true;
             // Subscribed on every appearance. CloseParametrization unsubscribes, and _isClosed is
             // reset here so a page shown again becomes active.
+            _deviceModel.ConnectionStateChanged -= OnConnectionStateChanged;
             _deviceModel.ConnectionStateChanged += OnConnectionStateChanged;
             _deviceModel.AuthenticationFailedCallback = () => {
                 // Any running action is cancelled and dropped before the page is closed, so it
