@@ -231,6 +231,8 @@ namespace ZALVAREN.EddDtmSuite.APP
         private void CreateItemsList()
         {
             _content.Children.Clear();
+            if (ItemsSource == null)
+                return;
             foreach (var item in ItemsSource)
             {
                 var child = (View) _template.CreateContent();
