@@ -59,6 +59,8 @@ namespace ZALVAREN.EddDtmSuite.APP
             // Clear first so that assigning a new list replaces the old views instead of adding to
             // them.
             _contentLayout.Children.Clear();
+            if (ItemsSource == null)
+                return;
             for (var i = 0; i < ItemsSource.Count; i++)
             {
                 var child = (View) _itemsTemplate.CreateContent();
