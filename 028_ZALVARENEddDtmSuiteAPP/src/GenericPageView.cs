@@ -276,23 +276,29 @@ namespace ZALVAREN.EddDtmSuite.APP
             var wait = new AutoResetEvent(false);
             ThreadHelper.BeginInvokeOnMainThread(async () =>
             {
-                if (DeviceDataModel.DeviceModel.IsConnected && !cancel.IsCancellationRequested)
+                try
                 {
-                    _viewModel.OnProgress(new ProgressInformation(0) { ShowProgress = true });
-
-                    // The read runs on a worker thread so the main thread stays responsive while
-                    // the job thread waits.
-                    await Task.Run(() => _viewModel.ReadDynVariables(false));
-
-                    // The page may have closed during the read; finalizing its elements afterwards
-                    // would touch a released view model.
-                    if (!IsClosed)
+                    if (DeviceDataModel.DeviceModel.IsConnected && !cancel.IsCancellationRequested)
                     {
-                        _viewModel.FinalizeUiElements(true, true);
-                        _viewModel.OnProgress(new ProgressInformation(0) { ShowProgress = false });
+                        _viewModel.OnProgress(new ProgressInformation(0) { ShowProgress = true });
+
+                        // The read runs on a worker thread so the main thread stays responsive while
+                        // the job thread waits.
+                        await Task.Run(() => _viewModel.ReadDynVariables(false));
+
+                        // The page may have closed during the read; finalizing its elements afterwards
+                        // would touch a released view model.
+                        if (!IsClosed)
+                        {
+                            _viewModel.FinalizeUiElements(true, true);
+                            _viewModel.OnProgress(new ProgressInformation(0) { ShowProgress = false });
+                        }
                     }
                 }
-                wait.Set();
+                finally
+                {
+                    wait.Set();
+                }
             });
             // Blocks the scheduler thread until the main-thread delegate calls Set, which it does
             // on every path, including disconnected or cancelled ones, so the wait cannot hang on
@@ -433,26 +439,31 @@ namespace ZALVAREN.EddDtmSuite.APP
                     // finished callback.
                     dataModel.Scheduler.Pause();
 
-                    var manager = action as ActionManager;
-                    // The popup is shown again for each step until the manager reports it is
-                    // finished, so a multi-step procedure reuses one loop.
-                    do
+                    try
                     {
-                        var view = manager.GetView(dataModel);
+                        var manager = action as ActionManager;
+                        // The popup is shown again for each step until the manager reports it is
+                        // finished, so a multi-step procedure reuses one loop.
+                        do
+                        {
+                            var view = manager.GetView(dataModel);
 
-                        await parametrizationViewController.ShowPopup(manager, view);
+                            await parametrizationViewController.ShowPopup(manager, view);
 
-                        await manager.Run();
+                            await manager.Run();
 
-                        await parametrizationViewController.ClosePopup();
+                            await parametrizationViewController.ClosePopup();
 
-                    } while (!manager.IsFinished);
+                        } while (!manager.IsFinished);
 
-                    // Runs before Resume so the UI is refreshed before the scheduler starts
-                    // reading again.
-                    finished?.Invoke();
-
-                    dataModel.Scheduler.Resume();
+                        // Runs before Resume so the UI is refreshed before the scheduler starts
+                        // reading again.
+                        finished?.Invoke();
+                    }
+                    finally
+                    {
+                        dataModel.Scheduler.Resume();
+                    }
                 }
             });
         }
