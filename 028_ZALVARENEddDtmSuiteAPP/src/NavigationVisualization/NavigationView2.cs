@@ -152,9 +152,11 @@ namespace ZALVAREN.EddDtmSuite.APP.NavigationVisualization
         /// </summary>
         public void Expand(string categoryName)
         {
-            // Matches only groups created so far by the item factory below; with no match, item is
-            // null and the next line throws.
+            // Matches only groups created so far by the item factory below; with no match, nothing
+            // is expanded.
             var item = _navigationItems.FirstOrDefault(navItem => navItem.LabelText == categoryName);
+            if (item == null)
+                return;
             item.Expand();
             Host.ScrollToAsync(item, ScrollToPosition.Start, true);
             item.Emphasize();
