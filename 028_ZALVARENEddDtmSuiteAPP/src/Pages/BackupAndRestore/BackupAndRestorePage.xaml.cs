@@ -385,7 +385,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.BackupAndRestore
             _assistantContainerPage = new AssistantContainerPage(this, assistantName, popupTitle)
             {
                 CancelAssistantText = _deviceModel.Dictionary.Text("12"),
-                CancelAssistantCommand = new Command(async () => await _mainNavigation.RootNavigation.PopAsync())
+                CancelAssistantCommand = new Command(async () =>
+                {
+                    await _mainNavigation.RootNavigation.PopAsync();
+                    _assistantContainerPage = null;
+                })
             };
             // Kept separately so CloseAssistant can cancel and release the assistant's view.
             // CloseAssistant never clears this field.
@@ -398,8 +402,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.BackupAndRestore
         {
             // Popups go to the open assistant while the container page exists, so they appear
             // above the pushed assistant and not on this page, which is underneath it. The
-            // reference is only cleared in CloseAssistant, so while it is set every popup goes to
-            // the container page.
+            // reference is cleared in CloseAssistant and by the cancel command, so while it is set
+            // every popup goes to the container page.
             if (_assistantContainerPage == null)
             {
                 await base.ShowPopup(bindingContext, popupType);

@@ -345,7 +345,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.Documentation
             _assistantContainerPage = new AssistantContainerPage(this, assistantName, popupTitle)
             {
                 CancelAssistantText = _deviceModel.Dictionary.Text("12"),
-                CancelAssistantCommand = new Command(async () => await _mainNavigation.RootNavigation.PopAsync())
+                CancelAssistantCommand = new Command(async () =>
+                {
+                    await _mainNavigation.RootNavigation.PopAsync();
+                    _assistantContainerPage = null;
+                })
             };
             // CloseAssistant uses this reference to cancel and release the assistant.
             _assistantview = _assistantContainerPage.AssistantPage;
