@@ -132,10 +132,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
         private void CalcSizes(Double vmResolutionDeviceFactor)
         {
-            // Only fontHeight scales with the device factor; the font itself keeps its point size.
+            // The font and the sizes derived from it scale with the device factor.
             // At factor 1: fontHeight 12, character width 9.6 and spaceLeft 33.6.
             fontHeight = fontSizePts * vmResolutionDeviceFactor;
-            fnt.Size = fontSizePts;
+            fnt.Size = fontHeight;
             textLEngthToWidthFactor = fontHeight * 0.8;
             spaceLeft = 3.5 * textLEngthToWidthFactor;
             spaceRight = textLEngthToWidthFactor * 4.5 ;

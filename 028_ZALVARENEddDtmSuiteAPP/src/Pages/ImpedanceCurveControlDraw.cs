@@ -192,7 +192,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         private void CalcSizes(double vmResolutionDeviceFactor)
         {
             fontHeight = fontSizePts * vmResolutionDeviceFactor;
-            fnt.Size = fontSizePts;
+            fnt.Size = fontHeight;
             textLEngthToWidthFactor = (fontHeight);
             //Platz links für Text auf y-Achse
             spaceLeft = 5 * textLEngthToWidthFactor;
@@ -638,7 +638,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
                 // The box position is handed to the view model, in outer view coordinates, for tap
                 // handling. It is enlarged by the cross size so the close button is included.
-                vm.ImpedanceDataRect = new Rect(ypos + spaceLeft + spaceLeft,
+                vm.ImpedanceDataRect = new Rect(ypos + spaceLeft,
                                                 0 + spaceTop,
                                                 dataWidth + crossSize,
                                                 dataHeight + crossSize);
