@@ -193,12 +193,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             {
                 if (Math.Abs(GraphHeightValue - value) > 0.0001)
                 {
-                    double OldValue = GraphWidthValue;
+                    double OldValue = GraphHeightValue;
                     GraphHeightValue = value;
-                    if (Math.Abs(GraphHeightValue) < 1)
+                    if (Math.Abs(OldValue) < 1)
                     {
                         ZoomScaleY = value / (MaxYValue - MinYValue);
                         OffsetY = ZoomScaleY * -MinY;
+                        CalculateMaxZoomScale();
                     }
                     else
                     {
@@ -208,7 +209,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                         }
                         else
                         {
-                            ZoomScaleY = value / 100;
+                            ZoomScaleY = ZoomScaleY / OldValue * value;
+                            OffsetY = OffsetY / OldValue * value;
+                            CalculateMaxZoomScale();
                         }
                     }
                 }
