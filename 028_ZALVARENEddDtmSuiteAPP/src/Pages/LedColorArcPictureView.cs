@@ -79,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             // The leading space separates the number from the unit in the labels.
             this.unit = " " + unit;
             double range = values[values.Length - 1].Item1 - values[0].Item1;
-            valueLabel = new string[6];
+            valueLabel = new string[values.Length];
             regions = new List<ArcRegion>();
             for (int i = 1; i < values.Length; i++)
             {
