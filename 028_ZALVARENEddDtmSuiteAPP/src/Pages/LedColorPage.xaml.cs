@@ -238,6 +238,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 // overwrite the value in progress. Resume at the end of this block must stay
                 // reachable on every path.
                 vm.DataModel.Scheduler.Pause();
+                try
+                {
                 UiElementTextBox uiet = uie as UiElementTextBox;
                 AmTextInput textInput = new AmTextInput() { UiElement = uiet, PageModel = vm };
                 // A single input can take several steps, such as entry followed by a transfer with
@@ -287,7 +289,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                     uiet.RestoreOriginalValue();
                 }
                 vm.UpdateUiElements(false, true);
-                vm.DataModel.Scheduler.Resume();
+                }
+                finally
+                {
+                    vm.DataModel.Scheduler.Resume();
+                }
             }
         }
         /// <summary>
