@@ -313,10 +313,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 // The scheduler is paused while the parameters are read in bulk and resumed only
                 // after the popup has closed.
                 dm.Scheduler.Pause();
-                await Parent.ShowPopup(this, PopupViewFactory.PopupViewType.progress);
-                await ReadDataAsync();
-                await Parent.ClosePopup();
-                dm.Scheduler.Resume();
+                try
+                {
+                    await Parent.ShowPopup(this, PopupViewFactory.PopupViewType.progress);
+                    await ReadDataAsync();
+                }
+                finally
+                {
+                    await Parent.ClosePopup();
+                    dm.Scheduler.Resume();
+                }
                 // The preselection is worked out again because the read may have changed the
                 // stored linearization documentation and LinAssist values.
                 if (isMetV2 || isPuls2x || isPulsP4)

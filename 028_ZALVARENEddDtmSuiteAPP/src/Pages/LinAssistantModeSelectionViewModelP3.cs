@@ -284,11 +284,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages {
     internal void ReadDataFromDevice() {
       ThreadHelper.BeginInvokeOnMainThread(async () => {
         this.dm.Scheduler.Pause();
-        await this._parent.ShowPopup(this, PopupViewFactory.PopupViewType.progress);
-        await this.ReadDataAsync();
-
-        await this._parent.ClosePopup();
-        this.dm.Scheduler.Resume();
+        try {
+          await this._parent.ShowPopup(this, PopupViewFactory.PopupViewType.progress);
+          await this.ReadDataAsync();
+        }
+        finally {
+          await this._parent.ClosePopup();
+          this.dm.Scheduler.Resume();
+        }
       });
     }
 
