@@ -170,6 +170,30 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
             Add("0.5", "0");
             Assert.False(((IWizardPageViewModel)table).ValidatePage());
             Add("4.5", "3000");
+
+            // A last row tapped and deleted: the new last row is selected, and Edit shows its point.
+            Add("6", "4000");
+            var alerts = new List<Xamarin.Forms.Internals.AlertArguments>();
+            MessagingCenter.Subscribe<Page, Xamarin.Forms.Internals.AlertArguments>(alerts, Page.AlertSignalName, (_, alert) => alerts.Add(alert));
+            try
+            {
+                // Shown as the platform shows it, so that its question is sent.
+                HeadlessForms.Run(() => typeof(VisualElement).GetProperty(nameof(VisualElement.IsPlatformEnabled)).SetValue(page, true));
+                HeadlessForms.Run(() => DemoDevice.Descendants(page).OfType<GridTable>().Single().SelectionChanged(2, 0));
+                HeadlessForms.Run(() => ((ICommand)table.GetType().GetProperty("DelCommand").GetValue(table)).Execute(null));
+                WaitFor(() => alerts.Count == 1);
+                HeadlessForms.Run(() => alerts[0].SetResult(true));
+                HeadlessForms.Drain();
+                HeadlessForms.Run(() => ((ICommand)table.GetType().GetProperty("EditCommand").GetValue(table)).Execute(null));
+                Assert.Equal((4.5).ToString("0.00"), table.GetType().GetProperty("InputValueH").GetValue(table));
+                HeadlessForms.Drain();
+                HeadlessForms.Run(() => ((ICommand)table.GetType().GetProperty("CancelCommand").GetValue(table)).Execute(null));
+                HeadlessForms.Drain();
+            }
+            finally
+            {
+                MessagingCenter.Unsubscribe<Page, Xamarin.Forms.Internals.AlertArguments>(alerts, Page.AlertSignalName);
+            }
             HeadlessForms.Run(() => assistant.RightCommand.Execute(null));
 
             // Kept for the function block, and the function block's unit group (level) is written.

@@ -214,8 +214,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                         DeletePoint();
                         UpdateTable(data);
                         // The same index is selected again, which after the delete lands on the
-                        // row that followed the removed one.
-                        OnSelectionChanged(editPointNo);
+                        // row that followed the removed one, or on the new last row.
+                        OnSelectionChanged(Math.Min(editPointNo, data.Count - 1));
                     }
                 });
             }
