@@ -97,7 +97,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 		void CalcSizes(double vmResolutionDeviceFactor)
 		{
 			fontHeight = fontSizePts * vmResolutionDeviceFactor;
-			fnt.Size = fontSizePts;
+			fnt.Size = fontHeight;
 			textLEngthToWidthFactor = fontHeight;
 
 			spaceLeft = 5 * textLEngthToWidthFactor;
