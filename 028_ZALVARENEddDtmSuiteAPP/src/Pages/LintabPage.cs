@@ -80,9 +80,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 		void UpdateTable(SensorLinTable data, bool isEmpty)
 		{
 			// The row-1 view (the table or the empty-text label) is assumed to be the last child
-			// added. The first call sees table as null and removes nothing. However, after an
-			// empty-table update the table field stays null, so the label is never removed.
-			if (table != null) grid.Children.Remove(grid.Children.Last());
+			// added. The first call finds only the curve control in row 0 and removes nothing.
+			if (grid.Children.Count > 1) grid.Children.Remove(grid.Children.Last());
 			if(isEmpty)
 			{
 				Label label = new Label()
