@@ -110,13 +110,23 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 // resumes only after the popup has closed.
                 dm.Scheduler.Pause();
 
-                await Parent.ShowPopup(this, PopupViewFactory.PopupViewType.progress);
-                // This is awaited so the values the table fill below uses have already been read
-                // from the device.
-                await ReadDataAsync();
-                await Parent.ClosePopup();
+                try
+                {
+                    await Parent.ShowPopup(this, PopupViewFactory.PopupViewType.progress);
+                    // This is awaited so the values the table fill below uses have already been read
+                    // from the device.
+                    await ReadDataAsync();
+                }
+                catch (Exception)
+                {
+                    return;
+                }
+                finally
+                {
+                    await Parent.ClosePopup();
 
-                dm.Scheduler.Resume();
+                    dm.Scheduler.Resume();
+                }
 
                 string lengthUnit;
                 string volumeUnit;
