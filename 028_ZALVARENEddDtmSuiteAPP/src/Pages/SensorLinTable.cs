@@ -395,7 +395,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 new SensorLinTableItem()
                 {
                     AdjustHeight = heightNew,
-                    AdjustLinPc = adjustedPercentNew,
+                    AdjustLinPc = adjustLinPcNew,
                     AdjustPc = checkPercent,
                     AdjustScaled = scaledNew,
                     HPercent = pcNew,
@@ -419,7 +419,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 new SensorLinTableItem()
                 {
                     AdjustHeight = heightNew,
-                    AdjustLinPc = adjustedPercentNew,
+                    AdjustLinPc = adjustLinPcNew,
                     AdjustPc = checkPercent,
                     AdjustScaled = scaledNew,
                     HPercent = pcNew,
