@@ -79,8 +79,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         {
             // Every new touch sequence starts as a possible click with no scaling, so state left
             // over from the previous gesture cannot leak in.
-            isScaling = false;
-            isMoved = false;
+            if (!isTouchActive)
+            {
+                isScaling = false;
+                isMoved = false;
+            }
             
             var pointTouch = points?.ToArray();
             if (pointTouch != null)
@@ -223,6 +226,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
         public override bool TouchesCancelled(IEnumerable<Point> points)
         {
+            isTouchActive = false;
             return true;
         }
 
@@ -267,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                     }
                 }
             }
-            // This is only cleared here; TouchesCancelled leaves isTouchActive set.
+            // This is cleared here and in TouchesCancelled.
             isTouchActive = false;
             return true;
         }
