@@ -481,7 +481,7 @@ namespace ZALVAREN.EddDtmSuite.APP.PictureGeneration
                     if (echoCurveDto.DistancePercent2Visible)
                     {
                         var detailsFormat = $"   {{0}}: {{1:{echoCurveDto.DistanceFormat}}} {{2}}; {{3:00}} %   ";
-                        details = string.Format(detailsFormat, echoCurveDto.DistanceText, echoCurveDto.DistanceValue, echoCurveDto.DistanceUnit, echoCurveDto.DistancePercentValue);
+                        details = string.Format(detailsFormat, echoCurveDto.Distance2Text, echoCurveDto.Distance2Value, echoCurveDto.DistanceUnit, echoCurveDto.DistancePercent2Value);
                     }
                     p.DrawTextOnFrame(details + "\n",
                         echoCurveDto.Distance2Value, Plotter.Plottables.Text.TextPosition.AboveCenter, labelSize, labelTextAlign, _black);

@@ -110,5 +110,7 @@ namespace ZALVAREN.Documentation.Contracts.DataObjects
         public double Distance2Value { get; set; }
 
         public bool DistancePercent2Visible { get; set; }
+
+        public double DistancePercent2Value { get; set; }
     }
 }
