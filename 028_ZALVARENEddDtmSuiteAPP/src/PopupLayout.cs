@@ -247,6 +247,7 @@ namespace ZALVAREN.EddDtmSuite.APP
 
                 backgroundFilter.Children.Remove(popupContent);
                 Children.Remove(backgroundFilter);
+                popupContent.Opacity = 1;
                 popupContent = null;
             }
         }
