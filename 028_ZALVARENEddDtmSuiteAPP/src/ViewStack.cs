@@ -86,11 +86,14 @@ namespace ZALVAREN.EddDtmSuite.APP
             if (view == this._popupContent)
             {
                 this.Children.Remove(view);
+                this._popupContent = null;
                 view = this.Children.LastOrDefault();
             }
 
             if (view == this._backgroundFilter)
             {
+                this._popupContent = null;
+                this._backgroundFilter = null;
                 this.Children.Remove(view);
                 view = this.Children.LastOrDefault();
             }
