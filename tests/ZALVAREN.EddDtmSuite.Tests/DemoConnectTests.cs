@@ -106,5 +106,51 @@ namespace ZALVAREN.EddDtmSuite.Tests
             Assert.Equal(simu.DeviceTag, simu.VvoData["DeviceTag"]);
             File.Delete(file);
         }
+
+        [Fact]
+        public void StatusBarKeepsReadingAfterTheEchoCurvesAutomaticRefreshIsSwitchedOff()
+        {
+            DeviceDataModel dm = ConnectDemoDevice(out _);
+            dm.InitializeScheduler();
+            int reads = 0;
+            // Queued while the echo curve page reads its data: the status bar, a service recording's
+            // echo reader and the page's automatic refresh, which the user then switches off.
+            dm.Scheduler.Pause();
+            dm.RegisterStatusReader((status, value, invalid) => Interlocked.Increment(ref reads));
+            dm.Scheduler.RegisterServiceRecordingEchoReader(new CommunicationJob { ExecuteJob = c => { } });
+            dm.Scheduler.RegisterDynValReader(new CommunicationJob { ExecuteJob = c => { }, Id = "EchoCurve" });
+            dm.Scheduler.UnRegisterDynValReader(false);
+            dm.Scheduler.Resume();
+
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            while (Volatile.Read(ref reads) < 2 && watch.Elapsed.TotalSeconds < 10) Thread.Sleep(50);
+            dm.Scheduler.Terminate();
+            Assert.True(reads >= 2);
+        }
+
+        [Fact]
+        public void AfterTheAppSleptALostDevicesReconnectWaitsForThePinItAsksFor()
+        {
+            Ioc.Current.RegisterSingle(Answer<IAppConfiguration>(new BranchConfiguration()));
+            var adapter = new BluetoothAdapterMock();
+            adapter.InitializeTestData();
+            var reconnect = new ReconnectManager
+            {
+                BluetoothAdapter = adapter,
+                ActiveBtDeviceAddress = adapter.SimuDevices.First(d => d.FrontDevice.DtmId == "11164").BluetoothDevice.Address,
+                // The device takes only its PIN, 4711, which the user types a moment after being asked.
+                DoDeviceCheckAndAuthentication = (cancel, pin) => (pin == "4711" ? ReconnectManager.DeviceCheckResult.ok : ReconnectManager.DeviceCheckResult.failedAuthentication, 0L),
+                NewBlePinUiRequest = (answer, waitTime) =>
+                {
+                    System.Threading.Tasks.Task.Delay(200).ContinueWith(_ => answer("4711"));
+                    return true;
+                }
+            };
+            reconnect.OnSleep();
+            reconnect.OnResume();
+
+            Assert.Equal(ReconnectManager.ReconnectResult.ok, reconnect.Reconnect());
+            Assert.True(adapter.IsConnected());
+        }
     }
 }
