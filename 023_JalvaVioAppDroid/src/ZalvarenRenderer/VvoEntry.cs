@@ -65,7 +65,7 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
                 if (source == null)
                     return null;
 
-                var length = (int)source.Length();
+                var length = source.Length();
                 if (length == 0)
                     return null;
 

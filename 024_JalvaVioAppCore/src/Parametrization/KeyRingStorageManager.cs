@@ -707,9 +707,7 @@ namespace JalvaVio.App.Core.Parametrization
                 device.Deleted = false;
             }
 
-            // The enums are compared by numeric value; the stored item uses the KeyItem status
-            // type while callers pass the KeyRingStorage type.
-            if ((int)device.BluetoothProtectionStatus != (int)status)
+            if (device.BluetoothProtectionStatus != status)
             {
                 changed = true;
             }
@@ -747,7 +745,7 @@ namespace JalvaVio.App.Core.Parametrization
                 device.Deleted = false;
             }
 
-            if ((int)device.ParameterProtectionStatus != (int)status)
+            if (device.ParameterProtectionStatus != status)
             {
                 changed = true;
             }
@@ -785,7 +783,7 @@ namespace JalvaVio.App.Core.Parametrization
                 device.Deleted = false;
             }
 
-            if ((int)device.TcpIpProtectionStatus != (int)status)
+            if (device.TcpIpProtectionStatus != status)
             {
                 changed = true;
             }

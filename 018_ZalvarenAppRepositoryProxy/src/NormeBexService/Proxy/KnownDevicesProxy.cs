@@ -52,7 +52,7 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService.Proxy
          _logger.Verbose("Execute http call: \"SendKnownDeviceConfirmationAsync\" on url: {Url}", url);
          // The task is returned without awaiting, so the response content is discarded and any
          // failure surfaces only through the returned task.
-         return _httpService.PostAsync(url, (object)null);
+         return _httpService.PostAsync(url, null);
       }
 
       /// <summary>
