@@ -10,12 +10,10 @@ namespace JalvaVio.App.Droid.Parametrization
         /// </summary>
         public JalvaVio.App.Core.Parametrization.IParametrizationContainer GetDiagnosticStartPage(Action<ZALVAREN.APP.ServiceInterface.IDiagnosis> startDiagnosticView)
         {
-            ParametrizationContainer cont = new ParametrizationContainer()
+            return new ParametrizationContainer()
             {
                 DeviceScanPage = ZALVAREN.EddDtmSuite.APP.DeviceScanPageBase.CreateDeviceScanPage(startDiagnosticView)
             };
-
-            return cont;
         }
     }
 }

@@ -191,22 +191,19 @@ namespace JalvaVio.App.Droid.Plugins
                 lm.GetRessource("KopfL_sId_220706_163153") + ": " + VersionTracking.CurrentVersion
             }; // zB: Native language: de-AT // Hersteller // Modell //Plattform // VersionString // VerisonTracking.CV
 
-            // infosExtended is the same list, not a copy, so the extended entries are appended to
-            // infos itself.
-            var infosExtended = infos;
             if (extended)
             {
                 // The numeric SDK level is printed next to the enum name and codename, for example
                 // "Sdk: 33 (Tiramisu) REL".
                 var sdk = (int)Build.VERSION.SdkInt;
-                infosExtended.Add($"Sdk: {sdk} ({Build.VERSION.SdkInt}) {Build.VERSION.Codename}");
-                infosExtended.Add("Incremental: " + Build.VERSION.Incremental);
-                infosExtended.Add("SecurityPatch: " + Build.VERSION.SecurityPatch);
-                infosExtended.Add("SOC: " + Build.SocManufacturer + " " + Build.SocModel);
+                infos.Add($"Sdk: {sdk} ({Build.VERSION.SdkInt}) {Build.VERSION.Codename}");
+                infos.Add("Incremental: " + Build.VERSION.Incremental);
+                infos.Add("SecurityPatch: " + Build.VERSION.SecurityPatch);
+                infos.Add("SOC: " + Build.SocManufacturer + " " + Build.SocModel);
             }
 
 
-            return infosExtended.ToArray();
+            return infos.ToArray();
         }
     }
 }

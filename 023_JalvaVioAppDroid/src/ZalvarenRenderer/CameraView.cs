@@ -67,8 +67,7 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
                 var cameraView = (Zalvaren.App.View.Core.ZalvarenControls.CameraView)Element;
                 if (cameraView != null)
                 {
-                    bool torchOn = cameraView.TorchOn;
-                    SetTorchMode(torchOn);
+                    SetTorchMode(cameraView.TorchOn);
                 }
             }
             else if (e.PropertyName == Zalvaren.App.View.Core.ZalvarenControls.CameraView.CameraOnProperty.PropertyName)

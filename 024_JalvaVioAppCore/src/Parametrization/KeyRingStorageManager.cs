@@ -205,12 +205,10 @@ namespace JalvaVio.App.Core.Parametrization
                 return null;
             }
 
-            var result = new BluetoothAuthentication
+            return new BluetoothAuthentication
             {
                 Pin = device.BluetoothInfo.Pin,
             };
-
-            return result;
         }
 
         /// <summary>
@@ -305,12 +303,10 @@ namespace JalvaVio.App.Core.Parametrization
                 return null;
             }
 
-            var result = new TcpAuthentication
+            return new TcpAuthentication
             {
                 Psk = device.TcpIpInfo.Psk,
             };
-
-            return result;
         }
 
         /// <summary>
@@ -393,12 +389,10 @@ namespace JalvaVio.App.Core.Parametrization
                 return null;
             }
 
-            var result = new DefaultUserAuthorization
+            return new DefaultUserAuthorization
             {
                 Pin = device.DefaultUserInfo.Pin,
             };
-
-            return result;
         }
 
         /// <summary>
@@ -484,14 +478,12 @@ namespace JalvaVio.App.Core.Parametrization
 
             // The result is deferred: it is evaluated when enumerated and reflects the item as
             // read at this call.
-            var result = device.UserInfos.Where(x => !x.Deleted).Select(x => new UserAuthorization
+            return device.UserInfos.Where(x => !x.Deleted).Select(x => new UserAuthorization
             {
                 Pin = x.Pin,
                 User = x.Username,
                 LastUse = x.LastUsageDateUtc,
             });
-
-            return result;
         }
 
         /// <summary>
@@ -987,16 +979,14 @@ namespace JalvaVio.App.Core.Parametrization
         {
             var keyRingStorageContainer = this.GetKeyRingStorageContainer();
             // This counts by the container's flag only, without opening the items.
-            var countKeyItems = keyRingStorageContainer.SerialNumbers.Count(x => !x.Deleted);
-            return countKeyItems;
+            return keyRingStorageContainer.SerialNumbers.Count(x => !x.Deleted);
         }
 
         public async Task<List<KeyItemDto>> GetKeyItemsAsync(IEnumerable<string> serialNumberFilter)
         {
             var items = await this.GetKeyItemsAsync(true);
             // Filtering is by exact serial number and runs over all items, deleted ones included.
-            var result = items.Where(x => serialNumberFilter.Contains(x.SerialNumber)).ToList();
-            return result;
+            return items.Where(x => serialNumberFilter.Contains(x.SerialNumber)).ToList();
         }
 
         public async Task<List<KeyItemDto>> GetKeyItemsAsync(bool includingDeletedItems)
@@ -1106,8 +1096,7 @@ namespace JalvaVio.App.Core.Parametrization
             var allKeyItems = await this.GetKeyItemsAsync(true);
 
             // The hash covers deleted items too, so marking an item deleted changes it.
-            var hashAsHexDigits = KeySyncHasher.GetSHA256Hash(allKeyItems);
-            return hashAsHexDigits;
+            return KeySyncHasher.GetSHA256Hash(allKeyItems);
         }
 
         public async Task<List<KeySyncItemDto>> GetAllKeySyncItemsAsync()
@@ -1261,8 +1250,7 @@ namespace JalvaVio.App.Core.Parametrization
             {
                 // Stored JSON is upgraded to the latest item version when read; stored bytes stay
                 // in their old form until the item is written again.
-                var keyRingStorage = KeySyncSerializer.DeserializeToLatestVersion(json);
-                return keyRingStorage;
+                return KeySyncSerializer.DeserializeToLatestVersion(json);
             }
             catch
             {
@@ -1334,8 +1322,7 @@ namespace JalvaVio.App.Core.Parametrization
         private KeyItemContainerItemDto GetKeyRingStorageKeyItemContainerItem(string serialNumber)
         {
             var keyRingStorageContainer = this.GetKeyRingStorageContainer();
-            var item = keyRingStorageContainer.SerialNumbers.FirstOrDefault(x => x.SerialNumber.Equals(serialNumber));
-            return item;
+            return keyRingStorageContainer.SerialNumbers.FirstOrDefault(x => x.SerialNumber.Equals(serialNumber));
         }
 
         private KeyItemContainerDto GetKeyRingStorageContainer()
@@ -1437,9 +1424,7 @@ namespace JalvaVio.App.Core.Parametrization
 
             // A stored value that is not a JSON date makes this throw; unlike the container there
             // is no fallback here.
-            var keyRingStorageContainer = JsonConvert.DeserializeObject<DateTime>(json);
-
-            return keyRingStorageContainer;
+            return JsonConvert.DeserializeObject<DateTime>(json);
         }
 
         public void StoreIsAccountKeyItemSyncActive(bool active)
@@ -1455,8 +1440,7 @@ namespace JalvaVio.App.Core.Parametrization
                 this.StoreIsAccountKeyItemSyncActive(true);
             }
 
-            var isActive = this._keyValueStore.Load<bool>(NormeBexConstants.KeyRingStorage.IsAccountKeyItemSyncActiveKey);
-            return isActive;
+            return this._keyValueStore.Load<bool>(NormeBexConstants.KeyRingStorage.IsAccountKeyItemSyncActiveKey);
         }
 
         public void StoreIsDeviceDataSyncActive(bool active)
@@ -1473,8 +1457,7 @@ namespace JalvaVio.App.Core.Parametrization
                 this.StoreIsDeviceDataSyncActive(true);
             }
 
-            var isActive = this._keyValueStore.Load<bool>(NormeBexConstants.KeyRingStorage.IsDeviceDataSyncActiveKey);
-            return isActive;
+            return this._keyValueStore.Load<bool>(NormeBexConstants.KeyRingStorage.IsDeviceDataSyncActiveKey);
         }
 
         /// <summary>

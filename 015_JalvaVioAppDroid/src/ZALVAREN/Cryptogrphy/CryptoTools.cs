@@ -33,8 +33,7 @@ namespace ZALVAREN.Cryptogrphy
         {
             using (SHA256 sha256Hash = SHA256.Create())
             {
-                byte[] hash = sha256Hash.ComputeHash(bytes);
-                return hash;
+                return sha256Hash.ComputeHash(bytes);
             }
         }
 

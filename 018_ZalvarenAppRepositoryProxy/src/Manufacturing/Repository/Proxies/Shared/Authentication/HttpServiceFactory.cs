@@ -32,8 +32,7 @@ namespace Manufacturing.Repository.Proxies.Shared.Authentication
         {
             var httpClient = GetHttpClient();
             IDataSerializer dataSerializer = new DefaultJsonSerializer();
-            var httpService = new HttpClientHttpService(_loggerFactory, httpConfigurationProvider, httpClient, dataSerializer);
-            return httpService;
+            return new HttpClientHttpService(_loggerFactory, httpConfigurationProvider, httpClient, dataSerializer);
         }
 
         public System.Net.Http.HttpClient GetHttpClient()
