@@ -157,7 +157,7 @@ namespace JalvaVio.App.Droid
         {
             // Codes 1 to 3 must match the codes used when the permission service asks for
             // permissions; other codes go to the base class.
-            if (requestCode == 1)
+            if (requestCode == PermissionsService.RequestLocation)
             {
                 // Only exactly one granted result counts, and an empty result, as on a cancelled
                 // request, counts as denied.
@@ -166,14 +166,14 @@ namespace JalvaVio.App.Droid
                 else
                     _permissionsService.OnRequestBluetoothPermissionsResult(false);
             }
-            else if (requestCode == 2)
+            else if (requestCode == PermissionsService.RequestCamera)
             {
                 if (grantResults.Length == 1 && grantResults[0] == Android.Content.PM.Permission.Granted)
                     _permissionsService.OnRequestCameraPermissionsResult(true);
                 else
                     _permissionsService.OnRequestCameraPermissionsResult(false);
             }
-            else if (requestCode == 3)
+            else if (requestCode == PermissionsService.RequestStorage)
             {
                 // Storage needs both requested permissions granted, in a result of exactly two
                 // entries.

@@ -265,7 +265,7 @@ namespace JalvaVio.App.Droid
             // to PermissionsService callbacks.
             Xamarin.Essentials.Platform.OnRequestPermissionsResult(requestCode, permissions, grantResults);
 
-            if (requestCode == 1) //BLUETOOTH //Request Location
+            if (requestCode == PermissionsService.RequestLocation) //BLUETOOTH //Request Location
             {
                 if (grantResults.Length == 1 && grantResults[0] == Permission.Granted)
                 {
@@ -276,9 +276,9 @@ namespace JalvaVio.App.Droid
                     _permissionsService.OnRequestBluetoothPermissionsResult(false);
                 }
             }
-            else if(requestCode == 5) //BLUTOOTH //Request Location, Scan & Connect
+            else if(requestCode == PermissionsService.RequestBluetooth) //BLUTOOTH //Request Location, Scan & Connect
             {
-                // Request code 5 counts as granted only when exactly three permissions are
+                // RequestBluetooth counts as granted only when exactly three permissions are
                 // returned and all of them are granted.
                 if (grantResults.Length == 3 && grantResults.All(item => item == Permission.Granted))
                 { 
@@ -289,7 +289,7 @@ namespace JalvaVio.App.Droid
                     _permissionsService.OnRequestBluetoothPermissionsResult(false);
                 }
             }
-            else if (requestCode == 4) //NFC
+            else if (requestCode == PermissionsService.RequestNfc) //NFC
             {
                 if (grantResults.Length == 1 && grantResults[0] == Permission.Granted)
                 {
@@ -300,7 +300,7 @@ namespace JalvaVio.App.Droid
                     _permissionsService.OnRequestNfcPermissionsResult(false);
                 }
             }
-            else if (requestCode == 2) //CAMERA
+            else if (requestCode == PermissionsService.RequestCamera) //CAMERA
             {
                 if (grantResults.Length == 1 && grantResults[0] == Permission.Granted)
                 {
@@ -311,7 +311,7 @@ namespace JalvaVio.App.Droid
                     _permissionsService.OnRequestCameraPermissionsResult(false);
                 }
             }
-            else if (requestCode == 3) //STORAGE
+            else if (requestCode == PermissionsService.RequestStorage) //STORAGE
             {
                 // Storage counts as granted only when both requested permissions are granted.
                 if (grantResults.Length == 2 && grantResults[0] == Permission.Granted && grantResults[1] == Permission.Granted)

@@ -77,7 +77,7 @@ namespace JalvaVio.App.Droid.Plugins
 
 		public bool IsAndroidCertificateHackRequired => !IsAndroidOsVersionGreaterOrEqualLollipop;
 
-		public bool IsAndroidOsVersionGreaterOrEqualLollipop => (int)Build.VERSION.SdkInt >= 21;
+		public bool IsAndroidOsVersionGreaterOrEqualLollipop => Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop;
 
         public bool HasFeatureBluetoothLe()
         {

@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 using System.Threading.Tasks;
 using Framework.Http.Contract;
 using Zalvaren.App.Repository.Proxy.NormeBexService.Exceptions;
@@ -37,11 +38,11 @@ namespace Zalvaren.App.Repository.Proxy.NormeBexService
                 Console.WriteLine(e);
                 // 423 means the device is locked out and 401 that it is not yet confirmed; each
                 // becomes its own exception, without the inner HTTP error.
-                if (e.StatusCode == 423)
+                if (e.StatusCode == (int)HttpStatusCode.Locked)
                 {
                     throw new KnownDeviceLockedOutException();
                 }
-                else if (e.StatusCode == 401)
+                else if (e.StatusCode == (int)HttpStatusCode.Unauthorized)
                 {
                     throw new KnownDeviceNotConfirmedException();
                 }

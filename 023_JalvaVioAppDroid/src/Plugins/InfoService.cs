@@ -113,7 +113,7 @@ namespace JalvaVio.App.Droid.Plugins
 
         public bool IsAndroidOsVersionGreaterOrEqualLollipop
         {
-            get { return (int)Build.VERSION.SdkInt >= 21; }
+            get { return Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop; }
         }
 
         public bool HasFeatureBluetoothLe
@@ -127,7 +127,7 @@ namespace JalvaVio.App.Droid.Plugins
             {
                 // Up to API 30, Bluetooth LE scanning needs fine location. From API 31 it needs
                 // the separate scan and connect permissions, and both must be granted.
-                if ((int)Build.VERSION.SdkInt <= 30)
+                if (Build.VERSION.SdkInt <= BuildVersionCodes.R)
                 {
                     if (ContextCompat.CheckSelfPermission(CrossCurrentActivity.Current.Activity, Android.Manifest.Permission.AccessFineLocation) ==
                        Permission.Granted)
