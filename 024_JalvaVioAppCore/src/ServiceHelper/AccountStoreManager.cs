@@ -79,8 +79,8 @@ namespace JalvaVio.App.Core.ServiceHelper
         /// </summary>
         public bool IsAccountStoredAndValid()
         {
-            var isAccountStoredAndValid = _keyValueStore.Load<bool>(NormeBexConstants.User.IsAccountValidated);
-            return IsAccountStored() && isAccountStoredAndValid;
+            var isAccountValidated = _keyValueStore.Load<bool>(NormeBexConstants.User.IsAccountValidated);
+            return IsAccountStored() && isAccountValidated;
         }
 
         public void SetAccountNotValid()
