@@ -7,10 +7,10 @@ public class MissingRequiredTypeException : Exception
 {
     public IEnumerable<RequiredType> MissingTypes { get; }
 
-    public MissingRequiredTypeException(string message, IEnumerable<RequiredType> missingTypeException) : base(message)
+    public MissingRequiredTypeException(string message, IEnumerable<RequiredType> missingTypes) : base(message)
     {
         // Holds the same sequence the binder found missing; it is lazy, so it is re-evaluated each
         // time it is read.
-        MissingTypes = missingTypeException;
+        MissingTypes = missingTypes;
     }
 }
