@@ -147,10 +147,8 @@ namespace JalvaVio.App.Droid
         public override void OnConfigurationChanged(Android.Content.Res.Configuration newConfig)
         {
             base.OnConfigurationChanged(newConfig);
-            // The value is true in portrait although the name says landscape; receivers get it as
-            // is.
-            var orientationIsLandscape = newConfig.Orientation == Android.Content.Res.Orientation.Portrait;
-            _orientation.NotifyConfigurationChanged(orientationIsLandscape);
+            var orientationIsPortrait = newConfig.Orientation == Android.Content.Res.Orientation.Portrait;
+            _orientation.NotifyConfigurationChanged(orientationIsPortrait);
         }
 
         public override void OnRequestPermissionsResult(int requestCode, string[] permissions, [Android.Runtime.GeneratedEnum] Android.Content.PM.Permission[] grantResults)
