@@ -218,9 +218,9 @@ namespace JalvaVio.App.Droid.Plugins
             // Measured with the TextView paint, using the given font, size and bold flag when set.
             // Dividing by ScaledDensity gives scaled pixels, e.g. 90 px at density 3 gives 30.
             textView.Paint.GetTextBounds(text, 0, text.Length, bounds);
-            int height = bounds.Width();
+            int width = bounds.Width();
 
-            return height / Android.Content.Res.Resources.System.DisplayMetrics.ScaledDensity;
+            return width / Android.Content.Res.Resources.System.DisplayMetrics.ScaledDensity;
           
         }
     }
