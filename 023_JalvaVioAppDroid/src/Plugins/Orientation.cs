@@ -53,8 +53,8 @@ namespace JalvaVio.App.Droid.Plugins
         public void StartOrientationListener()
         {
             _isActive = true;
-            var magnetometerValue = _sensorManager.GetDefaultSensor(SensorType.Orientation);
-            _sensorManager?.RegisterListener(this, magnetometerValue, SensorDelay.Ui);
+            var orientationSensor = _sensorManager.GetDefaultSensor(SensorType.Orientation);
+            _sensorManager?.RegisterListener(this, orientationSensor, SensorDelay.Ui);
             _orientation = GetOrientation();
         }
 
