@@ -46,15 +46,15 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
                 // ZalvarenExportFiles. If any step fails, a toast is shown and no e-mail is sent.
                 if (!string.IsNullOrEmpty(attachmentData))
                 {
-                    Java.IO.File file2 = this.Context.GetExternalFilesDir(null);
+                    Java.IO.File externalFilesDir = this.Context.GetExternalFilesDir(null);
 
-                    string filePath2 = System.IO.Path.Combine(file2.Path, "ZalvarenExportFiles");
+                    string exportFolderPath = System.IO.Path.Combine(externalFilesDir.Path, "ZalvarenExportFiles");
 
-                    if (!System.IO.Directory.Exists(filePath2))
+                    if (!System.IO.Directory.Exists(exportFolderPath))
                     {
                         try
                         {
-                            System.IO.Directory.CreateDirectory(filePath2);
+                            System.IO.Directory.CreateDirectory(exportFolderPath);
                         }
                         catch (Exception)
                         {
@@ -63,7 +63,7 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
                         }
                     }
 
-                    Java.IO.File file = new Java.IO.File(System.IO.Path.Combine(filePath2, attachmentFileName));
+                    Java.IO.File file = new Java.IO.File(System.IO.Path.Combine(exportFolderPath, attachmentFileName));
                     try
                     {
                         using (var writer = new BufferedWriter(new FileWriter(file)))
