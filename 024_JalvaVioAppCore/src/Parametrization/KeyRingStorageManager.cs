@@ -1004,10 +1004,10 @@ namespace JalvaVio.App.Core.Parametrization
                     // false.
                     if (includingDeletedItems)
                     {
-                        var keyRingStorage = this.GetKeyRingStorageDeviceKeyItem(keyItem.SerialNumber);
-                        if (keyRingStorage != null)
+                        var device = this.GetKeyRingStorageDeviceKeyItem(keyItem.SerialNumber);
+                        if (device != null)
                         {
-                            result.Add(keyRingStorage);
+                            result.Add(device);
                         }
                     }
                     else
@@ -1017,10 +1017,10 @@ namespace JalvaVio.App.Core.Parametrization
                             continue;
                         }
 
-                        var keyRingStorage = this.GetKeyRingStorageDeviceKeyItem(keyItem.SerialNumber);
-                        if (keyRingStorage != null && keyRingStorage.Deleted == false)
+                        var device = this.GetKeyRingStorageDeviceKeyItem(keyItem.SerialNumber);
+                        if (device != null && device.Deleted == false)
                         {
-                            result.Add(keyRingStorage);
+                            result.Add(device);
                         }
                     }
                 }
