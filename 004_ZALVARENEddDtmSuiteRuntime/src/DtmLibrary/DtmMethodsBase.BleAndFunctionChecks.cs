@@ -1,8 +1,3 @@
-using System;
-using System.Globalization;
-using ZALVAREN.EddDtmSuite.Runtime.Text;
-using ZALVAREN.EddDtmSuite.Runtime.Variables;
-
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
@@ -26,31 +21,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool IsFunctionAvailable(string functionName)
         {
             return !string.IsNullOrEmpty(functionName) && GetType().GetMethod(functionName) != null;
-        }
-    }
-
-    public partial class ProTracFunctions
-    {
-        /// <summary>
-        /// A peak time of the device (seconds since 1970) as sortable date text; the text itself
-        /// when it is no number.
-        /// </summary>
-        public string PeakValTimeStr(string value)
-        {
-            if (!double.TryParse((value ?? "").Trim(), NumberStyles.Float, CultureInfo.InvariantCulture, out double seconds))
-                return value;
-            return new DateTime(1970, 1, 1).AddSeconds(seconds).ToString("s", CultureInfo.InvariantCulture);
-        }
-    }
-
-    public static class TimeSpanExtensions
-    {
-        /// <summary>
-        /// Days, hours, minutes and seconds of an operating time, e.g. "3 d 04:05:06".
-        /// </summary>
-        public static string FormatTimeSpan(this TimeSpan span, TextProvider textProvider)
-        {
-            return string.Format(CultureInfo.InvariantCulture, "{0} d {1:00}:{2:00}:{3:00}", (int)span.TotalDays, span.Hours, span.Minutes, span.Seconds);
         }
     }
 }
