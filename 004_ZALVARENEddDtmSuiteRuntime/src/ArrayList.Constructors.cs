@@ -4,7 +4,7 @@ using System.Collections.Generic;
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
     /// <summary>
-    /// The constructor with an initial capacity that the trend of the device model (010) uses.
+    /// The constructor with an initial capacity that the trend of the device model (ZALVAREN.EddDtmSuite) uses.
     /// </summary>
     public partial class ArrayList
     {

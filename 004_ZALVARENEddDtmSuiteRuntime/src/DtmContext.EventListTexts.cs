@@ -3,7 +3,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
     using System.Xml.Serialization;
 
     /// <summary>
-    /// The event list texts the device documentation (028) takes from the context: the labels and
+    /// The event list texts the device documentation of ZALVAREN.EddDtmSuite.APP takes from the context: the labels and
     /// the value lists of the event list. They are not saved with the context; until the app sets
     /// them they are null and the documentation goes without them.
     /// </summary>

@@ -1,7 +1,7 @@
 namespace ZALVAREN.EddDtmSuite.Runtime
 {
     /// <summary>
-    /// The one data set of the lock-and-verify steps that the device model (010) hands between
+    /// The one data set of the lock-and-verify steps that the device model (ZALVAREN.EddDtmSuite) hands between
     /// them, and whether the PIN given is the emergency code.
     /// </summary>
     public partial class SilLockAndVerifyData

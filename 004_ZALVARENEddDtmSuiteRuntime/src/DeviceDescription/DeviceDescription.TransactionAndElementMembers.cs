@@ -5,7 +5,7 @@ using System.Xml.Serialization;
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 {
     /// <summary>
-    /// Members of the device description the device model (010) sets when it adds transactions and
+    /// Members of the device description the device model (ZALVAREN.EddDtmSuite) sets when it adds transactions and
     /// page elements of its own.
     /// </summary>
     public partial class VvoTransaction

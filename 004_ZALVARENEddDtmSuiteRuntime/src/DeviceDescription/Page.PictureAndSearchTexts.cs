@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 {
     /// <summary>
-    /// What the device screens (028) read of a page: its picture, its picture generator, the extra
+    /// What the device screens (ZALVAREN.EddDtmSuite.APP) read of a page: its picture, its picture generator, the extra
     /// texts the page search finds it by, and a property without device context.
     /// </summary>
     public partial class Page

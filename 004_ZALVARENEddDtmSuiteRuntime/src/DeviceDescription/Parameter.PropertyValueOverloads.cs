@@ -5,7 +5,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
 {
     /// <summary>
-    /// Shorter forms of the property evaluation that the device model (010) calls.
+    /// Shorter forms of the property evaluation that the device model (ZALVAREN.EddDtmSuite) calls.
     /// </summary>
     public partial class Parameter
     {

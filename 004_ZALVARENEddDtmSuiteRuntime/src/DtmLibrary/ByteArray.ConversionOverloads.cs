@@ -3,7 +3,7 @@ using System;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// Forms of the conversions the device model (010) calls.
+    /// Forms of the conversions the device model (ZALVAREN.EddDtmSuite) calls.
     /// </summary>
     public partial class ByteArray
     {

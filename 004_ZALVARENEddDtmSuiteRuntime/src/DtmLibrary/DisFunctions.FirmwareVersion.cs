@@ -1,7 +1,7 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// The firmware version text the device model (010) shows for a display.
+    /// The firmware version text the device model (ZALVAREN.EddDtmSuite) shows for a display.
     /// </summary>
     public partial class DisFunctions
     {

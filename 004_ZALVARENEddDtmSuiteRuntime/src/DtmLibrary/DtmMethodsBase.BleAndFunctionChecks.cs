@@ -1,7 +1,7 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// Device function members the device model (010) calls.
+    /// Device function members the device model (ZALVAREN.EddDtmSuite) calls.
     /// </summary>
     public partial class DtmMethodsBase
     {

@@ -5,7 +5,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// What the device screens (028) call on the method classes: a variable of a block changed by
+    /// What the device screens (ZALVAREN.EddDtmSuite.APP) call on the method classes: a variable of a block changed by
     /// the user, the test functions offered in DTM test mode, and the curve table editor of the
     /// linearisation assistant filled from the device data.
     /// </summary>

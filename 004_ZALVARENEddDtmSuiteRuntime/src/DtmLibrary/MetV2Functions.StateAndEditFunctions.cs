@@ -3,7 +3,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// MET V2 members the device model (010) calls.
+    /// MET V2 members the device model (ZALVAREN.EddDtmSuite) calls.
     /// </summary>
     public partial class MetV2Functions
     {

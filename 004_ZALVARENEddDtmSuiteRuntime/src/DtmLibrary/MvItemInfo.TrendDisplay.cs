@@ -1,7 +1,7 @@
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// The last value and unit the trend of the device model (010) shows for an item.
+    /// The last value and unit the trend of the device model (ZALVAREN.EddDtmSuite) shows for an item.
     /// </summary>
     public partial class MvItemInfo
     {

@@ -7,7 +7,7 @@ using System.Xml.Serialization;
 namespace ZALVAREN.EddDtmSuite.Runtime.Text
 {
     /// <summary>
-    /// The fallback language and the text search the device model (010) calls.
+    /// The fallback language and the text search the device model (ZALVAREN.EddDtmSuite) calls.
     /// </summary>
     public partial class TextProvider
     {

@@ -4,7 +4,7 @@ using System.Xml.Serialization;
 namespace ZALVAREN.EddDtmSuite.Runtime.Variables
 {
     /// <summary>
-    /// State resets the device model (010) calls after a download and for a new connection.
+    /// State resets the device model (ZALVAREN.EddDtmSuite) calls after a download and for a new connection.
     /// </summary>
     public partial class InstanceVariables
     {
