@@ -582,7 +582,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             if (arg.GenerateMaxEnumList == false)
             {
-                value.Visible = (bool)visible(arg);
+                value.Visible = visible(arg);
             }
         }
 

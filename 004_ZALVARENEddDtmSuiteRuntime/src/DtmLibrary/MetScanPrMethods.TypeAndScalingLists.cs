@@ -248,7 +248,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				// FbSensorType is read from block 1 whatever arg.BlockNo is, but only if FbType
 				// exists for the current block. Otherwise fbType stays 0, and cases 3 and 4 still
 				// add their entry.
-				fbType = (int)arg.Variables.GetVariable("FbSensorType", VarCat.FB, 1).ValueInt;		// all FB can only be FB1
+				fbType = arg.Variables.GetVariable("FbSensorType", VarCat.FB, 1).ValueInt;		// all FB can only be FB1
 			}
 
 			var selectionList = new SelectionList();

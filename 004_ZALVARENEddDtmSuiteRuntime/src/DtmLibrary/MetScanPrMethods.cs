@@ -22,7 +22,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Mode of the relais being edited. Only other relais sharing this mode count as its
             // group.
-            int selectedRB = (int)arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).ValueInt;
+            int selectedRB = arg.Variables.GetVariable("AbRelaisModeSel", "AB", arg.BlockNo).ValueInt;
             for (int i = 1; i <= 4; i++)
             {
 

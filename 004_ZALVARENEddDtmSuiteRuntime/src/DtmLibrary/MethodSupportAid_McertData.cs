@@ -233,8 +233,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                
                 // parse couple of other data
 
-               data.FlumeType = (int)bytes[2];
-                data.UnitCode = (int)bytes[3];
+               data.FlumeType = bytes[2];
+                data.UnitCode = bytes[3];
                 // Each float is read from 4 bytes, so pos ends at 40, matching the minimum length
                 // checked above.
                 int pos = 4;

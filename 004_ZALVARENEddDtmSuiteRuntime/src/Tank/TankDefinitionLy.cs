@@ -42,8 +42,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
       innerDia = 1000.0;
       centralHeight = 1000.0;
       tankType = TankTypes.TankCylLy;
-      bottom = (TankEnd)new TankEndKloepper();
-      top = (TankEnd)new TankEndKloepper ();
+      bottom = new TankEndKloepper();
+      top = new TankEndKloepper ();
       horizontalSensorPosition = 0.0;
 
     }
@@ -400,7 +400,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
       n += 4;
 
       // Measurement end definition
-      arg.Variables.GetVariable("LinAssist_UpperEndSeries").ValueInt = (int)bytes[n];
+      arg.Variables.GetVariable("LinAssist_UpperEndSeries").ValueInt = bytes[n];
       n++;
       arg.Variables.GetVariable("LinAssist_UpperSphereConeL").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, n);
       n += 4;
@@ -413,7 +413,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 
 
       // Empty end definition
-      arg.Variables.GetVariable("LinAssist_LowerEndSeries").ValueInt = (int)bytes[n];
+      arg.Variables.GetVariable("LinAssist_LowerEndSeries").ValueInt = bytes[n];
       n++;
       arg.Variables.GetVariable("LinAssist_LowerSphereConeL").ValueDbl = ByteArray.BytesToFloatVVO3(bytes, n);
       n += 4;

@@ -128,25 +128,25 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tank
 				TankSegmentBox b = (TankSegmentBox)this;
 				ByteArray.FloatToBytesVVO3(((float)(b.XWidth)), bytes);
 				ByteArray.FloatToBytesVVO3(((float)(b.YWidth)), bytes);
-				ByteArray.FloatToBytesVVO3((float)(0), bytes);
-				ByteArray.FloatToBytesVVO3((float)(0), bytes);
+				ByteArray.FloatToBytesVVO3(0, bytes);
+				ByteArray.FloatToBytesVVO3(0, bytes);
 			}
 			// Cone diameters go into the x slots of the top and bottom ends.
 			if (this is TankSegmentCone)
 			{
 				TankSegmentCone tp = (TankSegmentCone)this;
 				ByteArray.FloatToBytesVVO3(((float)(tp.DiameterTop)), bytes);
-				ByteArray.FloatToBytesVVO3((float)(0), bytes);
+				ByteArray.FloatToBytesVVO3(0, bytes);
 				ByteArray.FloatToBytesVVO3(((float)(tp.DiameterBottom)), bytes);
-				ByteArray.FloatToBytesVVO3((float)(0), bytes);
+				ByteArray.FloatToBytesVVO3(0, bytes);
 			}
 			// The cylinder diameter fills only the first slot.
 			if (this is TankSegmentCylinder)
 			{
 				ByteArray.FloatToBytesVVO3(((float)(((TankSegmentCylinder)ts).Diameter)), bytes);
-				ByteArray.FloatToBytesVVO3((float)(0), bytes);
-				ByteArray.FloatToBytesVVO3((float)(0), bytes);
-				ByteArray.FloatToBytesVVO3((float)(0), bytes);
+				ByteArray.FloatToBytesVVO3(0, bytes);
+				ByteArray.FloatToBytesVVO3(0, bytes);
+				ByteArray.FloatToBytesVVO3(0, bytes);
 			}
 			if (this is TankSegmentPyramid)
 			{
