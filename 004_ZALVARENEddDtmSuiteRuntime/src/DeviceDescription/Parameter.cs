@@ -236,9 +236,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDescription
             if (p == null)
                 return defaultReturn;
 
-            object obj = p.GetValue(context, deviceData, dictionary, blockType, blockNo, parameterList);
-
-            return obj;
+            return p.GetValue(context, deviceData, dictionary, blockType, blockNo, parameterList);
             
             }
 

@@ -327,8 +327,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             else
             {
                 // For other devices, only value selection 3 disables the decimal point.
-                var ret = !(arg.Variables.GetVariable("PbValueSel", "PB", arg.BlockNo).ValueInt == 3);
-                return ret;
+                return !(arg.Variables.GetVariable("PbValueSel", "PB", arg.BlockNo).ValueInt == 3);
             }
         }
         //////////////////////////////NewAbCurrentMode/////////////////////////////////////
