@@ -387,7 +387,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 // 12 is Ethernet and 9 is RS232. A missing selection variable counts as no
                 // communication.
-                if (varHardwareSel.ValueInt == 12 || varHardwareSel.ValueInt == 9)
+                if (varHardwareSel.ValueInt == (int)CommHardware.Ethernet || varHardwareSel.ValueInt == (int)CommHardware.Rs232)
                 {
                     ret = true;
                 }
@@ -401,7 +401,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             bool ret = false;
             InstanceVariable varHardwareSel = arg.Variables.GetVariable("CommunicationHardwareSel");
-            if (varHardwareSel.ValueInt == 12 || varHardwareSel.ValueInt == 9)
+            if (varHardwareSel.ValueInt == (int)CommHardware.Ethernet || varHardwareSel.ValueInt == (int)CommHardware.Rs232)
             {
                 ret = true;
             }
@@ -420,21 +420,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedVariables("CommunicationHardwareSel")]
         public bool IsNotEthernetCommunication(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt != 12);
+            return (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt != (int)CommHardware.Ethernet);
         }
 
         [DtmFunction("Geräte mit Ethernet Schnittstelle")]
         [UsedVariables("CommunicationHardwareSel")]
         public bool IsEthernetCommunication(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt == 12);
+            return (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt == (int)CommHardware.Ethernet);
         }
 
         [DtmFunction("Geräte mit Rs232 Schnittstelle")]
         [UsedVariables("CommunicationHardwareSel")]
         public bool IsRs232Communication(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt == 9);
+            return (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt == (int)CommHardware.Rs232);
         }
 
         [DtmFunction("Mail Konto sichtbar")]
@@ -459,13 +459,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // PPP dial-in requires RS232 with one of the two modem protocols and direction 2 (in)
             // or 3 (both).
-            if (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt == 9) //RS232
+            if (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt == (int)CommHardware.Rs232) //RS232
             {
                 if (arg.Variables.GetVariable("Rs232ProtocollSel").ValueInt == 4 || //AntennaModem
                     arg.Variables.GetVariable("Rs232ProtocollSel").ValueInt == 5) //ModemCR260
                 {
-                    if (arg.Variables.GetVariable("PppDirection").ValueInt == 2 || //DialIn
-                        arg.Variables.GetVariable("PppDirection").ValueInt == 3) //BothDirections
+                    if (arg.Variables.GetVariable("PppDirection").ValueInt == (int)PPPDirection.In || //DialIn
+                        arg.Variables.GetVariable("PppDirection").ValueInt == (int)PPPDirection.Both) //BothDirections
                     {
                         return true;
                     }
@@ -480,13 +480,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             // PPP dial-out requires the same RS232 modem setup, with direction 1 (out) or 3
             // (both).
-            if (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt == 9) //RS232
+            if (arg.Variables.GetVariable("CommunicationHardwareSel").ValueInt == (int)CommHardware.Rs232) //RS232
             {
                 if (arg.Variables.GetVariable("Rs232ProtocollSel").ValueInt == 4 || //AntennaModem
                     arg.Variables.GetVariable("Rs232ProtocollSel").ValueInt == 5) //ModemCR260
                 {
-                    if (arg.Variables.GetVariable("PppDirection").ValueInt == 1 || //DialOut
-                        arg.Variables.GetVariable("PppDirection").ValueInt == 3) //BothDirections
+                    if (arg.Variables.GetVariable("PppDirection").ValueInt == (int)PPPDirection.Out || //DialOut
+                        arg.Variables.GetVariable("PppDirection").ValueInt == (int)PPPDirection.Both) //BothDirections
                     {
                         return true;
                     }
