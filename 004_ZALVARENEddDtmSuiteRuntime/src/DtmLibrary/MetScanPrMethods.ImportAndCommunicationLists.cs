@@ -632,7 +632,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			selectionList.Items.Add(new SelctionListItem(2, "Siemens-GSM / Insys-GPRS"));
 			// Value 0 is listed whenever it is the current SmsModem value, so an existing 0 can
 			// still be shown. Otherwise it is listed only for a DtmUser level of 1 or more.
-			if (arg.Variables.GetVariable("SmsModem").ValueInt == 0 || (int)arg.Context.DtmUser >= 1)
+			if (arg.Variables.GetVariable("SmsModem").ValueInt == 0 || arg.Context.DtmUser >= DtmContext.DtmUsers.ServiceEbene1)
 			{
 				selectionList.Items.Add(new SelctionListItem(0, arg.Dictionary.Text("6359")));
 			}
