@@ -777,10 +777,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 								}
 								break;
 							}
-							case (BlockDefEB.SensorValues)11:
-							case (BlockDefEB.SensorValues)12:
-							case (BlockDefEB.SensorValues)13:
-							case (BlockDefEB.SensorValues)14:
+							case BlockDefEB.SensorValues.Primary:
+							case BlockDefEB.SensorValues.Secondary:
+							case BlockDefEB.SensorValues.Third:
+							case BlockDefEB.SensorValues.Forth:
 								if (application == 0)
 								{
 									selectionList.Items.Add(new SelctionListItem(1.ToString(), arg.Dictionary.Text("6072")));
