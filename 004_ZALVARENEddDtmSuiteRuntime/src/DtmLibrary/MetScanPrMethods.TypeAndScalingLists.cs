@@ -600,7 +600,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 			// This requires the function set registered for the namespace to be a
 			// MetScanPrMethods. Otherwise the as-cast gives null and the version checks below
 			// throw.
-			MetScanPrMethods prMethodtemp1 = (DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods);
+			MetScanPrMethods prMethods = (DtmMethodsBase.GetFunctionsByNamespace(arg.Context.FunctionNameSpace) as MetScanPrMethods);
 
 			// The messgroesse cases 7 and 10 match the entries that SkalierungMessgroesse adds
 			// only under version "N" and "S". Value 6 has no case and falls to default.
@@ -609,7 +609,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				//----------------------------------------
 				case 0:
 					// Version "S" extends the base pair 57, 251 with three more codes.
-					if (prMethodtemp1.IsCompatibleVersion("S", arg.Variables))
+					if (prMethods.IsCompatibleVersion("S", arg.Variables))
 					{
 						items = new int[] { 57, 251, 240, 241, 242 };
 					}
@@ -622,7 +622,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				//----------------------------------------
 				case 1:
-					if (prMethodtemp1.IsCompatibleVersion("O", arg.Variables))
+					if (prMethods.IsCompatibleVersion("O", arg.Variables))
 					{
 						items = new int[] { 61, 62, 63, 60, 64, 65, 125 };
 					}
@@ -635,7 +635,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				//----------------------------------------
 				case 2:
-					if (prMethodtemp1.IsCompatibleVersion("O", arg.Variables))
+					if (prMethods.IsCompatibleVersion("O", arg.Variables))
 					{
 						items = new int[] { 41, 236, 43, 113, 40, 112, 46, 42, 111, 124, 110 };
 					}
@@ -658,7 +658,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
 				//----------------------------------------
 				case 5:
-					if (prMethodtemp1.IsCompatibleVersion("O", arg.Variables))
+					if (prMethods.IsCompatibleVersion("O", arg.Variables))
 					{
 						items = new int[] { 24, 17, 138, 25, 28, 131, 19, 29, 80, 81, 82, 83, 22, 16, 136, 235, 23, 26, 15, 130, 27, 132, 133, 134, 135, 137, 18, 30, 31, 70, 71, 72, 73, 74, 75, 76, 84, 85, 86, 87, 88, 77, 78, 79 };
 					}
