@@ -390,8 +390,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             for (int itemNo = 1; itemNo <= arg.Variables.GetVariable("MaxRelaisCount").ValueInt; itemNo++)
             {
                 int blockNo = BlockNoFromItemNo(itemNo, "AB", "relais", arg.Context.DeviceTypeId);
-                InstanceVariable iY1UserMan = arg.Variables.GetVariable("AbRelaisModeSel", "AB", blockNo);
-                if (iY1UserMan != null)
+                InstanceVariable relaisModeSel = arg.Variables.GetVariable("AbRelaisModeSel", "AB", blockNo);
+                if (relaisModeSel != null)
                 {
                     if (arg.Variables.GetVariable("AbType", "AB", blockNo).ValueInt == 6) //Failure Signal
                     {
@@ -403,7 +403,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         // Copied as a string, so the local selection mirrors the device value
                         // exactly.
-                        arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", blockNo).ValueStr = iY1UserMan.ValueStr;
+                        arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", blockNo).ValueStr = relaisModeSel.ValueStr;
                     }
                 }
             }
