@@ -353,13 +353,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         {
             SelectionList list = new SelectionList();
 
-            int ehder = 0; //wenn AB Add-On ist
-            // A missing AbApprovalWhg variable leaves ehder at 0, which is treated as "no
+            int abApprovalWhg = 0; //wenn AB Add-On ist
+            // A missing AbApprovalWhg variable leaves abApprovalWhg at 0, which is treated as "no
             // approval".
             InstanceVariable v = arg.Variables.GetVariable("AbApprovalWhg", "AB", arg.BlockNo);
             if (v != null)
             {
-                ehder = v.ValueInt;
+                abApprovalWhg = v.ValueInt;
             }
 
             //mit EHB->automatisch Notrelais (Ausfallsicherheit und Minimum-Alarm) 
@@ -383,9 +383,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             list.Items.Add(new SelctionListItem(1, arg.Dictionary.Text("6077")));//"Betriebssignal"));
 
             // Both values must be 0 here. The branch below needs activeReduced == 1, so the two
-            // never both add items and no key appears twice. Any other combination, such as ehder
+            // never both add items and no key appears twice. Any other combination, such as abApprovalWhg
             // set or activeReduced of 2, yields only keys 0 and 1.
-            if (ehder == 0 && activeReduced == 0) //kein Notrelais(HB) und keine AB EHB!
+            if (abApprovalWhg == 0 && activeReduced == 0) //kein Notrelais(HB) und keine AB EHB!
             {
                 list.Items.Add(new SelctionListItem(2, arg.Dictionary.Text("6078")));//"Sammelalarm"));
                 list.Items.Add(new SelctionListItem(3, arg.Dictionary.Text("6079")));//"Minimum-Alarm")) ;
