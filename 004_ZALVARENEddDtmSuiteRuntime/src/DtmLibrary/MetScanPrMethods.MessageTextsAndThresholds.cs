@@ -832,8 +832,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 for (int i = 1; i <= arg.Variables.GetVariable("MaxRelaisCount").ValueInt; i++)
                 {
                     int abBlockNo = BlockNoFromItemNo(i, "AB", "relais", arg.Context.DeviceTypeId);
-                    int relKopia = arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", abBlockNo).ValueInt;
-                    if (relKopia >= 14 && relKopia <= 17 &&
+                    int relaisModeLocal = arg.Variables.GetVariable("AbRelaisModeLocalSel", "AB", abBlockNo).ValueInt;
+                    if (relaisModeLocal >= 14 && relaisModeLocal <= 17 &&
                         arg.Variables.GetVariable("AbRelaisOperationMode", "AB", abBlockNo).ValueStr == "0")
                     {
                         arg.Variables.GetVariable("AbRelaisOperationMode", "AB", abBlockNo).ValueStr = "255";
