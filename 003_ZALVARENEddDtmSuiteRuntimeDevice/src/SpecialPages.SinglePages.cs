@@ -348,16 +348,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             // The page is returned without a root, so the caller can place it inside a larger
             // table document. The empty unit, format "0" and factor 1.0 leave volume values
             // unscaled.
-            ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SXmlElement page = TankDefinition(tank, "", "0", 1.0, false, "", blockNo);
-            return page;
+            return TankDefinition(tank, "", "0", 1.0, false, "", blockNo);
         }
 
         public static ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SXmlElement LinTabTankDefinition(ZALVAREN.EddDtmSuite.Runtime.Tank.LinCurveDefinition tank, string text100Percent, int blockNo)
         {
             // Same as the overload above, but it passes a caller-supplied text for the 100 percent
             // entry instead of an empty one.
-            ZALVAREN.EddDtmSuite.Runtime.DtmLibrary.SXmlElement page = TankDefinition(tank, "", "0", 1.0, false, text100Percent, blockNo);
-            return page;
+            return TankDefinition(tank, "", "0", 1.0, false, text100Percent, blockNo);
         }
     }
 }

@@ -27,16 +27,14 @@ namespace CyraRen
                 string resourceFile = _assemblyName + "." + filePath.Replace('\\', '.').Replace('/', '.');
                 if (RenlabexResources.FileNames.Contains(resourceFile))
                 {
-                    var s = _assembly.GetManifestResourceStream(resourceFile);
-                    return s;
+                    return _assembly.GetManifestResourceStream(resourceFile);
                 }
                 // Case-insensitive fallback after the exact match; the first matching entry wins.
                 int index = Array.FindIndex(RenlabexResources.FileNames,
                     item => item.ToLowerInvariant() == resourceFile.ToLowerInvariant());
                 if (index > -1)
                 {
-                    var strm = _assembly.GetManifestResourceStream(RenlabexResources.FileNames[index]);
-                    return strm;
+                    return _assembly.GetManifestResourceStream(RenlabexResources.FileNames[index]);
                 }
                 // Thrown only so the catch below logs it; callers get null instead.
                 throw new Exception("Resource " + filePath + " is unknown.");

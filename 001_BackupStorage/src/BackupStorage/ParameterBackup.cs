@@ -152,8 +152,7 @@ namespace BackupStorage
 
         public bool DeleteLocalBackup(long serialNumber, DateTime exportTime)
         {
-            var state = _parameterBackupStorage.DeleteBackup(serialNumber, exportTime);
-            return state;
+            return _parameterBackupStorage.DeleteBackup(serialNumber, exportTime);
         }
 
         public async Task<Backup> GetBackupAsync(long serialNumber, DateTime exportTime)
@@ -273,9 +272,7 @@ namespace BackupStorage
         {
             _logger.Info($"DataSystemWebConnector - ParameterBackup - DeleteLocalPdf({serialNumber}, {exportTime})");
 
-            var state = _parameterBackupStorage.DeletePdf(serialNumber, exportTime);
-
-            return state;
+            return _parameterBackupStorage.DeletePdf(serialNumber, exportTime);
         }
 
         /// <summary>

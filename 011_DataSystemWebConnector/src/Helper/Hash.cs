@@ -27,8 +27,7 @@ namespace DataSystemWebConnector.Helper
             var md5 = new MD5CryptoServiceProvider();
             // Encoding.Default depends on the platform, so a non-ASCII string may hash differently
             // on different machines.
-            string hash = BitConverter.ToString(md5.ComputeHash(Encoding.Default.GetBytes(content))).Replace("-", "");
-            return hash;
+            return BitConverter.ToString(md5.ComputeHash(Encoding.Default.GetBytes(content))).Replace("-", "");
         }
 
         /// <summary>
