@@ -681,7 +681,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // Xp and Yp are read at indices 0 to Np - 1, so both must hold at least Np
                     // entries; a shorter array throws IndexOutOfRangeException partway through.
                     // When Np is 0, the columns are added empty.
-                    for (int i = 0; i < ((LinCurveDefinition)tank).Np; i++)
+                    for (int i = 0; i < tank.Np; i++)
                     {
                         xPar = new SXmlElement("Parameter");
                         AddAttribute("Name", "LinTableId_" + i.ToString(), xPar);
@@ -694,12 +694,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         AddAttribute("Name", "LinTablePercent_" + i.ToString(), xPar);
                         // The "0.000" format always prints three decimals, e.g. 12.5 becomes
                         // "12.500", using the current culture's decimal separator.
-                        AddAttribute("Value", String.Format("{0:0.000}", ((LinCurveDefinition)tank).Xp[i]), xPar);
+                        AddAttribute("Value", String.Format("{0:0.000}", tank.Xp[i]), xPar);
                         xData11.AddElement(xPar);
                         
                         xPar = new SXmlElement("Parameter");
                         AddAttribute("Name", "LinTableLinPercent_" + i.ToString(), xPar);
-                        AddAttribute("Value", String.Format("{0:0.000}", ((LinCurveDefinition)tank).Yp[i]), xPar);
+                        AddAttribute("Value", String.Format("{0:0.000}", tank.Yp[i]), xPar);
                         xData12.AddElement(xPar);
 
 
@@ -709,7 +709,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         // Each volume cell is built as ((Vol_100 - Vol_0) * Yp[i] / 100) *
                         // dVolFactor, formatted with sVolFormat. For example, Vol_100 = 1000,
                         // Vol_0 = 50, Yp = 25 and factor 1 give 950 * 0.25 = 237.5.
-                        AddAttribute("Value", (((tank.Vol_100 - tank.Vol_0) * ((LinCurveDefinition)tank).Yp[i] / 100d) * dVolFactor).ToString(sVolFormat), xPar);
+                        AddAttribute("Value", (((tank.Vol_100 - tank.Vol_0) * tank.Yp[i] / 100d) * dVolFactor).ToString(sVolFormat), xPar);
 
                         xData13.AddElement(xPar);
                     }

@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                                             // Otherwise the printed value is the formatted
                                                             // string, a space and the unit, so "12.5" with "m"
                                                             // gives "12.5 m".
-                                                            if ((string)xeDynamicValue.GetAttribute("valueStr") != "")
+                                                            if (xeDynamicValue.GetAttribute("valueStr") != "")
                                                                 strValue = xeDynamicValue.GetAttribute("valueStrFm") + " " + xeDynamicValue.GetAttribute("unitStr");
                                                             else
                                                                 strValue = "---";

@@ -31,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                 InstanceVariable VlinTypeSel = VariablesAccess.GetInstanceVariable("LinearisationTypeSel", BlockNo);
                 if (VlinTypeSel != null)
                 {
-                    linTabNo = (int)(VlinTypeSel.ValueInt);
+                    linTabNo = VlinTypeSel.ValueInt;
                     // Everything below runs only for a selector value of 128 or more. Smaller
                     // values, or a missing selector, produce no output at all.
                     if (linTabNo >= 128)
@@ -40,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                         // lookup, as well as for the visibility and sync flags.
                         linTabNo = -1;
                         InstanceVariable VlinTab = VariablesAccess.GetInstanceVariable("LinTabX", linTabNo);
-                        string linTabText = (string)(VlinTab.ValueStr);
+                        string linTabText = VlinTab.ValueStr;
 
                         P3BarFunctions FuncsBar = (P3BarFunctions)DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
                         DtmMethodArgument Args = new DtmMethodArgument(devData, context, dictionary, BlockNo, paramList);
@@ -49,9 +49,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                         double tabOffsetInUnit = 0.0;
                         double tabRangeInUnit = 100.0;
 
-                        int dvcUi = (int)devData.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt;
-                        int sclUi = (int)devData.GetVariable(FuncsBar.GetParNameScalingUnit(Args)).ValueInt;
-                        int flwUi = (int)devData.GetVariable("DeviceUnits_FlowUnit").ValueInt;
+                        int dvcUi = devData.GetVariable("DeviceUnits_PhysicalValueUnit").ValueInt;
+                        int sclUi = devData.GetVariable(FuncsBar.GetParNameScalingUnit(Args)).ValueInt;
+                        int flwUi = devData.GetVariable("DeviceUnits_FlowUnit").ValueInt;
 
                         string dvcUnit = units.Unit(dvcUi);
                         string sclUnit = units.Unit(sclUi);
@@ -377,11 +377,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                                 // Grayed band at the bottom, converted into the vessel
                                 // definition's own height units. Example: min 1.0, socket 0.5,
                                 // vessel 5, HTotal 2000 gives 1.5 / 5 * 2000 = 600.
-                                double mmAdjOffset_0 = ((double)VariablesAccess.GetDblValue("AdjustmentData_MinPhysicalValue") + (double)VariablesAccess.GetDblValue("LinarizationCurve_SensorZeroToVesselTopDistance")) / (double)VariablesAccess.GetDblValue("LinarizationCurve_VesselHeight") * (double)(lcd as TankDefinitionBase).HTotal;
+                                double mmAdjOffset_0 = (VariablesAccess.GetDblValue("AdjustmentData_MinPhysicalValue") + VariablesAccess.GetDblValue("LinarizationCurve_SensorZeroToVesselTopDistance")) / VariablesAccess.GetDblValue("LinarizationCurve_VesselHeight") * (lcd as TankDefinitionBase).HTotal;
                                 // Grayed band above the max adjustment, in the same units.
                                 // Example: vessel 5, max 3.5, socket 0.5, HTotal 2000 gives (5 -
                                 // 3.5 - 0.5) / 5 * 2000 = 400.
-                                double mmAdjRange_100 = ((double)VariablesAccess.GetDblValue("LinarizationCurve_VesselHeight") - (double)VariablesAccess.GetDblValue("AdjustmentData_MaxPhysicalValue") - (double)VariablesAccess.GetDblValue("LinarizationCurve_SensorZeroToVesselTopDistance")) / (double)VariablesAccess.GetDblValue("LinarizationCurve_VesselHeight") * (double)(lcd as TankDefinitionBase).HTotal;
+                                double mmAdjRange_100 = (VariablesAccess.GetDblValue("LinarizationCurve_VesselHeight") - VariablesAccess.GetDblValue("AdjustmentData_MaxPhysicalValue") - VariablesAccess.GetDblValue("LinarizationCurve_SensorZeroToVesselTopDistance")) / VariablesAccess.GetDblValue("LinarizationCurve_VesselHeight") * (lcd as TankDefinitionBase).HTotal;
                                 (lcd as TankDefinitionBase).AbglHeGrayed_0 = mmAdjOffset_0;
                                 (lcd as TankDefinitionBase).AbglHeGrayed_100 = mmAdjRange_100;
                                 (lcd as TankDefinitionBase).IsAdjustmentRelativeLinCurve = false;

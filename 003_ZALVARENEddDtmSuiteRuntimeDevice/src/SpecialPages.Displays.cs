@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 AddParameter("GlobalSignalisationStyle_SignalisationStyle", parentElement, BlockNo, Indent.Standard);
                 // The whole colour assignment section is skipped when the device reports it as not
                 // visible. Only dimming and signalisation style remain.
-                if (((P3Functions)lib).ColorAssignmentVisible(ma))
+                if (lib.ColorAssignmentVisible(ma))
                 {
                     AddParameter("ColorAssignmentStates_SwitchingState1", parentElement, BlockNo, Indent.Standard);
                     if (ma.Variables.GetVariable("ColorAssignmentStates_SwitchingState1").ValueInt == 0)
@@ -449,7 +449,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                 {
                     // Each sensor slot is checked with its own index in the argument, and the same
                     // index i is used as the block number for its parameters.
-                    if (((MetScanPrMethods)lib).IsMstActive(new DtmMethodArgument(ma.Variables, ma.Context, ma.Dictionary, i)))
+                    if (lib.IsMstActive(new DtmMethodArgument(ma.Variables, ma.Context, ma.Dictionary, i)))
                     {
                         // A blank separator goes before every active sensor except the first, so
                         // the page does not start with an empty line.

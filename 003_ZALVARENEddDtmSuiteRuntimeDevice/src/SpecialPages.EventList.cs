@@ -153,7 +153,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                         PlicsmobileFunctions funcs = new PlicsmobileFunctions();
                                         int SourceBlock = VariablesAccess.GetIntValue("MbSourceBlock", index);
                                         unit = DtmMethodsBase.UnitString(funcs.GetUnitForInputValue(SourceBlock, devData), "VVO2");
-                                        sValue = met.GetMbBaText((int)VariablesAccess.GetIntValue("MbModeSel", index), 2, index, devData, dictionary, context.DeviceTypeId) + " / " + VariablesAccess.GetValue("MbThreshold", index) + unit;
+                                        sValue = met.GetMbBaText(VariablesAccess.GetIntValue("MbModeSel", index), 2, index, devData, dictionary, context.DeviceTypeId) + " / " + VariablesAccess.GetValue("MbThreshold", index) + unit;
 
                                         AddParameter("VersandBei", dictionary.Text("6314"), sValue, xml);
 

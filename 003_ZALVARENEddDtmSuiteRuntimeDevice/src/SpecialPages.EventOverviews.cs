@@ -198,14 +198,14 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					// other function set, name and data stay empty but the row is still added.
 					if (jumper is P3Functions)
                     {
-						name = (jumper as P3Functions).GetEventListParameterLabel(methodArgument, (int)ehpi.Index, ehpi.SubIndex, transactionList, labelsList);
+						name = (jumper as P3Functions).GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.SubIndex, transactionList, labelsList);
 						data = (jumper as P3Functions).GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
 					}
 					else if (jumper is ProTracFunctions)
 					{
 						// The ProTrac family addresses the parameter by Vvo2Index, while P3 uses
 						// SubIndex.
-						name = (jumper as ProTracFunctions).GetEventListParameterLabel(methodArgument, (int)ehpi.Index, ehpi.Vvo2Index, transactionList, labelsList);
+						name = (jumper as ProTracFunctions).GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.Vvo2Index, transactionList, labelsList);
 						data = (jumper as ProTracFunctions).GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
 					}
 
@@ -497,7 +497,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					string data = "";
 
 					// The ProTrac family addresses the parameter by Vvo2Index.
-					name = jumper.GetEventListParameterLabel(methodArgument, (int)ehpi.Index, ehpi.Vvo2Index, transactionList, labelsList);
+					name = jumper.GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.Vvo2Index, transactionList, labelsList);
 					data = jumper.GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
 
 					int newIndex = sortDateList.Count;

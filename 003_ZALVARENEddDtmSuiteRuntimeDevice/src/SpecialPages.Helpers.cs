@@ -137,12 +137,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             break;
                     }
 
-                    string causeText = func.GetEventListParameterLabel(arg, (int)item.Index, 
+                    string causeText = func.GetEventListParameterLabel(arg, item.Index, 
                         item.Vvo2Index, trans, labelsList);
-                    string remedyText = func.GetEventListParameterValue(arg, item as 
-                        DeviceDescription.EventHistoryParameterItem, trans, labelsList, enumList, unitList);
-                    string remedyText2 = func.GetEventListParameterOldValue(arg, item as 
-                        DeviceDescription.EventHistoryParameterItem, trans, labelsList, enumList, unitList);
+                    string remedyText = func.GetEventListParameterValue(arg, item, 
+                        trans, labelsList, enumList, unitList);
+                    string remedyText2 = func.GetEventListParameterOldValue(arg, item, 
+                        trans, labelsList, enumList, unitList);
 
                     // Defaults to the end of the list, so an event older than or equal to every
                     // stored one is appended.

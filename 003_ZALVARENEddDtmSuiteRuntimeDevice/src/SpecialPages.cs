@@ -625,10 +625,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                         TankDefinitionBase tankDefinition = TankDefinitionBase.GetTankFromVariables(methodArg.Variables, true, methodArg.Context);
                         if (tankDefinition != null)
                         {
-                            // The definition is calculated before its table is built from it. The
-                            // cast requires the definition to be a LinCurveDefinition.
+                            // The definition is calculated before its table is built from it.
                             tankDefinition.Calculate();
-                            tableElement = LinTabTankDefinition((LinCurveDefinition)tankDefinition, BlockNo);
+                            tableElement = LinTabTankDefinition(tankDefinition, BlockNo);
                             parentElement.AddElement(tableElement);
                         }
                     }
