@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             bPlics = false;
                             MetScanPrMethods.MailFileType(VariablesAccess.GetIntValue("MbFileType", index), ref bMail, ref bPis, ref bPlics);
 
-                            //Akkufehler dipslay entfernen! TFS183150
+                            //Akkufehler dipslay entfernen!
                             bool akkuError = false;
                             // On a PlicsMobile2, a Plics message whose index equals the one
                             // AccuStateVisAvailable returns is left out as a separate entry. Its
