@@ -92,12 +92,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                 return;
             }
             string sValue = VariablesAccess.GetValue(id, BlockNo);
-            // For NoDefaultData parameters, a variable with status 1 is printed as "---" instead
-            // of its value.
+            // For NoDefaultData parameters, a variable with status defaultData is printed as "---"
+            // instead of its value.
             if (exceptionFlag == BuildTree.DocumentationException.NoDefaultData) {
                 InstanceVariable xVariable = devData.GetVariable(id);
                 if (xVariable != null) {
-                    if (xVariable.Status == (InstanceVariables.InstanceDataStatusTypes)1) sValue = "---";
+                    if (xVariable.Status == InstanceVariables.InstanceDataStatusTypes.defaultData) sValue = "---";
                 }
             }
             string sText = VariablesAccess.GetText(id);
