@@ -228,10 +228,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     tabPage.AddElement(xml);
                                 }
 
-                                // This block and the ones for types 3 and 1 compare MbType with
-                                // plain numbers, not with the enum. Their texts and page names
-                                // differ from the event block.
-                                if (MbType == 4)
+                                // This block and the ones for status and time messages have texts
+                                // and page names of their own, unlike the event block.
+                                if (MbType == (int)BlockDefMB.MbTypes.TIMEEVENT)
                                 {
                                     xml = new SXmlElement("Page");
                                     Documentation.AddAttribute("Label", dictionary.Text("6323"), xml);
@@ -311,7 +310,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
                                 // This type always shows the same fixed criterion text, with no
                                 // per-message values.
-                                if (MbType == 3)
+                                if (MbType == (int)BlockDefMB.MbTypes.STATUS)
                                 {
                                     xml = new SXmlElement("Page");
                                     Documentation.AddAttribute("Label", dictionary.Text("6313"), xml);
@@ -323,7 +322,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                                     tabPage.AddElement(xml);
                                 }
 
-                                if (MbType == 1)
+                                if (MbType == (int)BlockDefMB.MbTypes.TIME)
                                 {
                                     xml = new SXmlElement("Page");
                                     Documentation.AddAttribute("Label", dictionary.Text("6323"), xml);
