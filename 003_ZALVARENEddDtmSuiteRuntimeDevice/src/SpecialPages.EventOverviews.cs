@@ -72,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 			// The function set is chosen from the context namespace, so this variant serves
 			// whichever device family that namespace selects.
-			DtmMethodsBase jumper = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
+			DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace);
 			DtmMethodArgument methodArgument = new DtmMethodArgument(devData, context, dictionary, 0, paramList);
 			Transactions transactionList = new Transactions();
 			// The UnitList and Transactions instances are shared by every parameter item within
@@ -96,13 +96,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 				if (evh[i] is EventHistoryStatusItem)
 				{
 					EventHistoryStatusItem ehsi = evh[i] as EventHistoryStatusItem;
-					string statusText = jumper.NamurStatusText(methodArgument, ehsi.DeviceNamur.ToString());
+					string statusText = functions.NamurStatusText(methodArgument, ehsi.DeviceNamur.ToString());
 					// An empty text means the lookup gave nothing, so the default stays in place.
 					if (statusText != "")
 						statusId = statusText;
 
-					string eventDescr = jumper.GetStatusId(methodArgument, ehsi.EventZalvarenCode, ehsi.EventNamur);
-					string namurText = jumper.NamurStatusText(methodArgument, ehsi.EventNamur.ToString());
+					string eventDescr = functions.GetStatusId(methodArgument, ehsi.EventZalvarenCode, ehsi.EventNamur);
+					string namurText = functions.NamurStatusText(methodArgument, ehsi.EventNamur.ToString());
 					// The NAMUR text is appended in parentheses only when the lookup gives a
 					// result. Example: "X" plus "Y" becomes "X (Y)".
 					if (namurText != "")
@@ -130,7 +130,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					dateTimeList.Insert(newIndex, ehsi.EventDateTimeString);
 					eventTypeList.Insert(newIndex, ehsi.EventTypeString(methodArgument));
 					eventDescrList.Insert(newIndex, eventDescr);
-					zustandList.Insert(newIndex, jumper.GetStatusText(methodArgument, ehsi.EventZalvarenCode));
+					zustandList.Insert(newIndex, functions.GetStatusText(methodArgument, ehsi.EventZalvarenCode));
 					statusExtList.Insert(newIndex, ehsi.EventZalvarenService.ToString());
 				}
 				// The three type checks are independent ifs. An item that matched more than one
@@ -196,17 +196,17 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 					// The label and value are read only for the two families handled here. For any
 					// other function set, name and data stay empty but the row is still added.
-					if (jumper is P3Functions)
+					if (functions is P3Functions)
                     {
-						name = (jumper as P3Functions).GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.SubIndex, transactionList, labelsList);
-						data = (jumper as P3Functions).GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
+						name = (functions as P3Functions).GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.SubIndex, transactionList, labelsList);
+						data = (functions as P3Functions).GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
 					}
-					else if (jumper is ProTracFunctions)
+					else if (functions is ProTracFunctions)
 					{
 						// The ProTrac family addresses the parameter by Vvo2Index, while P3 uses
 						// SubIndex.
-						name = (jumper as ProTracFunctions).GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.Vvo2Index, transactionList, labelsList);
-						data = (jumper as ProTracFunctions).GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
+						name = (functions as ProTracFunctions).GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.Vvo2Index, transactionList, labelsList);
+						data = (functions as ProTracFunctions).GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
 					}
 
 					int newIndex = sortDateList.Count;
@@ -385,7 +385,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 
 			// This variant always uses the ProTrac function set, whatever the context namespace
 			// is.
-			ProTracFunctions jumper = new ProTracFunctions();
+			ProTracFunctions functions = new ProTracFunctions();
 			DtmMethodArgument methodArgument = new DtmMethodArgument(devData, context, dictionary, 0, paramList);
 			Transactions transactionList = new Transactions();
 			UnitList unitList = new UnitList(3);
@@ -406,12 +406,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 				if (evh[i] is EventHistoryStatusItem)
 				{
 					EventHistoryStatusItem ehsi = evh[i] as EventHistoryStatusItem;
-					string statusText = jumper.NamurStatusText(methodArgument, ehsi.DeviceNamur.ToString());
+					string statusText = functions.NamurStatusText(methodArgument, ehsi.DeviceNamur.ToString());
 					if (statusText != "")
 						statusId = statusText;
 
-					string eventDescr = jumper.GetStatusId(methodArgument, ehsi.EventZalvarenCode, ehsi.EventNamur);
-					string namurText = jumper.NamurStatusText(methodArgument, ehsi.EventNamur.ToString());
+					string eventDescr = functions.GetStatusId(methodArgument, ehsi.EventZalvarenCode, ehsi.EventNamur);
+					string namurText = functions.NamurStatusText(methodArgument, ehsi.EventNamur.ToString());
 					if (namurText != "")
 						eventDescr += " (" + namurText + ")";
 
@@ -434,7 +434,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					dateTimeList.Insert(newIndex, ehsi.EventDateTimeString);
 					eventTypeList.Insert(newIndex, ehsi.EventTypeString(methodArgument));
 					eventDescrList.Insert(newIndex, eventDescr);
-					zustandList.Insert(newIndex, jumper.GetStatusText(methodArgument, ehsi.EventZalvarenCode));
+					zustandList.Insert(newIndex, functions.GetStatusText(methodArgument, ehsi.EventZalvarenCode));
 					statusExtList.Insert(newIndex, ehsi.EventZalvarenService.ToString());
 				}
 				if (evh[i] is EventHistoryParameterItem)
@@ -497,8 +497,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
 					string data = "";
 
 					// The ProTrac family addresses the parameter by Vvo2Index.
-					name = jumper.GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.Vvo2Index, transactionList, labelsList);
-					data = jumper.GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
+					name = functions.GetEventListParameterLabel(methodArgument, ehpi.Index, ehpi.Vvo2Index, transactionList, labelsList);
+					data = functions.GetEventListParameterValue(methodArgument, ehpi, transactionList, labelsList, enumList, unitList);
 
 					int newIndex = sortDateList.Count;
 					for (int j = 0; j < sortDateList.Count; j++)
