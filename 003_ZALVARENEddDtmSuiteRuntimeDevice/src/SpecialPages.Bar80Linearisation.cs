@@ -73,13 +73,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation {
                         string heightFmt = "0.000";
                         LinTabManagerBar linHelper = new LinTabManagerBar();
 
-                        double barMinScalMinPhysMinPercMinVal = 0.0;
-                        double barMaxScalMaxPhysMinPercMinVal = 100.0;
+                        double adjHeight0 = 0.0;
+                        double adjHeight100 = 100.0;
                         // The results feed AdjHeight0 and AdjHeight100. The 0 and 100 initial
                         // values remain if the call leaves the ref arguments unchanged.
-                        DtmMethodsBase.NormalizePhysAdjTo100Percent(devData.GetVariable("AdjustmentData_MinPhysicalValue").ValueDbl, devData.GetVariable("AdjustmentData_MaxPhysicalValue").ValueDbl, devData.GetVariable("AdjustmentData_MinPercentValue").ValueDbl, devData.GetVariable("AdjustmentData_MaxPercentValue").ValueDbl, ref barMinScalMinPhysMinPercMinVal, ref barMaxScalMaxPhysMinPercMinVal);
-                        linHelper.AdjHeight0 = (float)barMinScalMinPhysMinPercMinVal;
-                        linHelper.AdjHeight100 = (float)barMaxScalMaxPhysMinPercMinVal;
+                        DtmMethodsBase.NormalizePhysAdjTo100Percent(devData.GetVariable("AdjustmentData_MinPhysicalValue").ValueDbl, devData.GetVariable("AdjustmentData_MaxPhysicalValue").ValueDbl, devData.GetVariable("AdjustmentData_MinPercentValue").ValueDbl, devData.GetVariable("AdjustmentData_MaxPercentValue").ValueDbl, ref adjHeight0, ref adjHeight100);
+                        linHelper.AdjHeight0 = (float)adjHeight0;
+                        linHelper.AdjHeight100 = (float)adjHeight100;
                         linHelper.Scale0 = (float)devData.GetVariable(FuncsBar.GetParNameMinScale(Args)).ValueDbl;
                         linHelper.Scale100 = (float)devData.GetVariable(FuncsBar.GetParNameMaxScale(Args)).ValueDbl;
                         linHelper.SocketH = (float)devData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl;

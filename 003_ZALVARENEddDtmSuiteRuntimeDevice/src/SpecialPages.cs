@@ -411,22 +411,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     if (functions is P3Functions && P3Functions.IsFlex(context.DeviceTypeId))
                     {
                         LinTabManager linTabManager = new LinTabManager();
-                        double dummyCalib0 = 0;
-                        double dummyCalib100 = 100;
+                        double adjDist0 = 0;
+                        double adjDist100 = 100;
 
                         P3Functions p3Functions = (P3Functions)DtmMethodsBase.GetFunctionsByNamespace(methodArg.Context.FunctionNameSpace);
                         // Converts the physical adjustment into percent calibration points. The
-                        // results are written into dummyCalib0 and dummyCalib100, which start at 0
+                        // results are written into adjDist0 and adjDist100, which start at 0
                         // and 100.
                         DtmMethodsBase.NormalizePhysAdjTo100Percent(
                             devData.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl,
                             devData.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl,
                             devData.GetVariable("Level_AdjustmentData_MinPercentValue").ValueDbl,
                             devData.GetVariable("Level_AdjustmentData_MaxPercentValue").ValueDbl,
-                            ref dummyCalib0, ref dummyCalib100);
+                            ref adjDist0, ref adjDist100);
 
-                        linTabManager.AdjDist0 = (float)dummyCalib0;
-                        linTabManager.AdjDist100 = (float)dummyCalib100;
+                        linTabManager.AdjDist0 = (float)adjDist0;
+                        linTabManager.AdjDist100 = (float)adjDist100;
                         linTabManager.Scale0 = (float)devData.GetVariable(p3Functions.GetParNameMinScale(methodArg)).ValueDbl;
                         linTabManager.Scale100 = (float)devData.GetVariable(p3Functions.GetParNameMaxScale(methodArg)).ValueDbl;
                         linTabManager.SocketH = (float)devData.GetVariable("LinarizationCurve_SensorZeroToVesselTopDistance").ValueDbl;
