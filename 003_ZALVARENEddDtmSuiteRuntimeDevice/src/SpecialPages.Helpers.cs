@@ -47,37 +47,37 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             else
                 AddParameter("lastUpdate", dictionary.Text("nora_sId_340"), "--", parentPage);
 
-            SXmlElement echoData = new SXmlElement("Parameter");
+            SXmlElement tableParameter = new SXmlElement("Parameter");
             // The post-increment uses the current counter value in the name and then advances it,
             // so two tables on one page never share a name.
-            Documentation.AddAttribute("Name", "ErrorOverview" + iErrorOverviewCounter++, echoData);
-            Documentation.AddAttribute("Text", tableHeadline, echoData);
-            Documentation.AddAttribute("Visible", "True", echoData);
-            Documentation.AddAttribute("Synchronized", "True", echoData);
+            Documentation.AddAttribute("Name", "ErrorOverview" + iErrorOverviewCounter++, tableParameter);
+            Documentation.AddAttribute("Text", tableHeadline, tableParameter);
+            Documentation.AddAttribute("Visible", "True", tableParameter);
+            Documentation.AddAttribute("Synchronized", "True", tableParameter);
 
             SXmlElement table = new SXmlElement("Table");
             Documentation.AddAttribute("Name", "EchoDataTable", table);
             Documentation.AddAttribute("Visible", "True", table);
 
-            SXmlElement calls = new SXmlElement("Column");
-            Documentation.AddAttribute("Name", "DateTime", calls);
-            Documentation.AddAttribute("Text", dictionary.Text("tim_sId_137"), calls);
+            SXmlElement dateTimeColumn = new SXmlElement("Column");
+            Documentation.AddAttribute("Name", "DateTime", dateTimeColumn);
+            Documentation.AddAttribute("Text", dictionary.Text("tim_sId_137"), dateTimeColumn);
 
-            SXmlElement status = new SXmlElement("Column");
-            Documentation.AddAttribute("Name", "EventType", status);
-            Documentation.AddAttribute("Text", dictionary.Text("ben_sId_901"), status);
+            SXmlElement moduleColumn = new SXmlElement("Column");
+            Documentation.AddAttribute("Name", "EventType", moduleColumn);
+            Documentation.AddAttribute("Text", dictionary.Text("ben_sId_901"), moduleColumn);
 
-            SXmlElement cause = new SXmlElement("Column");
-            Documentation.AddAttribute("Name", "EventDescr", cause);
-            Documentation.AddAttribute("Text", dictionary.Text("Ben_sId_160830_150757"), cause);
+            SXmlElement parameterColumn = new SXmlElement("Column");
+            Documentation.AddAttribute("Name", "EventDescr", parameterColumn);
+            Documentation.AddAttribute("Text", dictionary.Text("Ben_sId_160830_150757"), parameterColumn);
 
-            SXmlElement remedy = new SXmlElement("Column");
-            Documentation.AddAttribute("Name", "StatusExt", remedy);
-            Documentation.AddAttribute("Text", dictionary.Text("Ben_sId_160824_160431"), remedy);
+            SXmlElement valueColumn = new SXmlElement("Column");
+            Documentation.AddAttribute("Name", "StatusExt", valueColumn);
+            Documentation.AddAttribute("Text", dictionary.Text("Ben_sId_160824_160431"), valueColumn);
 
-            SXmlElement remedy2 = new SXmlElement("Column");
-            Documentation.AddAttribute("Name", "StatusExtOld", remedy2);
-            Documentation.AddAttribute("Text", dictionary.Text("Ben_sId_160229_155202"), remedy2);
+            SXmlElement oldValueColumn = new SXmlElement("Column");
+            Documentation.AddAttribute("Name", "StatusExtOld", oldValueColumn);
+            Documentation.AddAttribute("Text", dictionary.Text("Ben_sId_160229_155202"), oldValueColumn);
 
             // A fresh helper, argument and transaction context per call, so label and value
             // lookups for this table share one state.
@@ -90,12 +90,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             UnitList unitList = new UnitList(3);
 
             // Einträge in den Sortierten Tabellen anhängen
-            ArrayList callForServiceList = new ArrayList();
-            ArrayList diagnosisList = new ArrayList();
-            ArrayList causeList = new ArrayList();
-            ArrayList solutionList = new ArrayList();
-            ArrayList solution2List = new ArrayList(); // älterer Wert bei einer Änderung
-            ArrayList interalEventsList = new ArrayList();
+            ArrayList dateTimeList = new ArrayList();
+            ArrayList moduleList = new ArrayList();
+            ArrayList parameterLabelList = new ArrayList();
+            ArrayList valueList = new ArrayList();
+            ArrayList oldValueList = new ArrayList(); // älterer Wert bei einer Änderung
+            ArrayList userNameList = new ArrayList();
             ArrayList EventDateTimeList = new ArrayList();
 
             // Only parameter-change entries are listed; other history entries are skipped and add
@@ -137,11 +137,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                             break;
                     }
 
-                    string causeText = func.GetEventListParameterLabel(arg, item.Index, 
+                    string parameterLabel = func.GetEventListParameterLabel(arg, item.Index, 
                         item.Vvo2Index, trans, labelsList);
-                    string remedyText = func.GetEventListParameterValue(arg, item, 
+                    string valueText = func.GetEventListParameterValue(arg, item, 
                         trans, labelsList, enumList, unitList);
-                    string remedyText2 = func.GetEventListParameterOldValue(arg, item, 
+                    string oldValueText = func.GetEventListParameterOldValue(arg, item, 
                         trans, labelsList, enumList, unitList);
 
                     // Defaults to the end of the list, so an event older than or equal to every
@@ -165,13 +165,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
                     // EventDateTimeList is the sort key and sets the row count; the string lists
                     // that follow must stay the same length as it.
                     EventDateTimeList.Insert(index, item.EventDateTime);
-                    callForServiceList.Insert(index, item.EventDateTimeString);
+                    dateTimeList.Insert(index, item.EventDateTimeString);
 
-                    diagnosisList.Insert(index, busCode);
-                    causeList.Insert(index, causeText);
-                    solutionList.Insert(index, remedyText);
-                    solution2List.Insert(index, remedyText2);
-                    interalEventsList.Insert(index, item.UserName);
+                    moduleList.Insert(index, busCode);
+                    parameterLabelList.Insert(index, parameterLabel);
+                    valueList.Insert(index, valueText);
+                    oldValueList.Insert(index, oldValueText);
+                    userNameList.Insert(index, item.UserName);
 
                 }
             }
@@ -179,46 +179,46 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             // Tabelle mit sortierten Einträgen füllen
             for (int i = 0; i < EventDateTimeList.Count; i++)
             {
-                SXmlElement calls_data = new SXmlElement("Parameter");
-                Documentation.AddAttribute("Name", "DateTime" + (i + 1).ToString(), calls_data);
-                Documentation.AddAttribute("Text", (i + 1).ToString(), calls_data);
-                Documentation.AddAttribute("Value", (string)callForServiceList[i], calls_data);
-                calls.AddElement(calls_data);
+                SXmlElement dateTimeData = new SXmlElement("Parameter");
+                Documentation.AddAttribute("Name", "DateTime" + (i + 1).ToString(), dateTimeData);
+                Documentation.AddAttribute("Text", (i + 1).ToString(), dateTimeData);
+                Documentation.AddAttribute("Value", (string)dateTimeList[i], dateTimeData);
+                dateTimeColumn.AddElement(dateTimeData);
 
-                SXmlElement diag_data = new SXmlElement("Parameter");
-                Documentation.AddAttribute("Name", "EventType" + (i + 1).ToString(), diag_data);
-                Documentation.AddAttribute("Text", (i + 1).ToString(), diag_data);
-                Documentation.AddAttribute("Value", (string)diagnosisList[i], diag_data);
-                status.AddElement(diag_data);
+                SXmlElement moduleData = new SXmlElement("Parameter");
+                Documentation.AddAttribute("Name", "EventType" + (i + 1).ToString(), moduleData);
+                Documentation.AddAttribute("Text", (i + 1).ToString(), moduleData);
+                Documentation.AddAttribute("Value", (string)moduleList[i], moduleData);
+                moduleColumn.AddElement(moduleData);
 
-                SXmlElement cause_data = new SXmlElement("Parameter");
-                Documentation.AddAttribute("Name", "EventDescr" + (i + 1).ToString(), cause_data);
-                Documentation.AddAttribute("Text", (i + 1).ToString(), cause_data);
-                Documentation.AddAttribute("Value", (string)causeList[i], cause_data);
-                cause.AddElement(cause_data);
+                SXmlElement parameterData = new SXmlElement("Parameter");
+                Documentation.AddAttribute("Name", "EventDescr" + (i + 1).ToString(), parameterData);
+                Documentation.AddAttribute("Text", (i + 1).ToString(), parameterData);
+                Documentation.AddAttribute("Value", (string)parameterLabelList[i], parameterData);
+                parameterColumn.AddElement(parameterData);
 
-                SXmlElement remedy_data = new SXmlElement("Parameter");
-                Documentation.AddAttribute("Name", "StatusExt" + (i + 1).ToString(), remedy_data);
-                Documentation.AddAttribute("Text", (i + 1).ToString(), remedy_data);
-                Documentation.AddAttribute("Value", (string)solutionList[i], remedy_data);
-                remedy.AddElement(remedy_data);
+                SXmlElement valueData = new SXmlElement("Parameter");
+                Documentation.AddAttribute("Name", "StatusExt" + (i + 1).ToString(), valueData);
+                Documentation.AddAttribute("Text", (i + 1).ToString(), valueData);
+                Documentation.AddAttribute("Value", (string)valueList[i], valueData);
+                valueColumn.AddElement(valueData);
 
-                SXmlElement remedy2_data = new SXmlElement("Parameter");
-                Documentation.AddAttribute("Name", "StatusExtOld" + (i + 1).ToString(), remedy2_data);
-                Documentation.AddAttribute("Text", (i + 1).ToString(), remedy2_data);
-                Documentation.AddAttribute("Value", (string)solution2List[i], remedy2_data);
-                remedy2.AddElement(remedy2_data);                
+                SXmlElement oldValueData = new SXmlElement("Parameter");
+                Documentation.AddAttribute("Name", "StatusExtOld" + (i + 1).ToString(), oldValueData);
+                Documentation.AddAttribute("Text", (i + 1).ToString(), oldValueData);
+                Documentation.AddAttribute("Value", (string)oldValueList[i], oldValueData);
+                oldValueColumn.AddElement(oldValueData);                
             }
 
             // Columns are attached in the same order as the headers were built, which sets the
             // left-to-right layout of the table.
-            table.AddElement(calls);
-            table.AddElement(status);
-            table.AddElement(cause);
-            table.AddElement(remedy);
-            table.AddElement(remedy2);
-            echoData.AddElement(table);
-            parentPage.AddElement(echoData);
+            table.AddElement(dateTimeColumn);
+            table.AddElement(moduleColumn);
+            table.AddElement(parameterColumn);
+            table.AddElement(valueColumn);
+            table.AddElement(oldValueColumn);
+            tableParameter.AddElement(table);
+            parentPage.AddElement(tableParameter);
         }
         #endregion
 
