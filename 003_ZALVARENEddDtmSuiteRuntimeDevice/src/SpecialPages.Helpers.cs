@@ -300,11 +300,11 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DeviceDocumentation
             {
                  // Red, green and blue are joined as "R:G:B", e.g. 100:50:0. These lookups do not
                  // pass a block number.
-                 string ColorRoProzentStr =arg.Variables.GetVariable(BuildKey("LedRangeCustomerColourRange", idx, "_Red")).ValueStr;
-                 ColorRoProzentStr += ":" + arg.Variables.GetVariable(BuildKey("LedRangeCustomerColourRange", idx, "_Green")).ValueStr;
-                 ColorRoProzentStr += ":" + arg.Variables.GetVariable(BuildKey("LedRangeCustomerColourRange", idx, "_Blue")).ValueStr;
+                 string sRgb =arg.Variables.GetVariable(BuildKey("LedRangeCustomerColourRange", idx, "_Red")).ValueStr;
+                 sRgb += ":" + arg.Variables.GetVariable(BuildKey("LedRangeCustomerColourRange", idx, "_Green")).ValueStr;
+                 sRgb += ":" + arg.Variables.GetVariable(BuildKey("LedRangeCustomerColourRange", idx, "_Blue")).ValueStr;
 
-                 AddParameter(string.Format("ColourRgbValueCurrentOutputRange{0}_RGB", idx), arg.Dictionary.Text("LenaK_sId_180515_084638"), ColorRoProzentStr, sxeSelPage);
+                 AddParameter(string.Format("ColourRgbValueCurrentOutputRange{0}_RGB", idx), arg.Dictionary.Text("LenaK_sId_180515_084638"), sRgb, sxeSelPage);
             }
 
             //---------------------------------------
