@@ -5,8 +5,8 @@ using System.Xml.Serialization;
 namespace ZALVAREN.EddDtmSuite
 {
     /// <summary>
-    /// Reads the bundled XML files into their classes. Kept here, below 010, because both 010 and
-    /// the styles of this part read such files.
+    /// Reads the bundled XML files into their classes. Kept here, below ZALVAREN.EddDtmSuite,
+    /// because both ZALVAREN.EddDtmSuite and the styles of this part read such files.
     /// </summary>
     public static class GenericSerialization
     {
