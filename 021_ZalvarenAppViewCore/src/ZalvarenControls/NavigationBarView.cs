@@ -293,7 +293,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
             }
 
             // We use a TruncLabel instead of a normal Label, because the normal Label is not working
-            // on iOS version 11.1 and above (see VEGASW-2527).
+            // on iOS version 11.1 and above.
             _title = new TruncLabel
             {
                 Text = titleText,
