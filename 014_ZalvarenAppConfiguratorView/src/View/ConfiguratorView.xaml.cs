@@ -20,7 +20,7 @@ namespace Zalvaren.App.Configurator.View.View
         /// Source of the configurator base URL, used to build the address for reopening a saved
         /// configuration.
         /// </summary>
-        private readonly IConfiguratorManager _appConfig;
+        private readonly IConfiguratorManager _configuratorManager;
 
         private readonly ConfiguratorViewModel _viewModel;
 
@@ -33,7 +33,7 @@ namespace Zalvaren.App.Configurator.View.View
             InitializeComponent();
             _viewModel = Ioc.Current.GetInstance<ConfiguratorViewModel>();
             BindingContext = _viewModel;
-            _appConfig = Ioc.Current.GetInstance<IConfiguratorManager>();
+            _configuratorManager = Ioc.Current.GetInstance<IConfiguratorManager>();
             ToolbarItem previousPage = new ToolbarItem("", ImageManager.Back, () =>
                                                                               {
                                                                                   if (ConfiguratorWebView.CanGoBack)
@@ -77,7 +77,7 @@ namespace Zalvaren.App.Configurator.View.View
                                                                                                               _viewModel
                                                                                                                   .ConfiguratorUrl
                                                                                                                   =
-                                                                                                                  _appConfig
+                                                                                                                  _configuratorManager
                                                                                                                       .ConfiguratorBaseUrlWithLanguageCountryCode
                                                                                                                   +
                                                                                                                   "/Product/ConfigureElectronicId?electronicId=" +

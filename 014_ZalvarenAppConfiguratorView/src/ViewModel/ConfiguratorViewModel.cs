@@ -22,7 +22,7 @@ namespace Zalvaren.App.Configurator.View.ViewModel
     public class ConfiguratorViewModel : ViewModelBase
     {
         private readonly IAccountStoreManager _accountStoreManager;
-        private readonly IConfiguratorManager _appConfig;
+        private readonly IConfiguratorManager _configuratorManager;
         private readonly IConfigurationFilesManager _configurationFilesManager;
         private readonly IDialogService _dialogService;
         private readonly IFileManager _fileManager;
@@ -44,7 +44,7 @@ namespace Zalvaren.App.Configurator.View.ViewModel
             _permissionService = Ioc.Current.GetInstance<IPermissionsService>();
             _localizer = Ioc.Current.GetInstance<ILocalizationManager>();
             _dialogService = Ioc.Current.GetInstance<IDialogService>();
-            _appConfig = Ioc.Current.GetInstance<IConfiguratorManager>();
+            _configuratorManager = Ioc.Current.GetInstance<IConfiguratorManager>();
             // "about:blank" marks the not-yet-loaded state that IsConfiguratorUrlInitialized
             // checks.
             ConfiguratorUrl = "about:blank";
@@ -190,7 +190,7 @@ namespace Zalvaren.App.Configurator.View.ViewModel
                                         {
                                             Device.BeginInvokeOnMainThread(() =>
                                             {
-                                                ConfiguratorUrl = _appConfig
+                                                ConfiguratorUrl = _configuratorManager
                                                                           .ConfiguratorBaseUrlWithLanguageCountryCode +
                                                                   "/Account/SingleLoginWithRedirect?callMethod=index&callController=product&Key=" +
                                                                   accountSingleLoginKeyData.SingleLoginKey;
@@ -207,7 +207,7 @@ namespace Zalvaren.App.Configurator.View.ViewModel
                                                          .GetRessource("Kopf_sId_171018_42"),
                                                      1000);
 
-                                                ConfiguratorUrl = _appConfig
+                                                ConfiguratorUrl = _configuratorManager
                                                                           .ConfiguratorBaseUrlWithLanguageCountryCode;
                                                 IsLoading = false;
                                             });
@@ -230,7 +230,7 @@ namespace Zalvaren.App.Configurator.View.ViewModel
                                                              e.InnerException,
                                                              1000);
 
-                                                        ConfiguratorUrl = _appConfig
+                                                        ConfiguratorUrl = _configuratorManager
                                                                                   .ConfiguratorBaseUrlWithLanguageCountryCode;
                                                         IsLoading = false;
                                                     });
@@ -240,7 +240,7 @@ namespace Zalvaren.App.Configurator.View.ViewModel
             {
                 // Without a stored valid account no request is made; the base URL is set directly
                 // on the calling thread.
-                ConfiguratorUrl = _appConfig.ConfiguratorBaseUrlWithLanguageCountryCode;
+                ConfiguratorUrl = _configuratorManager.ConfiguratorBaseUrlWithLanguageCountryCode;
             }
         }
     }
