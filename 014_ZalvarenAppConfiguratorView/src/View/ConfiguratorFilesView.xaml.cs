@@ -25,7 +25,7 @@ namespace Zalvaren.App.Configurator.View.View
         /// List of saved configurations; selecting a row opens the action menu for that entry
         /// instead of keeping it selected.
         /// </summary>
-        private readonly BaseListView<ConfigurationInfoDto, NoCustomDataTemplate> _contactListView;
+        private readonly BaseListView<ConfigurationInfoDto, NoCustomDataTemplate> _configurationListView;
         private readonly IDialogService _dialogService;
         private readonly IFileManager _fileManager;
         private readonly ILocalizationManager _localizationManager;
@@ -55,7 +55,7 @@ namespace Zalvaren.App.Configurator.View.View
 
             // The selection handler starts the menu without awaiting it, then clears SelectedItem
             // so tapping the same row again raises selection anew.
-            _contactListView = new BaseListView<ConfigurationInfoDto, NoCustomDataTemplate>(null,
+            _configurationListView = new BaseListView<ConfigurationInfoDto, NoCustomDataTemplate>(null,
                                                                                            selectedItem =>
                                                                                            {
                                                                                                // Not awaited: the handler returns at once and the
@@ -63,7 +63,7 @@ namespace Zalvaren.App.Configurator.View.View
                                                                                                // is not observed here.
                                                                                                ShowActionMenu(selectedItem)
                                                                                                    .ConfigureAwait(false);
-                                                                                               _contactListView
+                                                                                               _configurationListView
                                                                                                    .SelectedItem = null;
                                                                                            })
             {
@@ -75,7 +75,7 @@ namespace Zalvaren.App.Configurator.View.View
             // The list is offset by the left padding and narrowed by the combined left and right
             // padding, so it sits centred with full parent height.
             RlContainer.Children.Add(
-                _contactListView,
+                _configurationListView,
                 Constraint.RelativeToParent(parent =>
                                             {
                                                 return parent.X + JalvaVioPagePadding.LeftPadding;
