@@ -61,7 +61,7 @@ namespace Zalvaren.App.View.Core.Helpers
             BackgroundColor = ZalvarenColors.GreyColor;
             Padding = 0;
 
-            var buttonWidth = 48f;
+            var buttonHeight = 48f;
 
             // Re-checks RightIsActive at tap time, so the next command cannot run while inactive
             // even if the command's CanExecute would allow it.
@@ -85,7 +85,7 @@ namespace Zalvaren.App.View.Core.Helpers
             {
                 BindingContext = _viewModel,
                 BackgroundColor = ZalvarenColors.WizardButtonBackgroundColor,
-                HeightRequest = buttonWidth,
+                HeightRequest = buttonHeight,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
 
@@ -114,7 +114,7 @@ namespace Zalvaren.App.View.Core.Helpers
             {
                 BindingContext = _viewModel,
                 BackgroundColor = ZalvarenColors.WizardButtonBackgroundColor,
-                HeightRequest = buttonWidth,
+                HeightRequest = buttonHeight,
                 HorizontalOptions = LayoutOptions.FillAndExpand
             };
 
@@ -139,14 +139,14 @@ namespace Zalvaren.App.View.Core.Helpers
             var space = new BoxView
             {
                 BackgroundColor = ZalvarenColors.WizardCenterSpaceColor,
-                HeightRequest = buttonWidth,
+                HeightRequest = buttonHeight,
                 WidthRequest = 2
             };
 
             // Width and height are absolute here, so only position is proportional: a 2-by-48
             // divider centred in the bar.
             AbsoluteLayout.SetLayoutFlags(space, AbsoluteLayoutFlags.XProportional | AbsoluteLayoutFlags.YProportional);
-            AbsoluteLayout.SetLayoutBounds(space, new Rectangle(.5, 0.5, 2, buttonWidth));
+            AbsoluteLayout.SetLayoutBounds(space, new Rectangle(.5, 0.5, 2, buttonHeight));
             Children.Add(space);
 
             var left = new Label
