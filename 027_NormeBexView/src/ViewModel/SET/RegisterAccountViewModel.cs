@@ -194,14 +194,14 @@ namespace NormeBex.View.ViewModel.SET
 				// Throws when the index is -1 or past the end of AllCountries, so AllCountries has
 				// to be filled before any selection is set.
 				var country = AllCountries[SelectedCountryIndex];
-				var mandators = AllMandators.FirstOrDefault(x => x.Id == country
+				var mandator = AllMandators.FirstOrDefault(x => x.Id == country
 
 				                                                                  .DefaultMandatorId);
 				// When no mandator matches the country's default, IsMandatorUnitedStates keeps its
 				// earlier value.
-				if (mandators != null)
+				if (mandator != null)
 				{
-					IsMandatorUnitedStates = mandators.Id == 1008;
+					IsMandatorUnitedStates = mandator.Id == 1008;
 				}
 			}
 			get { return _selectedCountryIndex; }
@@ -297,11 +297,11 @@ namespace NormeBex.View.ViewModel.SET
                     // not in AllMandators.
                     var mandatorId = 1000;
                     var country = AllCountries[SelectedCountryIndex];
-                    var mandators = AllMandators.FirstOrDefault(x => x.Id == country
+                    var mandator = AllMandators.FirstOrDefault(x => x.Id == country
                     .DefaultMandatorId);
-                    if (mandators != null)
+                    if (mandator != null)
                     {
-                        mandatorId = mandators.Id;
+                        mandatorId = mandator.Id;
                     }
                     var app = Zalvaren.App.Core.Ioc.Ioc.Current.GetInstance<IInfoService>();
                     // Every selected index must point to a valid entry here; a -1 index throws and
