@@ -303,7 +303,7 @@ namespace NormeBex.View.ViewModel.SET
                     {
                         mandatorId = mandator.Id;
                     }
-                    var app = Zalvaren.App.Core.Ioc.Ioc.Current.GetInstance<IInfoService>();
+                    var infoService = Zalvaren.App.Core.Ioc.Ioc.Current.GetInstance<IInfoService>();
                     // Every selected index must point to a valid entry here; a -1 index throws and
                     // the catch below hides the HUD and shows the generic error text.
                     var resp = _settingsManager.RegisterAccount(Email,
@@ -323,7 +323,7 @@ namespace NormeBex.View.ViewModel.SET
                         State,
                         AllCountries[SelectedCountryIndex].CountryId,
                         _accountStoreManager.GetDeviceIdentifier(),
-                        app.DeviceName,
+                        infoService.DeviceName,
                         AllTimeZoneInfos[SelectedTimeZoneInfoIndex].Id,
                         _cancelToken.Token);
                     // A null response counts as failure and shows only the generic error text.
