@@ -225,7 +225,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
                 Spacing = 0
             };
 
-            var content1 = new TapGestureRecognizer
+            var rowTapGestureRecognizer = new TapGestureRecognizer
             {
                 Command = new Command(() =>
                 {
@@ -236,7 +236,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
                 })
             };
 
-            content.GestureRecognizers.Add(content1);
+            content.GestureRecognizers.Add(rowTapGestureRecognizer);
 
             _backIcon = new Label
             {
@@ -304,7 +304,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
                 HorizontalOptions = Device.RuntimePlatform == Device.Android ? LayoutOptions.StartAndExpand : LayoutOptions.CenterAndExpand
             };
 
-            _title.GestureRecognizers.Add(content1);
+            _title.GestureRecognizers.Add(rowTapGestureRecognizer);
             content.Children.Add(_title);
 
             _serviceRecordingIndicator = new Label()
