@@ -446,11 +446,11 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
             // Only iOS adapts the title; on Android its placement stays as set in Initialize.
             if (Device.RuntimePlatform == Device.iOS && titleText != null)
             {
-               var tm = GetTitleMargin(titleText);
+               var titleMargin = GetTitleMargin(titleText);
 
                 // A title that fits the width is centered; a title that does not fit fills the
                 // remaining width.
-                if (tm.Item2)
+                if (titleMargin.Item2)
                 {
                     _title.HorizontalOptions = LayoutOptions.CenterAndExpand;
                 }
@@ -459,7 +459,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
                     _title.HorizontalOptions = LayoutOptions.FillAndExpand;
                 }
 
-                _title.Margin = new Thickness() { Right = tm.Item1 };
+                _title.Margin = new Thickness() { Right = titleMargin.Item1 };
             }
         }
 
