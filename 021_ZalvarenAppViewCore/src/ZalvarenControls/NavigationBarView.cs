@@ -466,8 +466,8 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
         /// <summary>
         /// This <see cref="SetConnectionState(bool)"/> method sets the current connection state.
         /// </summary>
-        /// <param name="c">Indicates whether the device has connection.</param>
-        public void SetConnectionState(bool c)
+        /// <param name="isConnected">Indicates whether the device has connection.</param>
+        public void SetConnectionState(bool isConnected)
         {
             // When the bar was built without connection state the icons are null, so the call is
             // ignored; the visibility change is posted to the main thread so it can be called from
@@ -477,7 +477,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
                 ThreadHelper.BeginInvokeOnMainThread(() =>
                 {
                     // Connectionstate
-                    if (c)
+                    if (isConnected)
                     {
                         _connectionStateIconDisconnected.IsVisible = false;
                         _connectionStateIconOk.IsVisible = true;
