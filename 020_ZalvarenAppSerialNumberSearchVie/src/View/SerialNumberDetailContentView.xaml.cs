@@ -64,8 +64,8 @@ namespace Zalvaren.App.SerialNumberSearch.View.View
                                                 // The detail page shares this view model, so the
                                                 // SelectedFlatDocument set just above is what it
                                                 // shows.
-                                                var u = new SerialNumberDocumentDetailsPage(ViewModel, _serialNumber, _serialNumberInfo.ProductId);
-                                                _parentPage.Navigation.PushAsync(u);
+                                                var documentDetailsPage = new SerialNumberDocumentDetailsPage(ViewModel, _serialNumber, _serialNumberInfo.ProductId);
+                                                _parentPage.Navigation.PushAsync(documentDetailsPage);
                                             }
                                         };
 
