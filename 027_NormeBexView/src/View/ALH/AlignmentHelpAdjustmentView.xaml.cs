@@ -80,9 +80,9 @@ namespace NormeBex.View.View.ALH
           var newX = degreeX * factor;
           var newY = (_angle - degreeY) * factor;
 
-          double value1 = 137; // red
-          double value2 = 255; // green
-          double value3 = 137; // blue
+          double red = 137;
+          double green = 255;
+          double blue = 137;
 
           // Offset total times 5 shifts the colour from green (137,255,137) towards red: below 10
           // it is pure green, up to 118 red rises, beyond that green falls, and from 236 on it is
@@ -91,26 +91,26 @@ namespace NormeBex.View.View.ALH
 
           if (totalAccuracy >= 10)
           {
-            if (totalAccuracy >= (value2 - value1))
+            if (totalAccuracy >= (green - red))
             {
-              totalAccuracy -= (value2 - value1);
-              value1 = value2;
+              totalAccuracy -= (green - red);
+              red = green;
 
-              if (totalAccuracy >= (value2 - value3))
+              if (totalAccuracy >= (green - blue))
               {
-                value2 = value3;
+                green = blue;
               }
               else
               {
-                value2 -= totalAccuracy;
+                green -= totalAccuracy;
               }
             }
             else
             {
-              value1 += totalAccuracy;
+              red += totalAccuracy;
             }
 
-            backgroundColor = Color.FromRgba(value1 / 255, value2 / 255, value3 / 255, 1);
+            backgroundColor = Color.FromRgba(red / 255, green / 255, blue / 255, 1);
           }
           else
           {
