@@ -96,7 +96,7 @@ namespace NormeBex.View.View.MENU
 			});
 
 			// The top padding of 250 pushes the confirmation block down below the navigation bar.
-			var stk4 = new StackLayout
+			var stkConfirmation = new StackLayout
 			{
                 Orientation = StackOrientation.Vertical,
                 BackgroundColor = ZalvarenColors.DefaultBackgroundColor,
@@ -155,7 +155,7 @@ namespace NormeBex.View.View.MENU
 			var stkMain = new StackLayout
 			{
                 Orientation = StackOrientation.Vertical,
-				Children = { navigationBar, stk4 }
+				Children = { navigationBar, stkConfirmation }
 			};
 
 			Content = stkMain;
