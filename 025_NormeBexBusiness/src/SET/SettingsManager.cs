@@ -154,12 +154,12 @@ namespace NormeBex.Business.SET
             {
                 token.ThrowIfCancellationRequested();
 
-                var toolDetailDown = _httpClient.GetAsync<AccountDetailsResponse>(uri, null).Result;
+                var response = _httpClient.GetAsync<AccountDetailsResponse>(uri, null).Result;
 
                 token.ThrowIfCancellationRequested();
                 // The mapping runs only when a response arrived. A null response yields null, just
                 // like the failure path.
-                return toolDetailDown?.Map<AccountDetailsResponse, AccountDetailsDto>();
+                return response?.Map<AccountDetailsResponse, AccountDetailsDto>();
             }
             catch (Exception)
             {
