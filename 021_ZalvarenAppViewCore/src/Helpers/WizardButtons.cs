@@ -56,7 +56,7 @@ namespace Zalvaren.App.View.Core.Helpers
 
             // Default environment gets platform text colours (blue on iOS, black elsewhere); any
             // other environment uses the company colour for all four labels.
-            var styleEnvironment = Ioc.Current.GetInstance<IAppConfiguration>().CurrentBranchConfiguration.EnvironmentType == EnvironmentType.Default;
+            var isDefaultEnvironment = Ioc.Current.GetInstance<IAppConfiguration>().CurrentBranchConfiguration.EnvironmentType == EnvironmentType.Default;
 
             BackgroundColor = ZalvarenColors.GreyColor;
             Padding = 0;
@@ -154,7 +154,7 @@ namespace Zalvaren.App.View.Core.Helpers
                 BindingContext = _viewModel,
                 FontSize = 18,
                 VerticalTextAlignment = TextAlignment.Center,
-                TextColor = styleEnvironment ? Device.RuntimePlatform == "iOS" ?
+                TextColor = isDefaultEnvironment ? Device.RuntimePlatform == "iOS" ?
                                                             ZalvarenColors.TextBlueColor :
                                                             ZalvarenColors.TextBlackColor :
                                                             ZalvarenColors.CompanyColor
@@ -174,7 +174,7 @@ namespace Zalvaren.App.View.Core.Helpers
                 BindingContext = _viewModel,
                 Text = JalvaVioIcon.Back,
                 FontSize = 18,
-                TextColor = styleEnvironment ? Device.RuntimePlatform == "iOS" ?
+                TextColor = isDefaultEnvironment ? Device.RuntimePlatform == "iOS" ?
                                                             ZalvarenColors.TextBlueColor :
                                                             ZalvarenColors.TextBlackColor :
                                                             ZalvarenColors.CompanyColor,
@@ -215,7 +215,7 @@ namespace Zalvaren.App.View.Core.Helpers
                 BindingContext = _viewModel,
                 FontSize = 18,
                 VerticalTextAlignment = TextAlignment.Center,
-                TextColor = styleEnvironment ? Device.RuntimePlatform == "iOS" ?
+                TextColor = isDefaultEnvironment ? Device.RuntimePlatform == "iOS" ?
                                                             ZalvarenColors.TextBlueColor :
                                                             ZalvarenColors.TextBlackColor :
                                                             ZalvarenColors.CompanyColor,
@@ -232,7 +232,7 @@ namespace Zalvaren.App.View.Core.Helpers
                 BindingContext = _viewModel,
                 Text = JalvaVioIcon.Next,
                 FontSize = 18,
-                TextColor = styleEnvironment ? Device.RuntimePlatform == "iOS" ?
+                TextColor = isDefaultEnvironment ? Device.RuntimePlatform == "iOS" ?
                                                             ZalvarenColors.TextBlueColor :
                                                             ZalvarenColors.TextBlackColor :
                                                             ZalvarenColors.CompanyColor,
