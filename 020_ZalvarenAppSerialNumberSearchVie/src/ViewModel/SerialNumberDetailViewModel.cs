@@ -53,7 +53,7 @@ namespace Zalvaren.App.SerialNumberSearch.View.ViewModel
                     // SerialNumberFeatureInformations must be set for this check to see it.
                     var swing = new SerialNumberInfoSwing(_selectedItem, SerialNumberFeatureInformations);
 
-                    result = ((SerialNumberInfo) swing).IsSil || ((SerialNumberInfo) swing).IsWhg;
+                    result = swing.IsSil || swing.IsWhg;
                 }
 
                 return result;

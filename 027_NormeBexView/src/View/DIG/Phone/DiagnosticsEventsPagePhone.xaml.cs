@@ -53,7 +53,7 @@ namespace NormeBex.View.View.DIG.Phone
                     this.ViewModel.SelectedDiagnosticsEventLogItem = item;
                     ThreadHelper.BeginInvokeOnMainThread(() =>
                     {
-                        this.Navigation.PushAsync((Page)new DiagnostisEventDetailPagePhone(this.ViewModel));
+                        this.Navigation.PushAsync(new DiagnostisEventDetailPagePhone(this.ViewModel));
                     });
                 }
                 // Selection is cleared so that tapping the same entry again raises ItemSelected a

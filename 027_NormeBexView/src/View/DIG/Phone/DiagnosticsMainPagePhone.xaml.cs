@@ -83,24 +83,24 @@ namespace NormeBex.View.View.DIG.Phone
                     switch (item.Index)
                     {
                         case 0:
-                            this.Navigation.PushAsync((Page)new DiagnosticsMeasurementsPagePhone(this.ViewModel));
+                            this.Navigation.PushAsync(new DiagnosticsMeasurementsPagePhone(this.ViewModel));
                             break;
                         case 1:
-                            this.Navigation.PushAsync((Page)new DiagnosticsEchoCurvePagePhone(this.ViewModel));
+                            this.Navigation.PushAsync(new DiagnosticsEchoCurvePagePhone(this.ViewModel));
                             break;
                         case 2:
-                            this.Navigation.PushAsync((Page)new DiagnosticsStatePagePhone(this.ViewModel));
+                            this.Navigation.PushAsync(new DiagnosticsStatePagePhone(this.ViewModel));
                             break;
                         case 3:
-                            this.Navigation.PushAsync((Page)new DiagnosticsEventsPagePhone(this.ViewModel));
+                            this.Navigation.PushAsync(new DiagnosticsEventsPagePhone(this.ViewModel));
                             break;
                         case 4:
-                            this.Navigation.PushAsync((Page)new DiagnosticsDeviceInfoPagePhone(this.ViewModel));
+                            this.Navigation.PushAsync(new DiagnosticsDeviceInfoPagePhone(this.ViewModel));
                             break;
                         case 5:
                             // This case relies on DiagnosticsDeviceInformation being set, which
                             // holds because the menu is filled only when it is.
-                            this.Navigation.PushAsync((Page)Ioc.Current.GetInstance<IContactViewHelper>().CreateContactView(this.ViewModel.DiagnosticsDeviceInformation.SerialNumber));
+                            this.Navigation.PushAsync(Ioc.Current.GetInstance<IContactViewHelper>().CreateContactView(this.ViewModel.DiagnosticsDeviceInformation.SerialNumber));
                             break;
                         default:
                             break;
