@@ -331,12 +331,10 @@ namespace Zalvaren.App.SerialNumberSearch.Business
         {
             try
             {
-                var response =
+                return
                     await _serialNumberRepository.GetSerialNumberSilReplacementFileAsync(int.Parse(serialNumber),
                                                                                          productId)
                                                  .ConfigureAwait(false);
-
-                return response;
             }
             catch (Exception e)
             {
@@ -351,11 +349,9 @@ namespace Zalvaren.App.SerialNumberSearch.Business
         {
             try
             {
-                var response =
+                return
                     await _serialNumberRepository.GetSerialNumberDtmFileAsync(int.Parse(serialNumber))
                                                  .ConfigureAwait(false);
-
-                return response;
             }
             catch (Exception e)
             {

@@ -241,8 +241,7 @@ namespace JalvaVio.App
             // consumer shares the navigation targets set in the constructor.
             Ioc.Current.RegisterSingle<IMainNavigation>(() =>
             {
-                var p = Ioc.Current.GetInstance<MainMenuPage>();
-                return p.MainNavigation;
+                return Ioc.Current.GetInstance<MainMenuPage>().MainNavigation;
             });
             // Some pages read the same navigation under the app core's interface.
             Ioc.Current.RegisterSingle<JalvaVio.App.Core.ServiceHelper.IMainNavigation>(() => Ioc.Current.GetInstance<MainMenuPage>().MainNavigation);

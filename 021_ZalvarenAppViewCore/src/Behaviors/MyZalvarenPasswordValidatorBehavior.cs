@@ -38,8 +38,7 @@ namespace Zalvaren.App.View.Core.Behaviors
         /// </summary>
         public bool IsBehaviorValid()
         {
-            var passwordIsValid = IsMyZalvarenPasswordValid(CurrentEntry.Text);
-            return passwordIsValid;
+            return IsMyZalvarenPasswordValid(CurrentEntry.Text);
         }
 
         /// <summary>

@@ -92,7 +92,7 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
                     };
                     checkMark.SetBinding(VisualElement.IsVisibleProperty, new Binding("IsSelected"));
 
-                    var viewCell = new ViewCell()
+                    return new ViewCell()
                     {
                         View = new StackLayout
                         {
@@ -101,7 +101,6 @@ namespace Zalvaren.App.View.Core.ZalvarenControls
                             Children = { label, checkMark }
                         }
                     };
-                    return viewCell;
                 })
             };
             listView.ItemTapped += (sender, args) =>

@@ -34,8 +34,7 @@ namespace NormeBex.Business.ALH
             {
                 // The arctangent of distance over height, in degrees: height 100 and distance 100
                 // give 45.
-                decimal angle = new decimal(Math.Atan(distance / height) * 180/Math.PI);
-                return angle;
+                return new decimal(Math.Atan(distance / height) * 180/Math.PI);
             }
 
             return new decimal(0);

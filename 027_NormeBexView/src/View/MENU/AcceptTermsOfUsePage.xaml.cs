@@ -65,9 +65,7 @@ namespace NormeBex.View.View.MENU
                                           // The else branch never calls _finished, so after
                                           // viewing the PDF the user stays here until the dialog
                                           // is shown again and accepted.
-                                          var uri = await _appConfiguration.GetTermsOfUseFileUriAsync();
-
-                                          var localPath = uri;
+                                          var localPath = await _appConfiguration.GetTermsOfUseFileUriAsync();
 
                                           await Ioc.Current.GetInstance<IFileManager>().OpenPdfFileAsync(localPath,
                                                                                                          _localizer.GetRessource("UserC_sId_171018_249"),
