@@ -165,9 +165,9 @@ namespace NormeBex.Business.SET
         /// </summary>
         public async Task StartKeySync()
         {
-            // States numbered 100 or higher are treated as a sync in progress, so a second run is
+            // States from Running (100) up are treated as a sync in progress, so a second run is
             // skipped while one is active.
-            if ((int) CurrentState >= 100)
+            if (CurrentState >= KeyItemSyncState.Running)
             {
                 return;
             }
