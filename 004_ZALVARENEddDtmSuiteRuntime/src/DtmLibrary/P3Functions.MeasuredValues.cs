@@ -6,8 +6,8 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// Family checks, the measured value list and the simulation helpers the device model (010)
-    /// calls. The device type ids are those of the app's demo devices.
+    /// Family checks, the measured value list and the simulation helpers the device model
+    /// (ZALVAREN.EddDtmSuite) calls. The device type ids are those of the app's demo devices.
     /// </summary>
     public partial class P3Functions
     {

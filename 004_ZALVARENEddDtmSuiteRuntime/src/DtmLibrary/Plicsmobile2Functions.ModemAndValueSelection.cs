@@ -3,7 +3,7 @@ using ZALVAREN.EddDtmSuite.Runtime.Variables;
 namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 {
     /// <summary>
-    /// PLICSMOBILE 2 members the device model (010) calls.
+    /// PLICSMOBILE 2 members the device model (ZALVAREN.EddDtmSuite) calls.
     /// </summary>
     public partial class Plicsmobile2Functions
     {
