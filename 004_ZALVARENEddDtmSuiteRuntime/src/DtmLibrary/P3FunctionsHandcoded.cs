@@ -188,9 +188,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
                 // The summary array is the ArrayList copied in insertion order. It is never empty,
                 // because the first caption is always added.
-                AssistantSummaryItem[] kurDingsda = new AssistantSummaryItem[temp.Count];
-                temp.CopyTo(kurDingsda);
-                return kurDingsda;
+                AssistantSummaryItem[] summaryItems = new AssistantSummaryItem[temp.Count];
+                temp.CopyTo(summaryItems);
+                return summaryItems;
         }
 
         //******************************************
