@@ -570,7 +570,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 SelectionList selList = new SelectionList();
                 ZalvarenSubDeviceId subDId = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
-                ZalvarenSubDeviceId.BusTypes synC = subDId.BusType;
+                ZalvarenSubDeviceId.BusTypes busType = subDId.BusType;
                 ZalvarenSubDeviceId.MeasuringTypes measType = subDId.MeasType;
 
                 // Measuring types not listed here return an empty list, and so does a bus type not
@@ -580,7 +580,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 {
                     case ZalvarenSubDeviceId.MeasuringTypes.barRel: 
                     case ZalvarenSubDeviceId.MeasuringTypes.barAbs: 
-                        switch (synC)
+                        switch (busType)
                         {
                             case ZalvarenSubDeviceId.BusTypes.hart4L:
                             case ZalvarenSubDeviceId.BusTypes.hart2L1:
@@ -629,7 +629,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         break;
 
                     case ZalvarenSubDeviceId.MeasuringTypes.barDif: 
-                        switch (synC)
+                        switch (busType)
                         {
                             case ZalvarenSubDeviceId.BusTypes.hart4L:
                             case ZalvarenSubDeviceId.BusTypes.hart2L1:
@@ -710,7 +710,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         break;
 
                     case ZalvarenSubDeviceId.MeasuringTypes.cap: 
-                        switch (synC)
+                        switch (busType)
                         {
                             case ZalvarenSubDeviceId.BusTypes.hart4L:
                             case ZalvarenSubDeviceId.BusTypes.hart2L1:
@@ -747,7 +747,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     case ZalvarenSubDeviceId.MeasuringTypes.puls:  
                     case ZalvarenSubDeviceId.MeasuringTypes.son: 
                     case ZalvarenSubDeviceId.MeasuringTypes.flex: 
-                        switch (synC)
+                        switch (busType)
                         {
                             case ZalvarenSubDeviceId.BusTypes.hart4L:
                             case ZalvarenSubDeviceId.BusTypes.hart2L1:
