@@ -671,8 +671,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Profibus and Fieldbus devices report their unit in the PB_FF table. It is mapped to
             // a HART code first so that one switch below serves all bus types.
-            ZalvarenSubDeviceId.BusTypes rechnungsBty = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId).BusType;
-            switch (rechnungsBty)
+            ZalvarenSubDeviceId.BusTypes busType = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId).BusType;
+            switch (busType)
             {
                 case ZalvarenSubDeviceId.BusTypes.pb:
                 case ZalvarenSubDeviceId.BusTypes.ff:
