@@ -24,7 +24,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // branch below.
             ZalvarenSubDeviceId mytype = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes busType = mytype.BusType;
-            ZalvarenSubDeviceId.MeasuringTypes esysId = mytype.MeasType;
+            ZalvarenSubDeviceId.MeasuringTypes measType = mytype.MeasType;
 
             // The order of insertion into v becomes the order of the returned array.
             ArrayList v = new ArrayList();
@@ -369,7 +369,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             ZalvarenSubDeviceId mytype = new ZalvarenSubDeviceId(arg.Context.DeviceTypeId);
             ZalvarenSubDeviceId.BusTypes busType = mytype.BusType;
-            ZalvarenSubDeviceId.MeasuringTypes esysId = mytype.MeasType;
+            ZalvarenSubDeviceId.MeasuringTypes measType = mytype.MeasType;
             if (IsPuls(mytype))
             {
                 switch (busType)
