@@ -4095,8 +4095,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("PictureGeneratorMetV2AssiOutputsRelayAssi")]
         static public string PictureGeneratorMetV2AssiOutputsRelayAssi(InstanceVariables instData, DtmContext context, string imageType, int blockNo)
         {
-            var metV2FuncsDukeMode = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetV2Functions;
-            if (metV2FuncsDukeMode == null)
+            var metV2Functions = DtmMethodsBase.GetFunctionsByNamespace(context.FunctionNameSpace) as MetV2Functions;
+            if (metV2Functions == null)
             {
                return ""; 
             }
@@ -4143,7 +4143,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
                 case 15: 
                 {
-                    if (metV2FuncsDukeMode.IsAbPumpWeatherGroup(methodArg))
+                    if (metV2Functions.IsAbPumpWeatherGroup(methodArg))
                     {
                         if (appType == 10)
                         {
@@ -4181,7 +4181,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                 }
                 case 17: 
                 {
-                    if (metV2FuncsDukeMode.IsAbPumpWeatherGroup(methodArg))
+                    if (metV2Functions.IsAbPumpWeatherGroup(methodArg))
                     {
                         if (appType == 10)
                         {
