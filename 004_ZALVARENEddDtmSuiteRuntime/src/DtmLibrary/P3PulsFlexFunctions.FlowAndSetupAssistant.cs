@@ -913,7 +913,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         arg.Variables.GetVariable("MaxScaledValue").ValueDbl = fc.FlowValue(l);
                         arg.Variables.GetVariable("MinScaledValue").ValueDbl = 0d;
                         // The group selection is written through ValueDbl as 5.
-                        arg.Variables.GetVariable("ScalingUnitGroupSel").ValueDbl = (double) 5;
+                        arg.Variables.GetVariable("ScalingUnitGroupSel").ValueDbl = 5;
                         // FlowLinFormulaFlowUnit holds a key from FlowLinFormulaFlowUnitList,
                         // which already passed through GetUnitCodeFromHart, so it is copied
                         // without conversion.

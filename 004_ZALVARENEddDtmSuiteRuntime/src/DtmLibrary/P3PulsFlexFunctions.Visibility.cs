@@ -449,7 +449,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"ApproachWidth")
+                if (parameter.Name == "ApproachWidth")
                 {
                     return true;
                 }
@@ -466,7 +466,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"CrestHeight")
+                if (parameter.Name == "CrestHeight")
                 {
                     return true;
                 }
@@ -483,7 +483,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"CrestLength")
+                if (parameter.Name == "CrestLength")
                 {
                     return true;
                 }
@@ -500,7 +500,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"CrestWidth")
+                if (parameter.Name == "CrestWidth")
                 {
                     return true;
                 }
@@ -517,7 +517,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"HumpHeight")
+                if (parameter.Name == "HumpHeight")
                 {
                     return true;
                 }
@@ -534,7 +534,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"NotchAngle")
+                if (parameter.Name == "NotchAngle")
                 {
                     return true;
                 }
@@ -551,7 +551,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"Slope")
+                if (parameter.Name == "Slope")
                 {
                     return true;
                 }
@@ -568,7 +568,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"ThroatLength")
+                if (parameter.Name == "ThroatLength")
                 {
                     return true;
                 }
@@ -585,7 +585,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             string unit = unitList.Unit(arg.Variables.GetVariable("DeviceUnit").ValueInt);
             foreach (McertParameter parameter in McertDefinitions.GetParameterList(channelType, unit))
             {
-                if (parameter.Name == (String)"ThroatWidth")
+                if (parameter.Name == "ThroatWidth")
                 {
                     return true;
                 }

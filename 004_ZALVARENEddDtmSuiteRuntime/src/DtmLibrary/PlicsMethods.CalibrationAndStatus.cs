@@ -856,7 +856,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             }
             //Description	
-            checkItem.CurrentValue = (string)arg.Variables.GetVariable("DeviceTag").ValueStr;
+            checkItem.CurrentValue = arg.Variables.GetVariable("DeviceTag").ValueStr;
             // Tag and serial are listed for display only, with no IsRelevant flag and no
             // compatibility check.
             checkItem.ImportValue = getImportValue("DeviceTag", importData, arg);
@@ -867,7 +867,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             checkItem = new ImportCheckItem();
             checkItem.Label = arg.Dictionary.Text("1099");// Serial Number:
             //Serial	
-            checkItem.CurrentValue = (string)arg.Variables.GetVariable("Serialnumber").ValueStr;
+            checkItem.CurrentValue = arg.Variables.GetVariable("Serialnumber").ValueStr;
             checkItem.ImportValue = getImportValue("Serialnumber", importData, arg);
             list.Add(checkItem);
 
