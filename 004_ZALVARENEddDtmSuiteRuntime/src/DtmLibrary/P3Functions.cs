@@ -588,9 +588,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             epoch = epoch.ToLocalTime();
 
             TimeSpan span = epoch.Subtract(new DateTime(1970, 1, 1, 0, 0, 0));
-            long seconds = (long)span.TotalSeconds;
-
-            return seconds;
+            return (long)span.TotalSeconds;
         }
 
         [DtmFunction("Zeitdifferenz zwischen Gerät u. PC kompensieren")]

@@ -1150,9 +1150,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         static public string PictureGeneratorLinFadingOutRange(InstanceVariables instData, DtmContext context)
         {
             DtmMethodArgument methodArg = new DtmMethodArgument(instData, context, null);
-            string pictureName = "TankAbglSt.png";
-            
-            return pictureName;
+            return "TankAbglSt.png";
         }
 
         #endregion
@@ -4507,9 +4505,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [DtmFunction("Puls2x: Bild für Seite Linearisierung")]
         static public string LinearisierungPuls2x(InstanceVariables instData, DtmContext context, string imageType, int blockNo, List<string> overlay, string generatorId, PictureLabelInfos overlayLabels, bool assistantMode)
         {
-            var result = PictureOverlayGenerator(instData, context, imageType, blockNo, overlay, "Linearisierung", overlayLabels, assistantMode);
-
-            return result;
+            return PictureOverlayGenerator(instData, context, imageType, blockNo, overlay, "Linearisierung", overlayLabels, assistantMode);
         }
         #endregion
 
