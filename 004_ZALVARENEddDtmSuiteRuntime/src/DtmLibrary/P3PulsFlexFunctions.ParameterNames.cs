@@ -680,7 +680,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     ID = ul.GetHartUnit(deviceUnitId);
                     break;
             }
-            int forcing = 0;
+            int decimalPlaces = 0;
             int Dzp = 3;
 
             // The switch runs on a HART unit code. For pb and ff the device code was converted
@@ -690,29 +690,29 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             switch (ID)
             {
                 case 49:
-                    forcing = Dzp - 3;
+                    decimalPlaces = Dzp - 3;
                     break;
                 case 48:
-                    forcing = Dzp - 2;
+                    decimalPlaces = Dzp - 2;
                     break;
                 case 45:
-                    forcing = Dzp;
+                    decimalPlaces = Dzp;
                     break;
                 case 47:
-                    forcing = Dzp - 1;
+                    decimalPlaces = Dzp - 1;
                     break;
                 case 44:
-                    forcing = Dzp;
+                    decimalPlaces = Dzp;
                     break;
                 default:
-                    forcing = 3;
+                    decimalPlaces = 3;
                     break;
             }
 
             // With Dzp at 3 no case goes below zero, so this clamp only takes effect if Dzp is
             // lowered. With Dzp at 2, for example, code 49 would give -1 and be raised to 0.
-            if (forcing < 0) { forcing = 0; }
-            return forcing;
+            if (decimalPlaces < 0) { decimalPlaces = 0; }
+            return decimalPlaces;
         }
 
         [DtmFunction("Channel-Einheit für FF_FB1_OUT - FF_FB3_OUT")]
