@@ -101,7 +101,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // The result is true only when every check below finds the settings already
             // conforming. Any violation sets it to false, whether or not changeParameters corrects
             // it. PreChangeCheckWhg relies on this: true means no second question is asked.
-            bool dirty = true;
+            bool conforming = true;
             ZalvarenSubDeviceId gerType = new ZalvarenSubDeviceId(arg.Variables.GetVariable("SubDeviceType").ValueStr);
             switch (gerType.MeasType)
             {
@@ -113,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // themselves but are still marked as changed.
                     if (arg.Variables.GetVariable("Level_AdjustmentData_MaxPhysicalValue").ValueDbl >= arg.Variables.GetVariable("Level_AdjustmentData_MinPhysicalValue").ValueDbl)
                     {
-                        dirty = false;
+                        conforming = false;
                         if (changeParameters)
                         {
                             // The maximum is saved before it is overwritten; without temp both
@@ -131,7 +131,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // Example: max 0, min 100 becomes max 100, min 0.
                     if (arg.Variables.GetVariable("Level_AdjustmentData_MaxPercentValue").ValueDbl <= arg.Variables.GetVariable("Level_AdjustmentData_MinPercentValue").ValueDbl)
                     {
-                        dirty = false;
+                        conforming = false;
                         if (changeParameters)
                         {
                             double temp = arg.Variables.GetVariable("Level_AdjustmentData_MaxPercentValue").ValueDbl;
@@ -148,7 +148,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         if (arg.Variables.GetVariable("Interface_AdjustmentData_MaxPhysicalValue").ValueDbl >= arg.Variables.GetVariable("Interface_AdjustmentData_MinPhysicalValue").ValueDbl)
                         {
-                            dirty = false;
+                            conforming = false;
                             if (changeParameters)
                             {
                                 double temp = arg.Variables.GetVariable("Interface_AdjustmentData_MaxPhysicalValue").ValueDbl;
@@ -161,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                         if (arg.Variables.GetVariable("Interface_AdjustmentData_MaxPercentValue").ValueDbl <= arg.Variables.GetVariable("Interface_AdjustmentData_MinPercentValue").ValueDbl)
                         {
-                            dirty = false;
+                            conforming = false;
                             if (changeParameters)
                             {
                                 double temp = arg.Variables.GetVariable("Interface_AdjustmentData_MaxPercentValue").ValueDbl;
@@ -176,7 +176,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     //Notification for lost producedt détected
                     if (arg.Variables.GetVariable("EchoLossDetection_Mode").ValueInt != 1)
                     {
-                        dirty = false;
+                        conforming = false;
                         if (changeParameters)
                         {
                             arg.Variables.GetVariable("EchoLossDetection_Mode").ValueInt = 1;
@@ -188,7 +188,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // reset to 15.
                     if (arg.Variables.GetVariable("EchoLossDetection_EchoLossTime").ValueInt != 15)
                     {
-                        dirty = false;
+                        conforming = false;
                         if (changeParameters)
                         {
                             arg.Variables.GetVariable("EchoLossDetection_EchoLossTime").ValueInt = 15;
@@ -201,7 +201,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         if (arg.Variables.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt != 0)
                         {
-                            dirty = false;
+                            conforming = false;
                             if (changeParameters)
                             {
                                 arg.Variables.GetVariable("MainCurrentOutput_Configuration_GradientType").ValueInt = 0;
@@ -213,7 +213,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if ((arg.Variables.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt != 0)
                             && (arg.Variables.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt != 4))
                         {
-                            dirty = false;
+                            conforming = false;
                             if (changeParameters)
                             {
                                 arg.Variables.GetVariable("MainCurrentOutput_Configuration_ErrorCurrentType").ValueInt = 0;
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         {
                             if (arg.Variables.GetVariable("AnalogChannel2_CurrentOutputData_GradientType").ValueInt != 0)
                             {
-                                dirty = false;
+                                conforming = false;
                                 if (changeParameters)
                                 {
                                     arg.Variables.GetVariable("AnalogChannel2_CurrentOutputData_GradientType").ValueInt = 0;
@@ -240,7 +240,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if ((arg.Variables.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt != 0)
                             && (arg.Variables.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt != 4))
                         {
-                            dirty = false;
+                            conforming = false;
                             if (changeParameters)
                             {
                                 arg.Variables.GetVariable("AnalogChannel2_CurrentOutputData_ErrorCurrentType").ValueInt = 0;
@@ -255,7 +255,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     //Process Value PV
                     if (arg.Variables.GetVariable("AdjustMaxPhysical").ValueDbl >= arg.Variables.GetVariable("AdjustMinPhysical").ValueDbl)
                     {
-                        dirty = false;
+                        conforming = false;
                         if (changeParameters)
                         {
                             double temp = arg.Variables.GetVariable("AdjustMaxPhysical").ValueDbl;
@@ -268,7 +268,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                     if (arg.Variables.GetVariable("AdjustMaxPercent").ValueDbl <= arg.Variables.GetVariable("AdjustMinPercent").ValueDbl)
                     {
-                        dirty = false;
+                        conforming = false;
                         if (changeParameters)
                         {
                             double temp = arg.Variables.GetVariable("AdjustMaxPercent").ValueDbl;
@@ -282,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     //Notification for lost producedt détected
                     if (arg.Variables.GetVariable("EchoDecider_FaultSignalOnLossOfEcho").ValueInt != 1)
                     {
-                        dirty = false;
+                        conforming = false;
                         if (changeParameters)
                         {
                             arg.Variables.GetVariable("EchoDecider_FaultSignalOnLossOfEcho").ValueInt = 1;
@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // values are left as they are.
                     if (arg.Variables.GetVariable("EchoDecider_MaxTimeForInvisibleLevelEcho").ValueInt > 60)
                     {
-                        dirty = false;
+                        conforming = false;
                         if (changeParameters)
                         {
                             arg.Variables.GetVariable("EchoDecider_MaxTimeForInvisibleLevelEcho").ValueInt = 60;
@@ -307,7 +307,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     {
                         if (arg.Variables.GetVariable("CurrentModeSel").ValueInt != 0)
                         {
-                            dirty = false;
+                            conforming = false;
                             if (changeParameters)
                             {
                                 arg.Variables.GetVariable("CurrentModeSel").ValueInt = 0;
@@ -319,7 +319,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                         if ((arg.Variables.GetVariable("CurrentFailureModeSel").ValueInt != 1)
                             && (arg.Variables.GetVariable("CurrentFailureModeSel").ValueInt != 2))
                         {
-                            dirty = false;
+                            conforming = false;
                             if (changeParameters)
                             {
                                 arg.Variables.GetVariable("CurrentFailureModeSel").ValueInt = 1;
@@ -359,7 +359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             {
                 if (arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt != 264)
                 {
-                    dirty = false;
+                    conforming = false;
                     if (changeParameters)
                     {
                         arg.Variables.GetVariable("PA_FB1_Channel_Data").ValueInt = 264;
@@ -369,7 +369,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 if (arg.Variables.GetVariable("PA_FB1_OutScale_UnitCode").ValueInt != 1342)
                 {
-                    dirty = false;
+                    conforming = false;
                     if (changeParameters)
                     {
                         arg.Variables.GetVariable("PA_FB1_OutScale_UnitCode").ValueInt = 1342;
@@ -379,7 +379,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 if (arg.Variables.GetVariable("PA_FB1_FSafeType").ValueInt != 1)
                 {
-                    dirty = false;
+                    conforming = false;
                     if (changeParameters)
                     {
                         arg.Variables.GetVariable("PA_FB1_FSafeType").ValueInt = 1;
@@ -389,7 +389,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 if (arg.Variables.GetVariable("PA_FB1_OutScale_HiScale").ValueInt != 100)
                 {
-                    dirty = false;
+                    conforming = false;
                     if (changeParameters)
                     {
                         arg.Variables.GetVariable("PA_FB1_OutScale_HiScale").ValueInt = 100;
@@ -399,7 +399,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 if (arg.Variables.GetVariable("PA_FB1_OutScale_LoScale").ValueInt != 0)
                 {
-                    dirty = false;
+                    conforming = false;
                     if (changeParameters)
                     {
                         arg.Variables.GetVariable("PA_FB1_OutScale_LoScale").ValueInt = 0;
@@ -409,7 +409,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 if (arg.Variables.GetVariable("PA_FB1_PVscale_HiScale").ValueInt != 100)
                 {
-                    dirty = false;
+                    conforming = false;
                     if (changeParameters)
                     {
                         arg.Variables.GetVariable("PA_FB1_PVscale_HiScale").ValueInt = 100;
@@ -420,7 +420,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
                 if (arg.Variables.GetVariable("PA_FB1_PVscale_LoScale").ValueInt != 0)
                 {
-                    dirty = false;
+                    conforming = false;
                     if (changeParameters)
                     {
                         arg.Variables.GetVariable("PA_FB1_PVscale_LoScale").ValueInt = 0;
@@ -432,7 +432,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             #endregion
 
-            return dirty;
+            return conforming;
         }
 
         /// <summary>
@@ -526,8 +526,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     // This pass uses changeParameters = false, so it only inspects. The actual
                     // corrections are made later in PostEditChangeWhg, after the switch has been
                     // stored.
-                    bool dirty = CheckWhgParameter(arg, false);
-                    if (dirty)
+                    bool conforming = CheckWhgParameter(arg, false);
+                    if (conforming)
                     {   //Einstellungen passen bereits zur WHG
                         // The settings already conform, so the second question is skipped and the
                         // change is accepted.
