@@ -448,7 +448,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             // Summation slave addresses are only looked at when ApplicationTypeSel is 1, and
             // weigh-scale summation addresses only when it is 5. Otherwise those lists are ignored
             // even if they hold the address.
-            if (variables.GetVariable("ApplicationTypeSel").ValueInt == 1)
+            if (variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.level)
             {
                 if (SlaveIndexInList(address, ref multUse, variables, ProTracFunctions.Applications.summationSlave) >= 0)
                 {
@@ -459,7 +459,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
                     returnApplication = ProTracFunctions.Applications.summationSlave;
                 }
             }
-            if (variables.GetVariable("ApplicationTypeSel").ValueInt == 5)
+            if (variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale)
             {
                 // Waage
                 if (SlaveIndexInList(address, ref multUse, variables, ProTracFunctions.Applications.weighScaleSumSlave) >= 0)

@@ -258,7 +258,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationDensity(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 2);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.density);
         }
 
 
@@ -267,7 +267,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationWeighScale(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 5);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale);
         }
 
 
@@ -276,7 +276,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationWeighScaleSumSlave(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 10);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScaleSumSlave);
         }
 
 
@@ -285,7 +285,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationPointLevel(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 3);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.pointLevel);
         }
 
 
@@ -294,7 +294,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationStdSlave(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 8);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.stdSlave);
         }
 
 
@@ -341,7 +341,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationMassFlow(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 4);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlow);
         }
 
 
@@ -359,7 +359,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationLevel(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 1);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.level);
         }
 
 
@@ -368,7 +368,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationSummationSlave(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 6);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.summationSlave);
         }
 
 
@@ -388,7 +388,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationVaporCompensation(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 9);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.vaporCompensation);
         }
 
 
@@ -407,7 +407,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         [UsedFunctions("")]
         public bool IsApplicationXRayAlarm(DtmMethodArgument arg)
         {
-            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 7);
+            return (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.xRayAlarm);
         }
 
 
@@ -427,9 +427,9 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
         public bool IsApplicationSummationDensityMassFlow(DtmMethodArgument arg)
         {
             // Matches SummationSlave (6), Density (2) or Massflow (4).
-            return ((arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 6) ||
-                    (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 2) ||
-                    (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 4));
+            return ((arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.summationSlave) ||
+                    (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.density) ||
+                    (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlow));
         }
 
 
@@ -641,7 +641,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Under HART this value appears only for Massflow (4).
             if (IsHart(arg) &&
-                (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 4))
+                (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.massFlow))
             {
                 ret = true;
             }
@@ -659,7 +659,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 
             // Under HART this value appears only for Weighscale (5).
             if (IsHart(arg) &&
-                (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == 5))
+                (arg.Variables.GetVariable("ApplicationTypeSel").ValueInt == (int)Applications.weighScale))
             {
                 ret = true;
             }
