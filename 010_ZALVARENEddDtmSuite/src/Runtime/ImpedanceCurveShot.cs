@@ -342,7 +342,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 					result.application.Application = int.Parse(splitValues[loop++]);
 					if(version < 3)
 					{
-						result.application.OutputMode1 = (int)DtmMethodsBase.IntParse(splitValues[loop++]);
+						result.application.OutputMode1 = DtmMethodsBase.IntParse(splitValues[loop++]);
 					}
 					if(version >= 3)
 					{
@@ -519,7 +519,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime
 				result.application.Application = int.Parse(reader.ReadString());
 				if(fileVersion < 3)
 				{
-					result.application.OutputMode1 = (int)DtmMethodsBase.IntParse(reader.ReadString());
+					result.application.OutputMode1 = DtmMethodsBase.IntParse(reader.ReadString());
 				}
 				if(fileVersion >= 3)
 				{

@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 if (_ledColorMap == null) 
                 {
-                    using (Stream stream = (Stream)DtmXmlsLib.GetStreamOfFile("Xml/LedColors.xml")) 
+                    using (Stream stream = DtmXmlsLib.GetStreamOfFile("Xml/LedColors.xml")) 
                         _ledColorMap = GenericSerialization.ReadObjectFromXml(stream, typeof(LedColorMap)) as LedColorMap;
                 }
                 return _ledColorMap;

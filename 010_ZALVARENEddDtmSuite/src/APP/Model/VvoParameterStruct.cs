@@ -411,7 +411,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     for (int i = 0; i < arrayLen; i++)
                     {
                         if (i < bytes.Length)
-                            result.Add((byte)bytes[i]);
+                            result.Add(bytes[i]);
                         else
                             result.Add((byte)0);
                     }

@@ -28,9 +28,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 vvoIndex = new byte[3]
                 {
-                    (byte)((ulong)(vvo3Index >> 8) & (ulong)(byte)byte.MaxValue),
-                    (byte)((ulong)vvo3Index & (ulong)(byte)byte.MaxValue),
-                    (byte)((ulong)CommunicateSeparatlyIndex & (ulong)(byte)byte.MaxValue)
+                    (byte)((ulong)(vvo3Index >> 8) & (ulong)byte.MaxValue),
+                    (byte)((ulong)vvo3Index & (ulong)byte.MaxValue),
+                    (byte)((ulong)CommunicateSeparatlyIndex & (ulong)byte.MaxValue)
                 };
             }
             else

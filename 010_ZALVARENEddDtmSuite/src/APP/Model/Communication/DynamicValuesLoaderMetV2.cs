@@ -245,7 +245,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             SaveNewMv(abLoop1ReadCommand, "AB", "MW", 13, 0);
             SaveNewMv(avLoop3ReadCommand, "AV", "MW", 3, 0);
 
-            int glob_MaxRelaisCount = (int)this.DevData.GetVariable("MaxRelaisCount").ValueInt;
+            int glob_MaxRelaisCount = this.DevData.GetVariable("MaxRelaisCount").ValueInt;
             // The relay output block is found from the relay count. Only a type 6 block supplies
             // the fail-safe relay text; other types show a fixed text.
             int inAbRealaisInfo = func.BlockNoFromItemNo(glob_MaxRelaisCount, "AB", "relais", this.Context.DeviceTypeId);
@@ -476,7 +476,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
                                         string state = string.Empty;
 
-                                        int namurReturnValue = (int)func.GetNamurStatusFromState(arg, status.ToString("000"));
+                                        int namurReturnValue = func.GetNamurStatusFromState(arg, status.ToString("000"));
                                         string ascii = func.GetNamurStateAscii(namurReturnValue.ToString());
 
                                         if (status == 0)

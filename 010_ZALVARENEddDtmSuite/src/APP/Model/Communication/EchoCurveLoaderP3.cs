@@ -49,7 +49,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 DtmMethodArgument argumentsHelper = DeviceDataModel.DeviceModel.CreateDtmMethodArgument();
                 DtmMethodsBase functions = DtmMethodsBase.GetFunctionsByNamespace(argumentsHelper.Context.FunctionNameSpace);
                 PulsP4Functions pulsP4Functions = new PulsP4Functions();
-                bool supported = ((PulsP4Functions)pulsP4Functions).SilFunctionCheckCurveSupported(argumentsHelper);
+                bool supported = pulsP4Functions.SilFunctionCheckCurveSupported(argumentsHelper);
                 if (supported) silTestCurveSupported = true;
             }
 

@@ -82,7 +82,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
 
             // The application type is read only once here. A later change of ApplicationTypeSel
             // needs a new simulator to take effect.
-            var appTypeSel = DeviceDataModel.DeviceModel.DevData.GetVariable("ApplicationTypeSel") as InstanceVariable;
+            var appTypeSel = DeviceDataModel.DeviceModel.DevData.GetVariable("ApplicationTypeSel");
             if (appTypeSel != null)
             {
                 // The raw integer is cast without a range check. A value outside the enum, or any
