@@ -510,8 +510,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 			};
 			pinDev.AddRange(r);
 			var hash1 = DeviceDataModel.CreateSha256Hash(pinDev.ToArray());
-			var hash2 = hash1.ToArray();
-			return hash2;
+			return hash1.ToArray();
 		}
 
 		private byte[] NewRandomNumber()

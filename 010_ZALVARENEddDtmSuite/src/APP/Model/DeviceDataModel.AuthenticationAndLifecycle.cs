@@ -528,8 +528,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // P2 keeps peak values in variables whose IDs start with PEAK; other platforms use
             // SERVICEMINMAX or USERMINMAX prefixes, compared case-insensitively. The record is
             // filled even when this returns false.
-            bool result = DevData.Variables.Any(variable => Context.Plattform == "P2" ? variable.ID.ToUpper().StartsWith("PEAK") : (variable.ID.ToUpper().StartsWith("SERVICEMINMAX") || variable.ID.ToUpper().StartsWith("USERMINMAX")));
-            return result;
+            return DevData.Variables.Any(variable => Context.Plattform == "P2" ? variable.ID.ToUpper().StartsWith("PEAK") : (variable.ID.ToUpper().StartsWith("SERVICEMINMAX") || variable.ID.ToUpper().StartsWith("USERMINMAX")));
         }
         #endregion
 

@@ -66,8 +66,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
             // Attributes are matched by simple type name only, so an attribute with the same name
             // from another namespace also counts as a match.
-            bool ret = method.CustomAttributes.Any(item => item.AttributeType.Name == attributeType.Name);
-            return ret;
+            return method.CustomAttributes.Any(item => item.AttributeType.Name == attributeType.Name);
         } // end : MethodHasAttribute()
         
         /// <summary>

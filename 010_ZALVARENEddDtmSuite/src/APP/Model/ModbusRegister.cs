@@ -265,8 +265,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 
             // The reordered bytes are always decoded with the same fixed conversion, so byteOrder
             // alone picks the device's word and byte layout.
-            float fvar3 = ByteArray.BytesToFloatVVO3(dataSwapByteOrder);
-            return fvar3;
+            return ByteArray.BytesToFloatVVO3(dataSwapByteOrder);
         }
 
         public static string FloatingPointFormat(int formatId)

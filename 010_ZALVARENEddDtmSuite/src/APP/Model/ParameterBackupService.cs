@@ -109,8 +109,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model {
             if (DeviceDataModel.IsSimulation)
                 return null;
 
-            var data = await _backupServer.GetBackupDataAsync(serialnumber, date);
-            return data;
+            return await _backupServer.GetBackupDataAsync(serialnumber, date);
         }
         
         public async Task<string> GetBackupAsPdfAsync(long serialNumber, DateTime exportTimeUtc)

@@ -22,8 +22,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             XmlSerializer s = new XmlSerializer(typeof(T));
 
             StringReader r = new StringReader(content);
-            T result = (T)s.Deserialize(r);
-            return result;
+            return (T)s.Deserialize(r);
         }
     }
 
