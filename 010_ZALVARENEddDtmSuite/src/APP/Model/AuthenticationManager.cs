@@ -305,7 +305,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 			evaluateHashPinGui.Value = hash;
 			com = _deviceModel.VvoCommunication.VvoStack.Write(new VvoDataItem[] { evaluateHashPinGui }, dummy, cancel);
 			if (com.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-				(uint)com.CummulativeVvoStatus != 0)
+				com.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
 			{
 				bar?.SelectVvoCharacteristic(BluetoothVvoDeviceConnection.VvoCharacteristicsSelector.Encrypted);
 				_logger.Log("Authentication EvaluateHashPinGui failed", "AuthenticationManager");
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 			bar?.SelectVvoCharacteristic(BluetoothVvoDeviceConnection.VvoCharacteristicsSelector.NotEncrypted);
 			CommunicationActionStatus com = deviceModel.VvoCommunication.VvoStack.Write(new VvoDataItem[] { advertisingDecryptionDataRequest }, dummy, cancel);
 			bar?.SelectVvoCharacteristic(BluetoothVvoDeviceConnection.VvoCharacteristicsSelector.Encrypted);
-			if (com.Status == CommunicationActionStatus.StatusValue.CommunicationError || (uint)com.CummulativeVvoStatus != 0)
+			if (com.Status == CommunicationActionStatus.StatusValue.CommunicationError || com.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
 			{
 				logger.Log($"Authentication AdvertisingDecryptionDataRequestStatus.Request failed ({com.CummulativeVvoStatus})", "AuthenticationManager");
 				return false;
@@ -450,14 +450,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
 				// there is no limit besides errors.
 				Task.Delay(100).Wait();
 				com = deviceModel.VvoCommunication.VvoStack.Read(advertisingDecryptionDataRequestStatus, dummy, cancel);
-				if (com.Status == CommunicationActionStatus.StatusValue.CommunicationError || (uint)com.CummulativeVvoStatus != 0)
+				if (com.Status == CommunicationActionStatus.StatusValue.CommunicationError || com.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
 				{
 					logger.Log($"Authentication AdvertisingDecryptionDataRequestStatus.Status failed ({com.CummulativeVvoStatus})", "AuthenticationManager");
 					return false;
 				}
 			} while (advertisingDecryptionDataRequestStatus.Value == 0);
 			com = deviceModel.VvoCommunication.VvoStack.Read(new VvoDataItem[] { advertisingDecryptionDataInitialValue, advertisingDecryptionData }, dummy, cancel);
-			if (com.Status == CommunicationActionStatus.StatusValue.CommunicationError || (uint)com.CummulativeVvoStatus != 0)
+			if (com.Status == CommunicationActionStatus.StatusValue.CommunicationError || com.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
 			{
 				logger.Log($"Authentication AdvertisingDecryptionData.InitialValue failed ({com.CummulativeVvoStatus})", "AuthenticationManager");
 				return false;

@@ -367,7 +367,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     status = this.vvoStack.Read(new VvoDataItem[] { safeParamStateDataItem }, Subaddress, cancelActivity.Token);
                     // A nonzero cumulative item status is treated like a link failure, so a device
                     // that rejects the read also ends the unlock.
-                    if ((status.Status == CommunicationActionStatus.StatusValue.CommunicationError || (int)status.CummulativeVvoStatus != 0) || this.cancelActivity.IsCancellationRequested)
+                    if ((status.Status == CommunicationActionStatus.StatusValue.CommunicationError || status.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) || this.cancelActivity.IsCancellationRequested)
                     {
                         return false;
                     }

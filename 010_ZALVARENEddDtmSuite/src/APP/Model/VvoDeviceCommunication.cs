@@ -42,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     new VvoDataItem[]{ fontCheckText, csrSerialnumber, faceState },
                     Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                     return false;
                 silData.FontCheckText = fontCheckText.Value;
                 silData.Serialnumber = csrSerialnumber.Value;
@@ -95,7 +95,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     new VvoDataItem[] { fontCheckText, csrSerialnumber, functionCheckRequired },
                     Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                     return false;
                 silData.FontCheckText = fontCheckText.Value;
                 silData.Serialnumber = csrSerialnumber.Value;
@@ -114,7 +114,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             readState = vvoStack.Write(new VvoDataItem[] { selectParameter1, setLanguage1 }, Subaddress, cancelActivity.Token);
 
             if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                 return false;
 
             var verificationProcess = new VvoDataItemInt("VerificationRequestState_State");
@@ -125,13 +125,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 readState = vvoStack.Read(verificationProcess, Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                     return false;
             } while (verificationProcess.Value != 1 && !cancelActivity.IsCancellationRequested);
             var verifyCount = new VvoDataItemInt("VerificationTextCount_Count");
             readState = vvoStack.Read(verifyCount, Subaddress, cancelActivity.Token);
             if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                readState.CummulativeVvoStatus != 0)
+                readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 return false;
 
             // readback Protrac locking SIL relevant verify parameter.
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 // shift the list.
                 readState = vvoStack.Read(new VvoDataItem[] { verifyName, verifyValue }, Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                     return false;
                 resVerify.Add(new SilLockAndVerifyData.VerifyParameter() { No = idx + 1, Name = verifyName.Value, Value = verifyValue.Value });
             }
@@ -159,7 +159,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             readState = vvoStack.Read(nChangedSil, Subaddress, cancelActivity.Token);
             
             if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                readState.CummulativeVvoStatus != 0)
+                readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 return false;
 
             silData.NumberOfChangedSilParameter = nChangedSil.Value;
@@ -172,7 +172,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             readState = vvoStack.Write(new VvoDataItem[] { selectParameter1, setLanguage1 }, Subaddress, cancelActivity.Token);
 
             if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                 return false;
 
             verificationProcess = new VvoDataItemInt("VerificationRequestState_State");
@@ -182,13 +182,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             {
                 readState = vvoStack.Read(verificationProcess, Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                     return false;
             } while (verificationProcess.Value != 1 && !cancelActivity.IsCancellationRequested);
             verifyCount = new VvoDataItemInt("VerificationTextCount_Count");
             readState = vvoStack.Read(verifyCount, Subaddress, cancelActivity.Token);
             if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                readState.CummulativeVvoStatus != 0)
+                readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 return false;
 
             // readback Protrac locking Non SIL relevant verify parameter.
@@ -199,7 +199,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 var verifyValue = new VvoDataItemString("VerificationValue_VerificationValue");
                 readState = vvoStack.Read(new VvoDataItem[] { verifyName, verifyValue }, Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                     return false;
                 resVerify.Add(new SilLockAndVerifyData.VerifyParameter() { No = idx + 1, Name = verifyName.Value, Value = verifyValue.Value });
             }
@@ -210,7 +210,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             var nChangedNonSil = new VvoDataItemString("VerificationTextCountString_TextCount");
             readState = vvoStack.Read(nChangedNonSil, Subaddress, cancelActivity.Token);
             if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                readState.CummulativeVvoStatus != 0)
+                readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 return false;
 
             silData.NumberOfChangedNonSilParameter = nChangedNonSil.Value;
@@ -224,7 +224,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 new VvoDataItem[] { protracState },
                 Subaddress, cancelActivity.Token);
             if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                readState.CummulativeVvoStatus != 0)
+                readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 return false;
             context.OnlineInfo.LockState = (DtmContext.DeviceLockStates)protracState.Value;
 
@@ -328,7 +328,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     new VvoDataItem[] { safeState },
                     Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                       readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                       readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                     return false;
                 context.OnlineInfo.LockState = (DtmContext.DeviceLockStates)safeState.Value;
 
@@ -361,7 +361,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     new VvoDataItem[] { fontCheckText },
                     Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                     return false;
                 silData.FontCheckText = fontCheckText.Value;
                 silData.FunctionCheckRequired = 0; // Pls do not use this value. 
@@ -371,14 +371,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 var setLanguage1 = new VvoDataItemInt("VerifyLanguage") { Value = language };
                 readState = vvoStack.Write(new VvoDataItem[] { setLanguage1 }, Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                     return false;
 
                 var verifyCount = new VvoDataItemString("VerifyCount");
                 var serialnumber = new VvoDataItemString("VerifyCompareSerialnumber");
                 readState = vvoStack.Read(new VvoDataItem[] { verifyCount, serialnumber }, Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                     return false;
 
                 int nSil = 0;
@@ -410,7 +410,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     var verifyDataValueSil = new VvoDataItemString("VerifyDataValueSil");
                     readState = vvoStack.Read(new VvoDataItem[] { verifyDataNameSil , verifyDataValueSil}, Subaddress, cancelActivity.Token);
                     if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                        readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                        readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                         return false;
                     silPar.Add(new SilLockAndVerifyData.VerifyParameter() {   No = idx, 
                                                                               Name = verifyDataNameSil.Value, 
@@ -426,7 +426,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 verifyCount = new VvoDataItemString("VerifyCountNonSil");
                 readState = vvoStack.Read(new VvoDataItem[] { verifyCount }, Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                    readState.CummulativeVvoStatus != 0)
+                    readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                     return false;
 
                 nSil = 0;
@@ -445,7 +445,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     var verifyDataValueSil = new VvoDataItemString("VerifyDataValueNonSil");
                     readState = vvoStack.Read(new VvoDataItem[] { verifyDataNameSil, verifyDataValueSil }, Subaddress, cancelActivity.Token);
                     if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                        readState.CummulativeVvoStatus != 0 || cancelActivity.IsCancellationRequested)
+                        readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok || cancelActivity.IsCancellationRequested)
                         return false;
                     silPar.Add(new SilLockAndVerifyData.VerifyParameter()
                     {
@@ -466,7 +466,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     new VvoDataItem[] { safeParamState },
                     Subaddress, cancelActivity.Token);
                 if (readState.Status == CommunicationActionStatus.StatusValue.CommunicationError ||
-                       readState.CummulativeVvoStatus != 0)
+                       readState.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                     return false;
                 context.OnlineInfo.LockState = (DtmContext.DeviceLockStates)safeParamState.Value;
                 parameterState.ValueInt = (int)context.OnlineInfo.LockState;

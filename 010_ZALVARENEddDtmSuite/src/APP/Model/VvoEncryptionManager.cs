@@ -45,7 +45,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // The random number is written over the plain channel because no session key exists
             // yet.
             var cas = deviceModel.VvoCommunication.VvoStack.Write(new[] { decryptionRandomNumber }, subaddress, cancel, default(Action<ProgressInformation>));
-            if (cas.CummulativeVvoStatus != 0)
+            if (cas.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
             {
                 //set back encrypted channel
                 setSelector(BluetoothVvoDeviceConnection.VvoCharacteristicsSelector.Encrypted);
@@ -59,7 +59,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             do
             {
                 cas = deviceModel.VvoCommunication.VvoStack.Read(status, subaddress, cancel);
-                if (cas.CummulativeVvoStatus != 0)
+                if (cas.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 {
                     //set back encrypted channel
                     setSelector(BluetoothVvoDeviceConnection.VvoCharacteristicsSelector.Encrypted);
@@ -80,7 +80,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             var initial = new VvoDataItemByteArray("BleEncryptionData.InitialValue");
             var encrypted = new VvoDataItemByteArray("BleEncryptionData.EncryptionData");
             cas = deviceModel.VvoCommunication.VvoStack.Read(new[] { initial, encrypted }, subaddress, cancel);
-            if (cas.CummulativeVvoStatus != 0)
+            if (cas.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
             {
                 //set back encrypted channel
                 setSelector(BluetoothVvoDeviceConnection.VvoCharacteristicsSelector.Encrypted);

@@ -46,7 +46,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             list.Add(vItem1);
             list.Add(rItem1);
             var cs = VvoStack.Read(list, Subaddress, cancelActivity.Token);
-            if (cs.CummulativeVvoStatus != 0)
+            if (cs.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
             {
                 return false;
             }
@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 list.Add(rItem);
                 cs = VvoStack.Read(list, Subaddress, cancelActivity.Token);
 
-                if (cs.CummulativeVvoStatus != 0)
+                if (cs.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 {
                     return false;
                 }

@@ -28,7 +28,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             var list = new List<VvoDataItem> { vItem, vItem1, rItem, rItem1 };
             var cs = VvoStack.Read(list, Subaddress, cancelActivity.Token);
 
-            if (cs.CummulativeVvoStatus != 0)
+            if (cs.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
             {
                 return false;
             }
@@ -58,7 +58,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
                     cs = VvoStack.Read(list, Subaddress, cancelActivity.Token);
 
-                    if (cs.CummulativeVvoStatus != 0)
+                    if (cs.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                     {
                         return false;
                     }

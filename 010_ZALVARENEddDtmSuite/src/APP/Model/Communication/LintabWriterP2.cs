@@ -52,7 +52,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
             var cs = VvoStack.Write(list, Subaddress, cancelActivity.Token, ProgressCallback);
 
-            if (cs.CummulativeVvoStatus != 0)
+            if (cs.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
             {
                 return false;
             }

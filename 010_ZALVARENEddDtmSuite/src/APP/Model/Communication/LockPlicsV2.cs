@@ -41,7 +41,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 VvoDataItemInt actionSetUnlockWithTimeout = new VvoDataItemInt("AccessProtection_SetMode_Mode") { Value = 1 };
                 CommunicationActionStatus writeStatus;
                 writeStatus = VvoStack.Write(new VvoDataItem[] { actionSetUnlockWithTimeout }, Subaddress, cancelActivity.Token, default);
-                if (writeStatus.Status == CommunicationActionStatus.StatusValue.CommunicationError || writeStatus.CummulativeVvoStatus != 0)
+                if (writeStatus.Status == CommunicationActionStatus.StatusValue.CommunicationError || writeStatus.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 {
                     return false;
                 }
@@ -90,7 +90,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
             CommunicationActionStatus writeStatus2;
             writeStatus2 = VvoStack.Write(new VvoDataItem[] { tempLock1, tempLock2 }, Subaddress, cancelActivity.Token, default);
-            if (writeStatus2.Status != 0 || writeStatus2.CummulativeVvoStatus != 0) return false;
+            if (writeStatus2.Status != CommunicationActionStatus.StatusValue.Ok || writeStatus2.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok) return false;
 
             // After a temporary lock the active mode is read back and published to the device
             // data.
@@ -98,7 +98,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             {
                 var readActionWithTimeout = new VvoDataItemInt("AccessProtection_ActiveMode_Mode");
                 readStatus = VvoStack.Read(new VvoDataItem[] { readActionWithTimeout }, Subaddress, cancelActivity.Token, default, default);
-                if (readStatus.Status == CommunicationActionStatus.StatusValue.CommunicationError || readStatus.CummulativeVvoStatus != 0)
+                if (readStatus.Status == CommunicationActionStatus.StatusValue.CommunicationError || readStatus.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 {
                     return false;
                 }

@@ -194,7 +194,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             mbList = new VvoDataItemByteArray("MbList");
             readResponse = this.VvoStack.Read(mbList, this.Subaddress, cancelActivity.Token, default, (p) => { this.SendProgress(p); });
             // Only the item status is checked here; a nonzero cumulative status aborts.
-            if (readResponse.CummulativeVvoStatus != 0)
+            if (readResponse.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 return false;
             DevData.GetVariable("MbList").SetOnlineValue(ByteArray.BytesToHex(mbList.Value));
 
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
             //get overview witch measuring mode is given
             readResponse = this.VvoStack.Read(variableList, this.Subaddress, cancelActivity.Token, default, (p) => { this.SendProgress(p); });
-            if (readResponse.CummulativeVvoStatus != 0)
+            if (readResponse.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                 return false;
             if (cancelActivity.IsCancellationRequested)
                 return false;
@@ -281,7 +281,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
 
                 //now read additional data
                 readResponse = this.VvoStack.Read(variableList, this.Subaddress, cancelActivity.Token, default, (p) => { this.SendProgress(p); });
-                if (readResponse.CummulativeVvoStatus != 0)
+                if (readResponse.CummulativeVvoStatus != CommunicationActionStatus.VvoStatusSum.Ok)
                     return false;
 
                 // Every item is stored unchecked because a nonzero cumulative status has already

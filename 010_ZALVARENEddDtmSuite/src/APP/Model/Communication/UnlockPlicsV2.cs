@@ -164,7 +164,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
             }
 
             writeStatus = VvoStack.Write(new VvoDataItem[] { tempLock1, tempLock2 }, Subaddress, cancelActivity.Token, default);
-            if (writeStatus.Status != 0) return false;
+            if (writeStatus.Status != CommunicationActionStatus.StatusValue.Ok) return false;
 
 
             // The result is read after writing both parts; only the read status and the result
