@@ -14,8 +14,8 @@ using DtmLib = CyraRen.DtmXmlsLib;
 namespace ZALVAREN.EddDtmSuite.APP.Model
 {
     /// <summary>
-    /// Members of the device model its other parts call: loading the device description of a
-    /// DTM, states and units, diagnosis pages, change counters and disconnecting.
+    /// The device model's loading of the device description of a DTM, its states and units,
+    /// diagnosis pages, change counters and disconnecting.
     /// </summary>
     public partial class DeviceDataModel
     {
