@@ -222,15 +222,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
             double end = signals.Select(s => s.End).DefaultIfEmpty(0).Max();
             switch (Convert.ToInt32(command, CultureInfo.InvariantCulture))
             {
-                case 2:
+                case (int)Communication.FalseEchosP3Puls.FalseSignalCmds.CreateFalseSignal:
                     signals.Clear();
                     signals.Add(new FalseSignalDataElementP3 { IdNr = 1, Begin = 0, End = distance });
                     break;
-                case 4:
+                case (int)Communication.FalseEchosP3Puls.FalseSignalCmds.ExtendFalseSignal:
                     if (distance > end)
                         signals.Add(new FalseSignalDataElementP3 { IdNr = signals.Count + 1, Begin = end, End = distance });
                     break;
-                case 3:
+                case (int)Communication.FalseEchosP3Puls.FalseSignalCmds.DeleteFalseSignal:
                     signals.Clear();
                     break;
                 default:
