@@ -289,7 +289,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // Items with no Data are skipped.
             if (resp == null || resp.Length < 2)
             {
-                parameterStatus = 0x87;
+                parameterStatus = VvoStack.StatusNoResponse;
                 foreach (var c in Items)
                 {
                     if (c.Data != null)
@@ -438,7 +438,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     case VvoTransaction.VVODataTypes.VS8:
                         if (idx + 1 > len)
                         {
-                            parameterStatus = 0x87;
+                            parameterStatus = VvoStack.StatusNoResponse;
                             return;
                         }
                         if (data != null)
@@ -450,7 +450,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     case VvoTransaction.VVODataTypes.VU8:
                         if (idx + 1 > len)
                         {
-                            parameterStatus = 0x87;
+                            parameterStatus = VvoStack.StatusNoResponse;
                             return;
                         }
                         if (data != null)
@@ -462,7 +462,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     case VvoTransaction.VVODataTypes.VS16:
                         if (idx + 2 > len)
                         {
-                            parameterStatus = 0x87;
+                            parameterStatus = VvoStack.StatusNoResponse;
                             return;
                         }
                         if (data != null)
@@ -474,7 +474,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     case VvoTransaction.VVODataTypes.VU16:
                         if (idx + 2 > len)
                         {
-                            parameterStatus = 0x87;
+                            parameterStatus = VvoStack.StatusNoResponse;
                             return;
                         }
                         if (data != null)
@@ -486,7 +486,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     case VvoTransaction.VVODataTypes.VS32:
                         if (idx + 4 > len)
                         {
-                            parameterStatus = 0x87;
+                            parameterStatus = VvoStack.StatusNoResponse;
                             return;
                         }
                         if (data != null)
@@ -503,7 +503,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     case VvoTransaction.VVODataTypes.VU32:
                         if (idx + 4 > len)
                         {
-                            parameterStatus = 0x87;
+                            parameterStatus = VvoStack.StatusNoResponse;
                             return;
                         }
                         if (data != null)
@@ -515,7 +515,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     case VvoTransaction.VVODataTypes.VFLT32:
                         if (idx + 4 > len)
                         {
-                            parameterStatus = 0x87;
+                            parameterStatus = VvoStack.StatusNoResponse;
                             return;
                         }
                         if (data != null)

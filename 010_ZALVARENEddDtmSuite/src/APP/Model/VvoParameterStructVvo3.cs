@@ -87,7 +87,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
             // get status 135 without reading anything.
             if (resp == null || resp.Length < 6)
             {
-                byte parameterStatus = 135;
+                byte parameterStatus = VvoStack.StatusNoResponse;
                 foreach (VvoStructContent item in Items)
                 {
                     if (item.Data != null)
@@ -279,7 +279,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 case VvoTransaction.VVODataTypes.VU8:
                     if (bytesLeft < 1)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else
@@ -301,7 +301,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 case VvoTransaction.VVODataTypes.VU16:
                     if (bytesLeft < 2)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else
@@ -320,7 +320,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 case VvoTransaction.VVODataTypes.VU32:
                     if (bytesLeft < 4)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else
@@ -339,7 +339,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 case VvoTransaction.VVODataTypes.VS8:
                     if (bytesLeft < 1)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else
@@ -355,7 +355,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 case VvoTransaction.VVODataTypes.VS16:
                     if (bytesLeft < 2)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else
@@ -372,7 +372,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 case VvoTransaction.VVODataTypes.VS32:
                     if (bytesLeft < 4)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else
@@ -391,7 +391,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                 case VvoTransaction.VVODataTypes.VFLT32:
                     if (bytesLeft < 4)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else
@@ -419,7 +419,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     }
                     if (bytesLeft < charStringLength)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else
@@ -455,7 +455,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model
                     }
                     if (bytesLeft < arrayLength)
                     {
-                        parameterStatus = 135;
+                        parameterStatus = VvoStack.StatusNoResponse;
                         return;
                     }
                     else

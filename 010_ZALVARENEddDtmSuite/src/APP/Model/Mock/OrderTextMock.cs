@@ -31,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
                     item.VvoStatus = 0;
                     break;
                 default:
-                    item.VvoStatus = 128;
+                    item.VvoStatus = VvoStack.StatusUnknownParameter;
                     break;
             }
 
@@ -72,7 +72,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Mock
                     break;
                 // Unknown ids get status 128 and are left unchanged.
                 default:
-                    item.VvoStatus = 128;
+                    item.VvoStatus = VvoStack.StatusUnknownParameter;
                     break;
             }
         }
