@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 			return true;
 		}
 
-		private enum ws
+		private enum DecompressState
 		{
 			fstPfx, scndPfx, sign, pdiff, ndiff
 		}
@@ -142,7 +142,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 				}
 			}
 
-			ws state = ws.fstPfx;
+			DecompressState state = DecompressState.fstPfx;
 			int differenz_laenge = 0;
 			byte prefix = 0;
 			// Starts at bit 16 because the first two bytes held the uncompressed first sample.
@@ -151,7 +151,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 				//Dekodieren
 				switch (state)
 				{
-					case ws.fstPfx: //extract prefix
+					case DecompressState.fstPfx: //extract prefix
 						{
 							offset = 0;
 							prefix = 0;
@@ -159,10 +159,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 							{
 								prefix = 2;
 							}
-							state = ws.scndPfx;
+							state = DecompressState.scndPfx;
 							break;
 						}
-					case ws.scndPfx: //ws_scnd_pfx
+					case DecompressState.scndPfx: //ws_scnd_pfx
 						{
 							if (bits[i])
 							{
@@ -190,22 +190,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 								max_offset = 0;
 							}
 
-							state = ws.sign;
+							state = DecompressState.sign;
 							break;
 						}
-					case ws.sign:
+					case DecompressState.sign:
 						{
 							if (bits[i])
 							{
-								state = ws.ndiff;
+								state = DecompressState.ndiff;
 							}
 							else
 							{
-								state = ws.pdiff;
+								state = DecompressState.pdiff;
 							}
 							break;
 						}
-					case ws.pdiff:
+					case DecompressState.pdiff:
 						{
 							if (bits[i])
 							{
@@ -214,7 +214,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 							differenz_laenge -= 1;
 							if (differenz_laenge < 0)
 							{
-								state = ws.fstPfx;
+								state = DecompressState.fstPfx;
 								// Positive step is magnitude + bias. For example, prefix 01 with
 								// bits 101 gives 5 + 4 = 9 added to the previous sample.
 								last_val += offset + max_offset;
@@ -222,7 +222,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 							}
 							break;
 						}
-					case ws.ndiff:
+					case DecompressState.ndiff:
 						{
 							// Negative steps are stored inverted, and the decoded value is
 							// magnitude + 1 + bias, so an all-ones field means -(1 + bias).
@@ -234,7 +234,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 							differenz_laenge -= 1;
 							if (differenz_laenge < 0)
 							{
-								state = ws.fstPfx;
+								state = DecompressState.fstPfx;
 								last_val -= (offset + 1 + max_offset);
 								unc.Add(last_val);
 							}

@@ -104,7 +104,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 			return true;
 		}
 
-		private enum ws
+		private enum DecompressState
 		{
 			fstPfx, scndPfx, sign, pdiff, ndiff
 		}
@@ -141,7 +141,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 				}
 			}
 
-			ws state = ws.fstPfx;
+			DecompressState state = DecompressState.fstPfx;
 			int differenz_laenge = 0;
 			byte prefix = 0;
 			for (int i = 16; i < bits.Length; i++)
@@ -149,7 +149,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 				//Dekodieren
 				switch (state)
 				{
-					case ws.fstPfx: //extract prefix
+					case DecompressState.fstPfx: //extract prefix
 						{
 							offset = 0;
 							prefix = 0;
@@ -157,10 +157,10 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 							{
 								prefix = 2;
 							}
-							state = ws.scndPfx;
+							state = DecompressState.scndPfx;
 							break;
 						}
-					case ws.scndPfx: //ws_scnd_pfx
+					case DecompressState.scndPfx: //ws_scnd_pfx
 						{
 							if (bits[i])
 							{
@@ -188,22 +188,22 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 								max_offset = 0;
 							}
 
-							state = ws.sign;
+							state = DecompressState.sign;
 							break;
 						}
-					case ws.sign:
+					case DecompressState.sign:
 						{
 							if (bits[i])
 							{
-								state = ws.ndiff;
+								state = DecompressState.ndiff;
 							}
 							else
 							{
-								state = ws.pdiff;
+								state = DecompressState.pdiff;
 							}
 							break;
 						}
-					case ws.pdiff:
+					case DecompressState.pdiff:
 						{
 							if (bits[i])
 							{
@@ -212,13 +212,13 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 							differenz_laenge -= 1;
 							if (differenz_laenge < 0)
 							{
-								state = ws.fstPfx;
+								state = DecompressState.fstPfx;
 								last_val += offset + max_offset;
 								unc.Add(last_val);
 							}
 							break;
 						}
-					case ws.ndiff:
+					case DecompressState.ndiff:
 						{
 							if (!bits[i])
 							{
@@ -228,7 +228,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
 							differenz_laenge -= 1;
 							if (differenz_laenge < 0)
 							{
-								state = ws.fstPfx;
+								state = DecompressState.fstPfx;
 								last_val -= (offset + 1 + max_offset);
 								unc.Add(last_val);
 							}

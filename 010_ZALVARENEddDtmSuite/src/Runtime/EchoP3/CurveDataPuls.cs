@@ -113,7 +113,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
         /// States of the bit decoder: two prefix bits, a sign bit, then the magnitude bits of a
         /// positive or negative difference.
         /// </summary>
-        private enum ws { fstPfx, scndPfx, sign, pdiff, ndiff }
+        private enum DecompressState { fstPfx, scndPfx, sign, pdiff, ndiff }
 
         /// <summary>
         /// Delta decoding. The first 2 bytes are the start value, and each following code adds a
@@ -147,7 +147,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             }
 
             // decompress bits
-            ws ind = ws.fstPfx;
+            DecompressState ind = DecompressState.fstPfx;
             short lent = 0;
             // Decoding starts at bit 16, after the start value. Trailing padding bits that do not
             // finish a code never add a sample.
@@ -155,21 +155,21 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
             {
                 switch (ind)
                 {
-                    case ws.fstPfx:
+                    case DecompressState.fstPfx:
                         num = 0;
                         if (bits[i])
                         {
-                            ind = ws.scndPfx;
+                            ind = DecompressState.scndPfx;
                             break;
                         }
                         else
                         {
-                            ind = ws.sign;
+                            ind = DecompressState.sign;
                             lent = 1;
                             numAdd = 0;
                             break;
                         }
-                    case ws.scndPfx:
+                    case DecompressState.scndPfx:
                         if (bits[i])
                         {
                             lent = 9;
@@ -180,19 +180,19 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
                             lent = 3;
                             numAdd = 4;
                         }
-                        ind = ws.sign;
+                        ind = DecompressState.sign;
                         break;
-                    case ws.sign:
+                    case DecompressState.sign:
                         if (bits[i])
                         {
-                            ind = ws.ndiff;
+                            ind = DecompressState.ndiff;
                         }
                         else
                         {
-                            ind = ws.pdiff;
+                            ind = DecompressState.pdiff;
                         }
                         break;
-                    case ws.pdiff:
+                    case DecompressState.pdiff:
                         if (bits[i])
                         {
                             // lent starts at the highest bit index, so the bits arrive most
@@ -207,12 +207,12 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
                         }
                         else
                         {
-                            ind = ws.fstPfx;
+                            ind = DecompressState.fstPfx;
                             rval = (short)(rval + num + numAdd);
                             fs2.Add(rval);
                             break;
                         }
-                    case ws.ndiff:
+                    case DecompressState.ndiff:
                         if (!bits[i])
                         {
                             num |= (short)(1 << lent);
@@ -220,7 +220,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.EchoP3
                         lent--;
                         if (lent < 0)
                         {
-                            ind = ws.fstPfx;
+                            ind = DecompressState.fstPfx;
                             // A negative difference sets the bits that were 0 and subtracts 1
                             // more. For example, prefix 0 with bits 11 gives num 0, so the step is
                             // -1.

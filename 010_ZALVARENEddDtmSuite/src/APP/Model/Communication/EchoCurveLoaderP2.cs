@@ -38,7 +38,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
         /// States of the bit reader in Decompress: first prefix bit, second prefix bit, sign bit,
         /// then the magnitude bits of a positive or negative difference.
         /// </summary>
-        private enum ws { fstPfx, scndPfx, sign, pdiff, ndiff }
+        private enum DecompressState { fstPfx, scndPfx, sign, pdiff, ndiff }
 
         /// <summary>
         /// Indicator, if device type is FLEX, SONO or PULS
@@ -1212,27 +1212,27 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                 }
             }
 
-            ws state = ws.fstPfx;
+            DecompressState state = DecompressState.fstPfx;
             int remain = 0;
             for (int i = 0; i < bits.Length; i++)
             {
                 switch (state)
                 {
-                    case ws.fstPfx:
+                    case DecompressState.fstPfx:
                         dif = 0;
                         // Prefix 0 is the short code: 1 magnitude bit (2 in the wide mode) and no
                         // offset.
                         if (bits[i])
-                        { state = ws.scndPfx; }
+                        { state = DecompressState.scndPfx; }
                         else
                         {
-                            state = ws.sign;
+                            state = DecompressState.sign;
                             remain = twoBytes ? 2 : 1;
                             unCompDif = 0;
                         }
                         break;
 
-                    case ws.scndPfx:
+                    case DecompressState.scndPfx:
                         // Prefix 11: 7 bits with offset 6 (11 with 20 in the wide mode). Prefix
                         // 10: 2 bits with offset 2 (4 with 4 in the wide mode).
                         if (bits[i])
@@ -1246,15 +1246,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                             unCompDif = (Int16)(twoBytes ? 4 : 2);
                         }
 
-                        state = ws.sign;
+                        state = DecompressState.sign;
                         break;
 
 
-                    case ws.sign:
-                        if (bits[i]) { state = ws.ndiff; } else { state = ws.pdiff; }
+                    case DecompressState.sign:
+                        if (bits[i]) { state = DecompressState.ndiff; } else { state = DecompressState.pdiff; }
                         break;
 
-                    case ws.pdiff:
+                    case DecompressState.pdiff:
                         remain--;
                         // Positive step: value + magnitude + offset. For example, in the narrow
                         // mode the code 10 0 11 adds 3 + 2 = 5.
@@ -1262,13 +1262,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                             dif += (Int16)(1 << (remain));
                         if (remain <= 0)
                         {
-                            state = ws.fstPfx;
+                            state = DecompressState.fstPfx;
                             startval += (Int16)(dif + unCompDif);
                             decomp.Add(startval);
                         }
                         break;
 
-                    case ws.ndiff:
+                    case DecompressState.ndiff:
                         remain--;
                         // Negative step: the magnitude bits are inverted and 1 more is subtracted.
                         // So the short code 0 1 1 gives -1 and 0 1 0 gives -2, and 10 1 00
@@ -1277,7 +1277,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Communication
                             dif += (Int16)(1 << (remain));
                         if (remain <= 0)
                         {
-                            state = ws.fstPfx;
+                            state = DecompressState.fstPfx;
                             startval -= (Int16)(dif + 1 + unCompDif);
                             decomp.Add(startval);
                         }
