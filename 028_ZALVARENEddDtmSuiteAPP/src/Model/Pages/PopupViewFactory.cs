@@ -11,7 +11,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
     public partial class PopupViewFactory
     {
         /// <summary>
-        /// This flag is unused by the methods shown in this part of the class.
+        /// No method of the factory uses this flag.
         /// </summary>
         private const bool HIDDEN_CONTENT = false;
 
