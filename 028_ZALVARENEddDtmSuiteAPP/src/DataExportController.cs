@@ -160,7 +160,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         {
             // Percent runs 0 to 100 and the progress bar wants 0 to 1; for example, 45 gives 0.45
             // and the label "45%".
-            this.ProgressInformationProgressValue = ((double)obj.Percent) / 100;
+            this.ProgressInformationProgressValue = obj.Percent / 100;
             this.ProgressInformationProgress = obj.Percent.ToString("0") + "%";
 
             // OnProgress is called from the reading thread, so PropertyChanged is raised on the

@@ -441,20 +441,19 @@ namespace ZALVAREN.EddDtmSuite.APP
 
                     try
                     {
-                        var manager = action as ActionManager;
                         // The popup is shown again for each step until the manager reports it is
                         // finished, so a multi-step procedure reuses one loop.
                         do
                         {
-                            var view = manager.GetView(dataModel);
+                            var view = action.GetView(dataModel);
 
-                            await parametrizationViewController.ShowPopup(manager, view);
+                            await parametrizationViewController.ShowPopup(action, view);
 
-                            await manager.Run();
+                            await action.Run();
 
                             await parametrizationViewController.ClosePopup();
 
-                        } while (!manager.IsFinished);
+                        } while (!action.IsFinished);
 
                         // Runs before Resume so the UI is refreshed before the scheduler starts
                         // reading again.

@@ -554,12 +554,11 @@ namespace ZALVAREN.EddDtmSuite.APP
                         lab.GestureRecognizers.Add(tapGestureRecognizer);
                     }
 
-                    UiElement uiElement = uie as UiElement;
                     var content = new StackLayout();
                     content.Children.Add(lblTitle);
                     content.Children.Add(weekDaySelector);
                     content.BindingContext = element;
-                    return CreateCell(uiElement, content, false);
+                    return CreateCell(uie, content, false);
 
                 }
                 else if (uie is UIElementMenuItem)

@@ -623,7 +623,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                                                     // When the area began before the anchor point, the
                                                     // anchor is included so the highlighted segment
                                                     // reaches the left edge.
-                                                    if ((zoomScaleXDraw * (double)actualFreeArea.Start + offsetX) < startPointForTriangle.X)
+                                                    if ((zoomScaleXDraw * actualFreeArea.Start + offsetX) < startPointForTriangle.X)
                                                     {
 
                                                         areaPoints.Add(new MoveTo(startPointForTriangle.X, startPointForTriangle.Y));

@@ -173,11 +173,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 			EchoAreas.Clear();
 
 			ZALVAREN.APP.ServiceInterface.EchoDiagram data = null;
-            if (rq as EchoCurveRequestP2 is EchoCurveRequestP2 rqP2 && rqP2.Data != null)
+            if (rq is EchoCurveRequestP2 rqP2 && rqP2.Data != null)
             {
 				data = rqP2.Data;
             }
-            else if (rq as EchoCurveRequestP3 is EchoCurveRequestP3 rqP3 && rqP3.Data != null)
+            else if (rq is EchoCurveRequestP3 rqP3 && rqP3.Data != null)
             {
  				data = rqP3.Data;
            }

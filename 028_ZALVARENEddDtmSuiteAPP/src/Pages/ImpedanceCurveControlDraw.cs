@@ -867,7 +867,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             {
                 // Pixel offset of the tick: (value - start) × pixels / range. Example: value 20,
                 // start 0, end 100 and 300 px gives 60.
-                float scaleFactor = (float)(((double)posa - graphStartValue) / ((double)(graphEndValue - graphStartValue) / pixlen));
+                float scaleFactor = (float)((posa - graphStartValue) / ((graphEndValue - graphStartValue) / pixlen));
                 switch (AxieType)
                 {
                     case AxieTypes.X:

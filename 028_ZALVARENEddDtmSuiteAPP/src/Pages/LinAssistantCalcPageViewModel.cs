@@ -152,11 +152,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             
             TankDefinitionBase tank = TankDefinitionBase.GetTankFromVariables(dm.DevData, this.PageId == "LinAssist_FadingOut", dm.Context);
             tank.Calculate();
-            // On an invalid tank, the first validation entry is cast to ErrorMessage and its text
-            // is looked up in the dictionary for the message box.
+            // On an invalid tank, the text of the first validation entry is looked up in the
+            // dictionary for the message box.
             if (!tank.Valid)
             {
-                var message = tank.ValidationResult.FirstOrDefault() as ErrorMessage;
+                var message = tank.ValidationResult.FirstOrDefault();
                 var errorMessage = dm.Dictionary.Text(message.MessageText);
                 (this._uiParent as IMessageBox)?.InfoMessage(dm.Dictionary.Text("8057"), errorMessage);
             }

@@ -248,7 +248,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 // block number, e.g. block 1 uses LT block 128.
                 int iLinTabBlockNo = 127 + arg.BlockNo;
                 WriteLinTabToInstanceData(arg, iLinTabBlockNo, ltm);
-                arg.Variables.GetVariable("FbScalingMax", "FB", arg.BlockNo).ValueDbl = (double)ltm.Scale100;
+                arg.Variables.GetVariable("FbScalingMax", "FB", arg.BlockNo).ValueDbl = ltm.Scale100;
                 arg.Variables.GetVariable("FbScalingMin", "FB", arg.BlockNo).ValueDbl = 0;
                 arg.Variables.GetVariable("FbScalingUnitGroupSel", "FB", arg.BlockNo).ValueDbl = (int)UnitGroup.Level;
                 arg.Variables.GetVariable("FbScalingUnitSel", "FB", arg.BlockNo).ValueInt = scalingUnit;

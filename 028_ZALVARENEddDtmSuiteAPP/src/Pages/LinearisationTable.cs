@@ -323,8 +323,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 			Group ergebnis = new Group();
 			Grid = new Group();
 
-			// A compare-by-int check: Y and Y2 both use the plot height as the axis length.
-			double GraphLength = (int)AxieType == (int)AxieTypes.X ? GraphRect.Width : GraphRect.Height;
+			// Y and Y2 both use the plot height as the axis length.
+			double GraphLength = AxieType == AxieTypes.X ? GraphRect.Width : GraphRect.Height;
 
 			int intStep1 = 1;
 			String stringformat = "0";
@@ -334,14 +334,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 			int scaleFactor = 1;
 			if (stepX > 0)
 			{
-				intStep1 = (int)((double)stepX * scaleFactor);
+				intStep1 = (int)(stepX * scaleFactor);
 				// Fractional steps are scaled by powers of ten until the step is an integer. For
 				// example, a step of 0.25 gives scaleFactor 10 and intStep1 2. The truncation here
 				// can make intStep1 differ slightly from stepX.
 				while (intStep1 < 1)
 				{
 					scaleFactor = scaleFactor * 10;
-					intStep1 = (int)((double)stepX * scaleFactor);
+					intStep1 = (int)(stepX * scaleFactor);
 				}
 			}
 			// This rounds the start up to the first multiple of the integer step in scaled units.

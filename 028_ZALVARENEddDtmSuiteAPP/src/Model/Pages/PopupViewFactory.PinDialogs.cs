@@ -1,4 +1,3 @@
-using System.Windows.Input;
 using Xamarin.Forms;
 using ZALVAREN.EddDtmSuite.APP.CustomRenderer;
 using Zalvaren.App.View.Core.Styles;
@@ -122,14 +121,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             // Confirming on the keypad runs the same OK command as the button line.
             pinEntry.Completed += (_, __) =>
             {
-                ((ICommand)model.OkCommand).Execute(null);
+                model.OkCommand.Execute(null);
             };
 
             // Every keystroke is reported to the model, which is expected to update its own error
             // or validation state.
             pinEntry.TextChanged += (_, __) =>
             {
-                ((AmLockUnlockNonSilP3)model).TextChanged();
+                model.TextChanged();
             };
 
             Label progressInformationLabel = new Label
@@ -272,7 +271,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 
             pinEntry.Completed += (_, __) =>
             {
-                ((ICommand)model.OkCommand).Execute(null);
+                model.OkCommand.Execute(null);
             };
 
             pinEntry.TextChanged += (_, __) =>
@@ -398,12 +397,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 
             entry.Completed += (_, __) =>
             {
-                ((AmChangeDevicePinP3V2)model).OkCommand.Execute(null);
+                model.OkCommand.Execute(null);
             };
 
             entry.TextChanged += (_, __) =>
             {
-                ((AmChangeDevicePinP3V2)model).TextChanged();
+                model.TextChanged();
             };
 
             // Turning the switch on moves focus into the PIN entry to bring up the keypad, and
