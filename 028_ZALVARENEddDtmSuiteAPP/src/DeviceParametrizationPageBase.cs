@@ -138,8 +138,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                 SelectedItem = spudataList.FirstOrDefault(item => item.Data == selectedMeasurementValueId)
             };
 
-            SelectionListViewModel viewModel = new SelectionListViewModel(elementList, dm);
-            return viewModel;
+            return new SelectionListViewModel(elementList, dm);
         }
 
         /// <summary>

@@ -48,8 +48,7 @@ namespace ZALVAREN.EddDtmSuite.APP
       public static DeviceScanPageBase CreateDeviceScanPage(Action<ZALVAREN.APP.ServiceInterface.IDiagnosis> startDiagnosticView = null)
 	   {
 
-         var deviceScanPhoneView = new DeviceScanPagePhone(startDiagnosticView);
-            return deviceScanPhoneView;
+            return new DeviceScanPagePhone(startDiagnosticView);
       }
 
       public DeviceScanPageBase(Action<ZALVAREN.APP.ServiceInterface.IDiagnosis> startDiagnosticView = null)

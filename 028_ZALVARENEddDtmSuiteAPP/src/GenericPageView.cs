@@ -248,9 +248,7 @@ namespace ZALVAREN.EddDtmSuite.APP
             // nothing for them.
             if (!_viewModel.IsExecutedInWizzard)
             {
-                var ShowPage = _viewModel.HasDynamicVariablesInUsedVariables;
-
-                if (ShowPage)
+                if (_viewModel.HasDynamicVariablesInUsedVariables)
                 {
                     // Registered only when the page uses dynamic variables; PrepareToRelease
                     // unregisters it.

@@ -161,13 +161,12 @@ namespace ZALVAREN.EddDtmSuite.APP
             }
 
             deviceSearch.StopScan();
-            var t = Task.Run(() =>
+            return Task.Run(() =>
             {
                 // Waits at most 30 s (30 * 1000 ms). The task completes even if the scan never
                 // signals completion.
                 waitForCompletion.WaitOne(30 * 1000);
             });
-            return t;
         }
 
         private void DeviceFound()

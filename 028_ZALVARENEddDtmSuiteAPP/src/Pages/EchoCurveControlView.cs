@@ -93,9 +93,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 			vm.UnZoom();
 		}
 
-		public void Init(EchoCurveSettingsViewModel SettingsVm)
+		public void Init(EchoCurveSettingsViewModel vmSettings)
 		{
-			var vmSettings = SettingsVm;
 			vm.InitializeCurves(vmSettings.Curves);
 			vm.LegendeVisible = vmSettings.IsLegendVisible;
 			vm.FocusRangeVisible = vmSettings.IsFocusRangeVisible;

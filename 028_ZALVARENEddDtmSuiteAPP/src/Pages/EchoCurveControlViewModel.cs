@@ -373,8 +373,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 						desc.CurvePoints.Clear();
 						if (curve != null)
 						{
-							bool up = CreateCurve(curve, desc, ref MinDistance, ref MaxDistance);
-							Update |= up;
+							Update |= CreateCurve(curve, desc, ref MinDistance, ref MaxDistance);
 						}
 					}
 					if (Update)

@@ -85,7 +85,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             
             if (isHorizontalScollable)
             {
-                var uterus = new ScrollView
+                Content = new ScrollView
                 {
                     Orientation = ScrollOrientation.Vertical,
                     Padding = 1,
@@ -96,18 +96,16 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                         Content = _grid
                     }
                 };
-                Content = uterus;
             }
             else
             {
-                var uterus = new ScrollView
+                Content = new ScrollView
                 {
                     Orientation = ScrollOrientation.Horizontal,
                     Padding = 1,
                     BackgroundColor = ZalvarenColors.ParametrizationPageBackgroundColor,
                     Content = _grid
                 };
-                Content = uterus;
             }
         }
 

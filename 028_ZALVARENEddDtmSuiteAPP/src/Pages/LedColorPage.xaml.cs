@@ -304,12 +304,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         {
             get
             {
-                Style style = new Style(typeof(Label))
+                return new Style(typeof(Label))
                 {
                     BasedOn = ZalvarenLabelStyles.TableCellDetailStyle,
                     Setters = { new Setter() { Property = Label.VerticalOptionsProperty, Value = LayoutOptions.Center } }
                 };
-                return style;
             }
         }
         /// <summary>
@@ -319,14 +318,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         {
             get
             {
-                Style style = new Style(typeof(Label))
+                return new Style(typeof(Label))
                 {
                     BasedOn = ZalvarenLabelStyles.TableCellDetailStyle,
                     Setters = { new Setter() { Property = Label.VerticalOptionsProperty, Value = LayoutOptions.Center } ,
                     new Setter() { Property = Label.FontAttributesProperty, Value = FontAttributes.Bold }
                     }
                 };
-                return style;
             }
         }
     }

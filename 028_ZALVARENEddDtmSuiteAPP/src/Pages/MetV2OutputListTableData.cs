@@ -43,11 +43,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
       if (rowNo >= outputs.Count) return null;
       var o = outputs[rowNo];
       // Third column shows the function block number, left empty when it is 0 or less.
-      string[] result = new string[] { o.Item1 == ot.current ? lblCurrent : lblRelais,
+      return new string[] { o.Item1 == ot.current ? lblCurrent : lblRelais,
                                        o.Item2.ToString(),
                                        o.Item3 > 0 ? $"{o.Item3}" : "" };
-
-      return result;
     }
 
 

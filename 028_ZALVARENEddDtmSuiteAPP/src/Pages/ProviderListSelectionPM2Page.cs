@@ -77,9 +77,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
             list.ItemTemplate = new DataTemplate(() =>
             {
-                StackLayout grid1 = new StackLayout() { Orientation = StackOrientation.Horizontal };
-                grid1.VerticalOptions = LayoutOptions.FillAndExpand;
-                StackLayout stackLayout = grid1;
+                StackLayout stackLayout = new StackLayout() { Orientation = StackOrientation.Horizontal };
+                stackLayout.VerticalOptions = LayoutOptions.FillAndExpand;
 
                 var imgSele = new Image()
                 {
@@ -133,12 +132,10 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 stackLayout.Children.Add(new Label { Text = " ", HorizontalOptions = LayoutOptions.FillAndExpand });
                 stackLayout.Children.Add(aLayout);
 
-                var cell = new ViewCell
+                return new ViewCell
                 {
                     View = stackLayout,
                 };
-
-                return cell;
             });
 
             // Pull-to-refresh sets IsRefreshing on its own, so the spinner stops only when the

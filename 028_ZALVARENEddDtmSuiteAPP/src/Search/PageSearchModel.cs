@@ -239,8 +239,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Search
 
         public List<SearchListItem> TestInfo()
         {
-            var searchListItems = _searchListItems;
-            return searchListItems;
+            return _searchListItems;
         }
     }
 }

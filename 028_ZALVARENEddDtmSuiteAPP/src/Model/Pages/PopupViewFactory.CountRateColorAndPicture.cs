@@ -17,7 +17,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
         /// </summary>
         View CreatePtLinGetCountsView(object bindingContext)
         {
-            object lBindingContext = bindingContext;
             // This label has no BindingContext of its own, so it takes the context inherited from
             // countRateLayout, which is the same object as the other labels use.
             Label inputNameLabel = new Label
@@ -32,7 +31,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 
             Label statusLabel = new Label
             {
-                BindingContext = lBindingContext,
+                BindingContext = bindingContext,
                 FontSize = AppConstants.ParameterValueFontSize,
                 TextColor = ZalvarenColors.DisabledForegroundColor
             };
@@ -41,7 +40,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 
             Button cancelButton = new Button
             {
-                BindingContext = lBindingContext,
+                BindingContext = bindingContext,
                 HeightRequest = 40,
                 FontSize =AppConstants.ParameterValueFontSize
             };
@@ -420,7 +419,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             // The margin is set after creation because CreateButtonLine returns a ready view. Each
             // call returns a new view, so this margin is not shared with other panels.
             buttonCaptionOk.Margin = new Thickness(10);
-            StackLayout stack = new StackLayout
+            return new StackLayout
             {
                 BackgroundColor = ZalvarenColors.CellBackgroundColor,
                 Orientation = StackOrientation.Vertical,
@@ -428,8 +427,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
                 MinimumWidthRequest = MinimumWidth,
                 Children = { label, selectionLayout, buttonCaptionOk },
             };
-
-            return stack;
         }
     }
 }

@@ -184,7 +184,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             // that entry is not possible.
             buttonLine.SetBinding(Label.IsVisibleProperty, "EntryIsVisible");
 
-            var stackLayout = new StackLayout
+            return new StackLayout
             {
                 Padding = 10,
                 MinimumWidthRequest = MinimumWidth,
@@ -213,8 +213,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
                     buttonLine
                 }
             };
-
-            return stackLayout;
         }
 
 
@@ -284,7 +282,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             View buttonLine = CreateButtonLine(bindingContext, null);
             buttonLine.SetBinding(Label.IsVisibleProperty, "EntryIsVisible");
 
-            var stackLayout = new StackLayout
+            return new StackLayout
             {
                 Padding = 10,
                 MinimumWidthRequest = MinimumWidth,
@@ -312,8 +310,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
                     buttonLine
                 }
             };
-
-            return stackLayout;
         }
 
 
@@ -424,7 +420,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             // PIN can be entered.
             View buttonLine = CreateButtonLine(bindingContext, null);
 
-            var stackLayout = new StackLayout
+            return new StackLayout
             {
                 Padding = 10,
                 MinimumWidthRequest = MinimumWidth,
@@ -466,8 +462,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
                     buttonLine
                 }
             };
-
-            return stackLayout;
         }
     }
 }

@@ -218,7 +218,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             // The buttons, the info text and every code part are bound to EntryIsVisible, so when
             // it is false only the title and the error line stay visible.
             buttonLine.SetBinding(VisualElement.IsVisibleProperty, nameof(AmChangePskCode.EntryIsVisible));
-            var rootStackLayout = new StackLayout()
+            return new StackLayout()
             {
                 Padding = 10,
                 WidthRequest = desiedWidth,
@@ -241,7 +241,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
                     buttonLine
                 }
             };
-            return rootStackLayout;
         }
 
         /// <summary>
@@ -314,7 +313,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 
             var buttonLine = CreateButtonLine(vm);
             buttonLine.SetBinding(VisualElement.IsVisibleProperty, nameof(AmDielecticCalculationFlx80.EntryIsVisible));
-            var rootStackLayout = new StackLayout()
+            return new StackLayout()
             {
                 BindingContext = vm,
                 Padding = 10,
@@ -325,7 +324,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
                 lblTitle,stackLayoutValue,lblErrorInformation,lblInfo,buttonLine
                 }
             };
-            return rootStackLayout;
         }
         #endregion
     }

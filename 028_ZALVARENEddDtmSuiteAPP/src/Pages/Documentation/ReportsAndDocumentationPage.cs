@@ -152,8 +152,6 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.Documentation
                 Margin = new Thickness() { Top = -6 },
             });
 
-            StackLayout content1 = baseView;
-
             ViewStack viewStack = new ViewStack();
             viewStack.BackgroundColor = ZalvarenColors.DefaultBackgroundColor;
             // _viewStack is not declared in this class, so it must come from the base page; popups
@@ -163,7 +161,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages.Documentation
             Content = _viewStack;
             // Initialize runs after Content is assigned, so the stack is already part of the page
             // when the base view is added to it.
-            _viewStack.Initialize(content1);
+            _viewStack.Initialize(baseView);
         }
 
         protected override void OnAppearing()
