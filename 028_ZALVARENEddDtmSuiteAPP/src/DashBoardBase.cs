@@ -80,10 +80,10 @@ namespace ZALVAREN.EddDtmSuite.APP
             _menuEntry = new ZalvarenMenuEntry[4];
             _viewModel.UpdateIconColors = () =>
             {
-                _menuEntry[0]?.SetIconColor(Zalvaren.App.View.Core.Styles.ZalvarenColors.DashboardSetupColor);
-                _menuEntry[1]?.SetIconColor(Zalvaren.App.View.Core.Styles.ZalvarenColors.DashboardDiagnosticsColor);
-                _menuEntry[2]?.SetIconColor(Zalvaren.App.View.Core.Styles.ZalvarenColors.DashboardBackupAndRestoreColor);
-                _menuEntry[3]?.SetIconColor(Zalvaren.App.View.Core.Styles.ZalvarenColors.DashboardReportsAndDocumentationColor);
+                _menuEntry[(int)DashBoardViewModel.MenuEntry.setup]?.SetIconColor(Zalvaren.App.View.Core.Styles.ZalvarenColors.DashboardSetupColor);
+                _menuEntry[(int)DashBoardViewModel.MenuEntry.diagnose]?.SetIconColor(Zalvaren.App.View.Core.Styles.ZalvarenColors.DashboardDiagnosticsColor);
+                _menuEntry[(int)DashBoardViewModel.MenuEntry.backupAndRestore]?.SetIconColor(Zalvaren.App.View.Core.Styles.ZalvarenColors.DashboardBackupAndRestoreColor);
+                _menuEntry[(int)DashBoardViewModel.MenuEntry.reportsAndDocumentation]?.SetIconColor(Zalvaren.App.View.Core.Styles.ZalvarenColors.DashboardReportsAndDocumentationColor);
             };
 
             // Overwrites a static handler, so the dashboard built most recently handles stop
