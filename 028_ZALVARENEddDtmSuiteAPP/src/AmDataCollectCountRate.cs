@@ -106,7 +106,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                     isNullRate, time);
                 if (isOk)
                 {
-                    bool running = false;
+                    bool finished = false;
                     while (true)
                     {
                         // Cancel is only noticed between polls, and in that case nothing is
@@ -119,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.APP
                         }
 
                         Task.Delay(100).Wait();
-                        isOk = dm.VvoCommunication.ProtracGetCountRate(out status, out rate, out var quality, out running,
+                        isOk = dm.VvoCommunication.ProtracGetCountRate(out status, out rate, out var quality, out finished,
                             out var attenuation);
 
                         if (isOk)
@@ -134,12 +134,12 @@ namespace ZALVAREN.EddDtmSuite.APP
                         {
                             // A failed read also ends the loop, but isOk stays false, so the rate
                             // is not written.
-                            running = true;
+                            finished = true;
                         }
 
                         // The loop exits when the reply reports that the measurement is no longer
                         // running. The rate from that last reply is the one stored.
-                        if (running)
+                        if (finished)
                         {
                             break;
                         }
