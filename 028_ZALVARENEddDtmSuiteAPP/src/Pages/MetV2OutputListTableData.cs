@@ -14,8 +14,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
     /// Each entry holds output type, output number (1-based), function block number, output block
     /// number and the function block tag, in this order.
     /// </summary>
-    private List<Tuple<ot, int, int, int, string>> outputs;
-    public enum ot { relais, current }
+    private List<Tuple<OutputType, int, int, int, string>> outputs;
+    public enum OutputType { relais, current }
 
     private string lblCurrent;
     private string lblRelais;
@@ -29,7 +29,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
     {
       functions = new MetV2Functions();
       this.dm = dm;
-      outputs = new List<Tuple<ot, int, int, int, string>>();
+      outputs = new List<Tuple<OutputType, int, int, int, string>>();
 
       lblCurrent = dm.Dictionary.Text("18");//Stromausgang
       lblRelais = dm.Dictionary.Text("6075");//Relais
@@ -43,7 +43,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
       if (rowNo >= outputs.Count) return null;
       var o = outputs[rowNo];
       // Third column shows the function block number, left empty when it is 0 or less.
-      return new string[] { o.Item1 == ot.current ? lblCurrent : lblRelais,
+      return new string[] { o.Item1 == OutputType.current ? lblCurrent : lblRelais,
                                        o.Item2.ToString(),
                                        o.Item3 > 0 ? $"{o.Item3}" : "" };
     }
@@ -66,7 +66,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
     private void fillListAType( int maxItems, string typeKey)
     {
       var f = (DtmMethodsBase.GetFunctionsByNamespace(dm.Context.FunctionNameSpace) as MetV2Functions);
-      ot t = typeKey == "current" ? ot.current : ot.relais;
+      OutputType t = typeKey == "current" ? OutputType.current : OutputType.relais;
 
       for (int i = 1; i <= maxItems; i++)
       {
@@ -79,7 +79,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
           int fbn = f.ItemNoFromBlockNo(abv.ValueInt, "FB", dm.Context.DeviceTypeId);
           var fbv = dm.DevData.GetVariable("FbTag", "FB", fbn);
           string fb = fbv?.ValueStr;
-          outputs.Add(new Tuple<ot, int, int, int, string>(t, i, fbn, abn, fb));
+          outputs.Add(new Tuple<OutputType, int, int, int, string>(t, i, fbn, abn, fb));
         }
       }
     }
@@ -95,9 +95,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
       return a;
     }
 
-    internal ot GetAbType(int selectedRow)
+    internal OutputType GetAbType(int selectedRow)
     {
-      ot a = ot.relais;
+      OutputType a = OutputType.relais;
       if (selectedRow < outputs.Count)
       {
         a = outputs[selectedRow].Item1;
