@@ -654,12 +654,12 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             if (legendevisible)
             {
                 // Position LegendeLeftUp
-                Group legit = new Group();
+                Group legend = new Group();
                 int yoffset = 0;
 
                 // The legend is right-aligned: its x coordinates are negative offsets from
                 // graphRight, and each row is 1.5 font heights lower than the one before.
-                legit.Children.Add(new Text(vm.CurveText, new Rect(), fnt, TextAlignment.Right, curvePen, curveBrush)
+                legend.Children.Add(new Text(vm.CurveText, new Rect(), fnt, TextAlignment.Right, curvePen, curveBrush)
                 {
                     Transform = Transform.Translate(-3 * resolutionDeviceFactor, fontHeight + 3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f)
                 });
@@ -675,7 +675,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                     var drawBrushAdjustFree = adjustFreeBrush;
                     int textLength = System.Math.Max(System.Math.Max(vm.BevoreSwitchPointText.Length, vm.WithinSwitchPointText.Length), vm.AfterSwitchPointText.Length);
                     var textWidth = textLength * textLEngthToWidthFactor;
-                    legit.Children.Add(new Text(drawText, new Rect(), fnt, TextAlignment.Right, drawPen, drawBrushText)
+                    legend.Children.Add(new Text(drawText, new Rect(), fnt, TextAlignment.Right, drawPen, drawBrushText)
                     {
                         Transform = Transform.Translate(-3 * resolutionDeviceFactor, fontHeight + 3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f)
                     });
@@ -683,33 +683,33 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
                     // An opaque white square is drawn under each translucent swatch. The swatch
                     // colour then matches the fill as it looks over the white plot.
-                    legit.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
+                    legend.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
                                                                          3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f),
                                                                          new Size(fontHeight, fontHeight),
                                                                          null,
                                                                          drawBrushAdjustFree));
-                    legit.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
+                    legend.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
                                                                          3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f),
                                                                          new Size(fontHeight, fontHeight),
                                                                          drawPen,
                                                                          drawBrushAboveThresholdArea));
-                    legit.Children.Add(new Text(vm.BevoreSwitchPointText, new Rect(), fnt, TextAlignment.Right, drawPen, drawBrushText)
+                    legend.Children.Add(new Text(vm.BevoreSwitchPointText, new Rect(), fnt, TextAlignment.Right, drawPen, drawBrushText)
                     {
                         Transform = Transform.Translate(-3 * resolutionDeviceFactor, fontHeight + 3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f)
                     });
                     yoffset++;
 
-                    legit.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
+                    legend.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
                                                                          3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f),
                                                                          new Size(fontHeight, fontHeight),
                                                                          null,
                                                                          drawBrushAdjustFree));
-                    legit.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
+                    legend.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
                                                                          3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f),
                                                                          new Size(fontHeight, fontHeight),
                                                                          drawPen,
                                                                          drawBrushHystereseArea));
-                    legit.Children.Add(new Text(vm.WithinSwitchPointText, new Rect(), fnt, TextAlignment.Right, drawPen, drawBrushText)
+                    legend.Children.Add(new Text(vm.WithinSwitchPointText, new Rect(), fnt, TextAlignment.Right, drawPen, drawBrushText)
                     {
                         Transform = Transform.Translate(-3 * resolutionDeviceFactor, fontHeight + 3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f)
                     });
@@ -717,20 +717,20 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
                     // The range after the last switch point is unfilled on the plot, so its swatch
                     // shows only the white square with an outline.
-                    legit.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
+                    legend.Children.Add(new NGraphics.Rectangle(new Point(-3 * resolutionDeviceFactor - textWidth - 2 * fontHeight,
                                                                          3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f),
                                                                          new Size(fontHeight, fontHeight),
                                                                          drawPen,
                                                                          drawBrushAdjustFree));
-                    legit.Children.Add(new Text(vm.AfterSwitchPointText, new Rect(), fnt, TextAlignment.Right, drawPen, drawBrushText)
+                    legend.Children.Add(new Text(vm.AfterSwitchPointText, new Rect(), fnt, TextAlignment.Right, drawPen, drawBrushText)
                     {
                         Transform = Transform.Translate(-3 * resolutionDeviceFactor, fontHeight + 3 * resolutionDeviceFactor + yoffset * fontHeight * 1.5f)
                     });
                     yoffset++;
                 }
 
-                legit.Transform = Transform.Translate(graphRight, graphTop);
-                result.Children.Add(legit);
+                legend.Transform = Transform.Translate(graphRight, graphTop);
+                result.Children.Add(legend);
             }
 
             #endregion  // Legende
