@@ -623,22 +623,22 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
                 // The box is centred horizontally on the data point and clamped so it stays inside
                 // the plot width.
-                double ypos = dataPointX - dataWidth / 2.0f;
-                if (ypos < 0)
+                double xpos = dataPointX - dataWidth / 2.0f;
+                if (xpos < 0)
                 {
-                    ypos = 0;
+                    xpos = 0;
                 }
-                else if (ypos > graphWidth - dataWidth)
+                else if (xpos > graphWidth - dataWidth)
                 {
-                    ypos = graphWidth - dataWidth;
+                    xpos = graphWidth - dataWidth;
                 }
-                group.Transform = Transform.Translate(ypos, crossSize); //Wenn der Kreis kleiner wird, hat group einen zu grossen Versatz nach rechts
+                group.Transform = Transform.Translate(xpos, crossSize); //Wenn der Kreis kleiner wird, hat group einen zu grossen Versatz nach rechts
                 
                 graph.Children.Add(@group);
 
                 // The box position is handed to the view model, in outer view coordinates, for tap
                 // handling. It is enlarged by the cross size so the close button is included.
-                vm.ImpedanceDataRect = new Rect(ypos + spaceLeft,
+                vm.ImpedanceDataRect = new Rect(xpos + spaceLeft,
                                                 0 + spaceTop,
                                                 dataWidth + crossSize,
                                                 dataHeight + crossSize);
