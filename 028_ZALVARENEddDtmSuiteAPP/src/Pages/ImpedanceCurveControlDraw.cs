@@ -867,29 +867,29 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             {
                 // Pixel offset of the tick: (value - start) × pixels / range. Example: value 20,
                 // start 0, end 100 and 300 px gives 60.
-                float scaleFactor = (float)((posa - graphStartValue) / ((graphEndValue - graphStartValue) / pixlen));
+                float posOnAxie = (float)((posa - graphStartValue) / ((graphEndValue - graphStartValue) / pixlen));
                 switch (AxieType)
                 {
                     case AxieTypes.X:
-                        pathOps.Add(new MoveTo(GraphRect.Left + scaleFactor, GraphRect.Bottom));
-                        pathOps.Add(new LineTo(GraphRect.Left + scaleFactor, GraphRect.Bottom + 5 * vm.ResolutionDeviceFactor));
+                        pathOps.Add(new MoveTo(GraphRect.Left + posOnAxie, GraphRect.Bottom));
+                        pathOps.Add(new LineTo(GraphRect.Left + posOnAxie, GraphRect.Bottom + 5 * vm.ResolutionDeviceFactor));
                         axie.Children.Add(new Text(posa.ToString(axieFormat), new Rect(), fnt, TextAlignment.Center, kosPen, kosBrush)
-                        { Transform = Transform.Translate(GraphRect.Left + scaleFactor, GraphRect.Bottom + fontHeight + 10 * vm.ResolutionDeviceFactor) });
+                        { Transform = Transform.Translate(GraphRect.Left + posOnAxie, GraphRect.Bottom + fontHeight + 10 * vm.ResolutionDeviceFactor) });
                         // Grid-Kurve
-                        pathOpsWeb.Add(new MoveTo(GraphRect.Left + scaleFactor, GraphRect.Top));
-                        pathOpsWeb.Add(new LineTo(GraphRect.Left + scaleFactor, GraphRect.Bottom));
+                        pathOpsWeb.Add(new MoveTo(GraphRect.Left + posOnAxie, GraphRect.Top));
+                        pathOpsWeb.Add(new LineTo(GraphRect.Left + posOnAxie, GraphRect.Bottom));
                         break;
 
                     case AxieTypes.Y:
-                        pathOps.Add(new MoveTo(GraphRect.Left, GraphRect.Bottom - scaleFactor));
+                        pathOps.Add(new MoveTo(GraphRect.Left, GraphRect.Bottom - posOnAxie));
                         // Y ticks point left from the axis. Their labels are right-aligned and
                         // moved down half a font height so they sit centred on the tick.
-                        pathOps.Add(new LineTo(GraphRect.Left - 5 * vm.ResolutionDeviceFactor, GraphRect.Bottom - scaleFactor));
+                        pathOps.Add(new LineTo(GraphRect.Left - 5 * vm.ResolutionDeviceFactor, GraphRect.Bottom - posOnAxie));
                         axie.Children.Add(new Text(posa.ToString(axieFormat), new Rect(), fnt, TextAlignment.Right, kosPen, kosBrush)
-                        { Transform = Transform.Translate(GraphRect.Left - 10 * vm.ResolutionDeviceFactor, GraphRect.Bottom - scaleFactor + fontHeight / 2f) });
+                        { Transform = Transform.Translate(GraphRect.Left - 10 * vm.ResolutionDeviceFactor, GraphRect.Bottom - posOnAxie + fontHeight / 2f) });
                         // Grid-Kurve
-                        pathOpsWeb.Add(new MoveTo(GraphRect.Left, GraphRect.Bottom - scaleFactor));
-                        pathOpsWeb.Add(new LineTo(GraphRect.Right, GraphRect.Bottom - scaleFactor));
+                        pathOpsWeb.Add(new MoveTo(GraphRect.Left, GraphRect.Bottom - posOnAxie));
+                        pathOpsWeb.Add(new LineTo(GraphRect.Right, GraphRect.Bottom - posOnAxie));
                         break;
                 }
 
