@@ -209,7 +209,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 
 			firstPoint = true;
 			Point firstPoint2 = new Point();
-			bool weite = false;
+			bool startPointPending = false;
 			// Curve coordinates are relative to the plot origin, and curveGroup is translated by
 			// the margins afterwards. Y is flipped because screen y grows downward.
 			foreach (Point point in regressionCurve)
@@ -226,15 +226,15 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 				{
 					firstPoint2.X = X;
 					firstPoint2.Y = Y;
-					weite = true;
+					startPointPending = true;
 					firstPoint = false;
 					continue;
 				}
 				if (Double.IsInfinity(point.X) || Double.IsInfinity(point.Y))
 					break;
-				if (weite)
+				if (startPointPending)
 				{
-					weite = false;
+					startPointPending = false;
 					ops.Add(new MoveTo(firstPoint2));
 				}
 				ops.Add(new LineTo(X, Y));
