@@ -268,13 +268,13 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
 			// White rectangles over the margins hide any curve, shading or markers drawn outside
 			// the plot area. This is why the curve and markers are added before them and the axes
 			// after them.
-			Group bev = new Group();
-			bev.Children.Add(new Rectangle(new NGraphics.Rect(0, 0, AxieLeftStartXPos, graphHeight), Pens.White, Brushes.White));
-			bev.Children.Add(new Rectangle(new NGraphics.Rect(AxieRightEndXPos, 0, graphWidth - AxieRightEndXPos, graphHeight), Pens.White, Brushes.White));
-			bev.Children.Add(new Rectangle(new NGraphics.Rect(AxieLeftStartXPos, 0, AxieRightEndXPos - AxieLeftStartXPos, AxieTopStartYPos), Pens.White, Brushes.White));
-			bev.Children.Add(new Rectangle(new NGraphics.Rect(AxieLeftStartXPos, AxieBottomEndYPos, AxieRightEndXPos - AxieLeftStartXPos, graphHeight - AxieBottomEndYPos), Pens.White, Brushes.White));
-			bev.Children.Add(new Rectangle(new NGraphics.Rect(AxieLeftStartXPos, AxieTopStartYPos, CurveWidth, CurveHeight), gridPen, null));
-			graph.Children.Add(bev);
+			Group mask = new Group();
+			mask.Children.Add(new Rectangle(new NGraphics.Rect(0, 0, AxieLeftStartXPos, graphHeight), Pens.White, Brushes.White));
+			mask.Children.Add(new Rectangle(new NGraphics.Rect(AxieRightEndXPos, 0, graphWidth - AxieRightEndXPos, graphHeight), Pens.White, Brushes.White));
+			mask.Children.Add(new Rectangle(new NGraphics.Rect(AxieLeftStartXPos, 0, AxieRightEndXPos - AxieLeftStartXPos, AxieTopStartYPos), Pens.White, Brushes.White));
+			mask.Children.Add(new Rectangle(new NGraphics.Rect(AxieLeftStartXPos, AxieBottomEndYPos, AxieRightEndXPos - AxieLeftStartXPos, graphHeight - AxieBottomEndYPos), Pens.White, Brushes.White));
+			mask.Children.Add(new Rectangle(new NGraphics.Rect(AxieLeftStartXPos, AxieTopStartYPos, CurveWidth, CurveHeight), gridPen, null));
+			graph.Children.Add(mask);
 			graph.Children.Add(axeGrid);
 
 			//Marker
