@@ -78,8 +78,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             Switch chkExtendedRangeVisible = new Switch { HorizontalOptions = LayoutOptions.End };
             chkExtendedRangeVisible.BindingContext = vm;
 
-            Switch chkFeetActive = new Switch { HorizontalOptions = LayoutOptions.End };
-            chkFeetActive.BindingContext = vm;
+            Switch chkFocusRangeVisible = new Switch { HorizontalOptions = LayoutOptions.End };
+            chkFocusRangeVisible.BindingContext = vm;
 
             Switch chkLegend = new Switch { HorizontalOptions = LayoutOptions.End };
             chkLegend.BindingContext = vm;
@@ -91,9 +91,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             // switch writes straight back to the view model property.
             chkResolution.SetBinding(Switch.IsToggledProperty, nameof(vm.IsFullResolution));
             chkExtendedRangeVisible.SetBinding(Switch.IsToggledProperty, nameof(vm.IsExtendedRangeVisible));
-            // chkFeetActive controls IsFocusRangeVisible and sits in the focus-range row. The name
-            // does not match the label it is shown with.
-            chkFeetActive.SetBinding(Switch.IsToggledProperty, nameof(vm.IsFocusRangeVisible));
+            chkFocusRangeVisible.SetBinding(Switch.IsToggledProperty, nameof(vm.IsFocusRangeVisible));
             chkLegend.SetBinding(Switch.IsToggledProperty, nameof(vm.IsLegendVisible));
             chkAutomaticEchoRendering.SetBinding(Switch.IsToggledProperty, nameof(vm.IsAutomaticEchoCurveRefreshActive));
 
@@ -121,7 +119,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                         new StackLayout
                         {
                             Orientation = StackOrientation.Horizontal,
-                            Children = { lbFocusRange, new Label{ Text = " ", HorizontalOptions = LayoutOptions.FillAndExpand}, chkFeetActive }
+                            Children = { lbFocusRange, new Label{ Text = " ", HorizontalOptions = LayoutOptions.FillAndExpand}, chkFocusRangeVisible }
                         },
                         new StackLayout
                         {
@@ -180,7 +178,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                                 new StackLayout
                                 {
                                     Orientation = StackOrientation.Horizontal,
-                                    Children = { lbFocusRange, new Label{ Text = " ", HorizontalOptions = LayoutOptions.FillAndExpand}, chkFeetActive }
+                                    Children = { lbFocusRange, new Label{ Text = " ", HorizontalOptions = LayoutOptions.FillAndExpand}, chkFocusRangeVisible }
                                 },
                                 new StackLayout
                                 {
