@@ -286,7 +286,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         private void Initialize()
         {
             string dtmId = _device.DtmId;
-            bool forceExec = true;
+            bool initState = true;
 
             // Two equal progress phases of 50 each; the definition is cleared on every exit path
             // so later reads do not report against it.
@@ -294,19 +294,19 @@ namespace ZALVAREN.EddDtmSuite.APP
 
             if (!_deviceModel.IsConnected)
             {
-                forceExec = false;
+                initState = false;
             }
 
 			if (_isClosed)
 				return;
 
-            if (forceExec)
+            if (initState)
             {
                 try
                 {
                     // A false result counts the same as no connection and leaves the page; an
                     // exception also leaves, but is handled in its own branch.
-                    forceExec = _deviceModel.ReadInitialDeviceParameter(true, false);
+                    initState = _deviceModel.ReadInitialDeviceParameter(true, false);
                 }
                 catch (Exception)
                 {
@@ -326,7 +326,7 @@ namespace ZALVAREN.EddDtmSuite.APP
 			if (_isClosed)
 				return;
 			
-            if (!forceExec)
+            if (!initState)
             {
                 ThreadHelper.BeginInvokeOnMainThread(async () =>
                 {
