@@ -147,12 +147,12 @@ namespace ZALVAREN.EddDtmSuite.APP {
             NavigationPage.SetHasNavigationBar(this, false);
 
             _viewStack.SizeChanged += (object s, EventArgs _) => {
-                if (s is ViewStack navBar) {
+                if (s is ViewStack viewStack) {
                     // Stretches the navigation list so it fills the height left under the
                     // navigation bar and status bar. The extra 1 unit, together with the 1-unit
                     // scroll that follows, keeps the panel scrollable. Example: a 800-unit stack,
                     // 60-unit bar and 40-unit status bar give a spacer of 701.
-                    _navigationView.SetSpacerHeight((navBar.Height - _leftNavigationBar.Height) - _navigationPanel.GetStatusBarHeight() + 1);
+                    _navigationView.SetSpacerHeight((viewStack.Height - _leftNavigationBar.Height) - _navigationPanel.GetStatusBarHeight() + 1);
                     _navigationPanel.ScrollToAsync(0, 1, false);
                 }
             };
