@@ -310,7 +310,7 @@ namespace ZALVAREN.EddDtmSuite.APP {
         }
 
         protected override bool OnBackButtonPressed() {
-            var popupView = _detailViewStack.GetViewList().LastOrDefault() as ParameterColumnView;
+            var columnView = _detailViewStack.GetViewList().LastOrDefault() as ParameterColumnView;
             var assistentView = _viewStack.Children.LastOrDefault() as AssistantPage;
             if (_viewStack.IsPopupVisible) {
                 // This blocks until the popup is closed, because the back button result must be
@@ -318,7 +318,7 @@ namespace ZALVAREN.EddDtmSuite.APP {
                 ClosePopup().Wait();
                 return true;
             }
-            else if ((popupView is not null) && (_detailViewStack.GetViewList().Count() > 2)) {
+            else if ((columnView is not null) && (_detailViewStack.GetViewList().Count() > 2)) {
                 ClosePage();
                 return true;
             }
