@@ -122,20 +122,20 @@ namespace ZALVAREN.EddDtmSuite.APP
 
         protected SelectionListViewModel CreateViewModelForMeasurementValueSelection( DeviceDataModel dm )
         {
-            var spudataList = new List<UiSelectionListItem>();
+            var measurementValueItems = new List<UiSelectionListItem>();
 
             dm.GetStatusBarSettings(out var measurementValues, out var selectedMeasurementValueId);
 
             foreach (var measVal in measurementValues)
             {
-                spudataList.Add(new UiSelectionListItem() { Data = measVal.ID, Label = measVal.Label });
+                measurementValueItems.Add(new UiSelectionListItem() { Data = measVal.ID, Label = measVal.Label });
             }
             UiElementList elementList = new UiElementList()
             {
                 IsDeviceParameter = false,
                 Label = dm.Dictionary.Text("38"),
-                Items = spudataList,
-                SelectedItem = spudataList.FirstOrDefault(item => item.Data == selectedMeasurementValueId)
+                Items = measurementValueItems,
+                SelectedItem = measurementValueItems.FirstOrDefault(item => item.Data == selectedMeasurementValueId)
             };
 
             return new SelectionListViewModel(elementList, dm);
