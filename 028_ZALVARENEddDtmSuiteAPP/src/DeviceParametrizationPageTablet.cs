@@ -538,7 +538,7 @@ namespace ZALVAREN.EddDtmSuite.APP {
             var detailview = new ParameterColumnViewTablet { ScreenWidth = Width };
             detailview.Initialize(page, _isLandscape, this, () => {
                 OnShowStatusbarMvSelection();
-            }, backNavigationText, ovbSubPage: true);
+            }, backNavigationText, isSubPage: true);
             detailview.TreeUpdateRequired = () => {
                 _navigationView.ScreenWidth = Width;
                 _navigationListViewModel.CreateTopLevelNavItemList();

@@ -42,7 +42,7 @@ namespace ZALVAREN.EddDtmSuite.APP
         /// Builds the page for a menu item; a sub page gets the text of the way back.
         /// </summary>
         public void Initialize(NavigationItem page, bool isLandscape, ISplitViewController parent, Action showStatusbarMvSelection,
-            string backNavigationText = null, bool ovbSubPage = false, bool isTablet = false, bool isPhone = false)
+            string backNavigationText = null, bool isSubPage = false, bool isTablet = false, bool isPhone = false)
         {
             _page = page;
             _parent = parent;
