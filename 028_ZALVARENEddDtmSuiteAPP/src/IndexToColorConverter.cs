@@ -13,13 +13,13 @@ namespace ZALVAREN.EddDtmSuite.APP
     {
         public object Convert(object value, Type targetType, object parameter, CultureInfo culture)
         {
-            int args;
+            int index;
 
             // The parameter may be an int or numeric text, since it is parsed from its text; a
             // null parameter throws before the check.
-            if (value is IList && Int32.TryParse(parameter.ToString(), out args) && args >= 0 && args < ((IList)value).Count && ((IList)value)[args] is Color)
+            if (value is IList && Int32.TryParse(parameter.ToString(), out index) && index >= 0 && index < ((IList)value).Count && ((IList)value)[index] is Color)
             {
-                return ((IList)value)[args];
+                return ((IList)value)[index];
             }
             else
             {
