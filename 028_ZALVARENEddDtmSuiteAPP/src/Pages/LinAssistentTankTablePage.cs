@@ -84,9 +84,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             grid.Children.Add(linTabControl, 0, 1);
             if (vm.CyclicCommunication)
             {
-                var cmd = new Label { BindingContext = vm, VerticalTextAlignment=TextAlignment.Center };
-                cmd.SetBinding(Label.TextProperty, "SensorValue");
-                grid.Children.Add(new StackLayout { Children = { cmd }, VerticalOptions= LayoutOptions.CenterAndExpand},0, 3);
+                var sensorValueLabel = new Label { BindingContext = vm, VerticalTextAlignment=TextAlignment.Center };
+                sensorValueLabel.SetBinding(Label.TextProperty, "SensorValue");
+                grid.Children.Add(new StackLayout { Children = { sensorValueLabel }, VerticalOptions= LayoutOptions.CenterAndExpand},0, 3);
             }
             grid.Children.Add(buttonRow, 0, 4);
             Content = grid;
