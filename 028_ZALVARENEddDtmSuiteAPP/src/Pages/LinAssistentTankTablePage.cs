@@ -150,14 +150,14 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
         /// </summary>
         private void UpdateTable(SensorLinTable data)
         {
-            View graphParent = null;
+            View previousTable = null;
             if (grid != null)
             {
                 // Removes the previous table before adding the new one, so row 2 holds exactly one
                 // GridTable after each update.
-                graphParent = (from t in grid.Children where t is GridTable select t).FirstOrDefault();
-                if (graphParent != null)
-                    grid.Children.Remove(graphParent);
+                previousTable = (from t in grid.Children where t is GridTable select t).FirstOrDefault();
+                if (previousTable != null)
+                    grid.Children.Remove(previousTable);
             }
             CreateTable(data);
             grid.Children.Add(table, 0, tableRowNo);
