@@ -93,8 +93,8 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 // when IsSelected is false and a ticked box when it is true.
                 AbsoluteLayout aLayout = new AbsoluteLayout();
 
-                Label footnote1 = new Label { Text = "□", FontSize = 26, TextColor = ZalvarenColors.DisabledForegroundColor };
-                aLayout.Children.Add(footnote1);
+                Label uncheckedbox = new Label { Text = "□", FontSize = 26, TextColor = ZalvarenColors.DisabledForegroundColor };
+                aLayout.Children.Add(uncheckedbox);
                 aLayout.Children.Add(imgSele);
 
                 Label textLabel = new Label() { Style = ZalvarenLabelStyles.TableCellBoldStyle };
