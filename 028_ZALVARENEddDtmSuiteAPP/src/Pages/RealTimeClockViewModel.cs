@@ -461,11 +461,11 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                 // DayOfWeek counts from Sunday = 0 to Saturday = 6 and indexes UieWeekday.Items by
                 // position. The list therefore needs seven items, with Sunday's at index 0.
                 int weekday = (int) newDateTime.DayOfWeek;
-                var var = dm.DevData.GetVariable(this.UieWeekday.Id);
+                var valueParameter = dm.DevData.GetVariable(this.UieWeekday.Id);
                 this.UieWeekday.SelectedItem = UieWeekday.Items[weekday];
                 // The weekday is stored locally before WriteDateTime runs. If the device has no
                 // such variable, nothing is stored.
-                var?.SetOfflineValue(this.UieWeekday.SelectedItem.Data);
+                valueParameter?.SetOfflineValue(this.UieWeekday.SelectedItem.Data);
             }
 
             // Write sensor time (ZALVAREN only!)
