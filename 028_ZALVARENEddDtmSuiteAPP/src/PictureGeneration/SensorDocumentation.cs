@@ -103,12 +103,12 @@ namespace ZALVAREN.EddDtmSuite.APP.PictureGeneration
         private static Stream FlumePictureGenerator(object arg)
         {
             string filename;
-            int igMcert;
+            int mcertId;
             // A numeric argument is read as an MCERT id and mapped to a picture name. Anything
             // else is taken as the file name itself. An empty or null name returns null.
-            if (int.TryParse(arg.ToString(), out igMcert))
+            if (int.TryParse(arg.ToString(), out mcertId))
             {
-                filename = McertDefinitions.GetPictureName(igMcert);
+                filename = McertDefinitions.GetPictureName(mcertId);
             }
             else
             {
