@@ -341,7 +341,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             };
             progressBar.SetBinding(ProgressBar.ProgressProperty, "ProgressInformationProgressValue");
 
-            var exportButton = new Button()
+            var cancelButton = new Button()
             {
                 Text = vm.CancelLabel,
                 BindingContext = bindingContext,
@@ -353,7 +353,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             };
             // The button's text comes from CancelLabel, and it runs the controller's
             // CancelCommand.
-            exportButton.SetBinding(Button.CommandProperty, "CancelCommand");
+            cancelButton.SetBinding(Button.CommandProperty, "CancelCommand");
 
             var layout = new StackLayout
             {
@@ -376,7 +376,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
             layout.Children.Add(progressBar);
             // This is a fixed 20-unit gap above the button.
             layout.Children.Add(new ContentView {HeightRequest = 20});
-            layout.Children.Add(exportButton);
+            layout.Children.Add(cancelButton);
             return layout;
         }
     }
