@@ -313,7 +313,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 
             // MinimumWidthRequest uses the MinimumWidth that is shared across the factory, so all
             // the pop-ups stay at least the same width.
-            StackLayout correctionMapLayout = new StackLayout
+            StackLayout colorSelectionLayout = new StackLayout
             {
                 Padding = new Thickness(10, 0, 10, 10),
                 MinimumWidthRequest = MinimumWidth,
@@ -333,9 +333,9 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 
             // The whole panel is shown or hidden through EditIsVisible on the view model. Nothing
             // in this method forces it to be visible.
-            correctionMapLayout.SetBinding(VisualElement.IsVisibleProperty, "EditIsVisible");
+            colorSelectionLayout.SetBinding(VisualElement.IsVisibleProperty, "EditIsVisible");
 
-            return correctionMapLayout;
+            return colorSelectionLayout;
         }
 
         /// <summary>
