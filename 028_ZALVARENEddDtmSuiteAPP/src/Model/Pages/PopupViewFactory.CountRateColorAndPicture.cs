@@ -411,21 +411,21 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
 
             // The binding passed here is handed to CreateButtonLine together with the view model.
             // Its target is decided inside that method.
-            var buttonCaptionOk = CreateButtonLine(viewModel,
+            var buttonLine = CreateButtonLine(viewModel,
                    new Binding("PictureSelectionModeSelected"));
 
 
 
             // The margin is set after creation because CreateButtonLine returns a ready view. Each
             // call returns a new view, so this margin is not shared with other panels.
-            buttonCaptionOk.Margin = new Thickness(10);
+            buttonLine.Margin = new Thickness(10);
             return new StackLayout
             {
                 BackgroundColor = ZalvarenColors.CellBackgroundColor,
                 Orientation = StackOrientation.Vertical,
                 Margin = new Thickness { Left = 10 },
                 MinimumWidthRequest = MinimumWidth,
-                Children = { label, selectionLayout, buttonCaptionOk },
+                Children = { label, selectionLayout, buttonLine },
             };
         }
     }
