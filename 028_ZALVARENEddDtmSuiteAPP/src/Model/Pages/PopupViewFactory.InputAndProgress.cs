@@ -244,7 +244,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
         /// </summary>
         View CreateProgressView(object bindingContext, bool cancelable = false)
         {
-            var question = new Label
+            var titleLabel = new Label
             {
                 TextColor = ZalvarenColors.ParametrizationTextColor,
                 FontSize = ParameterNameFontSize,
@@ -252,7 +252,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
                 HorizontalOptions = LayoutOptions.CenterAndExpand,
                 VerticalOptions = LayoutOptions.Center
             };
-            question.SetBinding(Label.TextProperty, "ProgressInformationTitle");
+            titleLabel.SetBinding(Label.TextProperty, "ProgressInformationTitle");
 
 
             var progressBar = new ProgressBar
@@ -295,7 +295,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Model.Pages
                 BackgroundColor = ZalvarenColors.ParametrizationPageBackgroundColor,
                 Opacity = 1
             };
-            layout.Children.Add(question);
+            layout.Children.Add(titleLabel);
             
             layout.Children.Add(progressBar);
             layout.Children.Add(progressLabel);
