@@ -519,7 +519,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
             orderedCurveDescriptions.Reverse();
 
             // draw echo curves
-            EchoArea activeFreeAreaList = null;
+            EchoArea activeFreeArea = null;
             double lastPosition = -1000;
             foreach (var curveDescription in orderedCurveDescriptions)
             {
@@ -529,7 +529,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                     // exists, because there is no scale to place it.
                     if (curveDescription.IsOnSecondYAxie && !hasSecondAxie)
                         continue;
-                    activeFreeAreaList = null;
+                    activeFreeArea = null;
                     lastPosition = -1000;
                     firstPoint = true;
                     if (curveDescription.CurvePoints.Count > 0)
@@ -598,19 +598,19 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                                     points.Add(new LineTo(pointX, pointY));
                                     if ((curveDescription.CurveItem.Id == EchoCurve.EchoCurvesSelection.EchoAmplitude) || (curveDescription.CurveItem.Id == EchoCurve.EchoCurvesSelection.EchoAmplitudeSTCSEK))
                                     {
-                                        if (activeFreeAreaList != null)
+                                        if (activeFreeArea != null)
                                         {
                                             // A highlighted echo area keeps growing while the
                                             // point lies within Start + Length. After that it is
                                             // closed, and the lookup below may open the next one.
-                                            if ((activeFreeAreaList.Start + activeFreeAreaList.Length) >= point.X)
+                                            if ((activeFreeArea.Start + activeFreeArea.Length) >= point.X)
                                             {
                                                 areaPoints.Add(new LineTo(pointX, pointY));
                                             }
                                             else
-                                                activeFreeAreaList = null;
+                                                activeFreeArea = null;
                                         }
-                                        if (activeFreeAreaList == null)
+                                        if (activeFreeArea == null)
                                         {
                                             foreach (EchoArea actualFreeArea in echoAreas)
                                             {
@@ -633,7 +633,7 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages
                                                         areaPoints.Add(new MoveTo(pointX, pointY));
                                                     pointsCollection.Add(areaPoints);
 
-                                                    activeFreeAreaList = actualFreeArea;
+                                                    activeFreeArea = actualFreeArea;
                                                     break;
                                                 }
                                             }
