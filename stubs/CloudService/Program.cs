@@ -23,7 +23,7 @@ namespace JalvaVio.CloudService
 
         public static void Main()
         {
-            // JALVAVIO_SERVICE_URL is the address the service listens on, the one 017's AppConfiguration.json names by default.
+            // JALVAVIO_SERVICE_URL is the address the service listens on, the one Zalvaren.App.Core's AppConfiguration.json names by default.
             var url = Environment.GetEnvironmentVariable("JALVAVIO_SERVICE_URL");
             // JALVAVIO_SERVICE_DATA names the folder for what the app sends; the default is a folder under the user's local app data.
             var dataFolder = Environment.GetEnvironmentVariable("JALVAVIO_SERVICE_DATA");

@@ -1,4 +1,4 @@
-// Stands in for the Android head's MainActivity (023): registers the platform services as it does, bootstraps and starts the app headless.
+// Stands in for the Android head's MainActivity (JalvaVio.App.Droid): registers the platform services as it does, bootstraps and starts the app headless.
 using JalvaVio.App.Core.Parametrization;
 using JalvaVio.App.Droid.Plugins;
 using JalvaVio.App.Host.Headless;

@@ -11,7 +11,7 @@ namespace JalvaVio.App.Host.Start
         public bool OpenFile(Uri filePath, string application) => false;
     }
 
-    // As the phone's loader (015 ConfigurationFileLoader): the status is not checked, the name comes from Content-Disposition alone,
+    // As the phone's loader (JalvaVio.App.Droid.OlderCopy's ConfigurationFileLoader): the status is not checked, the name comes from Content-Disposition alone,
     // and a download without one, or whose body can't be read, is empty; a failed request throws. The web view's cookies are the phone's, none here.
     public class HostConfigurationFileLoader : IConfigurationFileLoader
     {

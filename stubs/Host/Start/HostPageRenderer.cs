@@ -1,4 +1,4 @@
-// Stands in for the Android head's page renderer (023 DeviceParametrizationPageRenderer): hands each shown app page the
+// Stands in for the Android head's page renderer (JalvaVio.App.Droid's DeviceParametrizationPageRenderer): hands each shown app page the
 // mail and sleep-mode members that the renderer sets on it.
 using System.IO;
 using Xamarin.Essentials;

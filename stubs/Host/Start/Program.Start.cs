@@ -1,4 +1,4 @@
-// Stands in for the Android head (MainActivity): the host's start of the app, joined once 022 JalvaVio.App compiles.
+// Stands in for the Android head (MainActivity): the host's start of the app.
 namespace JalvaVio.App.Host
 {
     public static partial class Program
