@@ -214,24 +214,16 @@ namespace ZALVAREN.EddDtmSuite.APP
                             // null to the selection.
                             uiList.SetSelectedItemFromDatasource(uiList.Items.Where(i => i.Data == value)
                                 .FirstOrDefault());
-                            _selectionListViewModel = new SelectionListViewModel(uiList, dm)
-                            {
-                                CloseMe = () =>
-                                {
-                                    // The popup's close sets the cancel flag from IsOk and then
-                                    // releases the Run thread waiting on waitForOk.
-                                    isCanceled = !_selectionListViewModel.IsOk;
-                                    waitForOk.Set();
-                                }
-                            };
                         }
                     }
-                    else if (groupElement is UiElementList listElement)
+                    if (groupElement is UiElementList listElement)
                     {
                         _selectionListViewModel = new SelectionListViewModel(listElement, dm)
                         {
                             CloseMe = () =>
                             {
+                                // The popup's close sets the cancel flag from IsOk and then
+                                // releases the Run thread waiting on waitForOk.
                                 isCanceled = !_selectionListViewModel.IsOk;
                                 waitForOk.Set();
                             }
