@@ -122,10 +122,9 @@ namespace ZALVAREN.EddDtmSuite.Tests
             dm.Scheduler.UnRegisterDynValReader(false);
             dm.Scheduler.Resume();
 
-            var watch = System.Diagnostics.Stopwatch.StartNew();
-            while (Volatile.Read(ref reads) < 2 && watch.Elapsed.TotalSeconds < 10) Thread.Sleep(50);
+            bool readAgain = SpinWait.SpinUntil(() => Volatile.Read(ref reads) >= 2, 10000);
             dm.Scheduler.Terminate();
-            Assert.True(reads >= 2);
+            Assert.True(readAgain);
         }
 
         [Fact]
