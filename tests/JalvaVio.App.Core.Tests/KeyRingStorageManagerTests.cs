@@ -1,5 +1,12 @@
+using System.Collections.Generic;
 using System.Linq;
+using System.Text;
+using JalvaVio.App.Core.Parametrization;
+using JalvaVio.App.Droid.Plugins;
 using NormeBex.View.ViewModel.MENU;
+using Xamarin.Forms;
+using ZALVAREN.Cryptogrphy;
+using Zalvaren.App.Core.CrossPlatformPlugins;
 
 namespace JalvaVio.App.Core.Tests
 {
@@ -54,6 +61,32 @@ namespace JalvaVio.App.Core.Tests
             Assert.Equal(0, keyRing.CountAllAvailableSensorDataOld());
             Assert.Equal(new[] { "SN1", "SN2" }, keyRing.GetKeyItemsAsync(false).Result.Select(i => i.SerialNumber));
             Assert.Equal("bob", Assert.Single(keyRing.ReadUserAuthorizations("SN2")).User);
+        }
+
+        [Fact]
+        public void A_former_keys_random_number_and_hash_read_back_as_written_from_the_hosts_secure_storage()
+        {
+            MemoryStores.NewKeyRing();
+            // The secure storage that the host registers, over the in-memory secure key-value store.
+            var secureStorage = new SecureStorageUsingSecureKeyValueStore();
+            Zalvaren.App.Core.Ioc.Ioc.Current.RegisterSingle<IZalvarenSecureStorage>(secureStorage);
+            var keyRing = new KeyRingStorageManager();
+            var randomNumber = new byte[] { 0x5A, 0xC3, 0x28, 0xFF, 0x80, 0x07 };
+            var hashBytes = CryptoTools.CreateSha256Hash(randomNumber);
+
+            keyRing.WriteKey("SN1", randomNumber, hashBytes, "bob");
+
+            Assert.True(keyRing.SearchKey("SN1", out var readRandomNumber, out var readHashBytes, out _));
+            Assert.Equal(randomNumber, readRandomNumber);
+            Assert.Equal(hashBytes, readHashBytes);
+
+            // An entry that the storage wrote before, as UTF-8 text, still reads back.
+            DependencyService.Get<ISecureKeyValueStore>().SaveSecureValue("former", string.Empty, new Dictionary<string, string>
+            {
+                { "com.zalvaren.secure.storage.using.secure.key.value.store.property.key", "{\"User\":\"Jürgen\"}" }
+            });
+            Assert.True(secureStorage.Contains("former"));
+            Assert.Equal(Encoding.UTF8.GetBytes("{\"User\":\"Jürgen\"}"), secureStorage.Retrieve("former"));
         }
     }
 }

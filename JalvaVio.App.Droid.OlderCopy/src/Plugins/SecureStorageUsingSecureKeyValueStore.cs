@@ -7,12 +7,14 @@ using Xamarin.Forms;
 namespace JalvaVio.App.Droid.Plugins
 {
     /// <summary>
-    /// ISecureStorage built on ISecureKeyValueStore. The bytes go under a fixed property with an
-    /// empty username.
+    /// ISecureStorage built on ISecureKeyValueStore. The bytes go as Base64 text under a fixed
+    /// property with an empty username; an entry written earlier holds them as UTF-8 text under the
+    /// former property and still reads back.
     /// </summary>
     public class SecureStorageUsingSecureKeyValueStore : ISecureStorage
     {
         private const string SecureStorageUsingSecureKeyValueStorePropertyKey = "com.zalvaren.secure.storage.using.secure.key.value.store.property.key";
+        private const string SecureStorageUsingSecureKeyValueStoreBase64PropertyKey = "com.zalvaren.secure.storage.using.secure.key.value.store.base64.property.key";
 
         private readonly ISecureKeyValueStore _secureKeyValueStore;
 
@@ -23,11 +25,10 @@ namespace JalvaVio.App.Droid.Plugins
 
         public void Store(string key, byte[] dataBytes)
         {
-            // The bytes are held as UTF-8 text, so only data that is valid UTF-8 survives the
-            // round trip unchanged.
+            // Base64 keeps any bytes, also those that are not valid UTF-8, such as a random number.
             _secureKeyValueStore.SaveSecureValue(key, string.Empty, new Dictionary<string, string>
             {
-                { SecureStorageUsingSecureKeyValueStorePropertyKey, Encoding.UTF8.GetString(dataBytes) }
+                { SecureStorageUsingSecureKeyValueStoreBase64PropertyKey, Convert.ToBase64String(dataBytes) }
             });
         }
 
@@ -37,7 +38,12 @@ namespace JalvaVio.App.Droid.Plugins
             {
                 // A missing entry gives null properties, so the lookup throws. That becomes the
                 // exception below, which carries the key.
-                return Encoding.UTF8.GetBytes(_secureKeyValueStore.GetSecureProperties(key)[SecureStorageUsingSecureKeyValueStorePropertyKey]);
+                IDictionary<string, string> properties = _secureKeyValueStore.GetSecureProperties(key);
+                if (properties.TryGetValue(SecureStorageUsingSecureKeyValueStoreBase64PropertyKey, out string base64Data))
+                {
+                    return Convert.FromBase64String(base64Data);
+                }
+                return Encoding.UTF8.GetBytes(properties[SecureStorageUsingSecureKeyValueStorePropertyKey]);
             }
             catch (Exception)
             {
@@ -57,7 +63,7 @@ namespace JalvaVio.App.Droid.Plugins
             {
                 return false;
             }
-            return properties.ContainsKey(SecureStorageUsingSecureKeyValueStorePropertyKey) ? true : false;
+            return properties.ContainsKey(SecureStorageUsingSecureKeyValueStoreBase64PropertyKey) || properties.ContainsKey(SecureStorageUsingSecureKeyValueStorePropertyKey) ? true : false;
         }
     }
 }

@@ -10,11 +10,13 @@ namespace JalvaVio.App.Droid.Plugins
 {
     /// <summary>
     /// Keeps each secret as one fixed property of a secure key-value entry, with an empty main
-    /// value, instead of storing the bytes directly.
+    /// value, instead of storing the bytes directly. The bytes are kept as Base64 text; an entry
+    /// written earlier holds them as UTF-8 text under the former property and still reads back.
     /// </summary>
     public class SecureStorageUsingSecureKeyValueStore : IZalvarenSecureStorage
     {
         private const string SecureStorageUsingSecureKeyValueStorePropertyKey = "com.zalvaren.secure.storage.using.secure.key.value.store.property.key";
+        private const string SecureStorageUsingSecureKeyValueStoreBase64PropertyKey = "com.zalvaren.secure.storage.using.secure.key.value.store.base64.property.key";
 
         private readonly ISecureKeyValueStore _secureKeyValueStore;
 
@@ -25,9 +27,8 @@ namespace JalvaVio.App.Droid.Plugins
 
         public void Store(string key, byte[] dataBytes)
         {
-            // Bytes pass through a UTF-8 string, so only data that is valid UTF-8 comes back
-            // unchanged; other byte sequences are replaced on decode.
-            this._secureKeyValueStore.SaveSecureValue(key, string.Empty, new Dictionary<string, string>() { { SecureStorageUsingSecureKeyValueStorePropertyKey, Encoding.UTF8.GetString(dataBytes) } });
+            // Base64 keeps any bytes, also those that are not valid UTF-8, such as a random number.
+            this._secureKeyValueStore.SaveSecureValue(key, string.Empty, new Dictionary<string, string>() { { SecureStorageUsingSecureKeyValueStoreBase64PropertyKey, Convert.ToBase64String(dataBytes) } });
         }
 
         public byte[] Retrieve(string key)
@@ -37,6 +38,11 @@ namespace JalvaVio.App.Droid.Plugins
             try
             {
                 var secureProperties = this._secureKeyValueStore.GetSecureProperties(key);
+                if (secureProperties.TryGetValue(SecureStorageUsingSecureKeyValueStoreBase64PropertyKey, out var base64Data))
+                {
+                    return Convert.FromBase64String(base64Data);
+                }
+
                 var data = secureProperties[SecureStorageUsingSecureKeyValueStorePropertyKey];
                 return Encoding.UTF8.GetBytes(data);
             }
@@ -52,8 +58,8 @@ namespace JalvaVio.App.Droid.Plugins
         }
 
         /// <summary>
-        /// An entry counts only when the fixed property exists, so entries written without it
-        /// report false.
+        /// An entry counts only when one of the fixed properties exists, so entries written without
+        /// them report false.
         /// </summary>
         public bool Contains(string key)
         {
@@ -63,7 +69,7 @@ namespace JalvaVio.App.Droid.Plugins
                 return false;
             }
 
-            if (!secureProperties.ContainsKey(SecureStorageUsingSecureKeyValueStorePropertyKey))
+            if (!secureProperties.ContainsKey(SecureStorageUsingSecureKeyValueStoreBase64PropertyKey) && !secureProperties.ContainsKey(SecureStorageUsingSecureKeyValueStorePropertyKey))
             {
                 return false;
             }
