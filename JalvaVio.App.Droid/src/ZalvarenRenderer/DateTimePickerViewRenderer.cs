@@ -48,15 +48,8 @@ namespace JalvaVio.App.Droid.ZalvarenRenderer
 
                 if (_xfelement != null)
                 {
+                    // The native picker takes the hour as 0-23 in 12-hour mode too, so 15 shows as 3 PM.
                     int hourOfDay = _xfelement.Time.Hour;
-
-                    // In 12-hour mode, hours above 12 are shifted down, so 15 becomes 3. Hour 0
-                    // and hour 12 are left as they are.
-                    if (!_xfelement.Is24HourView && hourOfDay > 12)
-                    {
-                        hourOfDay -= 12;
-                    }
-
                     timePicker.Hour = hourOfDay;
                 }
 
