@@ -142,6 +142,24 @@ namespace ZALVAREN.EddDtmSuite.APP.Tests
         }
 
         [Fact]
+        public void LinearisationModeSelectionShowsTheVesselCalculationChosenBeforeGoingBack()
+        {
+            DeviceDataModel dm = DemoDevice.Connect(out VvoDevice device, out _);
+            dm.InitializeScheduler();
+            var page = OpenMenu(device, out var menu);
+            var assistant = StartAssistant(page, menu, "LinearisationAssistant", "StartLinAssistent");
+            IList<object> Options() => ((IEnumerable<object>)Member(Member(CurrentModel(assistant), "Options"), "Options")).ToList();
+            // The vessel calculation: the second choice, which ValidatePage stores as mode 0.
+            HeadlessForms.Run(() => ((ICommand)Member(Options()[1], "SelectCommand")).Execute(null));
+            Next(assistant, () => CurrentModel(assistant) is LinAssistantEmptyDistancePageViewModel);
+
+            HeadlessForms.Run(() => assistant.LeftCommand.Execute(null));
+            WaitFor(() => CurrentModel(assistant)?.PageId == "LinAssistentModeSelectionP3" && !assistant.IsPageCommunicationRunning);
+            Assert.True((bool)Member(Options()[1], "IsSelected"));
+            Assert.Equal(0, dm.DevData.GetVariable("LinAssistentMode").ValueInt);
+        }
+
+        [Fact]
         public void DeviceMenuLeadsToTheAssistantsAndPagesOfTheDemoDevice()
         {
             DeviceDataModel dm = DemoDevice.Connect(out _, out _);

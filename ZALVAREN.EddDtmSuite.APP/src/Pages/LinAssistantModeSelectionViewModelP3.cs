@@ -116,17 +116,17 @@ namespace ZALVAREN.EddDtmSuite.APP.Pages {
     }
 
     /// <summary>
-    /// Seeds assistant defaults when LinAssistentMode is 0, then selects the option matching the
-    /// stored mode.
+    /// Seeds assistant defaults when LinAssistentMode is 0 and no vessel type is set yet, then
+    /// selects the option matching the stored mode.
     /// </summary>
     private void SetCurrentSelection() {
       var options = this.Options.Options;
 
       var dtmMethodArgument = this.dm.CreateDtmMethodArgument(this._pageBlockIndex);
 
-      // Mode 0 is overwritten with 1 here, so after this block the switch below sees 1 or a value
-      // that was already stored.
-      if (this.dm.DevData.GetVariable("LinAssistentMode").ValueInt == 0) {
+      // Mode 0 is also the vessel calculation that ValidatePage stores; it is overwritten with 1
+      // only while the defaults were never seeded (vessel type 0), so a stored choice stays.
+      if (this.dm.DevData.GetVariable("LinAssistentMode").ValueInt == 0 && this.dm.DevData.GetVariable("LinAssist_VesselType").ValueInt == 0) {
         this.dm.DevData.GetVariable("LinAssistentMode").ValueInt = 1;
         this.dm.DevData.GetVariable("LinAssist_VesselTypeUnit").ValueInt = 49;
         this.dm.DevData.GetVariable("LinAssist_VesselType").ValueInt = 1;
