@@ -145,8 +145,8 @@ namespace ZALVAREN.EddDtmSuite.APP.BackupStorage
                 };
 
                 // The service result is cast to int; a failure anywhere in building or sending the
-                // backup returns 0 instead, so callers cannot tell a thrown error from a zero
-                // result.
+                // backup returns 0 instead, TransferState.Undefined, which AddBackup itself never
+                // returns, so callers take it as a failed transfer.
                 return (int)parameterBackup.AddBackup(backup);
             }
             catch(Exception) {
