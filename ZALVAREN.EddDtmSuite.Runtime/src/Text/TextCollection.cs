@@ -60,8 +60,8 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
         }
 
         /// <summary>
-        /// Reads one element: its Id attribute becomes the key and its text content the value. Any
-        /// exception is swallowed, so for a duplicate Id the first text is kept.
+        /// Reads one element: its Id attribute becomes the key and its text content the value. For a
+        /// duplicate Id the first text is kept. Any exception is swallowed.
         /// </summary>
         private void ReadItem( XmlReader reader )
         {
@@ -70,7 +70,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Text
                 string id = reader.GetAttribute("Id");
                 reader.Read();
                 string text = reader.ReadContentAsString();
-                Add( id, text );
+                TryAdd( id, text );
                 reader.ReadEndElement();
             }
             catch
