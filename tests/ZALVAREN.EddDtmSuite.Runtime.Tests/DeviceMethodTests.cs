@@ -104,5 +104,23 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
 
             Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, devData.GetVariable("AbLowerThreshold", "AB", 8).Status);
         }
+
+        /// <summary>
+        /// A scaling unit that is one of the units the totalizer list offers (firmware O) gives the
+        /// totalizer that same unit.
+        /// </summary>
+        [Fact]
+        public void EveryOfferedTotalizerUnitMapsToItself()
+        {
+            InstanceVariables devData = new InstanceVariables();
+            InstanceVariable firmware = new InstanceVariable("FirmwareVersionAscii", InstanceVariables.InstanceDataTypes.Ascii);
+            firmware.SetOnlineValue("O");
+            devData.Add(firmware);
+            MetScanPrMethods methods = new MetScanPrMethods();
+
+            SelectionList units = methods.FbTotalizerUnitList(new DtmMethodArgument(devData, new DtmContext(), TestData.Dictionary()));
+
+            Assert.All(units.Items.ToArray(), unit => Assert.Equal(int.Parse(unit.Name), methods.ChangeTotalizerUnit(int.Parse(unit.Name))));
+        }
     }
 }

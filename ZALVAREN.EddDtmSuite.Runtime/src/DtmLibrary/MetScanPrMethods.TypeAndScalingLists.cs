@@ -785,7 +785,6 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 				case 23:
 				case 31:
 				case 40:
-				case 42:
 				case 136:
 				case 235:
 					totUnit = 40;
@@ -835,11 +834,16 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
 					totUnit = 65;
 					break;
 
+				case 42:
+				case 46:
 				case 60:
+				case 110:
+				case 111:
 				case 113:
+				case 124:
 				case 125:
 				case 236:
-					// These four codes are passed through unchanged rather than grouped.
+					// These totalizer units have no group and are passed through unchanged.
 					totUnit = skalUnit;
 					break;
 
