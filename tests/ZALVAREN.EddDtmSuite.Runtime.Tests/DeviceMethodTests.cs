@@ -1,3 +1,4 @@
+using System.Linq;
 using ZALVAREN.EddDtmSuite.Runtime.DeviceDescription;
 using ZALVAREN.EddDtmSuite.Runtime.DtmLibrary;
 using ZALVAREN.EddDtmSuite.Runtime.Variables;
@@ -121,6 +122,15 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
             SelectionList units = methods.FbTotalizerUnitList(new DtmMethodArgument(devData, new DtmContext(), TestData.Dictionary()));
 
             Assert.All(units.Items.ToArray(), unit => Assert.Equal(int.Parse(unit.Name), methods.ChangeTotalizerUnit(int.Parse(unit.Name))));
+        }
+
+        /// <summary>Each action of the flex false signal list bears a label of its own.</summary>
+        [Fact]
+        public void FlexFalseSignalActionsBearDistinctLabels()
+        {
+            SelectionList actions = new P3PulsFlexFunctions().ProfileManualActionListFlex(new DtmMethodArgument(new InstanceVariables(), new DtmContext(), TestData.Dictionary()));
+
+            Assert.Distinct(actions.Items.ToArray().Select(action => action.Label));
         }
     }
 }

@@ -494,7 +494,7 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             list.Items.Add(new SelctionListItem("1", arg.Dictionary.Text("carla_sId_229")));
             list.Items.Add(new SelctionListItem("2", arg.Dictionary.Text("carla_sId_286")));
             list.Items.Add(new SelctionListItem("3", arg.Dictionary.Text("bernd_sId_375")));
-            list.Items.Add(new SelctionListItem("4", arg.Dictionary.Text("carla_sId_229")));            
+            list.Items.Add(new SelctionListItem("4", arg.Dictionary.Text("carla_sId_234")));            
             list.Items.Add(new SelctionListItem("9", arg.Dictionary.Text("Anton_sId_170316_115006")));
             list.Items.Add(new SelctionListItem("10", arg.Dictionary.Text("Anton_sId_170316_115042")));
 
