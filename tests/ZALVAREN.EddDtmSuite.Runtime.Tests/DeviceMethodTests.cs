@@ -107,6 +107,33 @@ namespace ZALVAREN.EddDtmSuite.Runtime.Tests
         }
 
         /// <summary>
+        /// A format change checks the scaling minimum and maximum again, each with the same rule: at
+        /// most five digits in the new format. The minimum 0 below the maximum 100 is taken at two
+        /// decimals; at four decimals the maximum (1000000) is refused, the minimum still taken.
+        /// </summary>
+        [Fact]
+        public void ScalingFormatChangeChecksMinimumAndMaximumAgainstTheFormatsDigits()
+        {
+            InstanceVariables devData = new InstanceVariables();
+            new BlockBuilder(devData, null).CreateBlock(1, new BlockDefFB("1", "Level"));
+            new BlockBuilder(devData, null).CreateBlock(2, new BlockDefPB("1"));
+            devData.GetVariable("FbScalingMin", "FB", 1).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+            devData.GetVariable("FbScalingMax", "FB", 1).Status = InstanceVariables.InstanceDataStatusTypes.invalidModified;
+            DtmMethodArgument arg = new DtmMethodArgument(devData, new DtmContext(), TestData.Dictionary(), 1);
+
+            new MetScanPrMethods().ChangeSkalFormat(arg);
+
+            Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, devData.GetVariable("FbScalingMin", "FB", 1).Status);
+            Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, devData.GetVariable("FbScalingMax", "FB", 1).Status);
+
+            devData.GetVariable("FbScalingFormat", "FB", 1).ValueInt = 4;
+            new MetScanPrMethods().ChangeSkalFormat(arg);
+
+            Assert.Equal(InstanceVariables.InstanceDataStatusTypes.validModified, devData.GetVariable("FbScalingMin", "FB", 1).Status);
+            Assert.Equal(InstanceVariables.InstanceDataStatusTypes.invalidModified, devData.GetVariable("FbScalingMax", "FB", 1).Status);
+        }
+
+        /// <summary>
         /// A scaling unit that is one of the units the totalizer list offers (firmware O) gives the
         /// totalizer that same unit.
         /// </summary>

@@ -25,20 +25,24 @@ namespace ZALVAREN.EddDtmSuite.Runtime.DtmLibrary
             return application != null && application.ValueInt == (int) BlockDefFB.FbApplications.Flow;
         }
 
-        /// <summary>The scaling maximum to check (ValueToCheck) must lie above the scaling minimum.</summary>
+        /// <summary>
+        /// A scaling value to check (ValueToCheck), minimum or maximum, holds at most five digits in
+        /// the block's scaling format (FbScalingFormat decimal places), so it is checked again when
+        /// the format changes.
+        /// </summary>
         public bool FbScalingMaxValidation(DtmMethodArgument arg)
         {
-            InstanceVariable min = arg.Variables.GetVariable("FbScalingMin", Kz_Fb, arg.BlockNo);
-            double max;
+            int format = arg.Variables.GetVariable("FbScalingFormat", Kz_Fb, arg.BlockNo).ValueInt;
+            double value;
             try
             {
-                max = DoubleParse(arg.ValueToCheck);
+                value = DoubleParse(arg.ValueToCheck);
             }
             catch (System.FormatException)
             {
                 return false;
             }
-            return min == null || max > min.ValueDbl;
+            return DocumentationUtil.FormattedValue(System.Math.Abs(value), format).Replace(".", "").Replace(",", "").Length <= 5;
         }
     }
 
