@@ -135,6 +135,32 @@ namespace JalvaVio.App.Tests
             }
         }
 
+        [Fact]
+        public void Tablet_diagnosis_of_a_device_without_echo_curve_hides_the_echo_curve_button_and_keeps_the_state_button()
+        {
+            try
+            {
+                // The Bar80 demo device (DTM 51180) has an event log and no echo curve.
+                var dashboard = OpenDemoDevice("Tablet", "51180");
+                HeadlessForms.Run(() => dashboard.DiagnoseCommand.Execute(null));
+                WaitFor(() => HeadlessForms.TopPage?.BindingContext is NormeBex.View.ViewModel.DIG.DiagnosticsViewModel);
+                var diagnosis = HeadlessForms.TopPage;
+                Button Btn(string name) => diagnosis.FindByName<Button>(name);
+                // The events button takes its width once the device's information is read.
+                WaitFor(() => Btn("Btn4").Width > 0);
+
+                HeadlessForms.Run(() =>
+                {
+                    Assert.Equal(Btn("Btn1").Width, Btn("Btn2").Width);
+                    Assert.Equal(0, Btn("Btn3").Width);
+                });
+            }
+            finally
+            {
+                LeaveDevice();
+            }
+        }
+
         [Theory]
         [InlineData("Phone")]
         [InlineData("Tablet")]

@@ -36,8 +36,8 @@ namespace JalvaVio.App.Tests
             HeadlessForms.Drain();
         }
 
-        // Main menu, diagnostics, demo, demo device 11164: its dashboard once it has read the device.
-        internal static DashBoardViewModel OpenDemoDevice(string idiom = "Phone")
+        // Main menu, diagnostics, demo, the demo device (11164 unless named): its dashboard once it has read the device.
+        internal static DashBoardViewModel OpenDemoDevice(string idiom = "Phone", string dtmId = "11164")
         {
             var (_, menu) = AppTests.Start(idiom);
             AppTests.Select(menu, NavigationType.Diagnostics);
@@ -48,7 +48,7 @@ namespace JalvaVio.App.Tests
             WaitFor(() => (demoList = Descendants(scan).OfType<ListView>().FirstOrDefault(l => l.ItemsSource?.OfType<VvoDevice>().Any() == true)) != null);
             HeadlessForms.Run(() =>
             {
-                var index = demoList.ItemsSource.Cast<VvoDevice>().ToList().FindIndex(d => d.DtmId == "11164");
+                var index = demoList.ItemsSource.Cast<VvoDevice>().ToList().FindIndex(d => d.DtmId == dtmId);
                 ((IListViewController)demoList).NotifyRowTapped(0, index, null);
             });
             WaitFor(() => HeadlessForms.TopPage is DashBoardBase);

@@ -624,14 +624,14 @@ namespace NormeBex.View.View.DIG.Tablet
 			RlContainer.Children.Add(Btn2,
 				xConstraint: Constraint.RelativeToView(Btn1, (layout, view) => view.X + view.Width),
 				yConstraint: Constraint.RelativeToParent(layout => layout.Height - Btn1.Height - 15),
-				widthConstraint: Constraint.RelativeToParent(layout => showEchoCurve ? layout.Width / buttonCounter - 30 / buttonCounter : 0),
+				widthConstraint: Constraint.RelativeToParent(layout => layout.Width / buttonCounter - 30 / buttonCounter),
 				heightConstraint: Constraint.Constant(yAdjust));
 
 			//EchoCurve
 			RlContainer.Children.Add(Btn3,
 				xConstraint: Constraint.RelativeToView(Btn2, (layout, view) => view.X + view.Width),
 				yConstraint: Constraint.RelativeToParent(layout => layout.Height - Btn1.Height - 15),
-				widthConstraint: Constraint.RelativeToParent(layout => layout.Width / buttonCounter - 30 / buttonCounter),
+				widthConstraint: Constraint.RelativeToParent(layout => showEchoCurve ? layout.Width / buttonCounter - 30 / buttonCounter : 0),
 				heightConstraint: Constraint.Constant(yAdjust));
 
 			//Events
