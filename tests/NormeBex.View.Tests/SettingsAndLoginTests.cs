@@ -165,5 +165,35 @@ namespace NormeBex.View.Tests
                 TestApp.PopToMenu();
             }
         }
+
+        [Fact]
+        public void A_password_reset_request_shows_and_ends_its_loading_state_on_the_main_thread()
+        {
+            try
+            {
+                var login = (LoginView)TestApp.Open(NavigationType.WelcomeGuest);
+                HeadlessForms.Run(() => login.FindByName<Entry>("EntryEmail").Text = "nobody@example.com");
+                TestApp.Click(HeadlessForms.Run(() => TestApp.All<Button>(login).ElementAt(1)));
+                var reset = TestApp.Top;
+                var model = (NormeBex.View.ViewModel.SET.ResetPasswordViewModel)reset.BindingContext;
+                // Each change of the page's loading state: its value, and whether it came on the main thread.
+                var changes = new List<(bool Loading, bool OnMainThread)>();
+                model.PropertyChanged += (_, e) =>
+                {
+                    if (e.PropertyName == nameof(model.IsLoading))
+                        lock (changes)
+                            changes.Add((model.IsLoading, !Device.IsInvokeRequired));
+                };
+
+                TestApp.Click(HeadlessForms.Run(() => TestApp.All<Button>(reset).Last()));
+                TestApp.Until(() => { lock (changes) return changes.Count == 2; });
+
+                Assert.Equal(new[] { (true, true), (false, true) }, changes);
+            }
+            finally
+            {
+                TestApp.PopToMenu();
+            }
+        }
     }
 }

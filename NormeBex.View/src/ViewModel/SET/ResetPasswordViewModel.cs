@@ -66,8 +66,7 @@ namespace NormeBex.View.ViewModel.SET
                 await Task.Run(() =>
                 {
                     var resp = _settingsManager.ForgotPassword(Email, _cancelToken.Token);
-                    _progressHud.Dismiss();
-                    IsLoading = false;
+                    Device.BeginInvokeOnMainThread(() => { _progressHud.Dismiss(); IsLoading = false; });
                     // A null response would throw here and reach the catch, which hides the HUD
                     // without any message or callback.
                     if (resp.Success)

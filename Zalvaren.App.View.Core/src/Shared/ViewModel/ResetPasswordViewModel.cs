@@ -64,10 +64,9 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
          try
          {
             // ConfigureAwait(false) means the code after this await may run off the UI thread. For
-            // that reason the dialogs are posted to the main thread.
+            // that reason the HUD, IsLoading and the dialogs are changed on the main thread.
             await _accountRepository.RequestResetPasswort(Email).ConfigureAwait(false);
-            _progressHud.Dismiss();
-            IsLoading = false;
+            ThreadHelper.BeginInvokeOnMainThread(() => { _progressHud.Dismiss(); IsLoading = false; });
             ThreadHelper.BeginInvokeOnMainThread(() =>
             {
                // finished(true) runs only after the user dismisses the confirmation dialog, not as
