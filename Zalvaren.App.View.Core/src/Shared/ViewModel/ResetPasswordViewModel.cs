@@ -79,8 +79,7 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
          }
          catch (Exception)
          {
-            _progressHud.Dismiss();
-            IsLoading = false;
+            ThreadHelper.BeginInvokeOnMainThread(() => { _progressHud.Dismiss(); IsLoading = false; });
             ThreadHelper.BeginInvokeOnMainThread(() =>
             {
                // Any failure, including a network error, reports finished(false) once the error
