@@ -492,6 +492,19 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
                   IsLoading = false;
                });
             }
+            else
+            {
+               // A null result or null countries, languages or mandators count as a failed load.
+               ThreadHelper.BeginInvokeOnMainThread(() =>
+               {
+                  _progressHud.Dismiss();
+                  IsLoading = false;
+                  _dialogService.ShowError(_localizer.GetRessource("Kopf_sId_171018_42"), _localizer.GetRessource("Kopf_sId_171018_22"), _localizer.GetRessource("5"), () =>
+                  {
+                     _onRegisterAccountCommonDataLoaded?.Invoke(false);
+                  });
+               });
+            }
          }
          catch (Exception)
          {
