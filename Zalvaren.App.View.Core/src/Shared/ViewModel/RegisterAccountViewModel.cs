@@ -315,7 +315,7 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
             IsLoading = false;
             _progressHud.Dismiss();
             var responseMessage = await ErrorMessageResponseHandler.ReadErrorMessageResponseAsync(e).ConfigureAwait(false);
-            // When the error body has no Error part, the HUD closes but no dialog is shown.
+            // When the error body has no Error part, the generic registration failure is shown.
             if (responseMessage?.Error != null)
             {
                // This server error code gets its own message instead of the generic registration
@@ -336,6 +336,13 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
                      _dialogService.ShowError(_localizer.GetRessource("Kopf_sId_171018_41"), _localizer.GetRessource("Kopf_sId_171018_22"), _localizer.GetRessource("5"), null);
                   });
                }
+            }
+            else
+            {
+               ThreadHelper.BeginInvokeOnMainThread(() =>
+               {
+                  _dialogService.ShowError(_localizer.GetRessource("Kopf_sId_171018_41"), _localizer.GetRessource("Kopf_sId_171018_22"), _localizer.GetRessource("5"), null);
+               });
             }
          }
          catch (Exception)
