@@ -284,6 +284,39 @@ namespace NormeBex.View.Tests
             }
         }
 
+        [Fact]
+        public void Rows_that_a_reload_of_the_menu_replaced_no_longer_follow_the_soft_labeler()
+        {
+            var page = TestApp.MainMenu;
+            var branch = Ioc.Current.GetInstance<IAppConfiguration>().CurrentBranchConfiguration;
+            var accountStore = Ioc.Current.GetInstance<IAccountStoreManager>();
+            var replaced = HeadlessForms.Run(() => TestApp.Rows(page));
+            var colours = replaced.Select(r => r.GlyphColor).ToArray();
+            try
+            {
+                // An account change reloads the menu: new rows take the place of the old ones.
+                HeadlessForms.Run(() => accountStore.FireAccountChangedEvent());
+                HeadlessForms.Drain();
+                Assert.DoesNotContain(replaced[0], HeadlessForms.Run(() => TestApp.Rows(page)));
+
+                // A soft labeler's colour, which the rows shown take.
+                branch.EnvironmentType = EnvironmentType.SoftLabeler;
+                HeadlessForms.Run(() => branch.SelectedSoftLabeler = new SoftLabelerData { IdentifierCode = "1", VisualElementsColor = "#123456" });
+                Assert.Equal(Color.FromHex("#123456"), HeadlessForms.Run(() => TestApp.Rows(page)[0].GlyphColor));
+                Assert.Equal(colours, replaced.Select(r => r.GlyphColor));
+            }
+            finally
+            {
+                branch.EnvironmentType = EnvironmentType.Coyote;
+                HeadlessForms.Run(() =>
+                {
+                    branch.SelectedSoftLabeler = null;
+                    accountStore.FireAccountChangedEvent();
+                });
+                HeadlessForms.Drain();
+            }
+        }
+
         [Theory]
         [InlineData(NavigationType.WelcomeGuest, nameof(LoginView))]
         [InlineData(NavigationType.AlignmentHelp, nameof(AlignmentHelpSettingsView))]

@@ -15,6 +15,8 @@ namespace NormeBex.Contracts.MENU.Models
         private string _title;
         private string _glyphCode;
         private Xamarin.Forms.Color _glyphColor;
+        private readonly BranchConfiguration _branchConfiguration;
+        private readonly System.EventHandler _onSelectedSoftLabelerChanged;
 
         public string Title
         {
@@ -51,17 +53,23 @@ namespace NormeBex.Contracts.MENU.Models
         public NavigationType TargetType { get; set; }
 
         /// <summary>
-        /// Subscribes on every construction and never unsubscribes, so the branch configuration
-        /// keeps each item alive for as long as it lives.
+        /// Subscribes on every construction, until Release; the branch configuration keeps each
+        /// item alive until then.
         /// </summary>
         public MenuItem()
         {
-            var config = Zalvaren.App.Core.Ioc.Ioc.Current.
+            _branchConfiguration = Zalvaren.App.Core.Ioc.Ioc.Current.
                 GetInstance<Zalvaren.App.Core.Helper.Interfaces.IAppConfiguration>().
                 CurrentBranchConfiguration;
             // When the soft labeler changes, the glyph takes the current visual elements colour,
             // overriding any colour set in the initializer.
-            config.SelectedSoftLabelerChanged += (_, __) => { GlyphColor = Zalvaren.App.View.Core.Styles.ZalvarenColors.VisualElementsColor; };
+            _onSelectedSoftLabelerChanged = (_, __) => { GlyphColor = Zalvaren.App.View.Core.Styles.ZalvarenColors.VisualElementsColor; };
+            _branchConfiguration.SelectedSoftLabelerChanged += _onSelectedSoftLabelerChanged;
         }
+
+        /// <summary>
+        /// Stops following the soft labeler: the menu releases the items that a reload replaces.
+        /// </summary>
+        public void Release() => _branchConfiguration.SelectedSoftLabelerChanged -= _onSelectedSoftLabelerChanged;
     }
 }

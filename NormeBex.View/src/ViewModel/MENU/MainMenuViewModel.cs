@@ -40,6 +40,11 @@ namespace NormeBex.View.ViewModel.MENU
         /// </summary>
         public void ReloadMenuItems()
         {
+            foreach (var item in MenuItems)
+            {
+                item.Release();
+            }
+
             MenuItems.Clear();
             foreach (var item in MenuList.Items)
             {
