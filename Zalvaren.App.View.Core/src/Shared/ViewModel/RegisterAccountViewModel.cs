@@ -315,27 +315,16 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
             IsLoading = false;
             _progressHud.Dismiss();
             var responseMessage = await ErrorMessageResponseHandler.ReadErrorMessageResponseAsync(e).ConfigureAwait(false);
-            // When the error body has no Error part, the generic registration failure is shown.
-            if (responseMessage?.Error != null)
+            // This server error code gets its own message instead of the generic registration
+            // failure, which any other failure gets, also one whose error body has no Error part.
+            if (responseMessage?.Error?.ErrorCode == "WAC-400007")
             {
-               // This server error code gets its own message instead of the generic registration
-               // failure.
-               if (responseMessage.Error.ErrorCode == "WAC-400007")
+               var message = _localizer.GetRessource("KopfL_sId_221004_150432");
+               var title = _localizer.GetRessource("27");
+               ThreadHelper.BeginInvokeOnMainThread(() =>
                {
-                  var message = _localizer.GetRessource("KopfL_sId_221004_150432");
-                  var title = _localizer.GetRessource("27");
-                  ThreadHelper.BeginInvokeOnMainThread(() =>
-                  {
-                     _dialogService.ShowMessage(message, title, _localizer.GetRessource("5"), null);
-                  });
-               }
-               else
-               {
-                  ThreadHelper.BeginInvokeOnMainThread(() =>
-                  {
-                     _dialogService.ShowError(_localizer.GetRessource("Kopf_sId_171018_41"), _localizer.GetRessource("Kopf_sId_171018_22"), _localizer.GetRessource("5"), null);
-                  });
-               }
+                  _dialogService.ShowMessage(message, title, _localizer.GetRessource("5"), null);
+               });
             }
             else
             {

@@ -66,9 +66,10 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
             // ConfigureAwait(false) means the code after this await may run off the UI thread. For
             // that reason the HUD, IsLoading and the dialogs are changed on the main thread.
             await _accountRepository.RequestResetPasswort(Email).ConfigureAwait(false);
-            ThreadHelper.BeginInvokeOnMainThread(() => { _progressHud.Dismiss(); IsLoading = false; });
             ThreadHelper.BeginInvokeOnMainThread(() =>
             {
+               _progressHud.Dismiss();
+               IsLoading = false;
                // finished(true) runs only after the user dismisses the confirmation dialog, not as
                // soon as the request succeeds.
                _dialogService.ShowMessage(_localizer.GetRessource("KopfL_sId_180517_113702"), _localizer.GetRessource("Editor_sId_510"), _localizer.GetRessource("5"), () =>
@@ -79,9 +80,10 @@ namespace Zalvaren.App.View.Core.Shared.ViewModel
          }
          catch (Exception)
          {
-            ThreadHelper.BeginInvokeOnMainThread(() => { _progressHud.Dismiss(); IsLoading = false; });
             ThreadHelper.BeginInvokeOnMainThread(() =>
             {
+               _progressHud.Dismiss();
+               IsLoading = false;
                // Any failure, including a network error, reports finished(false) once the error
                // dialog is closed.
                _dialogService.ShowError(_localizer.GetRessource("Kopf_sId_171018_36"), _localizer.GetRessource("Kopf_sId_171018_22"), _localizer.GetRessource("5"), () =>
